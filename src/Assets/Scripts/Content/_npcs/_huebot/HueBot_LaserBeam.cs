@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class HueBot_LaserBeam : BaseShot
+{
+    protected override void StartShotDeath()
+    {
+
+    }
+
+}
