@@ -18,7 +18,7 @@ public class ScreenOptions_Keyboard : MenuScreen
 
 	public GameObject warningSignal;
 
-	private Player rePlayer;
+	private Rewired.Player rePlayer;
 
 	private InputMapper inputMapper;
 

@@ -362,7 +362,7 @@ public class ShopManager : MonoBehaviour
         {
             case UIItem.eUIItemType.WEAPON_EQUIP_BTN :
             case UIItem.eUIItemType.WEAPON_UPGRADE_BTN :
-                if (weaponSlots[index].slotShopState==ShopWeaponSlot.eSlotShopState.LOCKED)
+                if (weaponSlots[index].slotShopState==ShopManager.eItemShopState.LOCKED)
                     txtTechInfo.text = Langs._tr("ITEM NOT AVAILABLE\n\nFIND THE STORE COUPON TO UNLOCK IT!");
                 else
                     txtTechInfo.text = Langs._tr(weaponSlots[index].weaponData.baseWeapon.techInfo);
@@ -370,7 +370,7 @@ public class ShopManager : MonoBehaviour
 
             case UIItem.eUIItemType.GEAR_EQUIP_BTN :
             case UIItem.eUIItemType.GEAR_UPGRADE_BTN :
-                if (gearSlots[index].slotShopState==ShopGearSlot.eSlotShopState.LOCKED)
+                if (gearSlots[index].slotShopState==ShopManager.eItemShopState.LOCKED)
                     txtTechInfo.text = Langs._tr("ITEM NOT AVAILABLE\n\nFIND THE STORE COUPON TO UNLOCK IT!");
                 else
                     txtTechInfo.text = Langs._tr(gearSlots[index].gearData.baseGear.techInfo);

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Global;
+using static Global;
 
 public class FXManager : MonoBehaviour
 {
@@ -85,6 +85,8 @@ public class FXManager : MonoBehaviour
 		SHOT_SPARK_YELLOW_STAR_MED,
 		SHOT_SPARK_YELLOW_BALL,
 		SHOT_SPARK_YELLOW_BALL_MED,
+		BREAKING_TRASH,
+		GLASS_BREAK_MEDIUM,
 		FX_TYPE_MAX
 	}
 
@@ -177,6 +179,8 @@ public class FXManager : MonoBehaviour
 		fxArrayGO[(int)eFXType.SHOT_SPARK_YELLOW_STAR_MED] = PreloadFX("Shot_Spark_Yellow_star_med");
 		fxArrayGO[(int)eFXType.SHOT_SPARK_YELLOW_BALL] = PreloadFX("Shot_Spark_Yellow_ball");
 		fxArrayGO[(int)eFXType.SHOT_SPARK_YELLOW_BALL_MED] = PreloadFX("Shot_Spark_Yellow_ball_med");
+		fxArrayGO[(int)eFXType.BREAKING_TRASH] = PreloadFX("Breaking_Trash");
+		fxArrayGO[(int)eFXType.GLASS_BREAK_MEDIUM] = PreloadFX("Glass_Break_medium");
 
 		initialized = true;
 	}

@@ -57,8 +57,8 @@ public class GameInputManager : MonoBehaviour
 	private GameButtons buttonsDown;
 	private GameButtons buttonsUp;
 
-	private Player rePlayer;
-	private Player reSysPlayer;
+	private Rewired.Player rePlayer;
+	private Rewired.Player reSysPlayer;
 
 	public float hAxisValue = 0f;
 	public float vAxisValue = 0f;
@@ -509,7 +509,7 @@ public class GameInputManager : MonoBehaviour
 	
 	#region Controller Events
 
-	private void OnActiveControllerChanged(Player player, Controller controller)
+	private void OnActiveControllerChanged(Rewired.Player player, Controller controller)
 	{
 		if (GameState.instance.levelManager != null)
 			GameState.instance.levelManager.BroadcastControllerChangedMessage();

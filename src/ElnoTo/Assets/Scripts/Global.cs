@@ -13,7 +13,9 @@ public static class Global
 		LEFT,
 		UP_LEFT,
 		FRONT,
-		BACK
+		BACK,
+		FRONTLEFT,
+		FRONT_SHAW
 	}
 	
 	public enum ePlayerId {
@@ -32,7 +34,16 @@ public static class Global
 		FIRE,
 		ACID,
 		ELECTRIC,
-		DISRUPTER
+		DISRUPTER,
+		NORMAL,
+		HARPOON,
+		POISON,
+		ICE,
+		SIMPLE_ENERGY,
+		WAVE,
+		MELEE,
+		ARC_PULSE,
+		POWER_GLOVE
 	}
 
 	public enum eColor {
@@ -89,6 +100,29 @@ public static class Global
 		ZOOM_1X,
 		ZOOM_2X,
 		ZOOM_3X,
+	}
+	
+	// Rewired action ids
+	public enum GAMEPLAY_AXIS {
+		VERTICAL = 0,
+		HORIZONTAL = 1
+	}
+	
+	public enum ACTION_ID {
+		JETPACK = 2,
+		FIRE1 = 3,
+		FIRE2 = 4,
+		ACTION = 5,
+		MAP = 6,
+		PAUSE = 7,
+		ACCEPT = 10,
+		CANCEL = 11,
+		JUMP = 12
+	}
+	
+	public enum MENU_AXIS {
+		HORIZONTAL = 8,
+		VERTICAL = 9
 	}
 	
 	

@@ -67,7 +67,7 @@ public class PauseMenuManager : MenuManager {
 		SoundManager.instance.StopDialogSound();
 		this.isVisible = false;
 		base.gameObject.SetActive(false);
-		if (PlayersManager.instance.player1.currentStatus.mainState != PlatformerState.eMainState.STAND)
+		if (PlayersManager.instance.player1.currentStatus.mainState != Player.ePlayerState.MAIN_MENU)
 		{
 			MenuCameraControl.instance.SetEnabled(false);
 			MenuCameraControl.instance.SetBGFader(false);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pegasus;
 
 
 public class EnemyDragon_MAP00 : Enemy

@@ -167,7 +167,7 @@ public class EnemyEyetopus : Enemy
 
 	void ManageOutOfLimitsAI()
 	{
-		if(myFluidChecker.fluidType == FluidBox.eFluidType.NONE)
+		if(myFluidChecker.fluidType == TileMapManager.eFluidType.NONE)
 		{
 			// It can't move away of the ground.
 			if(appliedForce.y > 0.0f)

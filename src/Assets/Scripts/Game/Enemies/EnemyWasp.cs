@@ -267,7 +267,7 @@ public class EnemyWasp : Enemy {
 				break;
 		}
 
-		if(myFluidChecker.fluidType != Global.eLiquidType.NONE) {
+		if(myFluidChecker.fluidType != TileMapManager.eFluidType.NONE) {
 			appliedForce.y = 0;
 			if(myRigidbody.velocity.y < -0.05f){
 				Vector2 vel = myRigidbody.velocity;

@@ -12,7 +12,7 @@ public class ScreenOptions_Calibration : MenuScreen
     SCANNING_ZERO
   }
 
-  private Player rePlayer;
+  private Rewired.Player rePlayer;
   private CalibrationMap calibMap;
   private AxisCalibration axisCalibration;
   private AxisCalibrationData calibrationData;

@@ -15,7 +15,7 @@ public class ScreenOptions_Gamepad : MenuScreen
   public GameObject warningSignal;
 
   //---------------------------
-  private Player rePlayer;
+  private Rewired.Player rePlayer;
   private InputMapper inputMapper;
 
   //---------------------------

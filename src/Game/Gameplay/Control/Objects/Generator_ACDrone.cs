@@ -38,7 +38,7 @@ public class Generator_ACDrone : Generator
 	{
         base.OnDrawGizmos();
 
-        if (movementType == Enemy.eMovementType.HORIZONTAL)
+        if (movementType == Enemy.eMovementType.SIN_HORIZONTAL)
         {
             Vector3 a = transform.position;
             Vector3 b = transform.position;

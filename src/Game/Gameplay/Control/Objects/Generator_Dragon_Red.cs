@@ -27,7 +27,7 @@ public class Generator_Dragon_Red : Generator
     {
         base.OnDrawGizmos();
 
-        if (movementType == Enemy.eMovementType.HORIZONTAL)
+        if (movementType == Enemy.eMovementType.SIN_HORIZONTAL)
         {
             Vector3 a = transform.position;
             Vector3 b = transform.position;

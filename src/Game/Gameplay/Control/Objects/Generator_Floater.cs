@@ -31,7 +31,7 @@ public class Generator_Floater : Generator
     {
         base.OnDrawGizmos();
 
-        if (movementType == Enemy.eMovementType.HORIZONTAL)
+        if (movementType == Enemy.eMovementType.SIN_HORIZONTAL)
         {
             Vector3 a = transform.position;
             Vector3 b = transform.position;

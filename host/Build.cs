@@ -1,0 +1,150 @@
+// The start's small building helpers: make the objects that Unity's scenes and prefabs held (children by name,
+// sprites, texts, placeholder clips), in code, so that the builders read like the hierarchy they stand for.
+using System;
+using UnityEngine;
+
+public static class Build {
+	// A child object of `parent` at a local position (a root object when parent is null).
+	public static GameObject Child(GameObject parent, string name, float x = 0f, float y = 0f, float z = 0f) {
+		GameObject go = new GameObject(name);
+		if (parent != null) {
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = new Vector3(x, y, z);
+		} else {
+			go.transform.position = new Vector3(x, y, z);
+		}
+		return go;
+	}
+
+	// A root object (in the scene being built, or in the prefab being built).
+	public static GameObject Root(string name, float x = 0f, float y = 0f, float z = 0f) {
+		return Child(null, name, x, y, z);
+	}
+
+	// Adds a component of the game class named `typeName`, or of `fallback` if the game has no such class
+	// (a file left out of the build).
+	public static Component AddByName(GameObject go, string typeName, Type fallback) {
+		Type t = GameType(typeName) ?? fallback;
+		return t != null ? AddComponent(go, t) : null;
+	}
+
+	public static Component AddComponent(GameObject go, Type type) {
+		return (Component)addComponent.MakeGenericMethod(type).Invoke(go, null);
+	}
+
+	static readonly System.Reflection.MethodInfo addComponent = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
+
+	public static Type GameType(string name) {
+		return typeof(GameState).Assembly.GetType(name);
+	}
+
+	// A sprite on its own child object.
+	public static tk2dSprite Sprite(GameObject parent, string name, string spriteName, float x = 0f, float y = 0f, float z = 0f) {
+		GameObject go = Child(parent, name, x, y, z);
+		return SpriteOn(go, spriteName);
+	}
+
+	// A sprite on the object itself (with the MeshRenderer that a tk2d sprite draws with).
+	public static tk2dSprite SpriteOn(GameObject go, string spriteName) {
+		tk2dSprite spr = go.AddComponent<tk2dSprite>();
+		spr.SetSprite(spriteName);
+		if (go.GetComponent<Renderer>() == null) go.AddComponent<MeshRenderer>();
+		return spr;
+	}
+
+	// A text mesh on its own child object.
+	public static tk2dTextMesh Text(GameObject parent, string name, string text = "", float x = 0f, float y = 0f, float z = 0f) {
+		GameObject go = Child(parent, name, x, y, z);
+		tk2dTextMesh tm = go.AddComponent<tk2dTextMesh>();
+		tm.text = text;
+		go.AddComponent<MeshRenderer>();
+		return tm;
+	}
+
+	// A silent placeholder clip.
+	public static AudioClip Clip(string name, float length = 0.5f) {
+		return MediaAssets.Clip(name, length);
+	}
+
+	// A tk2d animator (with its sprite) playing placeholder clips: (name, frames, fps, loop).
+	public static tk2dSpriteAnimator Animator(GameObject go, params (string name, int frames, float fps, bool loop)[] clips) {
+		tk2dSpriteAnimationClip[] list = new tk2dSpriteAnimationClip[clips.Length];
+		for (int i = 0; i < clips.Length; i++) list[i] = Tk2dAssets.Clip(clips[i].name, clips[i].fps, clips[i].frames, clips[i].loop);
+		tk2dSpriteAnimator anim = Tk2dAssets.AddAnimator(go, list);
+		if (go.GetComponent<Renderer>() == null) go.AddComponent<MeshRenderer>();
+		return anim;
+	}
+
+	// A legacy Animation with placeholder clips of these lengths (the first is the default one).
+	public static Animation Animation(GameObject go, params (string name, float length)[] clips) {
+		Animation anim = go.AddComponent<Animation>();
+		foreach (var c in clips) MediaAssets.AddClip(anim, c.name, c.length);
+		return anim;
+	}
+
+	// A particle system with its duration (as the FX prefabs carry).
+	public static ParticleSystem Particles(GameObject go, float duration, bool loop = false, bool playOnAwake = true) {
+		ParticleSystem ps = go.AddComponent<ParticleSystem>();
+		MediaAssets.Particles(ps, duration, loop, playOnAwake);
+		return ps;
+	}
+
+	// A translator over these texts, each with its Langs key.
+	public static Translator Translator(GameObject go, params (tk2dTextMesh text, string key)[] entries) {
+		Translator t = go.AddComponent<Translator>();
+		t.texts = new tk2dTextMesh[entries.Length];
+		t.keys = new string[entries.Length];
+		for (int i = 0; i < entries.Length; i++) {
+			t.texts[i] = entries[i].text;
+			t.keys[i] = entries[i].key;
+		}
+		return t;
+	}
+}
+
+// Fills the null reference fields of a prefab's component the way its prefab wired them: a child object per
+// field (named after the field) carrying the component the field wants, a placeholder clip per AudioClip, a
+// default curve or gradient. Only for fields of the types below; prefabs and other objects are left to the caller.
+public static class Wire {
+	public static void Fields(Component c) {
+		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
+			foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly)) {
+				object cur = f.GetValue(c);
+				bool isSet = cur != null && !(cur is UnityEngine.Object uo && uo == null);
+				if (f.IsInitOnly || isSet) continue;
+				object v = Make(c.gameObject, f.Name, f.FieldType);
+				if (v != null) f.SetValue(c, v);
+			}
+		}
+	}
+
+	// A field that holds one of the game's own components: a child object named after the field carrying it.
+	public static Component Own(Component c, string field, string typeName) {
+		System.Reflection.FieldInfo f = c.GetType().GetField(field);
+		Type t = Build.GameType(typeName);
+		if (f == null || t == null) return null;
+		Component made = Build.AddComponent(Build.Child(c.gameObject, Name(field)), t);
+		f.SetValue(c, made);
+		return made;
+	}
+
+	static object Make(GameObject owner, string field, Type type) {
+		if (type == typeof(AudioClip)) return Build.Clip(field);
+		if (type == typeof(AnimationCurve)) return new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
+		if (type == typeof(Gradient)) return new Gradient();
+		if (type == typeof(Transform)) return Build.Child(owner, Name(field)).transform;
+		if (type == typeof(Renderer)) return Build.Child(owner, Name(field)).AddComponent<MeshRenderer>();
+		if (type == typeof(tk2dSprite) || type == typeof(tk2dSlicedSprite) || type == typeof(tk2dClippedSprite) || type == typeof(tk2dTextMesh)
+			|| type == typeof(tk2dSpriteAnimator) || type == typeof(ParticleSystem) || type == typeof(Light) || type == typeof(LineRenderer)
+			|| type == typeof(AudioSource) || type == typeof(MeshRenderer) || type == typeof(Animation)) {
+			GameObject go = Build.Child(owner, Name(field));
+			if (type == typeof(tk2dSpriteAnimator)) return Tk2dAssets.AddAnimator(go);
+			return Build.AddComponent(go, type);
+		}
+		return null;
+	}
+
+	static string Name(string field) {
+		return field.Length > 0 ? char.ToUpperInvariant(field[0]) + field.Substring(1) : field;
+	}
+}

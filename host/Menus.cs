@@ -1,0 +1,351 @@
+// The menu screens as the main menu scene and the PauseMenu prefab held them: each MenuScreen with its options
+// (MenuUIItem on a tk2dUIItem, a "FocusGraphic" sprite and a "Text"), in the order and with the children, names
+// and fields that the screens' scripts read; focus navigation between the options.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Menus {
+	public static readonly Color NoFocusColor = new Color(1f, 1f, 1f, 0.35f);
+	const float Row = 0.5f;
+
+	// ---- Options ----
+
+	public static T Option<T>(GameObject screen, string name, int index, string label, float x, float y,
+			MenuUIItem.eMenuUIItemType type = MenuUIItem.eMenuUIItemType.MENU_OPTION) where T : MenuUIItem {
+		GameObject go = Build.Child(screen, name, x, y);
+		tk2dUIItem ui = go.AddComponent<tk2dUIItem>();
+		tk2dSprite focus = Build.Sprite(go, "FocusGraphic", "Menu_OptionFocus");
+		Build.Text(go, "Text", label);
+		T item = go.AddComponent<T>();
+		item.tkUIItem = ui;
+		item.focusSpr = focus;
+		item.noFocusColor = NoFocusColor;
+		item.menuUIItemInfo = new MenuUIItem.MenuUIItemInfo {
+			type = type,
+			index = index,
+			isUIEnabled = true,
+			sendFocusMessage = type == MenuUIItem.eMenuUIItemType.TAB_CONTROL
+		};
+		item.navigationInfo = new MenuUIItem.NavigationInfo();
+		return item;
+	}
+
+	public static MenuUIItem Option(GameObject screen, string name, int index, string label, float x, float y,
+			MenuUIItem.eMenuUIItemType type = MenuUIItem.eMenuUIItemType.MENU_OPTION) {
+		return Option<MenuUIItem>(screen, name, index, label, x, y, type);
+	}
+
+	// Up/down between consecutive items.
+	public static void Column(params MenuUIItem[] items) {
+		for (int i = 0; i < items.Length; i++) {
+			if (i > 0) items[i].navigationInfo.upItem = items[i - 1];
+			if (i < items.Length - 1) items[i].navigationInfo.downItem = items[i + 1];
+		}
+	}
+
+	// Left/right between consecutive items.
+	public static void Line(params MenuUIItem[] items) {
+		for (int i = 0; i < items.Length; i++) {
+			if (i > 0) items[i].navigationInfo.leftItem = items[i - 1];
+			if (i < items.Length - 1) items[i].navigationInfo.rightItem = items[i + 1];
+		}
+	}
+
+	static T Screen<T>(GameObject parent, string name, float x, float y) where T : MenuScreen {
+		GameObject go = Build.Child(parent, name, x, y);
+		return go.AddComponent<T>();
+	}
+
+	static MenuUIItem[] Range(MenuUIItem[] all, int from, int count) {
+		MenuUIItem[] r = new MenuUIItem[count];
+		System.Array.Copy(all, from, r, 0, count);
+		return r;
+	}
+
+	// The options tabs (GAME, CONTROLS, VIDEO, LANGUAGE), then the keyboard/gamepad sub-tabs when `subTabs`.
+	static void Tabs(GameObject screen, List<MenuUIItem> options, bool subTabs) {
+		string[] names = { "TabGame", "TabControls", "TabVideo", "TabLanguage" };
+		string[] labels = { "GAME", "CONTROLS", "VIDEO", "LANGUAGE" };
+		for (int i = 0; i < 4; i++)
+			options.Add(Option(screen, names[i], i, labels[i], -3f + 2f * i, 3f, MenuUIItem.eMenuUIItemType.TAB_CONTROL));
+		Line(options.ToArray());
+		if (subTabs) {
+			options.Add(Option(screen, "TabKeyboard", 4, "KEYBOARD", -1f, 2.4f, MenuUIItem.eMenuUIItemType.TAB_CONTROL));
+			options.Add(Option(screen, "TabGamepad", 5, "GAMEPAD", 1f, 2.4f, MenuUIItem.eMenuUIItemType.TAB_CONTROL));
+			Line(options[4], options[5]);
+			for (int i = 0; i < 4; i++) options[i].navigationInfo.downItem = options[4];
+			options[4].navigationInfo.upItem = options[1];
+			options[5].navigationInfo.upItem = options[1];
+		}
+	}
+
+	// Tabs above, then the rest in one column (the first option goes up to `upTab`).
+	static void TabsAndColumn(List<MenuUIItem> options, int firstOption, int upTab) {
+		MenuUIItem[] column = Range(options.ToArray(), firstOption, options.Count - firstOption);
+		Column(column);
+		column[0].navigationInfo.upItem = options[upTab];
+		int lastTab = firstOption - 1;
+		for (int i = 0; i <= lastTab; i++) {
+			if (options[i].navigationInfo.downItem == null || i >= 4) options[i].navigationInfo.downItem = column[0];
+		}
+	}
+
+	// ---- Screens ----
+
+	public static ScreenTitle Title(GameObject menu, float x, float y) {
+		ScreenTitle s = Screen<ScreenTitle>(menu, "Title", x, y);
+		s.cutsceneTimeout = 30f;
+		Build.Sprite(s.gameObject, "Logo", "Title_Logo", 0f, 2f);
+		string[] names = { "OptStartGame", "OptOptions", "OptAchievements", "OptCredits", "OptExit" };
+		string[] labels = { "START GAME", "OPTIONS", "ACHIEVEMENTS", "CREDITS", "EXIT" };
+		s.options = new MenuUIItem[5];
+		for (int i = 0; i < 5; i++) s.options[i] = Option(s.gameObject, names[i], i, labels[i], 0f, -Row * i);
+		Column(s.options);
+		return s;
+	}
+
+	public static ScreenGameSlots GameSlots(GameObject menu, float x, float y) {
+		ScreenGameSlots s = Screen<ScreenGameSlots>(menu, "GameSlots", x, y);
+		GameObject go = s.gameObject;
+		s.myAnimation = Build.Animation(go, ("SlotsScreen_Cartridge1", 1f), ("SlotsScreen_Cartridge2", 1f), ("SlotsScreen_Cartridge3", 1f));
+		s.options = new MenuUIItem[6];
+		s.slotRedRenderer = new Renderer[3];
+		s.charSelectors = new CharacterSelector[3];
+		s.miniAvatars = new tk2dSprite[3];
+		for (int i = 0; i < 3; i++) {
+			MenuUIItem slot = Option(go, "Slot" + (i + 1), i, "", -3f + 3f * i, 0f);
+			GameObject graph = slot.transform.Find("FocusGraphic").gameObject;
+			Build.Sprite(graph, "Icons", "SlotIcons").gameObject.SetActive(false);
+			Build.Text(graph, "TxtLevel", "", 0f, 0.6f);
+			Build.Text(graph, "TxtSector", "", 0f, 0.3f);
+			Build.Text(graph, "TxtSaveTime", "", 0f, 0f);
+			Build.Text(graph, "TxtPlayedTime", "", 0f, -0.3f);
+			Build.Text(graph, "TxtNewGame", "NEW GAME", 0f, 0f);
+			Build.Text(graph, "TxtBadFormat", "BAD FORMAT", 0f, 0f).gameObject.SetActive(false);
+			s.slotRedRenderer[i] = Build.Sprite(slot.gameObject, "SlotRed", "Slot_Red", 0f, 1f).GetComponent<Renderer>();
+			s.miniAvatars[i] = Build.Sprite(slot.gameObject, "MiniAvatar", "Avatar_Willy", 0f, -1f);
+			GameObject selGO = Build.Child(slot.gameObject, "CharacterSelector", 0f, -0.7f);
+			CharacterSelector sel = selGO.AddComponent<CharacterSelector>();
+			sel.avatarSpr = Build.Sprite(selGO, "Avatar", "Avatar_Willy");
+			selGO.SetActive(false);
+			s.charSelectors[i] = sel;
+			s.options[i] = slot;
+		}
+		s.options[3] = Option(go, "OptBack", 3, "BACK", 0f, -2.5f);
+
+		GameObject confirm = Build.Child(go, "ConfirmWindow", 0f, 0f, -1f);
+		Build.Text(confirm, "TxtConfirm", "");
+		s.options[4] = Option(confirm, "OptYES", 4, "YES", -1f, -1f);
+		s.options[5] = Option(confirm, "OptNO", 5, "NO", 1f, -1f);
+		confirm.SetActive(false);
+		s.confirmWindow = confirm;
+
+		// Slots left/right (up/down changes the character skin), BACK to the right of the last slot.
+		Line(s.options[0], s.options[1], s.options[2], s.options[3]);
+		Line(s.options[4], s.options[5]);
+		s.closeCartridge = Build.Clip("Slots_CloseCartridge");
+		s.insertCartridge = Build.Clip("Slots_InsertCartridge");
+		s.charChangeSound = Build.Clip("Slots_CharChange");
+		return s;
+	}
+
+	public static ScreenOptions_Game OptionsGame(GameObject menu, float x, float y) {
+		ScreenOptions_Game s = Screen<ScreenOptions_Game>(menu, "Options_Game", x, y);
+		GameObject go = s.gameObject;
+		List<MenuUIItem> o = new List<MenuUIItem>();
+		Tabs(go, o, false);
+		o.Add(Option(go, "OptBGMVolume", 4, "MUSIC VOLUME", 0f, 1.5f));
+		o.Add(Option(go, "OptFXVolume", 5, "FX VOLUME", 0f, 1f));
+		o.Add(Option(go, "OptShowDamage", 6, "SHOW DAMAGE", 0f, 0.5f));
+		o.Add(Option(go, "OptVibration", 7, "VIBRATION", 0f, 0f));
+		o.Add(Option(go, "OptBack", 8, "BACK", 0f, -1f));
+		TabsAndColumn(o, 4, 0);
+		s.options = o.ToArray();
+		s.bgmVolSprite = ClippedBar(o[4].gameObject, "BGMVolBar");
+		s.fxVolSprite = ClippedBar(o[5].gameObject, "FXVolBar");
+		s.txtShowDamageValue = Build.Text(o[6].gameObject, "TxtValue", "", 2f, 0f);
+		s.txtVibrationValue = Build.Text(o[7].gameObject, "TxtValue", "", 2f, 0f);
+		s.sampleTestFX = Build.Clip("Options_SampleFX");
+		Build.Text(go, "TxtVersion", "", 3f, -3f);
+		return s;
+	}
+
+	static tk2dClippedSprite ClippedBar(GameObject parent, string name) {
+		GameObject go = Build.Child(parent, name, 2f, 0f);
+		tk2dClippedSprite spr = go.AddComponent<tk2dClippedSprite>();
+		spr.SetSprite("Options_VolumeBar");
+		go.AddComponent<MeshRenderer>();
+		return spr;
+	}
+
+	public static ScreenOptions_Video OptionsVideo(GameObject menu, float x, float y) {
+		ScreenOptions_Video s = Screen<ScreenOptions_Video>(menu, "Options_Video", x, y);
+		GameObject go = s.gameObject;
+		List<MenuUIItem> o = new List<MenuUIItem>();
+		Tabs(go, o, false);
+		o.Add(Option(go, "OptScreenMode", 4, "", 0f, 1.5f));
+		o.Add(Option(go, "OptSize", 5, "", 0f, 1f));
+		o.Add(Option(go, "OptFilterMode", 6, "", 0f, 0.5f));
+		o.Add(Option(go, "OptBack", 7, "BACK", 0f, -1f));
+		TabsAndColumn(o, 4, 2);
+		s.options = o.ToArray();
+		s.sampleTestFX = Build.Clip("Options_SampleFX");
+		return s;
+	}
+
+	public static ScreenOptions_Language OptionsLanguage(GameObject menu, float x, float y) {
+		ScreenOptions_Language s = Screen<ScreenOptions_Language>(menu, "Options_Language", x, y);
+		GameObject go = s.gameObject;
+		List<MenuUIItem> o = new List<MenuUIItem>();
+		Tabs(go, o, false);
+		string[] langs = { "ENGLISH", "ESPAÑOL", "FRANÇAIS", "DEUTSCH" };
+		for (int i = 0; i < 4; i++) {
+			CheckBoxOption c = Option<CheckBoxOption>(go, "OptLanguage" + (i + 1), 4 + i, langs[i], 0f, 1.5f - Row * i);
+			c.checkSpr = Build.Sprite(c.gameObject, "CheckBox", "CheckBox_OFF", -1.5f, 0f);
+			o.Add(c);
+		}
+		o.Add(Option(go, "OptBack", 8, "BACK", 0f, -1f));
+		TabsAndColumn(o, 4, 3);
+		s.options = o.ToArray();
+		s.sampleTestFX = Build.Clip("Options_SampleFX");
+		return s;
+	}
+
+	// Keyboard (gamepad = false) or gamepad remapping: tabs, sub-tabs, the 11 actions, default, [calibrate,] back.
+	static List<MenuUIItem> RemapOptions(GameObject go, bool gamepad) {
+		List<MenuUIItem> o = new List<MenuUIItem>();
+		Tabs(go, o, true);
+		string[] actions = { "UP", "DOWN", "LEFT", "RIGHT", "JUMP", "JETPACK", "FIRE 1", "FIRE 2", "ACTION", "MAP", "PAUSE" };
+		for (int i = 0; i < actions.Length; i++) {
+			MenuUIItem opt = Option(go, "OptAction" + (i + 1), 6 + i, "...", 0f, 1.8f - 0.3f * i);
+			Build.Text(opt.gameObject, "Label", actions[i], -2f, 0f);
+			o.Add(opt);
+		}
+		o.Add(Option(go, "OptDefault", o.Count, "DEFAULT", -1f, -2f));
+		if (gamepad) o.Add(Option(go, "OptCalibrate", o.Count, "CALIBRATE", 0f, -2f));
+		o.Add(Option(go, "OptBack", o.Count, "BACK", 1f, -2f));
+		TabsAndColumn(o, 6, 4);
+		return o;
+	}
+
+	public static ScreenOptions_Keyboard OptionsKeyboard(GameObject menu, float x, float y) {
+		ScreenOptions_Keyboard s = Screen<ScreenOptions_Keyboard>(menu, "Options_Keyboard", x, y);
+		GameObject go = s.gameObject;
+		s.options = RemapOptions(go, false).ToArray();
+		s.pressKeyMsg = Build.Text(go, "PressKeyMsg", "PRESS A KEY").gameObject;
+		s.pressKeyMsg.SetActive(false);
+		s.alreadyUsedMsg = Build.Text(go, "AlreadyUsedMsg", "ALREADY USED").gameObject;
+		s.alreadyUsedMsg.SetActive(false);
+		s.warningSignal = WarningSignal();
+		return s;
+	}
+
+	public static ScreenOptions_Gamepad OptionsGamepad(GameObject menu, float x, float y) {
+		ScreenOptions_Gamepad s = Screen<ScreenOptions_Gamepad>(menu, "Options_Gamepad", x, y);
+		GameObject go = s.gameObject;
+		s.options = RemapOptions(go, true).ToArray();
+		s.pressButtonMsg = Build.Text(go, "PressButtonMsg", "PRESS A BUTTON").gameObject;
+		s.pressButtonMsg.SetActive(false);
+		s.alreadyUsedMsg = Build.Text(go, "AlreadyUsedMsg", "ALREADY USED").gameObject;
+		s.alreadyUsedMsg.SetActive(false);
+		s.warningSignal = WarningSignal();
+		return s;
+	}
+
+	// The "!" sign that the remapping screens put beside an action without a key (a prefab).
+	static GameObject warningSignal;
+	static GameObject WarningSignal() {
+		if (warningSignal == null)
+			warningSignal = EngineLoop.Prefab("WarningSignal", go => Build.SpriteOn(go, "Options_Warning"));
+		return warningSignal;
+	}
+
+	public static ScreenOptions_Calibration OptionsCalibration(GameObject menu, float x, float y) {
+		ScreenOptions_Calibration s = Screen<ScreenOptions_Calibration>(menu, "Options_Calibration", x, y);
+		GameObject go = s.gameObject;
+		List<MenuUIItem> o = new List<MenuUIItem>();
+		Tabs(go, o, true);
+		for (int i = 0; i < 6; i++) o.Add(Option(go, "OptAxis" + (i + 1), 6 + i, "...", -2f, 1.5f - 0.4f * i));
+		o.Add(Option(go, "OptDefault", 12, "DEFAULT", -1f, -2f));
+		o.Add(Option(go, "OptBack", 13, "BACK", 1f, -2f));
+		TabsAndColumn(o, 6, 5);
+		s.options = o.ToArray();
+		s.txtGamepadName = Build.Text(go, "TxtGamepadName", "", 1f, 1.8f);
+		s.txtMin = Build.Text(go, "TxtMin", "MIN", 1f, 1f);
+		s.txtMax = Build.Text(go, "TxtMax", "MAX", 2f, 1f);
+		s.txtZero = Build.Text(go, "TxtZero", "<->", 3f, 1f);
+		s.txtInfo = Build.Text(go, "TxtInfo", "", 1f, 0f);
+		s.txtTimer = Build.Text(go, "TxtTimer", "", 1f, -0.5f);
+		GameObject joy = Build.Child(go, "Joystick", 2f, -1f);
+		s.joystickAnim = Build.Animator(joy, ("Joystick_Idle", 1, 10f, true), ("Joystick_Move", 4, 10f, true));
+		return s;
+	}
+
+	public static ScreenCredits Credits(GameObject menu, float x, float y) {
+		ScreenCredits s = Screen<ScreenCredits>(menu, "Credits", x, y);
+		GameObject go = s.gameObject;
+		s.options = new MenuUIItem[] { Option(go, "OptBack", 0, "BACK", 0f, -3f) };
+		s.content = Build.Child(go, "Content", 0f, -4f);
+		Build.Text(s.content, "TxtCredits", "CREDITS");
+		s.content.SetActive(false);
+		s.startPoint = Build.Child(go, "StartPoint", 0f, -4f).transform;
+		s.endPoint = Build.Child(go, "EndPoint", 0f, 12f).transform;
+		s.speed = 0.5f;
+		return s;
+	}
+
+	public static ScreenAchievements Achievements(GameObject menu, float x, float y) {
+		ScreenAchievements s = Screen<ScreenAchievements>(menu, "Achievements", x, y);
+		GameObject go = s.gameObject;
+		const int count = 22;
+		s.scrollItemHeight = 0.5f;
+		GameObject area = Build.Child(go, "ScrollArea", 0f, 2f);
+		s.scrollArea = area.AddComponent<tk2dUIScrollableArea>();
+		s.scrollArea.ContentLength = count * s.scrollItemHeight;
+		GameObject content = Build.Child(area, "Content");
+		s.autoScroll = go.AddComponent<UIAutoScroll>();
+		s.autoScroll.slotHeight = s.scrollItemHeight;
+		s.options = new MenuUIItem[count + 1];
+		for (int i = 0; i < count; i++) {
+			AchievementProgress a = Option<AchievementProgress>(content, "Achievement" + (i + 1), i, "", 0f, -s.scrollItemHeight * i,
+				MenuUIItem.eMenuUIItemType.ACHIEVEMENT_PROGRESS);
+			a.checkSpr = Build.Sprite(a.gameObject, "Check", "Dot", -2f, 0f);
+			a.iconSpr = Build.Sprite(a.gameObject, "Icon", "", -1.5f, 0f);
+			a.progressSpr = Build.Sprite(a.gameObject, "Progress", "Achievement_Progress", 1f, -0.15f);
+			a.txtName = a.transform.Find("Text").GetComponent<tk2dTextMesh>();
+			s.options[i] = a;
+		}
+		s.options[count] = Option(go, "OptBack", count, "BACK", 0f, -3f);
+		Column(s.options);
+		s.txtDescription = Build.Text(go, "TxtDescription", "", 0f, -2.5f);
+		s.sampleTestFX = Build.Clip("Options_SampleFX");
+		return s;
+	}
+
+	public static ScreenPause Pause(GameObject menu, float x, float y) {
+		ScreenPause s = Screen<ScreenPause>(menu, "Pause", x, y);
+		s.options = new MenuUIItem[] {
+			Option(s.gameObject, "OptContinue", 0, "CONTINUE", 0f, 0f),
+			Option(s.gameObject, "OptOptions", 1, "OPTIONS", 0f, -Row),
+			Option(s.gameObject, "OptQuit", 2, "QUIT", 0f, -2f * Row)
+		};
+		Column(s.options);
+		return s;
+	}
+
+	public static ScreenGameOver GameOver(GameObject menu, float x, float y) {
+		ScreenGameOver s = Screen<ScreenGameOver>(menu, "GameOver", x, y);
+		Build.Text(s.gameObject, "TxtGameOver", "GAME OVER", 0f, 1f);
+		s.options = new MenuUIItem[] {
+			Option(s.gameObject, "OptLoadSaved", 0, "LOAD SAVED GAME", 0f, 0f),
+			Option(s.gameObject, "OptMainMenu", 1, "MAIN MENU", 0f, -Row)
+		};
+		Column(s.options);
+		return s;
+	}
+
+	// The focus manager of a menu, on its own child.
+	public static MenuUIFocusManager FocusManager(GameObject menu) {
+		return Build.Child(menu, "FocusManager").AddComponent<MenuUIFocusManager>();
+	}
+}

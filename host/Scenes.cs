@@ -1,0 +1,105 @@
+// The scenes that the start can open, as their roots stood in the Unity scenes: FirstLogo (the logos),
+// Astromonkey_Cutscene (the intro movie) and MainMenu (the menu screens). Every scene of the build is registered
+// with its build index (GameState's list); the others load empty.
+using System;
+using UnityEngine;
+using UnityEngine.Video;
+
+public static class Scenes {
+	// Length of the intro movie (Astromonkey_Cutscene fades out at 69.5 s of it).
+	public const float IntroMovieSeconds = 71.5f;
+
+	public static void RegisterAll() {
+		for (int i = 0; i < GameHost.SceneNames.Length; i++) {
+			string name = GameHost.SceneNames[i];
+			EngineLoop.RegisterScene(name, i, Builder(name));
+		}
+	}
+
+	static Action Builder(string name) {
+		switch (name) {
+			case "FirstLogo": return FirstLogo;
+			case "Astromonkey_Cutscene": return AstromonkeyCutscene;
+			case "MainMenu": return MainMenu;
+			default: return null;
+		}
+	}
+
+	// ---- FirstLogo (build index 0): the logos shown one after another, then GameState goes on to the intro ----
+	public static void FirstLogo() {
+		GameObject root = Build.Root("FirstLogo");
+		FirstLogo fl = root.AddComponent<FirstLogo>();
+		fl.fadingTime = 0.5f;
+		fl.waitTime = 2f;
+		string[] logos = { "Logo_Developer", "Logo_Publisher" };
+		fl.logos = new GameObject[logos.Length];
+		for (int i = 0; i < logos.Length; i++) {
+			GameObject logo = Build.Child(root, logos[i]);
+			Build.SpriteOn(logo, logos[i]);
+			logo.SetActive(false);
+			fl.logos[i] = logo;
+		}
+	}
+
+	// The level's manager: LevelManager with the scene's SceneControl on the same object (LevelManager.Awake
+	// takes it with GetComponent), as each map and cutscene scene has.
+	static T LevelManager<T>(int mapID, string mapName, SoundManager.eMusicID music, BGManager.eBGType background) where T : SceneControl {
+		GameObject go = Build.Root("LevelManager");
+		LevelManager lm = go.AddComponent<LevelManager>();
+		lm.mapID = mapID;
+		lm.mapName = mapName;
+		lm.mainMusic = music;
+		lm.background = background;
+		T sc = go.AddComponent<T>();
+		sc.translators = new Translator[0];
+		sc.soundBatSignal = Build.Clip("BatSignal");
+		return sc;
+	}
+
+	// ---- Astromonkey_Cutscene (build index 2): the intro movie, then GameState.GotoMainMenu ----
+	public static void AstromonkeyCutscene() {
+		Astromonkey_Cutscene sc = LevelManager<Astromonkey_Cutscene>(21, "MAP_NAME_ASTROMONKEY", SoundManager.eMusicID.SILENCE, BGManager.eBGType.NONE);
+
+		GameObject movie = Build.Root("MoviePlayer");
+		PlayMovie pm = movie.AddComponent<PlayMovie>();
+		pm.videoClip = MediaAssets.Video("Astromonkey_Intro", IntroMovieSeconds);
+		pm.videoPlayer = movie.AddComponent<VideoPlayer>();
+		pm.audioSource = movie.AddComponent<AudioSource>();
+		GameObject screen = Build.Child(movie, "Screen", 0f, 0f, 1f);
+		pm.render = screen.AddComponent<MeshRenderer>();
+		pm.dialogsForMovie = new PlayMovie.DialogForMovie[0];
+		pm.effectsForMovie = new PlayMovie.EffectsForMovie[0];
+		pm.playOnStart = true;
+		sc.moviePlayer = pm;
+	}
+
+	// ---- MainMenu (build index 1): the menu screens, the title first ----
+	public static void MainMenu() {
+		MainMenu sc = LevelManager<MainMenu>(0, "", SoundManager.eMusicID.COSMIC_SAMBA, BGManager.eBGType.NONE);
+
+		GameObject root = Build.Root("MainMenu");
+		MainMenuManager mm = root.AddComponent<MainMenuManager>();
+		mm.focusManager = Menus.FocusManager(root);
+		const float gap = 20f;
+		mm.menuScreens = new MenuScreen[] {
+			Menus.Title(root, 0f, 0f),
+			Menus.GameSlots(root, gap, 0f),
+			Menus.OptionsGame(root, 2 * gap, 0f),
+			Menus.OptionsKeyboard(root, 3 * gap, 0f),
+			Menus.OptionsGamepad(root, 4 * gap, 0f),
+			Menus.OptionsVideo(root, 5 * gap, 0f),
+			Menus.OptionsLanguage(root, 6 * gap, 0f),
+			Menus.Credits(root, 7 * gap, 0f),
+			Menus.Achievements(root, 8 * gap, 0f),
+			Menus.OptionsCalibration(root, 9 * gap, 0f)
+		};
+
+		// The scene's fixed texts that have a Langs key (the confirm window's answers).
+		Transform confirm = root.transform.Find("GameSlots").Find("ConfirmWindow");
+		sc.translators = new Translator[] {
+			Build.Translator(sc.gameObject,
+				(confirm.Find("OptYES").Find("Text").GetComponent<tk2dTextMesh>(), "YES"),
+				(confirm.Find("OptNO").Find("Text").GetComponent<tk2dTextMesh>(), "NO"))
+		};
+	}
+}

@@ -1,0 +1,55 @@
+// The stand-in's own calls (not Unity API) for the host and the tests: placeholder media assets with a
+// length, and the settings that a prefab's media components carry.
+using UnityEngine.Video;
+
+namespace UnityEngine {
+
+	public static class MediaAssets {
+		// Slack when a length is compared with time summed frame by frame.
+		internal const float Epsilon = 1e-4f;
+
+		// A silent AudioClip of that name lasting `length` seconds.
+		public static AudioClip Clip(string name, float length) {
+			AudioClip clip = new AudioClip();
+			clip.name = name;
+			clip.clipLength = length;
+			return clip;
+		}
+
+		// A blank VideoClip of that name lasting `length` seconds.
+		public static VideoClip Video(string name, double length) {
+			VideoClip clip = new VideoClip();
+			clip.name = name;
+			clip.clipLength = length;
+			return clip;
+		}
+
+		// Gives an Animation a clip (replacing one of the same name). The first clip added is the one
+		// that Play() without a name plays.
+		public static Animation AddClip(Animation animation, string name, float length) {
+			animation.Add(name, length);
+			return animation;
+		}
+
+		// A looping AudioSource keeps playing its clip until stopped.
+		public static AudioSource Loop(AudioSource source, bool loop = true) {
+			source.m_Loop = loop;
+			return source;
+		}
+
+		// A particle system's main settings (defaults: 1 s, not looping, plays when enabled).
+		public static ParticleSystem Particles(ParticleSystem system, float duration, bool loop = false, bool playOnAwake = true) {
+			system.m_Duration = duration;
+			system.m_Loop = loop;
+			system.m_PlayOnAwake = playOnAwake;
+			return system;
+		}
+
+		// A renderer's box: its size, centred on the transform's position plus `offset`.
+		public static Renderer SetBounds(Renderer renderer, Vector3 size, Vector3 offset = default(Vector3)) {
+			renderer.m_BoundsSize = size;
+			renderer.m_BoundsOffset = offset;
+			return renderer;
+		}
+	}
+}
