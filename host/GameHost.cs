@@ -62,9 +62,21 @@ public static class GameHost {
 		GameStatics.Restore();
 		UseDataFolder(dataPath);
 		RegisterAll();
+		Music();
+		Maps.StartGameStateBefore(scene);
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		SceneManager.LoadScene(scene);
 		EngineLoop.Step(1);
+	}
+
+	// The music that SoundManager's inspector holds, by eMusicID (DEFAULT and SILENCE have none): placeholder
+	// clips of a minute.
+	static void Music() {
+		string[] names = Enum.GetNames(typeof(SoundManager.eMusicID));
+		AudioClip[] clips = new AudioClip[names.Length];
+		for (int i = (int)SoundManager.eMusicID.SILENCE + 1; i < names.Length; i++)
+			clips[i] = MediaAssets.Clip("Music_" + names[i], 60f);
+		SoundManager.instance.musicClips = clips;
 	}
 
 	// GameDataSaver keeps its files under the current directory ("./Saved_Data/"); the persistent data path is

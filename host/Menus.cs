@@ -1,6 +1,6 @@
 // The menu screens as the main menu scene and the PauseMenu prefab held them: each MenuScreen with its options
 // (MenuUIItem on a tk2dUIItem, a "FocusGraphic" sprite and a "Text"), in the order and with the children, names
-// and fields that the screens' scripts read; focus navigation between the options.
+// and fields that the screens' scripts read; focus navigation between the options; the main menu's background.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -347,5 +347,51 @@ public static class Menus {
 	// The focus manager of a menu, on its own child.
 	public static MenuUIFocusManager FocusManager(GameObject menu) {
 		return Build.Child(menu, "FocusManager").AddComponent<MenuUIFocusManager>();
+	}
+
+	// ---- The main menu's background (behind the title): the sky image (MenuBGManager gives its bounds), clouds
+	// drifting left, a falling star, and the mini jetman flying to and fro through the clouds ----
+	public static MenuBGManager Background(float x, float y) {
+		GameObject go = Build.Root("MenuBG", x, y, 5f);
+		Build.SpriteOn(go, "MainMenu_BG");
+		MenuBGManager bg = go.AddComponent<MenuBGManager>();
+
+		Tk2dAssets.DefineSprite("MainMenu_Cloud", 3f, 1f);
+		float[] cloudX = { -4f, 0.5f, 4.5f }, cloudY = { 1.5f, -0.5f, 2.5f }, speed = { 0.4f, 0.25f, 0.6f };
+		for (int i = 0; i < cloudX.Length; i++) {
+			GameObject c = Build.Child(go, "Cloud" + (i + 1), cloudX[i], cloudY[i], -1f);
+			Build.SpriteOn(c, "MainMenu_Cloud");
+			MainMenuBGCloud cloud = c.AddComponent<MainMenuBGCloud>();
+			cloud.speed = speed[i];
+			cloud.maxYOffset = 0.5f;
+			BoxCollider2D box = c.AddComponent<BoxCollider2D>();   // the jetman's trigger: puffs as he goes in and out
+			box.isTrigger = true;
+			box.size = new Vector2(3f, 1f);
+		}
+
+		GameObject star = Build.Child(go, "FallingStar", 0f, 3f, -0.5f);
+		Build.Particles(star, 1f, true, false);
+		Rigidbody2D starBody = star.AddComponent<Rigidbody2D>();
+		starBody.gravityScale = 0f;
+		star.AddComponent<MainMenuBGFallingStar>();
+
+		GameObject man = Build.Child(go, "MiniJetman", -2f, 0f, -2f);
+		Build.SpriteOn(man, "MiniJetman");
+		man.transform.localScale = new Vector3(0.6f, 0.6f, 1f);
+		Rigidbody2D body = man.AddComponent<Rigidbody2D>();
+		body.mass = 10f;
+		body.drag = 2f;
+		body.gravityScale = 0.3f;
+		man.AddComponent<CircleCollider2D>().radius = 0.3f;
+		GameObject jet = Build.Child(man, "Jetpack", -0.2f, -0.1f);
+		jet.AddComponent<AudioSource>().clip = Build.Clip("MiniJetman_Jetpack", 1f);
+		Build.Particles(Build.Child(jet, "Particle_smoke"), 1f, true, false);
+		Build.Particles(Build.Child(jet, "Particle_sparks"), 1f, true, false);
+		MiniJetpackController jc = jet.AddComponent<MiniJetpackController>();
+		jc.jetpackVolume = 0.5f;
+		jc.jetpackForce = 60f;
+		jc.jetpackStartExtraForce = 30f;
+		man.AddComponent<MiniJetman>();
+		return bg;
 	}
 }

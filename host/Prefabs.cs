@@ -22,19 +22,7 @@ public static class Prefabs {
 		return go;
 	}
 
-	// The weapon prefabs of Player.cs (by eWeaponType) and the class each one carries.
-	public static readonly (string path, string type)[] Weapons = {
-		("Weapon_MGun", "WeaponMGun"), ("Weapon_MineLauncher", "WeaponMineLauncher_2"), ("Weapon_Shurikens", "WeaponShurikens"),
-		("Weapon_Flamer", "WeaponFlamer"), ("Weapon_Pulse", "WeaponPulse"), ("Weapon_MultiWay", "WeaponMultiWay"),
-		("Weapon_Bouncer", "BaseWeapon"), ("Weapon_Raygun", "WeaponRaygun"), ("Weapon_MiniNuker", "WeaponMiniNuker"),
-		("Weapon_Deflektor", "BaseWeapon"), ("Weapon_TheBroom", "WeaponTheBroom"), ("Weapon_Tracker", "WeaponTracker")
-	};
-
-	// The gear prefabs of Player.cs (by BaseGear.eGearType) and the class each one carries.
-	public static readonly (string path, string type)[] Gears = {
-		("Gear_MinesAmmo", "MineLauncherAmmo"), ("Gear_ScubaGo", "BaseGear"), ("Gear_GemsMagnet", "BaseGear"), ("Gear_DrOne", "Drone"),
-		("Gear_Shield", "BaseGear"), ("Gear_Finder", "BaseGear"), ("Gear_JetFastCharge", "BaseGear")
-	};
+	// The weapon and gear prefabs of Player.cs are built in Arms.cs (its [PrefabBuilder]s).
 
 	// The backgrounds that BGManager loads (by BGManager.eBGType from NIGHT_SKY).
 	public static readonly string[] Backgrounds = { "BG_NightSky", "BG_RedSky", "BG_LavaCaves", "BG_DeepSpace", "BG_NightSky_2", "BG_NightSky_3", "BG_GreenSky" };
@@ -66,19 +54,12 @@ public static class Prefabs {
 		Register("HUD", HUD);
 		Register("BGManager", go => go.AddComponent<BGManager>());
 		Register("Controller Glyphs", ControllerGlyphs);
-		for (int i = 0; i < Weapons.Length; i++) {
-			int type = i;
-			Register(Weapons[i].path, go => Weapon(go, Weapons[type].type, (BaseWeapon.eWeaponType)Math.Min(type, (int)BaseWeapon.eWeaponType.NONE)));
-		}
-		for (int i = 0; i < Gears.Length; i++) {
-			int type = i;
-			Register(Gears[i].path, go => Gear(go, Gears[type].type, (BaseGear.eGearType)type));
-		}
 		foreach (string bg in Backgrounds) Register(bg, Background);
 		foreach (string fx in FX) Register(fx, go => Effect(go, fx));
 		Register("Loot_Gem", go => Loot(go, "Gem", BaseItem.eItemType.CREDIT_POINTS));
 		Register("Loot_PowerOrb", go => Loot(go, "BaseItem", BaseItem.eItemType.HP_RESTORE));
 		Register("Loot_MineAmmo", go => Loot(go, "BaseItem", BaseItem.eItemType.MINE_AMMO));
+		HostBuilders.RegisterPrefabs();
 	}
 
 	// ---- Input: GameInputManager on the Rewired input manager ----
@@ -102,6 +83,7 @@ public static class Prefabs {
 
 	// ---- The global fader: a black sprite in front of everything ----
 	static void GlobalFader(GameObject go) {
+		go.transform.position = new Vector3(-200f, -200f, 0f);   // away from the maps, as the HUD (its camera's view: Renderer.isVisible)
 		go.AddComponent<tk2dCamera>();
 		GlobalFader f = go.AddComponent<GlobalFader>();
 		tk2dSprite spr = Build.Sprite(go, "FaderSprite", "Fader_Black", 0f, 0f, 1f);
@@ -130,10 +112,15 @@ public static class Prefabs {
 
 	static GameObject Character(GameObject parent, string name, Character.eCharacterSkin skin) {
 		GameObject go = Build.Child(parent, name, -10f, -10f, -0.1f);
-		go.tag = "Player";
-		go.layer = Math.Max(0, LayerMask.NameToLayer("Player"));
+		// ContactDamage, Dialog and MapTransitPoint know the character by a tag that starts with "Character";
+		// enemies look for it on the layer "CharacterBody".
+		go.tag = "CharacterBody";
+		go.layer = LayerMask.NameToLayer("CharacterBody");
 
+		// Mass, gravity and forces (guessed) such that the fluids' up forces of TileMapManager (150 water,
+		// 180 acid, 300 lava) float the character to the surface, the jetpack lifts it and a jump clears ~2 m.
 		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
+		rb.mass = 5f;
 		rb.gravityScale = 2.5f;
 		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
 		BoxCollider2D stand = go.AddComponent<BoxCollider2D>();
@@ -144,14 +131,19 @@ public static class Prefabs {
 
 		GameObject body = Build.Child(go, "Body");
 		Build.SpriteOn(body, skin == global::Character.eCharacterSkin.WILLY ? "Willy_Idle" : "BatWilly_Idle");
-		Tk2dAssets.AddAnimator(body);
+		// The body's clips that Character.SetCurrentAnimation plays (looping), plain, with a weapon and carrying.
+		List<tk2dSpriteAnimationClip> clips = new List<tk2dSpriteAnimationClip>();
+		foreach (string action in new[] { "Stand", "Walk", "Jump", "Fly", "Crouch", "Fall", "Stand_Front", "Stand_Back" })
+			foreach (string variant in new[] { "", "_Weapon", "_Carry" })
+				if (action != "Stand_Back" || variant != "_Weapon") clips.Add(Tk2dAssets.Clip(action + variant, 10f, 4, true));
+		Tk2dAssets.AddAnimator(body, clips.ToArray());
 		Build.Child(body, "HandAttach", 0.15f, -0.05f, -0.01f);
 
 		GameObject jetGO = Build.Child(go, "Jetpack", -0.1f, 0f, 0.01f);
 		JetpackController jet = jetGO.AddComponent<JetpackController>();
 		jet.jetpackVolume = 0.6f;
-		jet.jetpackForce = 30f;
-		jet.jetpackStartExtraForce = 10f;
+		jet.jetpackForce = 160f;
+		jet.jetpackStartExtraForce = 60f;
 		jet.cooldownTime = 0.3f;
 		jet.reloadSpeed = 1f;
 		jet.myAudioSource = jetGO.AddComponent<AudioSource>();
@@ -164,6 +156,8 @@ public static class Prefabs {
 		tk2dSprite icon = Build.SpriteOn(iconGO, "SpecialAction_Icon");
 
 		GameObject magnet = Build.Child(go, "GemsMagnet");
+		magnet.tag = "Magnet";   // BaseItem.OnTriggerStay2D pulls loot toward a collider so tagged
+		magnet.layer = go.layer; // with the body: the character's own shots pass through it
 		magnet.AddComponent<CircleCollider2D>().isTrigger = true;
 		magnet.SetActive(false);
 		GameObject scuba = Build.Child(go, "ScubaGo");
@@ -177,7 +171,8 @@ public static class Prefabs {
 
 		Character c = go.AddComponent<Character>();
 		c.characterSkin = skin;
-		c.movementBaseValues = new Character.CharMovementValues { speedXLimit = 3.5f, gravityScale = 2.5f, groundMoveForce = 100f, airMoveForce = 60f, jumpMoveForce = 40f };
+		c.myNpc = MenuScenes.CharacterNpc(parent, name + "_NPC", skin == global::Character.eCharacterSkin.WILLY ? "Willy_Idle" : "BatWilly_Idle");
+		c.movementBaseValues = new Character.CharMovementValues { speedXLimit = 3.5f, gravityScale = 2.5f, groundMoveForce = 200f, airMoveForce = 100f, jumpMoveForce = 80f };
 		c.groundDrag = 8f;
 		c.airDrag = 2f;
 		c.standBodyCollider = stand;
@@ -193,9 +188,15 @@ public static class Prefabs {
 		c.soundGroundStep = Build.Clip("Ground_Step", 0.2f);
 		c.soundTeleport = Build.Clip("Teleport", 1f);
 		if (deathObject == null) {
+			// The body that flies off when the character dies (Character_Death: a jump, a spin, growing, gone
+			// once off screen).
 			deathObject = EngineLoop.Prefab("Character_Death", d => {
-				Component death = Build.AddByName(d, "Character_Death", null);
-				if (death != null) Wire.Fields(death);
+				Build.SpriteOn(d, "Willy_Death");
+				d.AddComponent<Rigidbody2D>().gravityScale = 2f;
+				Character_Death death = d.AddComponent<Character_Death>();
+				death.jumpForce = new Vector2(0f, 6f);
+				death.scaleSpeed = 0.5f;
+				death.maxTorque = 5f;
 			});
 			cameraLocator = EngineLoop.Prefab("CameraLocator");
 		}
@@ -203,7 +204,7 @@ public static class Prefabs {
 		c.cameraLocator = cameraLocator;
 
 		JumpController jump = go.AddComponent<JumpController>();
-		jump.jumpForce = 8f;
+		jump.jumpForce = 40f;
 		jump.maxJumpTime = 0.25f;
 		jump.maxReleaseTime = 0.1f;
 
@@ -226,6 +227,7 @@ public static class Prefabs {
 		FluidCheckerPlayer fluid = go.AddComponent<FluidCheckerPlayer>();
 		fluid.fluidDetectPoint = new Vector2(0f, 0.1f);
 		fluid.damageRate = 0.5f;
+		fluid.autoApplyDamage = true;
 		jet.fluidChecker = fluid;
 
 		SpecialActionsManager sam = go.AddComponent<SpecialActionsManager>();
@@ -236,75 +238,12 @@ public static class Prefabs {
 		HitInterface hit = go.AddComponent<HitInterface>();
 		hit.genericDmgFactor = hit.ballisticShotDmgFactor = hit.energyShotDmgFactor = hit.fireDmgFactor = 1f;
 		hit.explosiveDmgFactor = hit.acidDmgFactor = hit.electricDmgFactor = hit.disrupterDmgFactor = 1f;
+		hit.enemyDamageManagement = HitInterface.eDamageManagement.ALLOW;
 
 		go.AddComponent<DraggablePlayer>();
 
 		go.SetActive(false);
 		return go;
-	}
-
-	// ---- Weapons and gears (instantiated once by Player.Initialize and kept) ----
-	// A shot for the weapons until their own shot prefabs are built (the weapons job): a small body that flies.
-	static GameObject placeholderShot;
-	static GameObject PlaceholderShot() {
-		if (placeholderShot == null)
-			placeholderShot = EngineLoop.Prefab("Shot_Placeholder", s => {
-				Build.SpriteOn(s, "Shot");
-				Rigidbody2D rb = s.AddComponent<Rigidbody2D>();
-				rb.gravityScale = 1f;
-				s.AddComponent<CircleCollider2D>().isTrigger = true;
-				s.AddComponent<BaseShot>();
-			});
-		return placeholderShot;
-	}
-
-	static void Weapon(GameObject go, string typeName, BaseWeapon.eWeaponType type) {
-		Build.SpriteOn(go, typeName);
-		Tk2dAssets.AddAnimator(go);
-		go.AddComponent<AudioSource>();
-		BaseWeapon w = (BaseWeapon)Build.AddByName(go, typeName, typeof(BaseWeapon));
-		w.weaponType = type;
-		w.weaponName = type.ToString();
-		w.techInfo = "WEAPON_TECH_INFO_" + type;
-		w.levelsProperties = new BaseWeapon.WeaponLevelProperties[5];
-		for (int i = 0; i < 5; i++)
-			w.levelsProperties[i] = new BaseWeapon.WeaponLevelProperties {
-				upgradePrice = 500 * (i + 1), shotSpeed = 8f, range = 6f, damage = 10f * (1f + 0.25f * i), fireRate = 0.2f
-			};
-		w.shotPrefabs = new GameObject[] { PlaceholderShot(), PlaceholderShot() };
-		w.shotSound = Build.Clip(typeName + "_Shot", 0.2f);
-		if (typeName == "WeaponFlamer") Wire.Own(w, "myFluidChecker", "FluidCheckerObject");
-		Wire.Fields(w);
-		if (typeName == "WeaponMultiWay") {
-			Build.Child(go, "ShotStartPos1", 0.3f, 0.05f);
-			Build.Child(go, "ShotStartPos2", 0.3f, -0.05f);
-			Build.Child(go, "WeaponTrail").AddComponent<ParticleSystem>();
-		}
-	}
-
-	static void Gear(GameObject go, string typeName, BaseGear.eGearType type) {
-		BaseGear g = (BaseGear)Build.AddByName(go, typeName, typeof(BaseGear));
-		g.gearType = type;
-		g.gearName = type.ToString();
-		g.techInfo = "GEAR_TECH_INFO_" + type;
-		g.spendable = type == BaseGear.eGearType.MINES_AMMO;
-		g.levelsProperties = new BaseGear.GearLevelProperties[5];
-		for (int i = 0; i < 5; i++)
-			g.levelsProperties[i] = new BaseGear.GearLevelProperties { upgradePrice = 400 * (i + 1), capacity = 10f * (i + 1), range = 1f + 0.5f * i, fireRate = 1f };
-		if (g is Drone) {
-			Drone d = (Drone)g;
-			Build.SpriteOn(go, "Drone");
-			d.bodyTrf = Build.Child(go, "Body").transform;
-			d.shotPrefabs = new GameObject[] { PlaceholderShot(), PlaceholderShot() };
-			d.rotationSpeed = 2f;
-			d.offsetFromChar = new Vector2(-0.5f, 0.6f);
-			d.maxWaveOffset = new Vector2(0.1f, 0.1f);
-			d.shotVolume = 1f;
-			d.shotsPerBurst = 3;
-			d.burstPauseTime = 1f;
-			d.myAudioSource = go.AddComponent<AudioSource>();
-			Wire.Fields(d);
-		}
 	}
 
 	// ---- The shop (hidden until a shop machine opens it) ----
@@ -338,10 +277,7 @@ public static class Prefabs {
 
 		shop.weaponScrollArea = Build.Child(go, "WeaponScrollArea", -2f, 1f).AddComponent<tk2dUIScrollableArea>();
 		shop.gearScrollArea = Build.Child(go, "GearScrollArea", 2f, 1f).AddComponent<tk2dUIScrollableArea>();
-		shop.weaponSlots = new ShopWeaponSlot[0];
-		shop.gearSlots = new ShopGearSlot[0];
-		shop.equippedWeaponsSlots = new ShopEquippedWeaponSlot[0];
-		shop.equippedGearSlots = new ShopEquippedGearSlot[0];
+		World.ShopSlots(shop);   // the slots per weapon and gear type, the equipped slots, the tutorial (World.cs)
 		shop.myTranslator = Build.Translator(go, (shop.txtHelp, "USE 'BACK'\nBUTTON\nTO EXIT"), (shop.selectSlotMessage.GetComponent<tk2dTextMesh>(), "SELECT WEAPON\nTO EQUIP"));
 	}
 
@@ -363,7 +299,11 @@ public static class Prefabs {
 	}
 
 	// ---- The HUD camera and its displays ----
+	// It lies away from the maps (its camera would make the maps' objects there count as seen: Renderer.isVisible).
+	public static readonly Vector3 HUDPosition = new Vector3(200f, -200f, 0f);
+
 	static void HUD(GameObject go) {
+		go.transform.position = HUDPosition;
 		go.AddComponent<tk2dCamera>();
 		HUDManager hud = go.AddComponent<HUDManager>();
 
@@ -423,7 +363,7 @@ public static class Prefabs {
 		AchievementDisplay ach = achGO.AddComponent<AchievementDisplay>();
 		GameObject content = Build.Child(achGO, "Content");
 		ach.contentTrf = content.transform;
-		ach.achText = Build.Text(content, "TxtAchievement", "");
+		ach.achText = Build.Text(content, "TxtAchievement", "ACHIEVEMENT UNLOCKED!");
 		ach.iconSpr = Build.Sprite(content, "Icon", "", -2f, 0f);
 		ach.hidePos = Build.Child(achGO, "HidePos", 0f, -1f).transform;
 		ach.visiblePos = Build.Child(achGO, "VisiblePos", 0f, 0.5f).transform;
@@ -440,6 +380,7 @@ public static class Prefabs {
 		radar.itemArrowTemplate = RadarArrow(radarGO, "ItemArrow");
 		radar.recyclerArrowTemplate = RadarArrow(radarGO, "RecyclerArrow");
 		radar.questAdvArrowTemplate = RadarArrow(radarGO, "QuestAdvisorArrow");
+		Hud.ScreenLimits(go);
 
 		SetPrivate(hud, "bossDisplay", boss);
 		SetPrivate(hud, "messageSlide", msg);
@@ -454,7 +395,12 @@ public static class Prefabs {
 		RadarArrow arrow = go.AddComponent<RadarArrow>();
 		arrow.mySprite = Build.SpriteOn(go, "Radar_" + name);
 		arrow.myRenderer = go.GetComponent<Renderer>();
-		Wire.Fields(arrow);
+		// Its entering (1 s): it fades in, grows to full length and slides from the carried item to the screen's edge.
+		arrow.fadeGradient = new Gradient();
+		arrow.fadeGradient.SetKeys(new[] { new GradientColorKey { color = Color.white, time = 0f }, new GradientColorKey { color = Color.white, time = 1f } },
+			new[] { new GradientAlphaKey { alpha = 0f, time = 0f }, new GradientAlphaKey { alpha = 1f, time = 0.3f } });
+		arrow.scaleCurve = new AnimationCurve(new Keyframe(0f, 0.2f), new Keyframe(0.3f, 1f));
+		arrow.positionCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f));
 		go.SetActive(false);
 		return go;
 	}
@@ -468,6 +414,7 @@ public static class Prefabs {
 	// ---- Backgrounds (BGManager keeps one of each, showing the level's) ----
 	static void Background(GameObject go) {
 		Build.SpriteOn(go, go.name);
+		MapScripts.Sky(go);   // its blinking and falling stars (host/MapScripts.cs)
 	}
 
 	// ---- The controller glyphs: the keyboard keys and the stand-in's gamepad ----
@@ -500,7 +447,7 @@ public static class Prefabs {
 			case "Text_Rolling": {
 				Component c = TextFX(go, "TextRolling");
 				if (c != null) {
-					Build.Animation(go, ("TextRolling", 2f));
+					Build.Animation(go, ("Anim_RollingText", 2f));   // the clip that TextRolling plays
 					Wire.Fields(c);
 				}
 				break;
@@ -549,6 +496,7 @@ public static class Prefabs {
 		item.lifeTime = 10f;
 		item.collectSound = Build.Clip(go.name + "_Collect");
 		item.itemInfo = new BaseItem.ItemInfo { itemType = itemType, intValue = itemType == BaseItem.eItemType.MINE_AMMO ? 1 : 10, floatValue = 0f };
+		item.collectTextMsg = itemType == BaseItem.eItemType.HP_RESTORE ? "ITEM_MSG_HP_RESTORE" : "";   // the text that rises when picked
 		Wire.Fields(item);
 	}
 }

@@ -39,15 +39,17 @@ public static class Program {
 		Console.WriteLine("Data folder: " + GameHost.DataPath);
 		GameHost.Boot(scene, GameHost.DataPath);
 
+		// The game's quit (the title's EXIT: Application.Quit) ends the run.
+		Func<bool> quit = () => EngineLoop.QuitRequested;
 		if (seconds > 0f) {
-			GameHost.Play(presses, seconds, null, Watch);
+			GameHost.Play(presses, seconds, quit, Watch);
 		} else {
 			// Until the title screen is up (at most 3 minutes of game time), then one more second.
-			GameHost.Play(presses, 180f, () => GameHost.MenuScreen == MenuManager.eMenuScreenType.TITLE, Watch);
-			GameHost.Play(presses, GameHost.Elapsed + 1f, null, Watch);
+			GameHost.Play(presses, 180f, () => GameHost.MenuScreen == MenuManager.eMenuScreenType.TITLE || quit(), Watch);
+			GameHost.Play(presses, GameHost.Elapsed + 1f, quit, Watch);
 		}
 
-		Console.WriteLine(Stamp() + "--- End ---");
+		Console.WriteLine(Stamp() + (EngineLoop.QuitRequested ? "--- Quit ---" : "--- End ---"));
 		Console.WriteLine(GameHost.Report());
 		Console.WriteLine("Errors logged: " + EngineLoop.ErrorCount);
 		return 0;

@@ -21,7 +21,7 @@ public static class Scenes {
 			case "FirstLogo": return FirstLogo;
 			case "Astromonkey_Cutscene": return AstromonkeyCutscene;
 			case "MainMenu": return MainMenu;
-			default: return null;
+			default: return HostBuilders.Scene(name);
 		}
 	}
 
@@ -93,6 +93,7 @@ public static class Scenes {
 			Menus.Achievements(root, 8 * gap, 0f),
 			Menus.OptionsCalibration(root, 9 * gap, 0f)
 		};
+		Menus.Background(0f, 0f);
 
 		// The scene's fixed texts that have a Langs key (the confirm window's answers).
 		Transform confirm = root.transform.Find("GameSlots").Find("ConfirmWindow");

@@ -18,7 +18,15 @@ public abstract class GameTest : IDisposable {
 		GameHost.Boot(scene, dataPath);
 	}
 
+	// The game saves on threads of its own: let them finish before the data folder goes.
+	protected static void WaitForSaves() {
+		GameDataSaver saver = UnityEngine.Object.FindObjectOfType<GameDataSaver>();
+		if (saver != null)
+			System.Threading.SpinWait.SpinUntil(() => !saver.savingGameAsync && !saver.savingAchievementsAsync, 5000);
+	}
+
 	public void Dispose() {
+		WaitForSaves();
 		try { Directory.SetCurrentDirectory(Path.GetTempPath()); Directory.Delete(dataPath, true); } catch (IOException) { }
 	}
 }

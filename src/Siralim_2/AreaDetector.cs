@@ -6,7 +6,7 @@ using UnityEngine;
 //
 public class AreaDetector : MonoBehaviour
 {
-	private List<Collider2D> charactersInArea = new List<Collider2D>();
+	protected List<Collider2D> charactersInArea = new List<Collider2D>();
 
 
 	public bool IsPlayerInArea()

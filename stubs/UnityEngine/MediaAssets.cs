@@ -31,6 +31,13 @@ namespace UnityEngine {
 			return animation;
 		}
 
+		// Gives an Animator a state of that length whose animation events call these functions (by SendMessage
+		// on its GameObject) at these times (seconds from the state's start).
+		public static Animator AddState(Animator animator, string name, float length, params (float time, string function)[] events) {
+			animator.AddState(name, length, events);
+			return animator;
+		}
+
 		// A looping AudioSource keeps playing its clip until stopped.
 		public static AudioSource Loop(AudioSource source, bool loop = true) {
 			source.m_Loop = loop;

@@ -90,7 +90,11 @@ namespace UnityEngine {
 				foreach (Component c in LiveComponents<Component>())
 					if (type.IsInstanceOfType(c)) r.Add(c);
 			}
-			return r.ToArray();
+			// An array of the type asked for, as Unity's (the game casts it: (Recycler[])FindObjectsOfType(typeof(Recycler))).
+			if (!typeof(Object).IsAssignableFrom(type)) return r.ToArray();
+			Object[] typed = (Object[])Array.CreateInstance(type, r.Count);
+			r.CopyTo(typed);
+			return typed;
 		}
 
 		// ---- Instantiate ----

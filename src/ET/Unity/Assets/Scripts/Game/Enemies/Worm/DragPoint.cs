@@ -1,26 +1,20 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 //
 // DragPoint: hijo "DragPoint" del gusano, con un collider trigger que marca su zona de arrastre. Mientras arrastra
 // (StartDrag .. StopDrag) atrae hacia este punto al jugador que esté dentro de la zona (DraggablePlayer).
 //
-public class DragPoint : MonoBehaviour
+public class DragPoint : AreaDetector
 {
 	public float dragForce = 20f;
 
 	private bool isDragging;
-	private List<Collider2D> charactersInArea = new List<Collider2D>();
 	private bool isPaused;
 
 
 	public bool isPlayerInArea
 	{
-		get
-		{
-			RemoveLostCharacters();
-			return charactersInArea.Count > 0;
-		}
+		get { return IsPlayerInArea(); }
 	}
 
 
@@ -38,9 +32,7 @@ public class DragPoint : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		if(isPaused || !isDragging) return;
-
-		RemoveLostCharacters();
+		if(isPaused || !isDragging || !IsPlayerInArea()) return;
 
 		for(int i = 0; i < charactersInArea.Count; i++)
 		{
@@ -50,33 +42,6 @@ public class DragPoint : MonoBehaviour
 			Vector2 direction = (Vector2)(transform.position - draggable.transform.position);
 			draggable.SetPullForce(direction.normalized * dragForce);
 		}
-	}
-
-
-	private void RemoveLostCharacters()
-	{
-		charactersInArea.RemoveAll(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
-	}
-
-
-	private void OnTriggerEnter2D(Collider2D collider)
-	{
-		if(collider.tag.StartsWith("Character") && !charactersInArea.Contains(collider))
-		{
-			charactersInArea.Add(collider);
-		}
-	}
-
-
-	private void OnTriggerExit2D(Collider2D collider)
-	{
-		charactersInArea.Remove(collider);
-	}
-
-
-	void OnDisable()
-	{
-		charactersInArea.Clear();
 	}
 
 

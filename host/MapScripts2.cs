@@ -1,0 +1,473 @@
+// The map scripts' scenes, second half (job 20): "Map 15" (Map_15: HueBot and the caged gravonites), "Map 16" (Map_16:
+// Scolopendra's temple, its key, the sword chamber's key hole and the broom), "Map 18" (Map_18: the key advisor and
+// the sky temple's key), "Map 19" (Map_19: the sky temple's key hole) and "Map 20" (Map_20: the HueBot fusion, the
+// FusionBot, then the final sequence: Willy, Astromonkey's smash, Saiyanmonkey, the chase, the end credits), each
+// built on Maps.Base with what its script reads. Maps 15 and 16 are joined by a map transit, and so are 18 and 19,
+// so that a test leaves a map and comes back to it (persistent states, quests and events kept by the game).
+// TestRoom_1 (host/Maps.cs) already runs Map_Testroom.
+//
+// Nothing in the sources starts the sequences "HUEBOT_FIGHT_START" (Maps 15, 18, 20) and "SCOLOPENDRA_FIGHT_START"
+// (Map 16): no caller of StartSequence with them. HueBot wakes by itself when the character comes near (its Awake
+// forces activateByDistance), Scolopendra here by a switch (SimpleSwitch -> OnActivatorEvent), so those camera
+// sequences of the scripts are not reached. The maps' own dialogs that are not under Resources/Dialogs are copies of
+// a dialog that is, under the asset name the script compares (TextAsset.name, e.g. "map020_05_ApareceSaiyanmonkey_1").
+// A character arriving by a transit stands for a frame where it left the other map: nothing of a map that reacts to
+// the character lies within reach of the x of the other map's transit.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class MapScripts2 {
+	const float Ground = World.Ground;          // a standing character's centre on the maps' floor (rows 0-3)
+	const float FloorTop = 1.4f;
+
+	// ---- Map 15 (build index 22): the HueBot keeper, the cage of three gravonites, the help kid ----
+	// Tiles 90 x 20, walls x 0-1 and 88-89; the transit to Map 16 at the east side. West to east: the start, the help
+	// kid, HueBot (its death opens the cage by its ObjectActivator), the cage (door at x 20) with the gravonites (they
+	// come out to the left), the rescue zone (quest MAP15_RESCUE_GRAVONITES) with the big gravonite's thanks dialog;
+	// after the cage the freed group (hidden until the three have come out).
+	public const float Map15Start = 2.4f, Map15HelpKid = 4.5f, Map15HueBot = 14f, Map15CageDoor = 20f, Map15RescueZone = 21f,
+		Map15Transit = 34.6f, Map15TransitEnter = 33.4f;
+	public const int Map15TransitID = 151, Map15HueBotID = 100;
+
+	[SceneBuilder("Map 15")]
+	static void Map15() {
+		MapScene m = Maps.Base<Map_15>(15, "MAP_NAME_15", 90, 20, Map15Start, Ground, SoundManager.eMusicID.COSMIC_SAMBA, BGManager.eBGType.NIGHT_SKY);
+		m.Floor(0, 3).Wall(0, 1).Wall(88, 89);
+		Map_15 sc = (Map_15)m.control;
+		GameObject c = m.container.gameObject;
+
+		NPC_GravBlue_HelpKid kid = Talker<NPC_GravBlue_HelpKid>(m, "NPC_Gravonite_HelpKid", Map15HelpKid, "03_Gravonite_Final", "map015_GravoniteKid_AskHelp");
+		kid.xmlGravonite_Kid_Ask_Help = Said(kid);
+		kid.xmlGravonite_Kid_Thanks = Xml("03_Gravonite_Final", "map015_GravoniteKid_Thanks");
+
+		// The caged group: the cage's door (opened by HueBot's death), three gravonites that wait for the big
+		// gravonite's dialog to end (WAIT_FOR_DIALOG: any dialog's end, so the help kid's talk would free them
+		// too), then run out, each telling the scene FREE_GRAVONITES_COUNT; the rescue zone.
+		sc.lockedGroup = m.Object("LockedGroup", Map15CageDoor, Ground);
+		SideDoor cage = SideDoor(m, sc.lockedGroup, "CageDoor", Map15CageDoor, 2.4f);
+		for (int i = 0; i < 3; i++)
+			Npc<NPC_Gravonite>(sc.lockedGroup, "CagedGravonite" + (i + 1), 21.6f + 0.8f * i, Ground, global::Npc.eNPCBehaviour.AI_MODE);
+		Node(sc.lockedGroup, "AI_Caged", 22.4f, Ground, 3f,
+			Act(AINode.eActionType.WAIT_FOR_DIALOG, Global.eDirection.LEFT), Act(AINode.eActionType.RUN, Global.eDirection.LEFT, 1.5f),
+			Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "FREE_GRAVONITES_COUNT"), Act(AINode.eActionType.HIDE, Global.eDirection.LEFT));
+		GameObject zone = Box(sc.lockedGroup, "RescueZone", Map15RescueZone, Ground, new Vector2(0.6f, 2f));
+		SimpleQuestNotifier qn = zone.AddComponent<SimpleQuestNotifier>();
+		qn.questID = QuestsManager.eQuestID.MAP15_RESCUE_GRAVONITES;
+		qn.objectTag = "GRAVONITES_FREE";
+		Dlg(m, "Dlg_GravonitesFree", "03_Gravonite_Final", "map015_GravonitesFree", true, Map15RescueZone, Ground, new Vector2(0.6f, 2f));
+
+		sc.freeGroup = m.Object("FreeGroup", 26f, Ground);
+		for (int i = 0; i < 3; i++)
+			Npc<NPC_Gravonite>(sc.freeGroup, "FreeGravonite" + (i + 1), 26f + 0.8f * i, Ground, global::Npc.eNPCBehaviour.WAITING);
+		sc.freeGroup.SetActive(false);
+		sc.gravoniteBigTrf = m.Object("GravoniteBig", 23f, Ground + 0.3f).transform;
+
+		// HueBot, the cage's keeper: its death opens the cage.
+		global::HueBot bot = HueBot(c, "HueBot", Map15HueBot, FloorTop + 1.1f, global::HueBot.eHueSequence.HBMAPA15_NORMAL, global::HueBot.eDirectionHuebot.LEFT, Map15HueBotID);
+		bot.gameObject.AddComponent<ObjectActivator>().objects = new[] { cage.gameObject };
+
+		World.TransitPoint(c, Map15TransitID, "Map 16", Map16TransitID, Map15Transit, Ground, Map15TransitEnter - Map15Transit);
+		Maps.AddParts("Map 15", m);
+	}
+
+	// ---- Map 16 (build index 23): the temple ----
+	// Tiles 96 x 24, walls x 0-1 and 94-95; the transit to Map 15 at the west side. West to east: the start, the
+	// temple's two keepers, the switch that wakes Scolopendra, its hall (x 8-28; the key appears at x 16 when it is
+	// beaten), the temple's left door (x 29, opens by itself when the key is taken), the sword chamber's key hole
+	// (x 30.6) and door (x 31.6), the chamber with the broom (x 36.2: GET_THE_BROOM, START_THE_BROOM_DIALOG).
+	public const float Map16Start = 2.4f, Map16Transit = 1f, Map16TransitEnter = 2.2f, Map16Switch = 7f, Map16Key = 16f,
+		Map16TempleDoor = 29f, Map16KeyHole = 30.6f, Map16ChamberDoor = 31.6f, Map16Broom = 36.2f;
+	public const int Map16TransitID = 161;
+
+	[SceneBuilder("Map 16")]
+	static void Map16() {
+		MapScene m = Maps.Base<Map_16>(16, "MAP_NAME_16", 96, 24, Map16Start, Ground, SoundManager.eMusicID.CLEAN_CLANK, BGManager.eBGType.NIGHT_SKY);
+		m.Floor(0, 3).Wall(0, 1).Wall(94, 95).Block(0, 22, 95, 23);
+		Map_16 sc = (Map_16)m.control;
+		GameObject c = m.container.gameObject;
+
+		NPC_LegTemple_Keeper_1 k1 = Talker<NPC_LegTemple_Keeper_1>(m, "NPC_LTKeeper_1", 4f, "07_WTF", "map016_LTKeeper1_Closed");
+		k1.xmlLTKeeper_Closed = Said(k1);
+		k1.xmlLTKeeper_Open = Xml("Dlg_BackToVillage", "map016_LTKeeper1_Open");
+		NPC_LegTemple_Keeper_2 k2 = Talker<NPC_LegTemple_Keeper_2>(m, "NPC_LTKeeper_2", 5.2f, "07_WTF", "map016_LTKeeper2_Closed");
+		k2.xmlLTKeeper_Closed = Said(k2);
+		k2.xmlLTKeeper_Open = Xml("Dlg_BackToVillage", "map016_LTKeeper2_Open");
+
+		// Scolopendra's hall: its paths, its shot area, the switch that wakes it; beaten, it completes the quest
+		// MAP16_DEFEAT_SCOLOPENDRA (its QuestNotifier), and Map_16 makes the key appear.
+		sc.scolopendraContainer = m.Object("ScolopendraContainer", 0f, 0f);
+		GameObject hall = sc.scolopendraContainer;
+		Vector2[][] ways = {
+			new[] { new Vector2(10f, 7f), new Vector2(18f, 3.5f), new Vector2(26f, 7f) },
+			new[] { new Vector2(26f, 7f), new Vector2(18f, 3.5f), new Vector2(10f, 7f) },
+			new[] { new Vector2(10f, 4f), new Vector2(18f, 8f), new Vector2(26f, 4f) },
+			new[] { new Vector2(26f, 4f), new Vector2(18f, 8f), new Vector2(10f, 4f) },
+			new[] { new Vector2(26f, 6f), new Vector2(18f, 5f), new Vector2(10f, 6f) },
+			new[] { new Vector2(10f, 6f), new Vector2(18f, 5f), new Vector2(26f, 6f) }
+		};
+		PathNode[] starts = new PathNode[ways.Length];
+		for (int i = 0; i < ways.Length; i++) {
+			PathNode prev = null;
+			for (int n = 0; n < ways[i].Length; n++) {
+				PathNode node = Build.Child(hall, "Path" + i + "_Node" + n, ways[i][n].x, ways[i][n].y).AddComponent<PathNode>();
+				if (prev != null) { prev.next = node; node.previous = prev; } else starts[i] = node;
+				prev = node;
+			}
+		}
+		GameObject area = Build.Child(hall, "ScolopendraShotArea", 18f, 6f);
+		BoxCollider2D areaBox = area.AddComponent<BoxCollider2D>();
+		areaBox.isTrigger = true;
+		areaBox.size = new Vector2(18f, 6f);
+		Scolopendra scolo = Bosses.Scolopendra(hall, 22f, 6f, starts, areaBox);
+		QuestNotifier sqn = scolo.gameObject.AddComponent<QuestNotifier>();
+		sqn.questID = QuestsManager.eQuestID.MAP16_DEFEAT_SCOLOPENDRA;
+		sqn.objectTag = "SCOLOPENDRA_DEFEATED";
+		sc.scolopendraScript = scolo;
+		GameObject sw = Build.Child(hall, "ScolopendraSwitch", Map16Switch, FloorTop + 0.4f);
+		sw.tag = "SimpleSwitch";
+		sw.layer = LayerMask.NameToLayer("InteractItems");
+		Build.SpriteOn(sw, "SimpleSwitch");
+		sw.AddComponent<BoxCollider2D>().isTrigger = true;
+		Build.Animation(sw, ("SimpleSwitch_on", 0.3f), ("SimpleSwitch_off", 0.3f));
+		SimpleSwitch simple = sw.AddComponent<SimpleSwitch>();
+		simple.linkedObjects = new[] { scolo.gameObject };
+		simple.switchSound = Build.Clip("Switch");
+
+		// The key (hidden until the quest): taken, it raises MAP16_GET_SCOLOPENDRA_KEY (an EventNotifier on it).
+		GameObject key = m.Place("Item_Key", Map16Key, FloorTop + 0.2f);
+		m.Persistent(key);
+		GameObject solid = Build.Child(key, "Solid");   // it falls when it appears: a small solid body rests it on the floor
+		solid.layer = LayerMask.NameToLayer("QuestItems");
+		solid.AddComponent<CircleCollider2D>().radius = 0.1f;
+		key.AddComponent<EventNotifier>().eventID = QuestsManager.eEventID.MAP16_GET_SCOLOPENDRA_KEY;
+		sc.keyItem = key.GetComponent<Key>();
+		key.SetActive(false);
+
+		sc.templeLeftDoor = SideDoor(m, c, "TempleLeftDoor", Map16TempleDoor, 3.2f);
+		SideDoor chamber = SideDoor(m, c, "SwordChamberDoor", Map16ChamberDoor, 3.2f);
+		sc.swordChamberKeyHole = KeyHole(m, "SwordChamberKeyHole", Map16KeyHole, chamber.gameObject);
+
+		// The broom's place: the legendary broom (a weapon coupon that counts for MAP16_GET_LEGENDARY_WEAPON) and both
+		// events as the character steps on it (the broom's sequence, then its dialog).
+		GameObject broom = m.Place("Item_WeaponCoupon", Map16Broom, Ground);
+		m.Persistent(broom);
+		ShopCoupon coupon = broom.GetComponent<ShopCoupon>();
+		coupon.itemInfo.weaponType = BaseWeapon.eWeaponType.THE_BROOM;
+		coupon.itemName = "THE BROOM";
+		QuestNotifier bqn = broom.AddComponent<QuestNotifier>();
+		bqn.questID = QuestsManager.eQuestID.MAP16_GET_LEGENDARY_WEAPON;
+		bqn.objectTag = "GET_LEGENDARY_WEAPON";
+		Persist(m, Trigger(m, "GET_THE_BROOM", Map16Broom, new Vector2(0.4f, 2f)));
+		Persist(m, Trigger(m, "START_THE_BROOM_DIALOG", Map16Broom, new Vector2(0.4f, 2f)));
+		m.Dialog("Dlg_BackToVillage", "Dialogs/Dlg_BackToVillage");
+
+		World.TransitPoint(c, Map16TransitID, "Map 15", Map15TransitID, Map16Transit, Ground, Map16TransitEnter - Map16Transit);
+		Maps.AddParts("Map 16", m);
+	}
+
+	// ---- Map 18 (build index 25): the sky artefact's land, the key advisor, the last HueBot ----
+	// Tiles 80 x 20, walls x 0-1 and 78-79; the transit to Map 19 at the west side. West to east: the start, the
+	// key advisor's trigger (x 4: START_KEYADVISOR_DIALOG), the advisor walking about x 6, the sky temple's key (x 9,
+	// raises MAP18_GET_SKYTEMPLE_KEY), HueBot asleep at x 29 (it wakes when the character comes within 4 m).
+	public const float Map18Start = 2.4f, Map18Transit = 1f, Map18TransitEnter = 2.2f, Map18AdvisorTrigger = 4f, Map18Advisor = 6f,
+		Map18Key = 9f, Map18HueBot = 29f;
+	public const int Map18TransitID = 181, Map18HueBotID = 100;
+
+	[SceneBuilder("Map 18")]
+	static void Map18() {
+		MapScene m = Maps.Base<Map_18>(18, "MAP_NAME_18", 80, 20, Map18Start, Ground, SoundManager.eMusicID.COSMIC_SAMBA, BGManager.eBGType.NIGHT_SKY);
+		m.Floor(0, 3).Wall(0, 1).Wall(78, 79);
+		GameObject c = m.container.gameObject;
+
+		NPC_KeyAdvisor advisor = Npc<NPC_KeyAdvisor>(c, "NPC_KeyAdvisor", Map18Advisor, Ground, global::Npc.eNPCBehaviour.IDLE_WALK);
+		advisor.movementMods.maxDistance = 0.8f;
+		Persist(m, Trigger(m, "START_KEYADVISOR_DIALOG", Map18AdvisorTrigger, new Vector2(0.4f, 2f)));
+		Dlg(m, "01_KeyAdvisor_part1", "01_KeyAdvisor_part1", "map018_02_KeyAdvisor_1");
+
+		GameObject key = m.Place("Item_Key", Map18Key, FloorTop + 0.2f);
+		m.Persistent(key);
+		key.AddComponent<EventNotifier>().eventID = QuestsManager.eEventID.MAP18_GET_SKYTEMPLE_KEY;
+
+		HueBot(c, "HueBot", Map18HueBot, FloorTop + 1.1f, global::HueBot.eHueSequence.HBMAPA18_NORMAL, global::HueBot.eDirectionHuebot.LEFT, Map18HueBotID);
+		World.TransitPoint(c, Map18TransitID, "Map 19", Map19TransitID, Map18Transit, Ground, Map18TransitEnter - Map18Transit);
+		Maps.AddParts("Map 18", m);
+	}
+
+	// ---- Map 19 (build index 26): the sky temple ----
+	// Tiles 60 x 20, walls x 0-1 and 58-59; the transit to Map 18 at the east side. East to west: the start (x 21),
+	// the big door's keeper (x 19), the key hole (x 16.6, enabled once MAP18_GET_SKYTEMPLE_KEY is done), the big door
+	// (x 15.2), the temple behind it.
+	public const float Map19Start = 21f, Map19Transit = 22.6f, Map19TransitEnter = 21.4f, Map19Keeper = 19f, Map19KeyHole = 16.6f,
+		Map19BigDoor = 15.2f;
+	public const int Map19TransitID = 191;
+
+	[SceneBuilder("Map 19")]
+	static void Map19() {
+		MapScene m = Maps.Base<Map_19>(19, "MAP_NAME_19", 60, 20, Map19Start, Ground, SoundManager.eMusicID.CLEAN_CLANK, BGManager.eBGType.NIGHT_SKY);
+		m.Floor(0, 3).Wall(0, 1).Wall(58, 59).Block(0, 18, 59, 19);
+		Map_19 sc = (Map_19)m.control;
+		GameObject c = m.container.gameObject;
+		NPC_BigDoor_Keeper keeper = Talker<NPC_BigDoor_Keeper>(m, "NPC_BigDoor_Keeper", Map19Keeper, "07_WTF", "map019_BigDoorKeeper_Closed");
+		keeper.xmlBigDoorKeeper_Closed = Said(keeper);
+		keeper.xmlBigDoorKeeper_Open = Xml("01_KeyAdvisor_part1", "map019_BigDoorKeeper_Open");
+		SideDoor door = SideDoor(m, c, "BigDoor", Map19BigDoor, 6.4f);
+		sc.keyHole = KeyHole(m, "KeyHole", Map19KeyHole, door.gameObject);
+		World.TransitPoint(c, Map19TransitID, "Map 18", Map18TransitID, Map19Transit, Ground, Map19TransitEnter - Map19Transit);
+		Maps.AddParts("Map 19", m);
+	}
+
+	// ---- Map 20 (build index 27): the anteroom ----
+	// Tiles 290 x 185 (only x 200-289 laid out), the room at the place that Map_20's camera goes to when FusionBot is
+	// beaten ((98.2, 70)): floor rows 0-168 (its top at y 67.4; a standing character's centre at y 67.75), walls
+	// x 200-214 (inner face at x 85.8) and 280-289 (inner face at x 111.8). The character starts at x 88; HueBot (the fusion sequence) waits at x 95, the
+	// fusion pivot and FusionBot over the room's middle (98.2, 69.6). When the fight is over: Willy walks to x 96 and
+	// talks, Astromonkey comes in from x 104, smashes the broken FusionBot and turns into Saiyanmonkey, who talks
+	// to Willy; both run off to the right out of the camera's view, the screen fades, the end credits follow.
+	public const float Map20FloorTop = 67.4f, Map20Ground = 67.75f, Map20Start = 88f, Map20HueBot = 95f, Map20CentreX = 98.2f,
+		Map20FusionY = 69.6f, Map20WillyStand = 96f, Map20Astromonkey = 104f;
+	public const int Map20HueBotID = 100, Map20FusionBotID = 101;
+
+	[SceneBuilder("Map 20")]
+	static void Map20() {
+		MapScene m = Maps.Base<Map_20>(20, "MAP_NAME_20", 290, 185, Map20Start, Map20Ground, SoundManager.eMusicID.ANGRY_BOSS_ANTESALA, BGManager.eBGType.NIGHT_SKY);
+		m.Block(200, 0, 289, 168, Maps.TILE_ROCK).Block(200, 169, 214, 184, Maps.TILE_ROCK).Block(280, 169, 289, 184, Maps.TILE_ROCK);
+		Map_20 sc = (Map_20)m.control;
+		GameObject c = m.container.gameObject;
+		const AINode.eActionType STAND = AINode.eActionType.STAND, WALK = AINode.eActionType.WALK, RUN = AINode.eActionType.RUN;
+		const Global.eDirection L = Global.eDirection.LEFT, R = Global.eDirection.RIGHT;
+
+		// The fusion: HueBot fuses at the pivot (its last step sends FUSIONBOT_FUSION_EFFECT), FusionBot comes out.
+		sc.fusionPivotTrf = m.Object("FusionPivot", Map20CentreX, Map20FusionY).transform;
+		global::HueBot hue = HueBot(c, "HueBot", Map20HueBot, Map20FloorTop + 1.1f, global::HueBot.eHueSequence.FUSION, global::HueBot.eDirectionHuebot.RIGHT, Map20HueBotID);
+		hue.fusionPivot = sc.fusionPivotTrf;
+		sc.fusionBot = Bosses.FusionBot(c, Map20CentreX, Map20FusionY, Map20FusionBotID);
+		sc.soundFusion = Build.Clip("FusionBot_Fusion", 1f);
+		sc.soundRipple = Build.Clip("FusionBot_Ripple", 1f);
+		sc.prefabLightEffect = Fx("Map20_FusionLight", 3f);
+		sc.prefabRippleEffect = Fx("Map20_Ripple", 1f);
+		Dlg(m, "01_Fusionbot_Raising", "01_Fusionbot_Raising", "map020_02_ApareceFusionbot");
+		m.Object("FusionBot Room Platforms", Map20CentreX, Map20FloorTop + 3f);
+		m.Object("Fusionbot Doors Activator", Map20CentreX, Map20FloorTop).AddComponent<ObjectActivator>().objects = new GameObject[0];
+
+		// Willy (the character's own NPC): the walk lists that Map_20 hands him, his standing point (a node that
+		// makes him talk), and his lists before and during the chase.
+		sc.willyObjects = m.Object("WillyObjects", Map20WillyStand, Map20Ground);
+		sc.AI_willyWalkLeft = Actions(c, "AI_WillyWalkLeft", Act(WALK, L, 30f));
+		sc.AI_willyWalkRignt = Actions(c, "AI_WillyWalkRight", Act(WALK, R, 30f));
+		sc.AI_WillyStand = Node(sc.willyObjects, "AI_WillyStand", Map20WillyStand, Map20Ground, 0.3f,
+			Act(STAND, R, 0.3f), Act(AINode.eActionType.DIALOG_AND_WAIT, R, 0f, "03_Fusionbot_Defeated"), Act(STAND, R));
+		sc.willyObjects.SetActive(false);
+		sc.AI_WillyPreChase = Actions(c, "AI_WillyPreChase", Act(STAND, R, 0.3f), Act(AINode.eActionType.DIALOG_AND_WAIT, R, 0f, "05_Saiyanmonkey_Appears_2"), Act(STAND, R));
+		sc.AI_WillyChase = Actions(c, "AI_WillyChase", Act(RUN, R, 30f));
+		sc.AI_SaiyanChase = Actions(c, "AI_SaiyanChase", Act(STAND, R, 0.8f), Act(RUN, R, 30f));
+		Dlg(m, "03_Fusionbot_Defeated", "01_WillyStory_End", "map020_03_FusionbotDerrotado");
+		Dlg(m, "04_Saiyanmonkey_Appears_1", "04_Saiyanmonkey_Appears_1", "map020_05_ApareceSaiyanmonkey_1");
+		Dlg(m, "05_Saiyanmonkey_Appears_2", "07_WTF", "map020_06_ApareceSaiyanmonkey_2");
+
+		// Astromonkey's entry (hidden until Willy's talk): he walks in, smashes what is left of FusionBot ("Smash 1":
+		// FUSIONBOT_HIT), stands for the transformation ("StandForTransform": START_LEVITATION) and rises.
+		sc.astromonkeyObjects = m.Object("AstromonkeyObjects", Map20Astromonkey, Map20Ground);
+		Astromonkey_map20 monkey = Npc<Astromonkey_map20>(sc.astromonkeyObjects, "Astromonkey", Map20Astromonkey, Map20Ground, global::Npc.eNPCBehaviour.AI_MODE,
+			Tk2dAssets.Clip("Smash 1", 10f, 8, false, "", "", "HIT_SOUND", "FUSIONBOT_HIT", "", "", "", ""),
+			Tk2dAssets.Clip("Smash 2", 10f, 4, false),
+			Tk2dAssets.Clip("StandForTransform", 10f, 10, false, "", "SHOW_CREDIT", "", "", "SHOW_EXP", "", "", "", "START_LEVITATION", ""));
+		monkey.myAnimation = Build.Animation(monkey.gameObject, ("Astromonkey_Smash", 2f));
+		monkey.myTransParticles = Build.Particles(Build.Child(monkey.gameObject, "TransParticles"), 2f, true, false);
+		monkey.levitationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+		Wire.Fields(monkey);
+		Node(sc.astromonkeyObjects, "AI_AstromonkeyEnter", Map20Astromonkey, Map20Ground, 0.3f,
+			Act(WALK, L, 1.5f), Act(STAND, L, 0.5f), Act(AINode.eActionType.SCENE_EVENT, L, 0f, "START_SMASH"));
+		sc.astromonkeyObjects.SetActive(false);
+		sc.astromonkey = monkey;
+
+		Saiyanmonkey saiyan = Npc<Saiyanmonkey>(c, "Saiyanmonkey", Map20Astromonkey, Map20Ground, global::Npc.eNPCBehaviour.AI_MODE);
+		saiyan.movementMods.runSpeed = 3.5f;
+		saiyan.spawnParticles = Build.Particles(Build.Child(saiyan.gameObject, "SpawnParticles"), 1f, false, false);
+		saiyan.auraNormal = Build.Particles(Build.Child(saiyan.gameObject, "AuraNormal"), 1f, true, false);
+		saiyan.auraSuper = Build.Particles(Build.Child(saiyan.gameObject, "AuraSuper"), 1f, true, false);
+		saiyan.levitationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+		Wire.Fields(saiyan);
+		saiyan.gameObject.SetActive(false);
+		sc.saiyanmonkey = saiyan;
+		Maps.AddParts("Map 20", m);
+	}
+
+	// ---- Pieces ----
+
+	// Bosses.HueBot, with the light under its laser charger that HueBot's pause and resume look at (GetChild(0)).
+	static global::HueBot HueBot(GameObject parent, string name, float x, float y, global::HueBot.eHueSequence sequence, global::HueBot.eDirectionHuebot direction, int objectID) {
+		global::HueBot bot = Bosses.HueBot(parent, name, x, y, sequence, direction, objectID);
+		if (bot.chargerLaser != null && bot.chargerLaser.transform.childCount == 0)
+			Build.Child(bot.chargerLaser.gameObject, "ChargerLight").SetActive(false);
+		return bot;
+	}
+
+	// A copy of a dialog XML of Resources/Dialogs under the asset name the map's script knows it by.
+	static TextAsset Xml(string resource, string assetName) {
+		TextAsset src = Resources.Load("Dialogs/" + resource, typeof(TextAsset)) as TextAsset;
+		if (src == null) throw new System.ArgumentException("No dialog XML 'Dialogs/" + resource + "' under Resources");
+		TextAsset t = Object.Instantiate(src);
+		t.name = assetName;
+		return t;
+	}
+
+	// A dialog of DialogsManager (launched by name, or by a trigger) with a copy of that XML named assetName.
+	static Dialog Dlg(MapScene m, string name, string resource, string assetName, bool byTrigger = false, float x = 0f, float y = 0f, Vector2 size = default(Vector2)) {
+		Dialog d = m.Dialog(name, "Dialogs/" + resource, byTrigger, x, y, size);
+		d.XMLConversation = Xml(resource, assetName);
+		d.currentState = Global.eItemState.CLOSED;   // as the scene holds it: ready (a trigger launches only a closed one)
+		return d;
+	}
+
+	// A burst FX prefab that removes itself.
+	static readonly Dictionary<string, GameObject> fx = new Dictionary<string, GameObject>();
+	static GameObject Fx(string name, float seconds) {
+		GameObject go;
+		if (!fx.TryGetValue(name, out go)) {
+			go = EngineLoop.Prefab(name, p => {
+				Build.Particles(p, seconds);
+				p.AddComponent<FXLifetime>().seconds = seconds;
+			});
+			fx[name] = go;
+		}
+		return go;
+	}
+
+	// An NPC standing at (x, y) under `parent`: body with its clips, a rigidbody without gravity (they walk along the
+	// floor), a trigger body that the AI nodes see (tag NPC), an obstacle checker at its sides.
+	static T Npc<T>(GameObject parent, string name, float x, float y, global::Npc.eNPCBehaviour behaviour, params tk2dSpriteAnimationClip[] more) where T : Npc {
+		GameObject go = Build.Child(parent, name);
+		go.transform.position = new Vector3(x, y, -0.05f);
+		go.tag = "NPC";
+		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
+		rb.gravityScale = 0f;
+		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(0.4f, 0.7f);
+		box.isTrigger = true;
+		List<tk2dSpriteAnimationClip> clips = new List<tk2dSpriteAnimationClip>();
+		foreach (string n in new[] { "Stand", "Stand_back", "Walk", "Run", "Jump", "Jump_long", "Angry", "Angry_Hammer", "Crazy_Run", "Crazy_Stand" })
+			clips.Add(Tk2dAssets.Clip(n, 8f, 4, n != "Jump" && n != "Jump_long"));
+		clips.AddRange(more);
+		GameObject body = Build.Child(go, "Body");
+		Build.SpriteOn(body, name);
+		T npc = go.AddComponent<T>();
+		npc.myBodyAnim = Tk2dAssets.AddAnimator(body, clips.ToArray());
+		npc.myBodyRenderer = body.GetComponent<Renderer>();
+		npc.myRigidbody = rb;
+		npc.myAudioSource = go.AddComponent<AudioSource>();
+		ObstacleChecker o = go.AddComponent<ObstacleChecker>();
+		o.myCollider1 = box;
+		o.areaSets = new[] { new ObstacleChecker.AreaSet {
+			areaLeft = new ObstacleChecker.Area { position = new Vector2(-0.3f, 0.05f), size = new Vector2(0.06f, 0.3f) },
+			areaRight = new ObstacleChecker.Area { position = new Vector2(0.3f, 0.05f), size = new Vector2(0.06f, 0.3f) },
+			areaUp = new ObstacleChecker.Area { position = new Vector2(0f, 0.4f), size = new Vector2(0.3f, 0.06f) },
+			areaDown = new ObstacleChecker.Area { position = new Vector2(0f, -0.4f), size = new Vector2(0.3f, 0.06f) }
+		} };
+		npc.myObstacleChecker = o;
+		npc.movementMods = new global::Npc.NPCMovementModifiers { speed = 1.5f, runSpeed = 3f, maxDistance = 2f, lockedDistance = 1f };
+		npc.currentState = global::Npc.eState.ACTIVE;
+		npc.currentBehaviour = behaviour;
+		return npc;
+	}
+
+	// An NPC that talks when the character presses ACTION by it ("InteractTrigger", tag NPC on InteractItems), its
+	// Dialog holding a copy of that Resources dialog under the name assetName (Said(npc) gives it back).
+	static T Talker<T>(MapScene m, string name, float x, string resource, string assetName) where T : Npc {
+		T npc = Npc<T>(m.container.gameObject, name, x, Ground, global::Npc.eNPCBehaviour.WAITING);
+		GameObject t = Build.Child(npc.gameObject, "InteractTrigger");
+		t.tag = "NPC";
+		t.layer = LayerMask.NameToLayer("InteractItems");
+		CircleCollider2D circle = t.AddComponent<CircleCollider2D>();
+		circle.isTrigger = true;
+		circle.radius = 0.4f;
+		npc.myInteractTrigger = circle;
+		Dialog d = npc.gameObject.AddComponent<Dialog>();
+		d.XMLConversation = Xml(resource, assetName);
+		d.playOnStart = false;
+		d.activeByTrigger = false;
+		d.enablePersitentState = false;
+		return npc;
+	}
+
+	static TextAsset Said(Npc npc) { return npc.GetComponent<Dialog>().XMLConversation; }
+
+	// A door that slides up (SideDoor, solid while closed; its state kept by a PersistentState).
+	static SideDoor SideDoor(MapScene m, GameObject parent, string name, float x, float height) {
+		GameObject go = Build.Child(parent, name);
+		go.transform.position = new Vector3(x, FloorTop + height / 2f, 0f);
+		go.layer = LayerMask.NameToLayer("MapObjects");
+		Build.SpriteOn(go, "SideDoor");
+		go.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, height);
+		Build.Child(go, "OpenPosition", 0f, height);
+		GameObject dmg = Build.Child(go, "DamageCollider", 0f, -height / 2f + 0.1f);
+		BoxCollider2D d = dmg.AddComponent<BoxCollider2D>();
+		d.isTrigger = true;
+		d.size = new Vector2(0.4f, 0.2f);
+		m.Persistent(go, false);
+		SideDoor door = go.AddComponent<SideDoor>();
+		door.currentState = Global.eItemState.CLOSED;
+		door.myDamageCollider = d;
+		door.openSpeed = 1f;
+		door.requiredActivators = 1;
+		door.activateSound = Build.Clip("SideDoor_Activate");
+		door.stopSound = Build.Clip("SideDoor_Stop");
+		return door;
+	}
+
+	// A key hole (Lever: ACTION at it, when enabled, opens the linked door; its state kept by a PersistentState).
+	static Lever KeyHole(MapScene m, string name, float x, GameObject door) {
+		GameObject go = m.Object(name, x, Ground);
+		go.tag = "Lever";
+		go.layer = LayerMask.NameToLayer("InteractItems");
+		Build.SpriteOn(go, "KeyHole");
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.isTrigger = true;
+		box.size = new Vector2(0.6f, 0.8f);
+		Build.Animation(go, ("Lever_on", 0.3f));
+		m.Persistent(go, false);
+		Lever lever = go.AddComponent<Lever>();
+		lever.linkedObjects = new[] { door };
+		lever.switchSound = Build.Clip("KeyHole_Open");
+		return lever;
+	}
+
+	// A trigger box of `size` at (x, y).
+	static GameObject Box(GameObject parent, string name, float x, float y, Vector2 size) {
+		GameObject go = Build.Child(parent, name);
+		go.transform.position = new Vector3(x, y, 0f);
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.isTrigger = true;
+		box.size = size;
+		return go;
+	}
+
+	// A box that sends its event to the scene's control the first time the character walks into it.
+	static SceneEventTrigger Trigger(MapScene m, string eventTag, float x, Vector2 size) {
+		SceneEventTrigger t = Box(m.container.gameObject, "Trigger_" + eventTag, x, Ground, size).AddComponent<SceneEventTrigger>();
+		t.eventTag = eventTag;
+		t.onlyOnce = true;
+		return t;
+	}
+
+	// The trigger used once stays used on the next visits (PersistentState DESTROYED: the trigger is gone).
+	static void Persist(MapScene m, Component c) { m.Persistent(c.gameObject); }
+
+	// An AI node: a trigger box `width` wide that hands its actions to each NPC walking into it.
+	static AINode Node(GameObject parent, string name, float x, float y, float width, params AINode.AIActionData[] actions) {
+		AINode node = Box(parent, name, x, y, new Vector2(width, 1f)).AddComponent<AINode>();
+		node.aiActions = actions;
+		return node;
+	}
+
+	// A list of actions that the scene's script hands to an NPC itself (an AI node without a trigger).
+	static AINode Actions(GameObject parent, string name, params AINode.AIActionData[] actions) {
+		AINode node = Build.Child(parent, name).AddComponent<AINode>();
+		node.aiActions = actions;
+		return node;
+	}
+
+	static AINode.AIActionData Act(AINode.eActionType type, Global.eDirection dir, float time = 0f, string tag = "") {
+		return new AINode.AIActionData(type, dir, global::Npc.eNPCBehaviour.AI_MODE, time, tag);
+	}
+}

@@ -1,0 +1,210 @@
+// Job 11: enemies. Booted at "TestRoom_1" (the maps' bare room: the character stands on the floor at
+// Maps.TestRoomStartX, free floor ahead of him up to the water; an acid pool behind him, lava farther on), with a
+// generator or an enemy of host/Enemies.cs placed in the running map. The enemies are hit the game's ways: the
+// character's M-Gun (FIRE1), an explosion (ExplosionCaster) and plain shots (BaseShot) that fly into them.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public abstract class EnemyTest : GameTest {
+	protected const float FloorY = 1.7f;   // an enemy's place standing on TestRoom_1's floor (top at 1.4)
+	protected const float StartX = Maps.TestRoomStartX;
+	// The floor between the lava and the right wall, 17 from the start: farther than an enemy sees.
+	protected static readonly float FarX = Maps.RightEdge(Maps.TestRoomLava) + 2.5f;
+
+	protected static Character Char { get { return GameHost.Player.character; } }
+	protected static float HP { get { return GameHost.Player.currentStatus.hp; } }
+
+	// Boots the room and waits for the character to stand in it.
+	protected void BootRoom() {
+		Boot("TestRoom_1");
+		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
+		GameHost.Run(0.2f);
+	}
+
+	protected static T[] All<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
+
+	// The character picks the M-Gun's coupon (the game's item path) and takes it in hand.
+	protected static void TakeGun() {
+		PlayersManager.instance.SendItemPickEffect(Global.ePlayerId.PLAYER1,
+			new BaseItem.ItemInfo { itemType = BaseItem.eItemType.WEAPON_COUPON, weaponType = BaseWeapon.eWeaponType.MGUN });
+		Char.weaponsManager.EquipWeaponToSlot(BaseWeapon.eWeaponType.MGUN, 0);
+	}
+
+	// An enemy placed in the room, once it has spawned (ACTIVE).
+	protected static T Placed<T>(string name, float x, float y = FloorY, int zone = 0) where T : Enemy {
+		T e = (T)Enemies.Place(name, x, y, zone);
+		Assert.True(GameHost.RunUntil(() => e.currentState == Enemy.eState.ACTIVE, 2f));
+		return e;
+	}
+
+	// A plain shot (BaseShot, the enemies' own) put on the enemy: it hits it at the next physics step.
+	protected static BaseShot ShotAt(Enemy e, float damage, Global.eDamageType type, Global.ePlayerId by = Global.ePlayerId.PLAYER1) {
+		BaseShot shot = Object.Instantiate(Enemies.EnemyShot(), e.transform.position, Quaternion.identity, SceneContainer.instance.transform).GetComponent<BaseShot>();
+		shot.damage = damage;
+		shot.damageType = type;
+		shot.playerId = by;
+		GameHost.Run(0.05f);
+		return shot;
+	}
+}
+
+public class EnemiesTests : EnemyTest {
+	[Fact]
+	public void GeneratorSpawnsASkullyThatChasesAndHurtsThePlayerAndDiesToHisGunDroppingGems() {
+		BootRoom();
+		TakeGun();
+		Enemies.PlaceGenerator("Skully", StartX + 3.5f, FloorY);
+		Assert.True(GameHost.RunUntil(() => All<EnemySkully>().Length == 1, 1f));
+		EnemySkully skully = All<EnemySkully>()[0];
+		float spawnX = skully.transform.position.x, hp = HP;
+
+		// It sees the player, chases him and jumps at him.
+		Assert.True(GameHost.RunUntil(() => HP < hp, 8f));
+		Assert.Equal(EnemySkully.eSkullyBehaviour.CHASING, skully.currentBehaviour);
+		Assert.NotEqual(spawnX, skully.transform.position.x);
+
+		// He turns to it and fires until it dies; it leaves its credit in gems and counts for the achievement.
+		GameHost.Hold("FIRE1");
+		bool dead = GameHost.RunUntil(() => {
+			if (skully == null) return true;
+			bool left = skully.transform.position.x < Char.transform.position.x;
+			if (left != (Char.lookDirection == Global.eDirection.LEFT)) GameHost.Press(left ? "LEFT" : "RIGHT", 0.02f);
+			return false;
+		}, 15f);
+		GameHost.Release("FIRE1");
+		Assert.True(dead);
+		Gem[] gems = All<Gem>();
+		Assert.NotEmpty(gems);
+		Assert.Equal(25, gems.Sum(g => g.itemInfo.intValue));
+		Assert.Equal(1, AchievementsManager.instance.achievements[(int)AchievementsManager.eAchievementID.EXTERMINATOR].count);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// HitInterface: each damage type times the enemy's factor (Skully: fire x0.5, explosive x2), a blocked type
+	// (electric) stops the shot without damage, an enemy's shot passes through (IGNORE) without damage.
+	[Fact]
+	public void DamageIsScaledByTypeBlockedTypesStopTheShotAndEnemyShotsPassThrough() {
+		BootRoom();
+		EnemySkully skully = Placed<EnemySkully>("Skully", StartX + 3f);
+
+		ShotAt(skully, 10f, Global.eDamageType.BALLISTIC_SHOT);
+		Assert.Equal(20f, skully.currentStatus.health);
+		ShotAt(skully, 10f, Global.eDamageType.FIRE);
+		Assert.Equal(15f, skully.currentStatus.health);
+		ExplosionCaster.CastExplosion(skully.transform.position, 0.5f, 5f, Global.ePlayerId.PLAYER1, ExplosionCaster.eExplosionLayer.CHARACTER_SHOT);
+		Assert.Equal(5f, skully.currentStatus.health);
+
+		BaseShot blocked = ShotAt(skully, 10f, Global.eDamageType.ELECTRIC);
+		Assert.Equal(5f, skully.currentStatus.health);
+		Assert.True(blocked == null);
+		BaseShot enemyShot = ShotAt(skully, 10f, Global.eDamageType.BALLISTIC_SHOT, Global.ePlayerId.ENEMY);
+		Assert.Equal(5f, skully.currentStatus.health);
+		Assert.False(enemyShot == null);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Generator: a wave generator keeps to its count while its enemies live and spawns the next wave respawnTime
+	// after the last of them died; a generator that is not a wave spawns its enemies once. (RhinoFrogs hop about
+	// their place and leave the player alone.)
+	[Fact]
+	public void WaveGeneratorKeepsToItsCountAndRespawnsOnlyAfterTheWholeWaveDied() {
+		BootRoom();
+		Generator wave = Enemies.PlaceGenerator("RhinoFrog", StartX + 4f, FloorY, count: 2, isWave: true, respawnTime: 1f);
+		Generator once = Enemies.PlaceGenerator("RhinoFrog", FarX, FloorY, count: 1, isWave: false);
+		GameHost.Run(3f);
+		Assert.Equal(2, Frogs(wave).Length);
+		Assert.Single(Frogs(once));
+
+		ShotAt(Frogs(wave)[0], 100f, Global.eDamageType.BALLISTIC_SHOT);
+		ShotAt(Frogs(once)[0], 100f, Global.eDamageType.BALLISTIC_SHOT);
+		GameHost.Run(2f);
+		Assert.Single(Frogs(wave));
+		Assert.Empty(Frogs(once));
+
+		ShotAt(Frogs(wave)[0], 100f, Global.eDamageType.BALLISTIC_SHOT);
+		GameHost.Run(0.8f);
+		Assert.Empty(Frogs(wave));
+		Assert.True(GameHost.RunUntil(() => Frogs(wave).Length == 2, 2f));
+		GameHost.Run(2f);
+		Assert.Equal(2, Frogs(wave).Length);
+		Assert.Empty(Frogs(once));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	static EnemyRhinoFrog[] Frogs(Generator g) { return All<EnemyRhinoFrog>().Where(f => f.generator == g.gameObject).ToArray(); }
+
+	// Zones and distance: a generator of another map zone does not spawn though the camera sees it, an enemy of
+	// another zone does not target the player next to it, one of his zone farther than it sees stays idle; one of
+	// his zone that near chases him.
+	[Fact]
+	public void EnemiesOfAnotherZoneOrOutOfSightLeaveThePlayerAlone() {
+		BootRoom();
+		Enemies.PlaceGenerator("Skully", StartX + 3f, FloorY, zone: 1);
+		EnemySkully otherZone = Placed<EnemySkully>("Skully", StartX + 2.5f, FloorY, 1);
+		EnemySkully far = Placed<EnemySkully>("Skully", FarX);
+		GameHost.Run(2f);
+		Assert.Equal(2, All<EnemySkully>().Length);
+		Assert.Equal(EnemySkully.eSkullyBehaviour.IDLE, otherZone.currentBehaviour);
+		Assert.Equal(EnemySkully.eSkullyBehaviour.IDLE, far.currentBehaviour);
+
+		EnemySkully sameZone = Placed<EnemySkully>("Skully", StartX + 2.5f);
+		Assert.True(GameHost.RunUntil(() => sameZone.currentBehaviour == EnemySkully.eSkullyBehaviour.CHASING, 1f));
+		Assert.Equal(EnemySkully.eSkullyBehaviour.IDLE, otherZone.currentBehaviour);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// States without damage: while it spawns, while it is unbreakable, while the game is paused (pause menu);
+	// and once dead a second hit in the same moment does not kill it again (its loot drops once).
+	[Fact]
+	public void EnemyIsNotHurtWhileSpawningUnbreakableOrPausedAndDiesOnce() {
+		BootRoom();
+		EnemySkully skully = (EnemySkully)Enemies.Place("Skully", StartX + 3f, FloorY);
+		ShotAt(skully, 10f, Global.eDamageType.BALLISTIC_SHOT);
+		Assert.Equal(Enemy.eState.SPAWNING, skully.currentState);
+		Assert.Equal(30f, skully.currentStatus.health);
+		Assert.True(GameHost.RunUntil(() => skully.currentState == Enemy.eState.ACTIVE, 1f));
+
+		skully.currentStatus.unbreakable = true;
+		BaseShot stopped = ShotAt(skully, 10f, Global.eDamageType.BALLISTIC_SHOT);
+		Assert.True(stopped == null);
+		Assert.Equal(30f, skully.currentStatus.health);
+		skully.currentStatus.unbreakable = false;
+
+		GameHost.Press("PAUSE");
+		GameHost.Run(0.3f);
+		Assert.True(GameState.instance.levelManager.isPaused);
+		Vector3 at = skully.transform.position;
+		ExplosionCaster.CastExplosion(at, 0.5f, 5f, Global.ePlayerId.PLAYER1, ExplosionCaster.eExplosionLayer.CHARACTER_SHOT);
+		GameHost.Run(0.5f);
+		Assert.Equal(30f, skully.currentStatus.health);
+		Assert.Equal(at, skully.transform.position);
+		GameHost.Press("PAUSE");
+		GameHost.Run(0.3f);
+		Assert.False(GameState.instance.levelManager.isPaused);
+
+		Object.Instantiate(Enemies.EnemyShot(), skully.transform.position, Quaternion.identity).GetComponent<BaseShot>().damage = 100f;
+		Object.Instantiate(Enemies.EnemyShot(), skully.transform.position, Quaternion.identity).GetComponent<BaseShot>().damage = 100f;
+		Assert.True(GameHost.RunUntil(() => skully == null, 0.2f));
+		Assert.Equal(25, All<Gem>().Sum(g => g.itemInfo.intValue));
+		Assert.Equal(1, AchievementsManager.instance.achievements[(int)AchievementsManager.eAchievementID.EXTERMINATOR].count);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// A surveillance turret sleeps while its laser touches no character; when the player stands in its laser it
+	// opens and fires bursts of instant shots that hurt him.
+	[Fact]
+	public void TurretFiresOnlyWhenThePlayerStandsInItsLaser() {
+		BootRoom();
+		float hp = HP;
+		Enemy toWall = Enemies.Place("SurvTurret", StartX - 1.6f, 1.6f);
+		toWall.transform.localScale = new Vector3(-1f, 1f, 1f);
+		Assert.False(GameHost.RunUntil(() => All<InstantShot>().Length > 0, 3f));
+		Assert.Equal(hp, HP);
+
+		Enemy toPlayer = Enemies.Place("SurvTurret", StartX + 3.2f, 1.6f);
+		toPlayer.transform.localScale = new Vector3(-1f, 1f, 1f);
+		Assert.True(GameHost.RunUntil(() => HP < hp, 3f));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+}

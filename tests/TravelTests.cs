@@ -1,0 +1,83 @@
+using UnityEngine;
+using Xunit;
+
+// The world's tests (travel here; the shop and save points in their files): on the maps of host/World.cs.
+public abstract class WorldTest : GameTest {
+	protected static Player Player { get { return GameHost.Player; } }
+	protected static Character Character { get { return GameHost.Player.character; } }
+	protected static float X { get { return Character.transform.position.x; } }
+
+	// Boots straight into a map and lets it start (the character standing, the level in progress).
+	protected void BootMap(string map) {
+		Boot(map);
+		Assert.True(GameHost.RunUntil(() => Character != null && Character.currentState == global::Character.eCharacterState.ACTIVE, 5f));
+		GameHost.Run(0.5f);
+	}
+
+	// Walks (holding LEFT or RIGHT) until the character is at x, then lets it stop.
+	protected static void WalkTo(float x) {
+		string button = x > X ? "RIGHT" : "LEFT";
+		float dir = x > X ? 1f : -1f;
+		GameHost.Hold(button);
+		GameHost.RunUntil(() => (x - X) * dir < 0.2f, 10f);
+		GameHost.Release(button);
+		GameHost.Run(0.4f);
+	}
+
+	// Map 02's door A -> door B, then east into the transit: Map 03 loads on top (the old map's roots cleared).
+	protected static void GoToMap03() {
+		WalkTo(World.Map02DoorA);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => X > World.Map02DoorB - 0.1f && Character.currentState == global::Character.eCharacterState.ACTIVE, 3f));
+		GameHost.Hold("RIGHT");
+		Assert.True(GameHost.RunUntil(() => GameState.instance.loadedSceneName == "Map 03", 10f));
+		GameHost.Release("RIGHT");
+		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 3 && Character.currentState == global::Character.eCharacterState.ACTIVE, 3f));
+		GameHost.Run(0.5f);
+	}
+}
+
+// Job 16: doors, map transits and teleports between Map 02 and Map 03 (host/World.cs).
+public class TravelTests : WorldTest {
+	[Fact]
+	public void ThroughTheDoorAndTheTransitMap03LoadsWithWillyAtItsEnterPoint() {
+		BootMap("Map 02");
+		GoToMap03();
+		Assert.Single(Object.FindObjectsOfType<LevelManager>());
+		Assert.IsType<Map_03>(GameState.instance.levelManager.sceneControl);
+		Assert.Null(Object.FindObjectOfType<ShopMachine>());   // Map 02's objects went with its SceneContainer
+		Assert.InRange(X, World.Map03TransitEnter - 0.1f, World.Map03TransitEnter + 0.5f);
+		Assert.Equal(World.Ground, Character.transform.position.y, 1);
+		Assert.Equal(Global.eDirection.RIGHT, Character.lookDirection);
+		Assert.True(GameState.instance.IsMapDiscovered(3));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	[Fact]
+	public void AClosedTeleportTakesNoOneUntilMap08sTeleportRoomIsFoundThenLeadsToItsPair() {
+		BootMap("Map 02");
+		Teleport teleport = ((Map_02)GameState.instance.levelManager.sceneControl).teleport;
+		WalkTo(World.Map02Teleport);
+		GameHost.Press("ACTION");
+		GameHost.Run(1f);
+		Assert.Equal("Map 02", GameState.instance.loadedSceneName);
+		Assert.Equal(global::Character.eCharacterState.ACTIVE, Character.currentState);
+		Assert.True(teleport.quickNote.activeSelf);
+
+		QuestsManager.instance.NotifyEvent(QuestsManager.eEventID.MAP08_FOUND_TELEPORT_ROOM);
+		GoToMap03();
+		WalkTo(World.Map03Teleport);
+		GameHost.Press("ACTION");   // Map 03's teleport: to Map 02's, whose map now opens it
+		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 2 && Character.currentState == global::Character.eCharacterState.ACTIVE, 5f));
+		Assert.Equal(World.Map02Teleport, X, 1);
+		teleport = ((Map_02)GameState.instance.levelManager.sceneControl).teleport;
+		Assert.Equal(Global.eItemState.OPEN, teleport.currentState);
+		Assert.False(teleport.quickNote.activeSelf);
+
+		GameHost.Run(0.5f);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 3 && Character.currentState == global::Character.eCharacterState.ACTIVE, 5f));
+		Assert.Equal(World.Map03Teleport, X, 1);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+}
