@@ -51,9 +51,7 @@ public static class Arms {
 						s.multipleHit = true;
 					}));
 				w.firePoint = Build.Child(go, "FirePoint", 0.25f, 0.01f).transform;
-				GameObject starter = Build.Child(w.firePoint.gameObject, "FlameStarter");
-				w.flameStarter = Build.Particles(starter, 0.5f, true, false);
-				w.flameStarterRenderer = starter.AddComponent<MeshRenderer>();
+				w.flameStarter = Build.Particles(Build.Child(w.firePoint.gameObject, "FlameStarter"), 0.5f, true, false);
 				w.bubbles = Build.Particles(Build.Child(w.firePoint.gameObject, "Bubbles"), 0.5f, true, false);
 				w.flameLight = Build.Child(w.firePoint.gameObject, "FlameLight").AddComponent<Light>();
 				w.flameLight.enabled = false;
@@ -219,8 +217,6 @@ public static class Arms {
 	}
 
 	// ---- Shots ----
-	static readonly Dictionary<string, GameObject> shots = new Dictionary<string, GameObject>();
-
 	// `count` shot prefabs (name_1, name_2...; the weapons pick one by level): a body without gravity, a trigger
 	// circle of `radius`, the shot class with its damage type.
 	static GameObject[] Shots(string name, int count, Type type, Global.eDamageType damageType, float radius, Action<BaseShot> more = null) {
@@ -234,9 +230,7 @@ public static class Arms {
 	}
 
 	static GameObject Shot(string path, Type type, Global.eDamageType damageType, float radius, Action<BaseShot> more) {
-		GameObject prefab;
-		if (shots.TryGetValue(path, out prefab)) return prefab;
-		prefab = EngineLoop.Prefab(path, go => {
+		return Build.Asset(path, go => {
 			go.tag = "Shot";
 			go.layer = LayerMask.NameToLayer("CharacterShot");
 			Build.SpriteOn(go, path);
@@ -249,18 +243,13 @@ public static class Arms {
 			s.damageType = damageType;
 			s.myRigidbody = rb;
 			s.myCollider = col;
-			s.impactFX = damageType == Global.eDamageType.ENERGY_SHOT ? FXManager.eFXType.SHOT_SPARK_BLUE_STAR : FXManager.eFXType.SHOT_SPARK_YELLOW_STAR;
 			if (more != null) more(s);
 		});
-		shots[path] = prefab;
-		return prefab;
 	}
 
 	// The Broom's sweep: a short-lived trigger tagged "TheBroom" that turns enemy shots back (BaseShot.useDeflector).
 	static GameObject Sweep() {
-		GameObject prefab;
-		if (shots.TryGetValue("TheBroom_Sweep", out prefab)) return prefab;
-		prefab = EngineLoop.Prefab("TheBroom_Sweep", go => {
+		return Build.Asset("TheBroom_Sweep", go => {
 			go.tag = "TheBroom";
 			go.layer = LayerMask.NameToLayer("CharacterShot");
 			Build.SpriteOn(go, "TheBroom_Sweep");
@@ -271,8 +260,6 @@ public static class Arms {
 			col.isTrigger = true;
 			go.AddComponent<FXLifetime>().seconds = 0.25f;
 		});
-		shots["TheBroom_Sweep"] = prefab;
-		return prefab;
 	}
 
 	// ---- Gears (Player keeps one of each; GearsManager turns on what the gear gives the character) ----
@@ -335,26 +322,20 @@ public static class Arms {
 
 	// ---- A target for the tests: a crate (BreakableObject with its HitInterface) of `health` points, 0.4 wide and
 	// `height` high, centred at `position` ----
-	static GameObject crate;
-
 	public static BreakableObject Crate(Vector3 position, float health, string tag = "Untagged", float height = 0.4f, string layer = "MapObjects") {
-		if (crate == null)
-			crate = EngineLoop.Prefab("Target_Crate", go => {
-				Build.SpriteOn(go, "Crate");
-				go.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.4f);
-				HitInterface hit = go.AddComponent<HitInterface>();
-				hit.genericDmgFactor = hit.ballisticShotDmgFactor = hit.energyShotDmgFactor = hit.fireDmgFactor = 1f;
-				hit.explosiveDmgFactor = hit.acidDmgFactor = hit.electricDmgFactor = hit.disrupterDmgFactor = 1f;
-				hit.enemyDamageManagement = HitInterface.eDamageManagement.ALLOW;
-				BreakableObject b = go.AddComponent<BreakableObject>();
-				b.currentState = BreakableObject.eObjectState.ALIVE;
-				b.myRenderer = go.GetComponent<Renderer>();
-				b.myHitInterface = hit;
-				b.hitSound = Build.Clip("Crate_Hit", 0.2f);
-				b.breakSound = Build.Clip("Crate_Break", 0.4f);
-				b.hitParticles = FXManager.eFXType.WOOD_BURST_SMALL;
-				b.breakParticles = FXManager.eFXType.WOOD_BURST_MEDIUM;
-			});
+		GameObject crate = Build.Asset("Target_Crate", go => {
+			Build.SpriteOn(go, "Crate");
+			go.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.4f);
+			HitInterface hit = Build.Hit(go);
+			hit.enemyDamageManagement = HitInterface.eDamageManagement.ALLOW;
+			BreakableObject b = go.AddComponent<BreakableObject>();
+			b.currentState = BreakableObject.eObjectState.ALIVE;
+			b.myRenderer = go.GetComponent<Renderer>();
+			b.myHitInterface = hit;
+			b.hitSound = Build.Clip("Crate_Hit", 0.2f);
+			b.breakSound = Build.Clip("Crate_Break", 0.4f);
+			b.breakParticles = FXManager.eFXType.WOOD_BURST_MEDIUM;
+		});
 		GameObject t = UnityEngine.Object.Instantiate(crate, position, Quaternion.identity);
 		t.tag = tag;
 		t.layer = LayerMask.NameToLayer(layer);

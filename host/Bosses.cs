@@ -15,18 +15,6 @@ public static class Bosses {
 	public static string Arena = Environment.GetEnvironmentVariable("BOSS_ARENA") ?? "HueBot";
 
 	// ---- Shared parts ----
-	static readonly Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>();
-
-	// A prefab asset, built once.
-	static GameObject Asset(string name, Action<GameObject> build) {
-		GameObject go;
-		if (!assets.TryGetValue(name, out go)) {
-			go = EngineLoop.Prefab(name, build);
-			assets[name] = go;
-		}
-		return go;
-	}
-
 	static int Layer(string name) { return Math.Max(0, LayerMask.NameToLayer(name)); }
 
 	// A polygon's points: a box of w x h centred at (cx, cy).
@@ -34,21 +22,13 @@ public static class Bosses {
 		return new[] { new Vector2(cx - w / 2, cy - h / 2), new Vector2(cx + w / 2, cy - h / 2), new Vector2(cx + w / 2, cy + h / 2), new Vector2(cx - w / 2, cy + h / 2) };
 	}
 
-	static HitInterface Hit(GameObject go, bool unbreakable = false) {
-		HitInterface h = go.AddComponent<HitInterface>();
-		h.genericDmgFactor = h.ballisticShotDmgFactor = h.energyShotDmgFactor = h.fireDmgFactor = 1f;
-		h.explosiveDmgFactor = h.acidDmgFactor = h.electricDmgFactor = h.disrupterDmgFactor = 1f;
-		h.unbreakable = unbreakable;
-		return h;
-	}
-
 	static ParticleSystem Particles(GameObject parent, string name, float duration, bool loop = false, bool playOnAwake = false) {
 		return Build.Particles(Build.Child(parent, name), duration, loop, playOnAwake);
 	}
 
 	// A burst FX that removes itself.
-	static GameObject Fx(string name, float seconds = 1f) {
-		return Asset(name, go => {
+	internal static GameObject Fx(string name, float seconds = 1f) {
+		return Build.Asset(name, go => {
 			Build.Particles(go, seconds);
 			go.AddComponent<FXLifetime>().seconds = seconds;
 		});
@@ -56,7 +36,7 @@ public static class Bosses {
 
 	// An enemy shot: a small trigger body that flies at its velocity.
 	static GameObject Shot(string name, Global.eDamageType type = Global.eDamageType.ENERGY_SHOT) {
-		return Asset(name, go => {
+		return Build.Asset(name, go => {
 			go.tag = "Shot";
 			go.layer = Layer("CommonShot");
 			Build.SpriteOn(go, name);
@@ -75,11 +55,11 @@ public static class Bosses {
 
 	// The bots' mine: falls, detonates after its time, on the character or when shot.
 	static GameObject Mine() {
-		return Asset("Huebot_Mine", go => {
+		return Build.Asset("Huebot_Mine", go => {
 			go.tag = "Shot";
 			Build.SpriteOn(go, "Huebot_Mine");
 			go.AddComponent<AudioSource>();
-			Hit(go);
+			Build.Hit(go);
 			Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 			rb.gravityScale = 1f;
 			go.AddComponent<PolygonCollider2D>().points = Box(0.25f, 0.25f);
@@ -105,7 +85,7 @@ public static class Bosses {
 		e.myRigidbody.gravityScale = kinematic ? 0f : 1f;
 		e.myRigidbody.constraints = RigidbodyConstraints2D.FreezeRotation;
 		if (e.myAudioSource == null) e.myAudioSource = go.GetComponent<AudioSource>() ?? go.AddComponent<AudioSource>();
-		if (e.myHitInterface == null) e.myHitInterface = go.GetComponent<HitInterface>() ?? Hit(go);
+		if (e.myHitInterface == null) e.myHitInterface = go.GetComponent<HitInterface>() ?? Build.Hit(go);
 		e.currentStatus = new Enemy.StatusData {
 			health = hp, healthMax = hp, shootDamage = 4f, meleeDamage = 10f, contactDamage = 10f,
 			creditPoints = 500, powerOrbPoints = 20, minesQuantity = 2, expPoints = 200f
@@ -138,22 +118,48 @@ public static class Bosses {
 		return ps;
 	}
 
-	// ---- HueBot: a wheeled bot with one cannon (its Animator's "Cannon_Shot" calls eventShoot, then
-	// eventChangeShootSequence, on the cannon's HueBot_Cannon) ----
-	public static HueBot HueBot(GameObject parent, string name, float x, float y, HueBot.eHueSequence sequence, HueBot.eDirectionHuebot direction, int objectID) {
+	// The frame of the bots (HueBot, FusionBot): the root (inactive until built; rigidbody, audio, an unbreakable
+	// hit interface, its persistent state) and its "Body" (sprite, polygon of the bot's size on "Enemies").
+	static tk2dSprite BotFrame(GameObject parent, string name, string sprite, float x, float y, int objectID, Vector2[] shape) {
 		GameObject go = Build.Child(parent, name, x, y);
 		go.SetActive(false);
 		go.AddComponent<Rigidbody2D>();
 		go.AddComponent<AudioSource>();
-		Hit(go, true);
+		Build.Hit(go, true);
 		Persistent(go, objectID);
 
 		GameObject bodyGO = Build.Child(go, "Body");
-		tk2dSprite body = Build.SpriteOn(bodyGO, "HueBot_Body");
+		tk2dSprite body = Build.SpriteOn(bodyGO, sprite);
 		bodyGO.tag = "Enemy";
 		bodyGO.layer = Layer("Enemies");
-		bodyGO.AddComponent<PolygonCollider2D>().points = Box(1.2f, 2f, 0f, -0.1f);
-		Hit(bodyGO, true);
+		bodyGO.AddComponent<PolygonCollider2D>().points = shape;
+		return body;
+	}
+
+	// The bots' damage sparks on the body (shown one by one as their health goes), hidden.
+	static ParticleSystem[] Sparks(GameObject body) {
+		ParticleSystem[] sparks = new ParticleSystem[4];
+		for (int i = 0; i < sparks.Length; i++) {
+			sparks[i] = Particles(body, "Sparks" + i, 1f, true, true);
+			sparks[i].gameObject.SetActive(false);
+		}
+		return sparks;
+	}
+
+	// The laser's charger, with the light under it that the bots show while charging and look at when the game
+	// pauses and resumes (chargerLaser.transform.GetChild(0)).
+	static ParticleSystem ChargerLaser(GameObject bot) {
+		ParticleSystem charger = Particles(bot, "ChargerLaser", 1f);
+		Build.Child(charger.gameObject, "ChargerLight").SetActive(false);
+		return charger;
+	}
+
+	// ---- HueBot: a wheeled bot with one cannon (its Animator's "Cannon_Shot" calls eventShoot, then
+	// eventChangeShootSequence, on the cannon's HueBot_Cannon) ----
+	public static HueBot HueBot(GameObject parent, string name, float x, float y, HueBot.eHueSequence sequence, HueBot.eDirectionHuebot direction, int objectID) {
+		tk2dSprite body = BotFrame(parent, name, "HueBot_Body", x, y, objectID, Box(1.2f, 2f, 0f, -0.1f));
+		GameObject bodyGO = body.gameObject, go = bodyGO.transform.parent.gameObject;
+		Build.Hit(bodyGO, true);
 
 		HueBot bot = go.AddComponent<HueBot>();
 		EnemyParts(bot, body, 200f, "HUEBOT");
@@ -175,7 +181,7 @@ public static class Bosses {
 		GameObject cannon = Build.Child(go, "Cannon", 0f, 0.3f, -0.01f);
 		Build.SpriteOn(cannon, "HueBot_Cannon");
 		cannon.transform.eulerAngles = new Vector3(0f, 0f, left ? 150f : 30f);
-		Hit(cannon, true);
+		Build.Hit(cannon, true);
 		MediaAssets.AddState(cannon.AddComponent<Animator>(), "Cannon_Shot", 0.35f, (0.1f, "eventShoot"), (0.3f, "eventChangeShootSequence"));
 		cannon.AddComponent<HueBot_Cannon>().huebot = bot;
 		bot.cannon = cannon;
@@ -191,11 +197,8 @@ public static class Bosses {
 		bot.effects.SetActive(false);
 		bot.bomb = new HueBot.HueBotBomb { bombGo = Mine(), damage = 15f, bombTime = 0.2f, range = 0.6f, NumBombs = 4, speed = new Vector2(2f, 2f) };
 
-		bot.sparks = new ParticleSystem[4];
-		for (int i = 0; i < bot.sparks.Length; i++) {
-			bot.sparks[i] = Particles(bodyGO, "Sparks" + i, 1f, true, true);
-			bot.sparks[i].gameObject.SetActive(false);
-		}
+		bot.sparks = Sparks(bodyGO);
+		bot.chargerLaser = ChargerLaser(go);
 		bot.GameObjectsHardMode = new GameObject[2];
 		for (int i = 0; i < 2; i++) {
 			bot.GameObjectsHardMode[i] = Build.Sprite(bodyGO, "HardArmor" + i, "HueBot_HardArmor", i == 0 ? -0.5f : 0.5f, 0f, -0.02f).gameObject;
@@ -229,18 +232,8 @@ public static class Bosses {
 	// eventChangeShootSequence), its laser, its bombs and, in hard mode, the genki ball. Its broken body
 	// ("FusionBotDestroyed") waits inactive. Start() hides it: the fight begins when it is shown and activated. ----
 	public static FusionBot FusionBot(GameObject parent, float x, float y, int objectID) {
-		GameObject go = Build.Child(parent, "FusionBot", x, y);
-		go.SetActive(false);
-		go.AddComponent<Rigidbody2D>();
-		go.AddComponent<AudioSource>();
-		Hit(go, true);
-		Persistent(go, objectID);
-
-		GameObject bodyGO = Build.Child(go, "Body");
-		tk2dSprite body = Build.SpriteOn(bodyGO, "FusionBot_Body");
-		bodyGO.tag = "Enemy";
-		bodyGO.layer = Layer("Enemies");
-		bodyGO.AddComponent<PolygonCollider2D>().points = Box(1.6f, 1.6f);
+		tk2dSprite body = BotFrame(parent, "FusionBot", "FusionBot_Body", x, y, objectID, Box(1.6f, 1.6f));
+		GameObject bodyGO = body.gameObject, go = bodyGO.transform.parent.gameObject;
 
 		FusionBot bot = go.AddComponent<FusionBot>();
 		EnemyParts(bot, body, 300f, "FUSIONBOT");
@@ -263,13 +256,8 @@ public static class Bosses {
 		bot.shieldDome = Build.Sprite(go, "ShieldDome", "FusionBot_ShieldDome", 0f, 0f, -0.05f).gameObject;
 		bot.reprogramming_FX = Reprogramming(go);
 		bot.fxRocks = Particles(go, "FxRocks", 1f, true);
-		bot.sparks = new ParticleSystem[4];
-		for (int i = 0; i < bot.sparks.Length; i++) {
-			bot.sparks[i] = Particles(bodyGO, "Sparks" + i, 1f, true, true);
-			bot.sparks[i].gameObject.SetActive(false);
-		}
-		bot.chargerLaser = Particles(go, "ChargerLaser", 1f);
-		Build.Child(bot.chargerLaser.gameObject, "ChargerLight").SetActive(false);
+		bot.sparks = Sparks(bodyGO);
+		bot.chargerLaser = ChargerLaser(go);
 		bot.GameObjectsHardMode = new[] { Build.Sprite(bodyGO, "HardArmor", "FusionBot_HardArmor", 0f, -0.4f, -0.02f).gameObject };
 		bot.GameObjectsHardMode[0].SetActive(false);
 		bot.myAudioSource2 = Build.Child(go, "AudioSource2").AddComponent<AudioSource>();
@@ -353,7 +341,7 @@ public static class Bosses {
 
 	// The genki ball: a big enemy shot that the broom hits back (its HitDisplay counts the hits).
 	static GameObject GenkiBall() {
-		return Asset("GenkiBall", go => {
+		return Build.Asset("GenkiBall", go => {
 			go.tag = "Shot";
 			go.layer = Layer("CommonShot");
 			GameObject spr = Build.Sprite(go, "Sprite", "GenkiBall").gameObject;
@@ -400,7 +388,7 @@ public static class Bosses {
 		broken.brokenParts = new GameObject[5];
 		for (int i = 0; i < 5; i++) {
 			int n = i;
-			broken.brokenParts[i] = Asset("FusionBot_Part" + n, p => {
+			broken.brokenParts[i] = Build.Asset("FusionBot_Part" + n, p => {
 				Build.SpriteOn(p, "FusionBot_Part" + n);
 				p.AddComponent<Rigidbody2D>();
 				p.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.4f);
@@ -438,18 +426,6 @@ public static class Bosses {
 		return m;
 	}
 
-	// A trigger box that sends its event to the scene's control when the character walks into it.
-	static SceneEventTrigger EventTrigger(MapScene m, string eventTag, float x, float y, float w, float h) {
-		GameObject go = m.Object("Trigger_" + eventTag, x, y);
-		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.isTrigger = true;
-		box.size = new Vector2(w, h);
-		SceneEventTrigger t = go.AddComponent<SceneEventTrigger>();
-		t.eventTag = eventTag;
-		t.onlyOnce = true;
-		return t;
-	}
-
 	// FusionBot's room as Map 20 holds it (FusionBot starts only from Map_20's fusion sequence): Map_20 as the
 	// scene's control, FusionBot over the room's middle with its pivots, its broken body, and a trigger at x 5 that
 	// sends "FUSIONBOT_FUSION_EFFECT" (in the game the last HueBot of the fusion sends it); the objects that
@@ -466,7 +442,7 @@ public static class Bosses {
 		sc.prefabLightEffect = Fx("FusionBot_FusionLight", 3f);
 		sc.prefabRippleEffect = Fx("FusionBot_Ripple", 1f);
 		m.Dialog("01_Fusionbot_Raising", "Dialogs/01_Fusionbot_Raising");
-		EventTrigger(m, "FUSIONBOT_FUSION_EFFECT", 5f, FloorTop + 1f, 0.4f, 2f);
+		MapScripts.SceneTrigger(m, "FUSIONBOT_FUSION_EFFECT", 5f, FloorTop + 1f, 0.4f, 2f);
 
 		sc.willyObjects = m.Object("WillyObjects", FusionX, FloorTop);
 		sc.willyObjects.SetActive(false);
@@ -537,7 +513,7 @@ public static class Bosses {
 	}
 
 	static GameObject BodyPart(string name) {
-		return Asset(name, go => {
+		return Build.Asset(name, go => {
 			go.tag = "Enemy";
 			go.layer = Layer("Enemies");
 			CircleCollider2D col = go.AddComponent<CircleCollider2D>();
@@ -556,7 +532,7 @@ public static class Bosses {
 
 	// Scolopendra's bubble: grows, floats, bursts (green star explosion) on the character or when its time is up.
 	static GameObject Bubble() {
-		return Asset("Scolopendra_bubble", go => {
+		return Build.Asset("Scolopendra_bubble", go => {
 			go.tag = "Enemy";
 			go.layer = Layer("Enemies");
 			CircleCollider2D col = go.AddComponent<CircleCollider2D>();
@@ -572,6 +548,22 @@ public static class Bosses {
 			b.maxLifeTime = 4f;
 			Wire.Fields(b);
 		});
+	}
+
+	// Scolopendra's paths: a chain of PathNodes (under parent, moved by offset) for each list of points; their first
+	// nodes.
+	public static PathNode[] Paths(GameObject parent, Vector2 offset, Vector2[][] ways) {
+		PathNode[] starts = new PathNode[ways.Length];
+		for (int i = 0; i < ways.Length; i++) {
+			PathNode prev = null;
+			for (int n = 0; n < ways[i].Length; n++) {
+				Vector2 at = ways[i][n] + offset;
+				PathNode node = Build.Child(parent, "Path" + i + "_Node" + n, at.x, at.y).AddComponent<PathNode>();
+				if (prev != null) { prev.next = node; node.previous = prev; } else starts[i] = node;
+				prev = node;
+			}
+		}
+		return starts;
 	}
 
 	// A switch that the character turns with ACTION: sends OnActivatorEvent(ON) to its linked objects.
@@ -600,21 +592,10 @@ public static class Bosses {
 			new[] { new Vector2(17f, 2f), new Vector2(10f, 2f), new Vector2(5f, 2f) },
 			new[] { new Vector2(17f, 2f), new Vector2(12f, 2.2f), new Vector2(6f, 2f) }
 		};
-		PathNode[] starts = new PathNode[ways.Length];
-		for (int i = 0; i < ways.Length; i++) {
-			PathNode prev = null;
-			for (int n = 0; n < ways[i].Length; n++) {
-				PathNode node = m.Object("Path" + i + "_Node" + n, ways[i][n].x, ways[i][n].y).AddComponent<PathNode>();
-				if (prev != null) { prev.next = node; node.previous = prev; } else starts[i] = node;
-				prev = node;
-			}
-		}
+		PathNode[] starts = Paths(m.container.gameObject, Vector2.zero, ways);
 		// The shot area is above the character's line of fire (its shots would end on it): on the low paths the
 		// head does not shoot.
-		GameObject area = m.Object("ScolopendraShotArea", 9.6f, 5.75f);
-		BoxCollider2D box = area.AddComponent<BoxCollider2D>();
-		box.isTrigger = true;
-		box.size = new Vector2(17f, 6.5f);
+		BoxCollider2D box = MapScripts.Trigger(m.container.gameObject, "ScolopendraShotArea", 9.6f, 5.75f, 17f, 6.5f).GetComponent<BoxCollider2D>();
 		Scolopendra sc = Scolopendra(null, 14f, 6f, starts, box);
 		Switch(m, 1.9f, sc.gameObject);
 	}
@@ -643,7 +624,7 @@ public static class Bosses {
 	}
 
 	static GameObject RedDragon() {
-		return Asset("Dragon_Red", go => {
+		return Build.Asset("Dragon_Red", go => {
 			EnemyDragon_Red d = DragonParts<EnemyDragon_Red>(go, "Dragon_red", 150f, null);
 			d.currentState = Enemy.eState.SPAWNING;
 			d.movementMods = RedMods();
@@ -661,7 +642,7 @@ public static class Bosses {
 	}
 
 	static GameObject BlueDragon() {
-		return Asset("Dragon_Blue", go => {
+		return Build.Asset("Dragon_Blue", go => {
 			EnemyDragon_Blue d = DragonParts<EnemyDragon_Blue>(go, "Dragon_blue", 120f, null);
 			d.currentState = Enemy.eState.SPAWNING;
 			d.movementMods = new EnemyDragon_Blue.BlueDragonMovementModifiers {
@@ -741,7 +722,12 @@ public static class Bosses {
 		ship.enginesJetColliders = Build.Child(go, "EnginesJetColliders", 0f, -0.6f);
 		ship.enginesJetColliders.AddComponent<BoxCollider2D>().size = new Vector2(2f, 0.2f);
 		ship.engineAudioSource = Build.Child(go, "EngineAudio").AddComponent<AudioSource>();
-		ship.npcMonkeyChild = NpcBody<Astromonkey_map12>(parent, "Astromonkey", x, y).gameObject;
+		// Astromonkey in the cabin: let out of the wreck (AstromonkeyShip_map14 gives it a 500 impulse up: 10 units/s
+		// with its mass), it follows the AI nodes it meets.
+		Astromonkey_map12 monkey = NpcBody<Astromonkey_map12>(parent, "Astromonkey", x, y);
+		monkey.currentState = Npc.eState.ACTIVE;
+		monkey.myRigidbody.mass = 50f;
+		ship.npcMonkeyChild = monkey.gameObject;
 		Wire.Fields(ship);
 		rb.isKinematic = true;
 		go.SetActive(true);
@@ -749,7 +735,7 @@ public static class Bosses {
 	}
 
 	static GameObject ArkaBall() {
-		return Asset("ArkaBall", go => {
+		return Build.Asset("ArkaBall", go => {
 			go.tag = "Shot";
 			go.layer = Layer("Enemies2");
 			CircleCollider2D col = go.AddComponent<CircleCollider2D>();
@@ -770,8 +756,17 @@ public static class Bosses {
 		});
 	}
 
+	// The clips that Npc plays (SetCurrentAnimation), then these more.
+	internal static tk2dSpriteAnimationClip[] NpcClips(params tk2dSpriteAnimationClip[] more) {
+		List<tk2dSpriteAnimationClip> clips = new List<tk2dSpriteAnimationClip>();
+		foreach (string c in new[] { "Stand", "Stand_back", "Walk", "Run", "Jump", "Jump_long", "Angry", "Angry_Hammer", "Crazy_Run", "Crazy_Stand" })
+			clips.Add(Tk2dAssets.Clip(c, 8f, 4, c != "Jump" && c != "Jump_long"));
+		clips.AddRange(more);
+		return clips.ToArray();
+	}
+
 	// An NPC (the Astromonkeys, the gravonites): Npc's animator clips, body, rigidbody and obstacle checker.
-	static T NpcBody<T>(GameObject parent, string name, float x, float y, params tk2dSpriteAnimationClip[] more) where T : Npc {
+	internal static T NpcBody<T>(GameObject parent, string name, float x, float y, params tk2dSpriteAnimationClip[] more) where T : Npc {
 		GameObject go = Build.Child(parent, name, x, y);
 		bool active = go.activeSelf;
 		go.SetActive(false);
@@ -780,13 +775,9 @@ public static class Bosses {
 		rb.gravityScale = 2f;
 		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
 		go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.8f);
-		List<tk2dSpriteAnimationClip> clips = new List<tk2dSpriteAnimationClip>();
-		foreach (string c in new[] { "Stand", "Stand_back", "Walk", "Run", "Jump", "Jump_long", "Angry", "Angry_Hammer", "Crazy_Run", "Crazy_Stand" })
-			clips.Add(Tk2dAssets.Clip(c, 8f, 4, c != "Jump" && c != "Jump_long"));
-		clips.AddRange(more);
 		GameObject bodyGO = Build.Child(go, "Body");
 		T npc = go.AddComponent<T>();
-		npc.myBodyAnim = Tk2dAssets.AddAnimator(bodyGO, clips.ToArray());
+		npc.myBodyAnim = Tk2dAssets.AddAnimator(bodyGO, NpcClips(more));
 		bodyGO.AddComponent<MeshRenderer>();
 		npc.myBodyRenderer = bodyGO.GetComponent<Renderer>();
 		npc.myRigidbody = rb;
@@ -837,7 +828,7 @@ public static class Bosses {
 
 	// The barrel: rolls on, turns at obstacles, blows up on the character, when shot or when its time is up.
 	static GameObject Barrel() {
-		return Asset("DonkeyBarrel", go => {
+		return Build.Asset("DonkeyBarrel", go => {
 			CircleCollider2D col = go.AddComponent<CircleCollider2D>();
 			col.radius = 0.2f;
 			tk2dSprite body = Build.SpriteOn(Build.Child(go, "Body"), "DonkeyBarrel");

@@ -1,6 +1,7 @@
 // The start's small building helpers: make the objects that Unity's scenes and prefabs held (children by name,
 // sprites, texts, placeholder clips), in code, so that the builders read like the hierarchy they stand for.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Build {
@@ -21,21 +22,32 @@ public static class Build {
 		return Child(null, name, x, y, z);
 	}
 
-	// Adds a component of the game class named `typeName`, or of `fallback` if the game has no such class
-	// (a file left out of the build).
-	public static Component AddByName(GameObject go, string typeName, Type fallback) {
-		Type t = GameType(typeName) ?? fallback;
-		return t != null ? AddComponent(go, t) : null;
-	}
-
+	// A component of a type known at run time.
 	public static Component AddComponent(GameObject go, Type type) {
 		return (Component)addComponent.MakeGenericMethod(type).Invoke(go, null);
 	}
 
 	static readonly System.Reflection.MethodInfo addComponent = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
 
-	public static Type GameType(string name) {
-		return typeof(GameState).Assembly.GetType(name);
+	// A prefab asset, built once (names are unique across the host files that share it).
+	static readonly Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>();
+
+	public static GameObject Asset(string name, Action<GameObject> build) {
+		GameObject go;
+		if (!assets.TryGetValue(name, out go)) {
+			go = EngineLoop.Prefab(name, build);
+			assets[name] = go;
+		}
+		return go;
+	}
+
+	// A HitInterface that takes every damage type at factor 1.
+	public static HitInterface Hit(GameObject go, bool unbreakable = false) {
+		HitInterface h = go.AddComponent<HitInterface>();
+		h.genericDmgFactor = h.ballisticShotDmgFactor = h.energyShotDmgFactor = h.fireDmgFactor = 1f;
+		h.explosiveDmgFactor = h.acidDmgFactor = h.electricDmgFactor = h.disrupterDmgFactor = 1f;
+		h.unbreakable = unbreakable;
+		return h;
 	}
 
 	// A sprite on its own child object.
@@ -89,6 +101,68 @@ public static class Build {
 		return ps;
 	}
 
+	// The level's manager: LevelManager with the scene's SceneControl on the same object (LevelManager.Awake
+	// takes it with GetComponent), as each map and cutscene scene has.
+	public static T LevelManager<T>(int mapID, string mapName, SoundManager.eMusicID music, BGManager.eBGType background = BGManager.eBGType.NONE) where T : SceneControl {
+		GameObject go = Root("LevelManager");
+		LevelManager lm = go.AddComponent<LevelManager>();
+		lm.mapID = mapID;
+		lm.mapName = mapName;
+		lm.mainMusic = music;
+		lm.background = background;
+		T sc = go.AddComponent<T>();
+		sc.translators = new Translator[0];
+		sc.soundBatSignal = Clip("BatSignal");
+		return sc;
+	}
+
+	// A QuestNotifier: `go` counts for the quest's objective `tag`.
+	public static QuestNotifier Quest(GameObject go, QuestsManager.eQuestID quest, string tag) {
+		QuestNotifier qn = go.AddComponent<QuestNotifier>();
+		qn.questID = quest;
+		qn.objectTag = tag;
+		return qn;
+	}
+
+	// A dialog that a script starts (not by walking into it); its XML is read at Start.
+	public static Dialog Dialog(GameObject go, TextAsset xml) {
+		Dialog d = go.AddComponent<Dialog>();
+		d.XMLConversation = xml;
+		d.activeByTrigger = false;
+		d.enablePersitentState = false;
+		return d;
+	}
+
+	// An NPC led by AI lists (state ACTIVE, behaviour AI_MODE), tagged "NPC": a "Body" child with its sprite and
+	// walking clips, a rigidbody without gravity (it walks along the scene's floor).
+	public static T Npc<T>(GameObject go, string sprite, float speed, float runSpeed) where T : Npc {
+		go.tag = "NPC";
+		GameObject body = Child(go, "Body");
+		SpriteOn(body, sprite);
+		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
+		rb.gravityScale = 0f;
+		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
+		T npc = go.AddComponent<T>();
+		npc.myBodyAnim = Animator(body, ("Stand", 1, 10f, true), ("Stand_back", 1, 10f, true), ("Walk", 6, 10f, true), ("Run", 6, 12f, true));
+		npc.myBodyRenderer = body.GetComponent<Renderer>();
+		npc.myRigidbody = rb;
+		npc.movementMods = new Npc.NPCMovementModifiers { speed = speed, runSpeed = runSpeed, maxDistance = 2f, lockedDistance = 1f };
+		npc.currentState = global::Npc.eState.ACTIVE;
+		npc.currentBehaviour = global::Npc.eNPCBehaviour.AI_MODE;
+		return npc;
+	}
+
+	// A list of AI actions on `go`, which a script hands to an NPC (or a trigger on `go` hands to each NPC in it).
+	public static AINode Actions(GameObject go, params AINode.AIActionData[] actions) {
+		AINode node = go.AddComponent<AINode>();
+		node.aiActions = actions;
+		return node;
+	}
+
+	public static AINode.AIActionData Act(AINode.eActionType type, Global.eDirection dir = Global.eDirection.RIGHT, float time = 0f, string tag = "") {
+		return new AINode.AIActionData(type, dir, global::Npc.eNPCBehaviour.AI_MODE, time, tag);
+	}
+
 	// A translator over these texts, each with its Langs key.
 	public static Translator Translator(GameObject go, params (tk2dTextMesh text, string key)[] entries) {
 		Translator t = go.AddComponent<Translator>();
@@ -116,16 +190,6 @@ public static class Wire {
 				if (v != null) f.SetValue(c, v);
 			}
 		}
-	}
-
-	// A field that holds one of the game's own components: a child object named after the field carrying it.
-	public static Component Own(Component c, string field, string typeName) {
-		System.Reflection.FieldInfo f = c.GetType().GetField(field);
-		Type t = Build.GameType(typeName);
-		if (f == null || t == null) return null;
-		Component made = Build.AddComponent(Build.Child(c.gameObject, Name(field)), t);
-		f.SetValue(c, made);
-		return made;
 	}
 
 	static object Make(GameObject owner, string field, Type type) {

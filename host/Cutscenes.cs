@@ -5,7 +5,6 @@
 // its script reads; art and clips are placeholders, lengths and speeds placeholder values. Also two pick-ups
 // that carry an Achievement (a shop coupon, the Bat-Willy suit coupon), for a test to put into a running map.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class Cutscenes {
@@ -15,21 +14,6 @@ public static class Cutscenes {
 	public const float CreditsRollLength = 20f;
 	public const float SignHoldSeconds = 3f;
 	public const float SignPostFadeSeconds = 1f;
-
-	// The level's manager: LevelManager with the scene's SceneControl on the same object (LevelManager.Awake
-	// takes it with GetComponent).
-	static T Level<T>(int mapID, string mapName, SoundManager.eMusicID music) where T : SceneControl {
-		GameObject go = Build.Root("LevelManager");
-		LevelManager lm = go.AddComponent<LevelManager>();
-		lm.mapID = mapID;
-		lm.mapName = mapName;
-		lm.mainMusic = music;
-		lm.background = BGManager.eBGType.NONE;
-		T sc = go.AddComponent<T>();
-		sc.translators = new Translator[0];
-		sc.soundBatSignal = Build.Clip("BatSignal");
-		return sc;
-	}
 
 	// The scene's DialogsManager: the speakers, and a Dialog child per conversation (named as the scripts start
 	// it) with its XML from Resources/Dialogs, started by the scripts only.
@@ -43,51 +27,20 @@ public static class Cutscenes {
 				name = speakers[i], color = Color.white, avatarName = "Avatar_" + speakers[i],
 				typingSound = Build.Clip("Typing_" + speakers[i], 0.05f), voices = new AudioClip[0]
 			};
-		foreach (var d in dialogs) {
-			Dialog dialog = Build.Child(go, d.name).AddComponent<Dialog>();
-			dialog.XMLConversation = (TextAsset)Resources.Load("Dialogs/" + d.xml, typeof(TextAsset));
-			dialog.playOnStart = false;
-			dialog.activeByTrigger = false;
-			dialog.enablePersitentState = false;
-		}
+		foreach (var d in dialogs)
+			Build.Dialog(Build.Child(go, d.name), (TextAsset)Resources.Load("Dialogs/" + d.xml, typeof(TextAsset)));
 		return dm;
-	}
-
-	// An NPC of the cutscenes (NPC_Willy, Saiyanmonkey): a body sprite with its clips, a rigidbody without
-	// gravity (they stand on the scene's floor), active and led by AI lists.
-	static T MakeNpc<T>(string name, string sprite, float x, float y, float z) where T : Npc {
-		GameObject go = Build.Root(name, x, y, z);
-		go.tag = "NPC";
-		GameObject body = Build.Child(go, "Body");
-		Build.SpriteOn(body, sprite);
-		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
-		rb.gravityScale = 0f;
-		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
-		T npc = go.AddComponent<T>();
-		npc.myBodyAnim = Build.Animator(body, ("Stand", 1, 10f, true), ("Stand_back", 1, 10f, true), ("Walk", 6, 10f, true), ("Run", 6, 12f, true));
-		npc.myBodyRenderer = body.GetComponent<Renderer>();
-		npc.myRigidbody = rb;
-		npc.movementMods = new Npc.NPCMovementModifiers { speed = 2f, runSpeed = 5f, maxDistance = 2f, lockedDistance = 1f };
-		npc.currentState = Npc.eState.ACTIVE;
-		npc.currentBehaviour = Npc.eNPCBehaviour.AI_MODE;
-		return npc;
 	}
 
 	// An AI node holding a list of actions for an NPC (the scripts hand its list over).
 	static AINode Node(GameObject parent, string name, params AINode.AIActionData[] actions) {
-		AINode node = Build.Child(parent, name).AddComponent<AINode>();
-		node.aiActions = actions;
-		return node;
-	}
-
-	static AINode.AIActionData Act(AINode.eActionType type, Global.eDirection dir, float time, string tag = "") {
-		return new AINode.AIActionData(type, dir, Npc.eNPCBehaviour.AI_MODE, time, tag);
+		return Build.Actions(Build.Child(parent, name), actions);
 	}
 
 	// ---- End_Credits (build index 4): the camera holds, rolls down the credits, holds, fades to the epilogue ----
 	[SceneBuilder("End_Credits")]
 	static void EndCredits() {
-		End_Credits sc = Level<End_Credits>(22, "", SoundManager.eMusicID.SILENCE);
+		End_Credits sc = Build.LevelManager<End_Credits>(22, "", SoundManager.eMusicID.SILENCE);
 		sc.camStartPoint = Build.Root("CamStartPoint", 0f, CreditsRollLength, -10f).transform;
 		sc.camEndPoint = Build.Root("CamEndPoint", 0f, 0f, -10f).transform;
 		sc.cameraSpeed = CreditsCameraSpeed;
@@ -103,36 +56,36 @@ public static class Cutscenes {
 	// NPCs leave its view to the right. ----
 	[SceneBuilder("Epilogue_TheBeach")]
 	static void EpilogueTheBeach() {
-		Epilogue_TheBeach sc = Level<Epilogue_TheBeach>(24, "MAP_NAME_EPILOGUE", SoundManager.eMusicID.SILENCE);
+		Epilogue_TheBeach sc = Build.LevelManager<Epilogue_TheBeach>(24, "MAP_NAME_EPILOGUE", SoundManager.eMusicID.SILENCE);
 		Dialogs(("01_WillyStory_End", "01_WillyStory_End"), ("02_Willy_WTF", "07_WTF"), ("03_Gravonite_Final", "03_Gravonite_Final"));
 
-		NPC_Willy willy = MakeNpc<NPC_Willy>("NPC_Willy", "Willy_Idle", 15f, 2.5f, -0.1f);
-		NPC_Willy batWilly = MakeNpc<NPC_Willy>("NPC_BatWilly", "BatWilly_Idle", 15f, 2.5f, -0.1f);
+		NPC_Willy willy = Build.Npc<NPC_Willy>(Build.Root("NPC_Willy", 15f, 2.5f, -0.1f), "Willy_Idle", 2f, 5f);
+		NPC_Willy batWilly = Build.Npc<NPC_Willy>(Build.Root("NPC_BatWilly", 15f, 2.5f, -0.1f), "BatWilly_Idle", 2f, 5f);
 		willy.gameObject.SetActive(false);
 		batWilly.gameObject.SetActive(false);
 		sc.willyGO = willy.gameObject;
 		sc.batWillyGO = batWilly.gameObject;
-		Saiyanmonkey monkey = MakeNpc<Saiyanmonkey>("Saiyanmonkey", "Saiyanmonkey_Idle", 8f, 2.5f, -0.05f);
+		Saiyanmonkey monkey = Build.Npc<Saiyanmonkey>(Build.Root("Saiyanmonkey", 8f, 2.5f, -0.05f), "Saiyanmonkey_Idle", 2f, 5f);
 		monkey.targetCharacter = willy.gameObject;
 		sc.saiyanMonkey = monkey;
 
 		const AINode.eActionType STAND = AINode.eActionType.STAND, WALK = AINode.eActionType.WALK, RUN = AINode.eActionType.RUN;
 		const Global.eDirection R = Global.eDirection.RIGHT;
 		GameObject ai = Build.Root("AINodes");
-		sc.AI_monkeyEnterStart = Node(ai, "AI_MonkeyEnterStart", Act(WALK, R, 2f), Act(STAND, R, 0.5f),
-			Act(AINode.eActionType.DIALOG_AND_WAIT, R, 0f, "02_Willy_WTF"), Act(STAND, R, 0.1f));
-		sc.AI_willyRun_1 = Node(ai, "AI_WillyRun_1", Act(RUN, R, 8f), Act(STAND, R, 0.1f));
-		sc.AI_monkeyRun_1 = Node(ai, "AI_MonkeyRun_1", Act(STAND, R, 0.3f), Act(RUN, R, 8f), Act(STAND, R, 0.1f));
-		sc.AI_willyRun_2 = Node(ai, "AI_WillyRun_2", Act(RUN, R, 1.5f), Act(AINode.eActionType.SCENE_EVENT, R, 0f, "ON_FINAL_EXIT"),
-			Act(RUN, R, 8f), Act(STAND, R, 0.1f));
-		sc.AI_monkeyRun_2 = Node(ai, "AI_MonkeyRun_2", Act(STAND, R, 0.6f), Act(RUN, R, 8f), Act(STAND, R, 0.1f));
+		sc.AI_monkeyEnterStart = Node(ai, "AI_MonkeyEnterStart", Build.Act(WALK, R, 2f), Build.Act(STAND, R, 0.5f),
+			Build.Act(AINode.eActionType.DIALOG_AND_WAIT, R, 0f, "02_Willy_WTF"), Build.Act(STAND, R, 0.1f));
+		sc.AI_willyRun_1 = Node(ai, "AI_WillyRun_1", Build.Act(RUN, R, 8f), Build.Act(STAND, R, 0.1f));
+		sc.AI_monkeyRun_1 = Node(ai, "AI_MonkeyRun_1", Build.Act(STAND, R, 0.3f), Build.Act(RUN, R, 8f), Build.Act(STAND, R, 0.1f));
+		sc.AI_willyRun_2 = Node(ai, "AI_WillyRun_2", Build.Act(RUN, R, 1.5f), Build.Act(AINode.eActionType.SCENE_EVENT, R, 0f, "ON_FINAL_EXIT"),
+			Build.Act(RUN, R, 8f), Build.Act(STAND, R, 0.1f));
+		sc.AI_monkeyRun_2 = Node(ai, "AI_MonkeyRun_2", Build.Act(STAND, R, 0.6f), Build.Act(RUN, R, 8f), Build.Act(STAND, R, 0.1f));
 	}
 
 	// ---- TheEnd_Sign (build index 6): "thanks for playing", then "the end" (ACCEPT or CANCEL skip each), the
 	// Bat-Willy message if it was just unlocked, then the main menu ----
 	[SceneBuilder("TheEnd_Sign")]
 	static void TheEndSign() {
-		TheEnd_Sign sc = Level<TheEnd_Sign>(23, "", SoundManager.eMusicID.SILENCE);
+		TheEnd_Sign sc = Build.LevelManager<TheEnd_Sign>(23, "", SoundManager.eMusicID.SILENCE);
 		GameObject signs = Build.Root("Signs", 6.6f, 3.8f);
 		sc.thanksSign = Build.Sprite(signs, "ThanksSign", "TheEnd_Thanks").gameObject;
 		sc.theendSign = Build.Sprite(signs, "TheEndSign", "TheEnd_Sign").gameObject;
@@ -146,7 +99,7 @@ public static class Cutscenes {
 	// the script checks). ----
 	[SceneBuilder("WillyTravel_Cutscene")]
 	static void WillyTravelCutscene() {
-		WillyTravel_Cutscene sc = Level<WillyTravel_Cutscene>(25, "MAP_NAME_WILLY_TRAVEL", SoundManager.eMusicID.SILENCE);
+		WillyTravel_Cutscene sc = Build.LevelManager<WillyTravel_Cutscene>(25, "MAP_NAME_WILLY_TRAVEL", SoundManager.eMusicID.SILENCE);
 		Dialogs(("WillyTravel_dialog", "Intro_WillyTravel"));
 
 		GameObject ship = Build.Root("WillyShip", 9f, 7.5f, -0.2f);
@@ -159,28 +112,24 @@ public static class Cutscenes {
 	// name shown). DemoEndCredits's Start and Update do nothing: nothing hands on from here, the demo ends. ----
 	[SceneBuilder("Map 08 Demo_End")]
 	static void DemoEnd() {
-		Level<DemoEndCredits>(8, "MAP_NAME_08_DEMO_END", SoundManager.eMusicID.SILENCE);
+		Build.LevelManager<DemoEndCredits>(8, "MAP_NAME_08_DEMO_END", SoundManager.eMusicID.SILENCE);
 	}
 
 	// ---- Pick-ups that carry an Achievement, put into a running map by a test (as Items.Place does): the
 	// Bat-Willy suit coupon (BAT_WILLY) and a shop coupon with the Achievement that every shop coupon of the maps
 	// carries (COUPON_HUNTER, one of 16) ----
 	public const string BatSuitCoupon = "BatSuit_Coupon", HunterCoupon = "ShopCoupon_Pulse";
-	static readonly Dictionary<string, GameObject> pickUps = new Dictionary<string, GameObject>();
 
 	// A copy of the pick-up `name` in the running map's SceneContainer at (x, y).
 	public static GameObject PlacePickUp(string name, float x, float y) {
-		GameObject prefab;
-		if (!pickUps.TryGetValue(name, out prefab) || prefab == null) {
-			if (name == BatSuitCoupon)
-				prefab = EngineLoop.Prefab(name, go => Coupon<BatSuit_Coupon>(go, AchievementsManager.eAchievementID.BAT_WILLY, BaseItem.eItemType.NONE, "BAT-WILLY SUIT"));
-			else if (name == HunterCoupon)
-				prefab = EngineLoop.Prefab(name, go => Coupon<ShopCoupon>(go, AchievementsManager.eAchievementID.COUPON_HUNTER, BaseItem.eItemType.WEAPON_COUPON, "PULSE")
-					.itemInfo.weaponType = BaseWeapon.eWeaponType.PULSE);
-			else throw new ArgumentException("No pick-up '" + name + "'");
-			pickUps[name] = prefab;
-		}
-		GameObject placed = UnityEngine.Object.Instantiate(prefab, new Vector3(x, y, -0.05f), Quaternion.identity, SceneContainer.instance.transform);
+		Action<GameObject> build;
+		if (name == BatSuitCoupon)
+			build = go => Coupon<BatSuit_Coupon>(go, AchievementsManager.eAchievementID.BAT_WILLY, BaseItem.eItemType.NONE, "BAT-WILLY SUIT");
+		else if (name == HunterCoupon)
+			build = go => Coupon<ShopCoupon>(go, AchievementsManager.eAchievementID.COUPON_HUNTER, BaseItem.eItemType.WEAPON_COUPON, "PULSE")
+				.itemInfo.weaponType = BaseWeapon.eWeaponType.PULSE;
+		else throw new ArgumentException("No pick-up '" + name + "'");
+		GameObject placed = UnityEngine.Object.Instantiate(Build.Asset(name, build), new Vector3(x, y, -0.05f), Quaternion.identity, SceneContainer.instance.transform);
 		placed.name = name;
 		return placed;
 	}

@@ -1,6 +1,6 @@
 // The enemies (job 11): their prefabs, built in code from the game's own components with the fields and children
 // that their scripts read (one generic way for the parts of every Enemy, then each enemy's own), their shots, and
-// the generators that spawn them. The prefabs are assets built once (EngineLoop.Prefab) that no script loads by
+// the generators that spawn them. The prefabs are assets built once (Build.Asset) that no script loads by
 // name: a map holds generators pointing at them (NewGenerator, then MapScene.AddGenerator in a scene builder) or
 // the enemies themselves; PlaceGenerator and Place put them in the running map.
 using System;
@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public static class Enemies {
-	static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
-
 	// The enemy prefabs by name, and their builders.
 	static readonly Dictionary<string, Action<GameObject>> builders = new Dictionary<string, Action<GameObject>> {
 		{ "Skully", Skully }, { "RhinoFrog", RhinoFrog }, { "Floater", Floater }, { "Wasp", Wasp }, { "WaspNest", WaspNest },
@@ -18,16 +16,7 @@ public static class Enemies {
 
 	// The prefab (an asset) of an enemy by name: "Skully", "RhinoFrog", "Floater", "Wasp", "WaspNest", "SurvTurret".
 	public static GameObject Prefab(string name) {
-		return Cached(name, builders[name]);
-	}
-
-	static GameObject Cached(string name, Action<GameObject> build) {
-		GameObject go;
-		if (!built.TryGetValue(name, out go)) {
-			go = EngineLoop.Prefab(name, build);
-			built[name] = go;
-		}
-		return go;
+		return Build.Asset(name, builders[name]);
 	}
 
 	// ---- The parts of every enemy (Enemy's own fields) ----
@@ -35,10 +24,6 @@ public static class Enemies {
 	// myRenderer), a rigidbody, a solid collider with a material, the HitInterface that takes the player's shots
 	// (every damage type at factor 1), an audio source, its status, loot and FX, and placeholder clips.
 	public static T Base<T>(GameObject go, float hp, float contactDamage, int credit, float gravity = 1f, float size = 0.4f, bool body = true) where T : Enemy {
-		return (T)Base(go, typeof(T), hp, contactDamage, credit, gravity, size, body);
-	}
-
-	public static Enemy Base(GameObject go, Type type, float hp, float contactDamage, int credit, float gravity = 1f, float size = 0.4f, bool body = true) {
 		go.tag = "Enemy";
 		go.layer = LayerMask.NameToLayer("Enemies");
 		GameObject bodyGO = Build.Child(go, "Body");
@@ -55,11 +40,9 @@ public static class Enemies {
 		col.size = new Vector2(size, size);
 		col.sharedMaterial = new PhysicsMaterial2D(go.name + "_Material") { friction = 0.4f };
 
-		HitInterface hit = go.AddComponent<HitInterface>();
-		hit.genericDmgFactor = hit.ballisticShotDmgFactor = hit.energyShotDmgFactor = hit.fireDmgFactor = 1f;
-		hit.explosiveDmgFactor = hit.acidDmgFactor = hit.electricDmgFactor = hit.disrupterDmgFactor = 1f;
+		HitInterface hit = Build.Hit(go);
 
-		Enemy e = (Enemy)Build.AddComponent(go, type);
+		T e = go.AddComponent<T>();
 		e.currentState = Enemy.eState.SPAWNING;
 		e.myRenderer = bodyGO.GetComponent<Renderer>();
 		e.myRigidbody = rb;
@@ -83,17 +66,14 @@ public static class Enemies {
 		return e;
 	}
 
-	// The checkers that walkers and flyers read: the ground under the feet, obstacles at the sides (sets of
-	// areas: Skully asks set 1 while it jumps) and the fluid it is in.
-	static void GroundChecker(Enemy e, float halfHeight) {
+	// The checkers that walkers read: the ground under the feet and obstacles at the sides (sets of areas: Skully
+	// asks set 1 while it jumps). Walkers and flyers also read the fluid they are in (FluidChecker).
+	static void WalkerCheckers(Enemy e, float half, int sets) {
 		GroundChecker g = e.gameObject.AddComponent<GroundChecker>();
-		g.checkerOffset = new Vector2(0f, -halfHeight);
-		g.checkerSize = new Vector2(halfHeight * 1.5f, 0.06f);
-		g.groundPropertiesDetectPoint = new Vector2(0f, -halfHeight - 0.05f);
+		g.checkerOffset = new Vector2(0f, -half);
+		g.checkerSize = new Vector2(half * 1.5f, 0.06f);
+		g.groundPropertiesDetectPoint = new Vector2(0f, -half - 0.05f);
 		e.myGroundChecker = g;
-	}
-
-	static void ObstacleChecker(Enemy e, float half, int sets) {
 		ObstacleChecker o = e.gameObject.AddComponent<ObstacleChecker>();
 		o.myCollider1 = e.GetComponent<Collider2D>();
 		o.areaSets = new ObstacleChecker.AreaSet[sets];
@@ -136,8 +116,7 @@ public static class Enemies {
 		e.shootEnabled = true;
 		e.shootRate = 1f;
 		e.shootAngle = 45f;
-		GroundChecker(e, 0.2f);
-		ObstacleChecker(e, 0.2f, 2);
+		WalkerCheckers(e, 0.2f, 2);
 		FluidChecker(e);
 		e.myAchievement = go.AddComponent<Achievement>();
 		e.myAchievement.achievementID = AchievementsManager.eAchievementID.EXTERMINATOR;
@@ -149,8 +128,7 @@ public static class Enemies {
 		e.movementMods = new EnemyRhinoFrog.RhinoFrogMovementModifiers { speed = 1.5f, jumpForce = 3f, maxDistance = 3f };
 		e.attackSoundVolume = 0.6f;
 		e.maxSoundPitch = 1.2f;
-		GroundChecker(e, 0.25f);
-		ObstacleChecker(e, 0.25f, 1);
+		WalkerCheckers(e, 0.25f, 1);
 		FluidChecker(e);
 	}
 
@@ -217,34 +195,36 @@ public static class Enemies {
 	// ---- Shots ----
 	// The enemies' plain shot: a small body flying straight (BaseShot; the enemy sets damage, range, velocity).
 	public static GameObject EnemyShot() {
-		return Cached("EnemyShot", s => {
+		return Build.Asset("EnemyShot", s => {
 			Shot(s, 0f);
-			WireShot(s.AddComponent<BaseShot>(), Global.eDamageType.ENERGY_SHOT, FXManager.eFXType.SHOT_SPARK_RED_STAR);
+			WireShot(s.AddComponent<BaseShot>(), Global.eDamageType.ENERGY_SHOT);
 		});
 	}
 
 	// Skully's skull: a ballistic bouncing shot with a trail.
 	static GameObject SkullyShot() {
-		return Cached("SkullyShot", s => {
+		return Build.Asset("SkullyShot", s => {
 			Rigidbody2D rb = Shot(s, 1f);
 			rb.constraints = RigidbodyConstraints2D.None;
 			SkullyShot shot = s.AddComponent<SkullyShot>();
 			shot.mySprite = s.GetComponent<tk2dSprite>();
 			shot.trailParticles = Build.Particles(Build.Child(s, "Trail"), 1f, true);
-			WireShot(shot, Global.eDamageType.FIRE, FXManager.eFXType.FIRE_BURST_SMALL);
+			shot.impactFX = FXManager.eFXType.FIRE_BURST_SMALL;
+			WireShot(shot, Global.eDamageType.FIRE);
 		});
 	}
 
 	// The turret's instant shot: it lands at once where the laser touches and draws a laser beam.
 	static GameObject InstantShot() {
-		return Cached("SurvTurretShot", s => {
+		return Build.Asset("SurvTurretShot", s => {
 			Rigidbody2D rb = Shot(s, 0f);
 			rb.isKinematic = true;
 			InstantShot shot = s.AddComponent<InstantShot>();
 			shot.beamColor = Global.eColor.RED;
 			shot.beamThickness = 2;
 			shot.beamDuration = 0.1f;
-			WireShot(shot, Global.eDamageType.ENERGY_SHOT, FXManager.eFXType.IMPACT_WHITE_MINI);
+			shot.impactFX = FXManager.eFXType.IMPACT_WHITE_MINI;
+			WireShot(shot, Global.eDamageType.ENERGY_SHOT);
 		});
 	}
 
@@ -258,11 +238,10 @@ public static class Enemies {
 		return rb;
 	}
 
-	static void WireShot(BaseShot shot, Global.eDamageType type, FXManager.eFXType impact) {
+	static void WireShot(BaseShot shot, Global.eDamageType type) {
 		shot.myRigidbody = shot.GetComponent<Rigidbody2D>();
 		shot.myCollider = shot.GetComponent<Collider2D>();
 		shot.damageType = type;
-		shot.impactFX = impact;
 		shot.range = 10f;
 		shot.deflectorFactors = shot.theBroomFactors = new BaseShot.DeflectorFactors { velocityFactor = 1f, damageFactor = 1f };
 	}

@@ -45,10 +45,9 @@ public static class GameHost {
 	// ---- Start ----
 
 	// Registers every prefab that the scripts load by name and every scene of the build (once).
-	public static void RegisterAll() {
+	static void RegisterAll() {
 		if (registered) return;
 		registered = true;
-		GameStatics.Snapshot();
 		Prefabs.RegisterAll();
 		Scenes.RegisterAll();
 	}

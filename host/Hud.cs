@@ -8,7 +8,6 @@
 // Tests may add objects to the next map built, before the map's scripts wake (LevelManager counts the quest items
 // of the radar in its Awake):  Hud.NextMapExtras = m => m.Place(Items.Prefab("Trash"), x, y)  -- run once, then cleared.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class Hud {
@@ -115,18 +114,7 @@ public static class Hud {
 
 	// A mark of the minimap: a prefab (asset) with its sprite, which MapManager copies under its marks' parent.
 	static tk2dSprite Mark(string sprite) {
-		return Asset(sprite, go => Build.SpriteOn(go, sprite)).GetComponent<tk2dSprite>();
-	}
-
-	static readonly Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>();
-
-	static GameObject Asset(string name, Action<GameObject> build) {
-		GameObject go;
-		if (!assets.TryGetValue(name, out go) || go == null) {
-			go = EngineLoop.Prefab(name, build);
-			assets[name] = go;
-		}
-		return go;
+		return Build.Asset(sprite, go => Build.SpriteOn(go, sprite)).GetComponent<tk2dSprite>();
 	}
 
 	// ---- The HUD's screen limits (Prefabs.HUD): four thin boxes on "ScreenLimits" around the HUD camera's view,
@@ -150,7 +138,7 @@ public static class Hud {
 
 	// ---- The target marker (EnemyACHeavyDrone.targetMarkerPrefab): shrinks in over the character, blinks, goes ----
 	public static GameObject TargetMarker() {
-		return Asset("TargetMarker", go => {
+		return Build.Asset("TargetMarker", go => {
 			TargetMarker marker = go.AddComponent<TargetMarker>();
 			marker.mySprite = Build.SpriteOn(go, "TargetMarker");
 			marker.myRenderer = go.GetComponent<Renderer>();

@@ -76,11 +76,14 @@ public static class Items {
 		Pickup<Gem>(go, "Gem/C_blue", BaseItem.eItemType.CREDIT_POINTS, 100, "", 0.15f).hoverAnimActive = true;
 	}
 
-	// A key resting where it is put (kinematic: Key makes it fall only after its spawning); collected, it rises,
-	// tells the scene KEY_COLLECTED and goes.
+	// A key resting where it is put (kinematic: Key makes it fall only after its spawning, on its small solid body
+	// "Solid", which rests it on the floor); collected, it rises, tells the scene KEY_COLLECTED and goes.
 	[PrefabBuilder("Item_Key")]
 	static void Key(GameObject go) {
 		Key k = Pickup<Key>(go, "Key", BaseItem.eItemType.TREASURE_KEY, 1, "KEY!");
+		GameObject solid = Build.Child(go, "Solid");
+		solid.layer = LayerMask.NameToLayer("QuestItems");
+		solid.AddComponent<CircleCollider2D>().radius = 0.1f;
 		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 		rb.isKinematic = true;
 		k.myRigidbody = rb;
@@ -94,9 +97,7 @@ public static class Items {
 	[PrefabBuilder("Item_GoldenIdol")]
 	static void GoldenIdol(GameObject go) {
 		Pickup<GoldenIdol>(go, "GoldenIdol", BaseItem.eItemType.NONE, 0, "").hoverAnimActive = true;
-		QuestNotifier qn = go.AddComponent<QuestNotifier>();
-		qn.questID = QuestsManager.eQuestID.MAP08_FIND_GOLDEN_IDOLS;
-		qn.objectTag = "GET_GOLDEN_IDOL";
+		Build.Quest(go, QuestsManager.eQuestID.MAP08_FIND_GOLDEN_IDOLS, "GET_GOLDEN_IDOL");
 	}
 
 	// A coupon of the shop: the weapon (or gear) becomes available; the coupon plays its pick animation, fades, goes.
@@ -140,9 +141,7 @@ public static class Items {
 		go.layer = LayerMask.NameToLayer("MapObjects");
 		Build.SpriteOn(go, sprite);
 		go.AddComponent<BoxCollider2D>().size = size;
-		HitInterface hit = go.AddComponent<HitInterface>();
-		hit.genericDmgFactor = hit.ballisticShotDmgFactor = hit.energyShotDmgFactor = hit.fireDmgFactor = 1f;
-		hit.explosiveDmgFactor = hit.acidDmgFactor = hit.electricDmgFactor = hit.disrupterDmgFactor = 1f;
+		HitInterface hit = Build.Hit(go);
 		T b = go.AddComponent<T>();
 		b.currentState = BreakableObject.eObjectState.ALIVE;
 		b.health = health;
@@ -207,12 +206,7 @@ public static class Items {
 		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(0.36f, 0.36f);
-		GameObject trigger = Build.Child(go, "InteractTrigger");
-		trigger.tag = "QuestItem";
-		trigger.layer = LayerMask.NameToLayer("InteractItems");
-		CircleCollider2D c = trigger.AddComponent<CircleCollider2D>();
-		c.isTrigger = true;
-		c.radius = 0.3f;
+		InteractTrigger(go, "QuestItem", 0.3f);
 		go.AddComponent<PortableObject>().normalCollider = box;
 		go.AddComponent<MoveableObject>().maxVelocity = 4f;
 		FluidCheckerObject fluid = go.AddComponent<FluidCheckerObject>();
@@ -221,9 +215,19 @@ public static class Items {
 		BaseQuestItem q = go.AddComponent<BaseQuestItem>();
 		q.deliverSound = Build.Clip("Trash_Deliver");
 		q.myRenderer = go.GetComponent<Renderer>();
-		QuestNotifier qn = go.AddComponent<QuestNotifier>();
-		qn.questID = QuestsManager.eQuestID.COLLECT_TRASH;
-		qn.objectTag = "TRASH_ITEM";
+		Build.Quest(go, QuestsManager.eQuestID.COLLECT_TRASH, "TRASH_ITEM");
+	}
+
+	// The trigger by which SpecialActionsManager finds what the character can use with ACTION (an NPC to talk to, an
+	// object to carry): a circle on "InteractItems", a child "InteractTrigger" with the tag it looks for.
+	public static CircleCollider2D InteractTrigger(GameObject owner, string tag, float radius) {
+		GameObject trigger = Build.Child(owner, "InteractTrigger");
+		trigger.tag = tag;
+		trigger.layer = LayerMask.NameToLayer("InteractItems");
+		CircleCollider2D c = trigger.AddComponent<CircleCollider2D>();
+		c.isTrigger = true;
+		c.radius = radius;
+		return c;
 	}
 
 	[PrefabBuilder("Item_Recycler")]

@@ -4,23 +4,12 @@
 // BG prefabs that BGManager shows), clouds, a fluid fall, fire, a dark zone and tiles' lighting.
 // The maps are joined: Map 04 (west transit, closed until its junk is recycled) -> Map 05 (east transit) -> Map 06.
 // A sequence starts when the character walks into a SequenceTrigger; events come from SceneEventTriggers, AI nodes,
-// the camera (CAMERA_AT_POSITION), bosses and quests.
-using System.Collections.Generic;
+// the camera (CAMERA_AT_POSITION), bosses and quests. Its pieces (triggers, AI nodes, side doors, levers) also serve
+// the other maps' builders (host/World.cs, host/MapScripts2.cs).
 using UnityEngine;
 
 public static class MapScripts {
 	static int Layer(string name) { return System.Math.Max(0, LayerMask.NameToLayer(name)); }
-
-	static readonly Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>();
-
-	static GameObject Asset(string name, System.Action<GameObject> build) {
-		GameObject go;
-		if (!assets.TryGetValue(name, out go)) {
-			go = EngineLoop.Prefab(name, build);
-			assets[name] = go;
-		}
-		return go;
-	}
 
 	// ---- Map 04 (build index 11, Map_04): Deep Caves. Tiles 40 x 20, floor rows 0-3 (a standing character's
 	// centre at y 1.75), walls x 0-1 and 38-39. The west transit to Map 05 stays closed (MapTransit_Checker) while the
@@ -120,7 +109,7 @@ public static class MapScripts {
 		World.SavePoint(c, Map06SavePointID, Map06SavePoint, World.Ground);
 
 		SideDoor door = SideDoor(m, "DungeonDoor", Map06DoorX, 1.4f, Map06DoorHeight, Global.eItemState.CLOSED);
-		sc.dungeonDoorLever = Lever(m, Map06Lever, World.Ground, door.gameObject);
+		sc.dungeonDoorLever = Lever(m, "Lever", "Lever", Map06Lever, World.Ground, door.gameObject);
 
 		sc.gravoniteBigTrf = NpcAt<NPC_Gravonite>(c, "GravoniteBig", Map06BigGravonite, Npc.eNPCBehaviour.WAITING).transform;
 		sc.lockedGroup = m.Object("LockedGravonites", 0f, 0f);
@@ -150,9 +139,7 @@ public static class MapScripts {
 		NpcAt<NPC_Gravonite>(c, "NpcManuel", Map06Manuel, Npc.eNPCBehaviour.WAITING);
 
 		Sequence(m, "HUEBOT_FIGHT_START", Map06HueBotTrigger);
-		HueBot bot = Bosses.HueBot(c, "HueBot", Map06HueBot, 1.4f + 1.1f, HueBot.eHueSequence.HBMAPA06_NORMAL, HueBot.eDirectionHuebot.LEFT, 90);
-		if (bot.chargerLaser.transform.childCount == 0)   // its laser's beam, which HueBot shows and pauses with the laser
-			Build.Child(bot.chargerLaser.gameObject, "Beam").SetActive(false);
+		Bosses.HueBot(c, "HueBot", Map06HueBot, 1.4f + 1.1f, HueBot.eHueSequence.HBMAPA06_NORMAL, HueBot.eDirectionHuebot.LEFT, 90);
 		Maps.AddParts("Map 06", m);
 	}
 
@@ -201,13 +188,9 @@ public static class MapScripts {
 		sc.wallBreakSound = Build.Clip("WallBreak", 0.8f);
 		m.Dialog("01_InicioAstromonkey", "Dialogs/01_InicioAstromonkey");
 		AstromonkeyShip_map14 ship = Bosses.AstromonkeyShip(monkey, Map12Ship, Map12ShipY);
-		QuestNotifier shipQuest = ship.gameObject.AddComponent<QuestNotifier>();
-		shipQuest.questID = QuestsManager.eQuestID.MAP12_DEFEAT_ASTROMONKEY;
-		shipQuest.objectTag = "ASTROMONKEY_DEFEATED";
+		Build.Quest(ship.gameObject, QuestsManager.eQuestID.MAP12_DEFEAT_ASTROMONKEY, "ASTROMONKEY_DEFEATED");
 		ship.gameObject.SetActive(false);
 		sc.monkeyShip = ship.gameObject;
-		ship.npcMonkeyChild.GetComponent<Rigidbody2D>().mass = 50f;   // its jump out of the wreck: 10 units/s up
-		ship.npcMonkeyChild.GetComponent<Npc>().currentState = Npc.eState.ACTIVE;   // it follows its AI once out
 		GameObject det = Trigger(monkey, "Detonator", 70f, Map12FloorTop + 0.3f, 17f, 0.4f);
 		det.tag = "Detonator";
 		Node(monkey, "AI_AstromonkeyEscape", 70f, true, true, 17f, Map12FloorTop + 1.6f,
@@ -222,7 +205,8 @@ public static class MapScripts {
 
 	// ---- Triggers, activators, AI nodes and NPCs ----
 
-	static GameObject Trigger(GameObject parent, string name, float x, float y, float w, float h) {
+	// A trigger box w x h under parent at (x, y) in the parent's space.
+	internal static GameObject Trigger(GameObject parent, string name, float x, float y, float w, float h) {
 		GameObject go = Build.Child(parent, name, x, y);
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;
@@ -237,7 +221,7 @@ public static class MapScripts {
 	}
 
 	// A trigger of a sequence (once: its PersistentState keeps it from firing on another visit).
-	static SequenceTrigger Sequence(MapScene m, string tag, float x, float y = World.Ground) {
+	internal static SequenceTrigger Sequence(MapScene m, string tag, float x, float y = World.Ground) {
 		return Sequence(m.container.gameObject, m, tag, x, y);
 	}
 
@@ -249,9 +233,18 @@ public static class MapScripts {
 		return t;
 	}
 
-	// A trigger that sends its event to the scene's control the first time the character walks in.
-	static SceneEventTrigger EventTrigger(GameObject parent, string tag, float x) {
-		SceneEventTrigger t = Plate(parent, "Event_" + tag, x, World.Ground, 0.4f).AddComponent<SceneEventTrigger>();
+	// A plate that sends its event to the scene's control the first time the character walks in.
+	internal static SceneEventTrigger EventTrigger(GameObject parent, string tag, float x, float y = World.Ground) {
+		return SendsOnce(Plate(parent, "Event_" + tag, x, y, 0.4f), tag);
+	}
+
+	// The same with a box w x h at (x, y) in the map.
+	internal static SceneEventTrigger SceneTrigger(MapScene m, string tag, float x, float y, float w, float h) {
+		return SendsOnce(Trigger(m.container.gameObject, "Trigger_" + tag, x, y, w, h), tag);
+	}
+
+	static SceneEventTrigger SendsOnce(GameObject go, string tag) {
+		SceneEventTrigger t = go.AddComponent<SceneEventTrigger>();
 		t.eventTag = tag;
 		t.onlyOnce = true;
 		return t;
@@ -264,7 +257,7 @@ public static class MapScripts {
 		return a;
 	}
 
-	static AINode.AIActionData Act(AINode.eActionType type, Global.eDirection dir, float time = 0f, string tag = "",
+	internal static AINode.AIActionData Act(AINode.eActionType type, Global.eDirection dir, float time = 0f, string tag = "",
 			Npc.eNPCBehaviour behaviour = Npc.eNPCBehaviour.AI_MODE) {
 		return new AINode.AIActionData(type, dir, behaviour, time, tag);
 	}
@@ -274,7 +267,7 @@ public static class MapScripts {
 		return Node(parent, name, x, enabled, onlyOnce, 0.6f, World.Ground, actions);
 	}
 
-	static AINode Node(GameObject parent, string name, float x, bool enabled, bool onlyOnce, float width, float y, params AINode.AIActionData[] actions) {
+	internal static AINode Node(GameObject parent, string name, float x, bool enabled, bool onlyOnce, float width, float y, params AINode.AIActionData[] actions) {
 		GameObject go = Trigger(parent, name, x, y, width, 1.6f);
 		go.GetComponent<BoxCollider2D>().enabled = enabled;
 		AINode node = go.AddComponent<AINode>();
@@ -313,9 +306,11 @@ public static class MapScripts {
 	// ---- Doors, lever, walls ----
 
 	// A side door: a solid block `height` high standing on `bottom` at x that rises by its height into the ceiling when
-	// open (its "OpenPosition"), with the trigger that hurts whoever is under it while it closes.
-	static SideDoor SideDoor(MapScene m, string name, float x, float bottom, float height, Global.eItemState state) {
-		GameObject go = m.Object(name, x, bottom + height * 0.5f);
+	// open (its "OpenPosition"), with the trigger that hurts whoever is under it while it closes; under parent (the
+	// map's SceneContainer by default).
+	internal static SideDoor SideDoor(MapScene m, string name, float x, float bottom, float height, Global.eItemState state, GameObject parent = null) {
+		GameObject go = Build.Child(parent ?? m.container.gameObject, name);
+		go.transform.position = new Vector3(x, bottom + height * 0.5f, 0f);
 		go.layer = Layer("MapObjects");
 		Build.SpriteOn(go, "SideDoor");
 		go.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, height);
@@ -340,12 +335,12 @@ public static class MapScripts {
 		return d;
 	}
 
-	// A lever (ACTION at it, once) that opens its linked objects; it remembers being switched on.
-	static Lever Lever(MapScene m, float x, float y, params GameObject[] linked) {
-		GameObject go = m.Object("Lever", x, y);
+	// A lever (ACTION at it, once; a key hole is one too) that opens its linked objects; it remembers being switched on.
+	internal static Lever Lever(MapScene m, string name, string sprite, float x, float y, params GameObject[] linked) {
+		GameObject go = m.Object(name, x, y);
 		go.tag = "Lever";
 		go.layer = Layer("InteractItems");
-		Build.SpriteOn(go, "Lever");
+		Build.SpriteOn(go, sprite);
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;
 		box.size = new Vector2(0.6f, 0.8f);
@@ -353,7 +348,7 @@ public static class MapScripts {
 		m.Persistent(go, false);
 		Lever l = go.AddComponent<Lever>();
 		l.linkedObjects = linked;
-		l.switchSound = Build.Clip("Lever_Switch", 0.3f);
+		l.switchSound = Build.Clip(sprite + "_Switch", 0.3f);
 		return l;
 	}
 
@@ -372,13 +367,6 @@ public static class MapScripts {
 
 	// ---- Map 12's fight pieces ----
 
-	static HitInterface Hit(GameObject go) {
-		HitInterface h = go.AddComponent<HitInterface>();
-		h.genericDmgFactor = h.ballisticShotDmgFactor = h.energyShotDmgFactor = h.fireDmgFactor = 1f;
-		h.explosiveDmgFactor = h.acidDmgFactor = h.electricDmgFactor = h.disrupterDmgFactor = 1f;
-		return h;
-	}
-
 	// The worm: it waits in the ground (state NONE) until its activator wakes it, then drags the character in at
 	// intervals. Beaten, it says WORM_DYING, blows up for 4 s, completes MAP12_DEFEAT_WORM and stays dead.
 	static Worm Worm(MapScene m, float x, float floorTop) {
@@ -387,7 +375,7 @@ public static class MapScripts {
 		go.layer = Layer("Enemies");
 		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 		rb.isKinematic = true;
-		HitInterface hit = Hit(go);
+		HitInterface hit = Build.Hit(go);
 		Build.Animation(go, ("Worm_idle_movement", 1f), ("Worm_attack_movement", 1f));
 		GameObject bodyGO = Build.Child(go, "Body", 0f, 0.9f);
 		tk2dSprite body = Build.SpriteOn(bodyGO, "Worm");
@@ -407,9 +395,7 @@ public static class MapScripts {
 			col.gameObject.layer = Layer("Enemies");
 		}
 		PersistentState ps = m.Persistent(go);
-		QuestNotifier qn = go.AddComponent<QuestNotifier>();
-		qn.questID = QuestsManager.eQuestID.MAP12_DEFEAT_WORM;
-		qn.objectTag = "WORM_DEFEATED";
+		Build.Quest(go, QuestsManager.eQuestID.MAP12_DEFEAT_WORM, "WORM_DEFEATED");
 		Worm w = go.AddComponent<Worm>();
 		w.currentState = Enemy.eState.NONE;
 		w.myRenderer = bodyGO.GetComponent<Renderer>();
@@ -440,7 +426,7 @@ public static class MapScripts {
 
 	// A jelly squid (the worm's brood): without water about it, it hangs where it is.
 	static GameObject JellySquid() {
-		return Asset("JellySquid", go => {
+		return Build.Asset("JellySquid", go => {
 			EnemyJellySquid s = Enemies.Base<EnemyJellySquid>(go, 10f, 5f, 20, 0f, 0.4f);
 			s.movementMods = new EnemyJellySquid.JellySquidMovementModifiers { moveForce = 0f, impulseForce = 0f, impulseTime = 1f, maxDistance = 1f, lifeTimeOnAir = 0f };
 		});
@@ -452,7 +438,7 @@ public static class MapScripts {
 		go.tag = "Enemy";
 		go.layer = Layer("Enemies");
 		go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.7f);
-		HitInterface hit = Hit(go);
+		HitInterface hit = Build.Hit(go);
 		m.Persistent(go, false);
 		tk2dSprite body = Build.SpriteOn(go, "Egg/0");
 		Build.Particles(Build.Child(go, "BreakParticles"), 1f, false, false);
@@ -489,7 +475,7 @@ public static class MapScripts {
 			GameObject b = Build.Child(go, "EnergyBlock", x, y);
 			b.layer = Layer("MapObjects");
 			b.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.4f);
-			HitInterface hit = Hit(b);
+			HitInterface hit = Build.Hit(b);
 			EnergyBlock block = b.AddComponent<EnergyBlock>();
 			block.mySpr = Build.SpriteOn(b, "EnergyBlock");
 			block.myRenderer = b.GetComponent<Renderer>();
@@ -527,7 +513,7 @@ public static class MapScripts {
 	}
 
 	static GameObject FallObject(string name, bool tail) {
-		return Asset(name, go => {
+		return Build.Asset(name, go => {
 			tk2dSprite spr = Build.SpriteOn(go, name);
 			Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 			rb.isKinematic = true;
@@ -574,7 +560,7 @@ public static class MapScripts {
 	}
 
 	static GameObject Cloud(string name) {
-		return Asset(name, go => {
+		return Build.Asset(name, go => {
 			Build.SpriteOn(go, name);
 			Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 			rb.isKinematic = true;

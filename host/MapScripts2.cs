@@ -6,14 +6,13 @@
 // so that a test leaves a map and comes back to it (persistent states, quests and events kept by the game).
 // TestRoom_1 (host/Maps.cs) already runs Map_Testroom.
 //
-// Nothing in the sources starts the sequences "HUEBOT_FIGHT_START" (Maps 15, 18, 20) and "SCOLOPENDRA_FIGHT_START"
-// (Map 16): no caller of StartSequence with them. HueBot wakes by itself when the character comes near (its Awake
-// forces activateByDistance), Scolopendra here by a switch (SimpleSwitch -> OnActivatorEvent), so those camera
-// sequences of the scripts are not reached. The maps' own dialogs that are not under Resources/Dialogs are copies of
-// a dialog that is, under the asset name the script compares (TextAsset.name, e.g. "map020_05_ApareceSaiyanmonkey_1").
-// A character arriving by a transit stands for a frame where it left the other map: nothing of a map that reacts to
-// the character lies within reach of the x of the other map's transit.
-using System.Collections.Generic;
+// The bosses' fights start with the scripts' sequences "HUEBOT_FIGHT_START" (Maps 15, 18, 20) and
+// "SCOLOPENDRA_FIGHT_START" (Map 16), from a SequenceTrigger where the character walks into the boss's room, out of
+// the boss's reach: the camera goes to the room (the script's own coordinates: each room lies there, so the maps'
+// laid-out part starts far from x 0) and the boss wakes when it arrives. The maps' own dialogs that are not under
+// Resources/Dialogs are copies of a dialog that is, under the asset name the script compares (TextAsset.name, e.g.
+// "map020_05_ApareceSaiyanmonkey_1"). A character arriving by a transit stands for a frame where it left the other
+// map: nothing of a map that reacts to the character lies within reach of the place of the other map's transit.
 using UnityEngine;
 
 public static class MapScripts2 {
@@ -21,22 +20,26 @@ public static class MapScripts2 {
 	const float FloorTop = 1.4f;
 
 	// ---- Map 15 (build index 22): the HueBot keeper, the cage of three gravonites, the help kid ----
-	// Tiles 90 x 20, walls x 0-1 and 88-89; the transit to Map 16 at the east side. West to east: the start, the help
-	// kid, HueBot (its death opens the cage by its ObjectActivator), the cage (door at x 20) with the gravonites (they
-	// come out to the left), the rescue zone (quest MAP15_RESCUE_GRAVONITES) with the big gravonite's thanks dialog;
-	// after the cage the freed group (hidden until the three have come out).
-	public const float Map15Start = 2.4f, Map15HelpKid = 4.5f, Map15HueBot = 14f, Map15CageDoor = 20f, Map15RescueZone = 21f,
-		Map15Transit = 34.6f, Map15TransitEnter = 33.4f;
+	// Tiles 299 x 20, laid out from x 83.6 (tile 209) on: walls tiles 209-210 and 297-298 (x 83.6-84.2, 118.8-119.4);
+	// the transit to Map 16 at the east side. West to east: the start, the help kid, the trigger of HUEBOT_FIGHT_START
+	// (x 92.6; the camera goes to (97.5, 3)), HueBot (x 97.6; its death opens the cage by its ObjectActivator), the
+	// cage (door at x 103.6) with the gravonites (they come out to the left), the rescue zone (quest
+	// MAP15_RESCUE_GRAVONITES) with the big gravonite's thanks dialog; after the cage the freed group (hidden until
+	// the three have come out).
+	const float M15 = 83.6f;   // the laid-out part's west end
+	public const float Map15Start = M15 + 2.4f, Map15HelpKid = M15 + 4.5f, Map15FightTrigger = M15 + 9f, Map15HueBot = M15 + 14f,
+		Map15CageDoor = M15 + 20f, Map15RescueZone = M15 + 21f, Map15Transit = M15 + 34.6f, Map15TransitEnter = M15 + 33.4f,
+		Map15CameraX = 97.5f;
 	public const int Map15TransitID = 151, Map15HueBotID = 100;
 
 	[SceneBuilder("Map 15")]
 	static void Map15() {
-		MapScene m = Maps.Base<Map_15>(15, "MAP_NAME_15", 90, 20, Map15Start, Ground, SoundManager.eMusicID.COSMIC_SAMBA, BGManager.eBGType.NIGHT_SKY);
-		m.Floor(0, 3).Wall(0, 1).Wall(88, 89);
+		MapScene m = Maps.Base<Map_15>(15, "MAP_NAME_15", 299, 20, Map15Start, Ground, SoundManager.eMusicID.COSMIC_SAMBA, BGManager.eBGType.NIGHT_SKY);
+		m.Floor(0, 3).Wall(209, 210).Wall(297, 298);
 		Map_15 sc = (Map_15)m.control;
 		GameObject c = m.container.gameObject;
 
-		NPC_GravBlue_HelpKid kid = Talker<NPC_GravBlue_HelpKid>(m, "NPC_Gravonite_HelpKid", Map15HelpKid, "03_Gravonite_Final", "map015_GravoniteKid_AskHelp");
+		NPC_GravBlue_HelpKid kid = Talker<NPC_GravBlue_HelpKid>(m, "NPC_Gravonite_HelpKid", Map15HelpKid, Ground, "03_Gravonite_Final", "map015_GravoniteKid_AskHelp");
 		kid.xmlGravonite_Kid_Ask_Help = Said(kid);
 		kid.xmlGravonite_Kid_Thanks = Xml("03_Gravonite_Final", "map015_GravoniteKid_Thanks");
 
@@ -44,26 +47,27 @@ public static class MapScripts2 {
 		// gravonite's dialog to end (WAIT_FOR_DIALOG: any dialog's end, so the help kid's talk would free them
 		// too), then run out, each telling the scene FREE_GRAVONITES_COUNT; the rescue zone.
 		sc.lockedGroup = m.Object("LockedGroup", Map15CageDoor, Ground);
-		SideDoor cage = SideDoor(m, sc.lockedGroup, "CageDoor", Map15CageDoor, 2.4f);
+		SideDoor cage = MapScripts.SideDoor(m, "CageDoor", Map15CageDoor, FloorTop, 2.4f, Global.eItemState.CLOSED, sc.lockedGroup);
 		for (int i = 0; i < 3; i++)
-			Npc<NPC_Gravonite>(sc.lockedGroup, "CagedGravonite" + (i + 1), 21.6f + 0.8f * i, Ground, global::Npc.eNPCBehaviour.AI_MODE);
-		Node(sc.lockedGroup, "AI_Caged", 22.4f, Ground, 3f,
-			Act(AINode.eActionType.WAIT_FOR_DIALOG, Global.eDirection.LEFT), Act(AINode.eActionType.RUN, Global.eDirection.LEFT, 1.5f),
-			Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "FREE_GRAVONITES_COUNT"), Act(AINode.eActionType.HIDE, Global.eDirection.LEFT));
+			Npc<NPC_Gravonite>(sc.lockedGroup, "CagedGravonite" + (i + 1), M15 + 21.6f + 0.8f * i, Ground, global::Npc.eNPCBehaviour.AI_MODE);
+		Node(sc.lockedGroup, "AI_Caged", M15 + 22.4f, Ground, 3f,
+			Build.Act(AINode.eActionType.WAIT_FOR_DIALOG, Global.eDirection.LEFT), Build.Act(AINode.eActionType.RUN, Global.eDirection.LEFT, 1.5f),
+			Build.Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "FREE_GRAVONITES_COUNT"), Build.Act(AINode.eActionType.HIDE, Global.eDirection.LEFT));
 		GameObject zone = Box(sc.lockedGroup, "RescueZone", Map15RescueZone, Ground, new Vector2(0.6f, 2f));
 		SimpleQuestNotifier qn = zone.AddComponent<SimpleQuestNotifier>();
 		qn.questID = QuestsManager.eQuestID.MAP15_RESCUE_GRAVONITES;
 		qn.objectTag = "GRAVONITES_FREE";
 		Dlg(m, "Dlg_GravonitesFree", "03_Gravonite_Final", "map015_GravonitesFree", true, Map15RescueZone, Ground, new Vector2(0.6f, 2f));
 
-		sc.freeGroup = m.Object("FreeGroup", 26f, Ground);
+		sc.freeGroup = m.Object("FreeGroup", M15 + 26f, Ground);
 		for (int i = 0; i < 3; i++)
-			Npc<NPC_Gravonite>(sc.freeGroup, "FreeGravonite" + (i + 1), 26f + 0.8f * i, Ground, global::Npc.eNPCBehaviour.WAITING);
+			Npc<NPC_Gravonite>(sc.freeGroup, "FreeGravonite" + (i + 1), M15 + 26f + 0.8f * i, Ground, global::Npc.eNPCBehaviour.WAITING);
 		sc.freeGroup.SetActive(false);
-		sc.gravoniteBigTrf = m.Object("GravoniteBig", 23f, Ground + 0.3f).transform;
+		sc.gravoniteBigTrf = m.Object("GravoniteBig", M15 + 23f, Ground + 0.3f).transform;
 
-		// HueBot, the cage's keeper: its death opens the cage.
-		global::HueBot bot = HueBot(c, "HueBot", Map15HueBot, FloorTop + 1.1f, global::HueBot.eHueSequence.HBMAPA15_NORMAL, global::HueBot.eDirectionHuebot.LEFT, Map15HueBotID);
+		// HueBot, the cage's keeper: the camera's arrival wakes it, its death opens the cage.
+		MapScripts.Sequence(m, "HUEBOT_FIGHT_START", Map15FightTrigger);
+		global::HueBot bot = Bosses.HueBot(c, "HueBot", Map15HueBot, FloorTop + 1.1f, global::HueBot.eHueSequence.HBMAPA15_NORMAL, global::HueBot.eDirectionHuebot.LEFT, Map15HueBotID);
 		bot.gameObject.AddComponent<ObjectActivator>().objects = new[] { cage.gameObject };
 
 		World.TransitPoint(c, Map15TransitID, "Map 16", Map16TransitID, Map15Transit, Ground, Map15TransitEnter - Map15Transit);
@@ -71,29 +75,34 @@ public static class MapScripts2 {
 	}
 
 	// ---- Map 16 (build index 23): the temple ----
-	// Tiles 96 x 24, walls x 0-1 and 94-95; the transit to Map 15 at the west side. West to east: the start, the
-	// temple's two keepers, the switch that wakes Scolopendra, its hall (x 8-28; the key appears at x 16 when it is
-	// beaten), the temple's left door (x 29, opens by itself when the key is taken), the sword chamber's key hole
-	// (x 30.6) and door (x 31.6), the chamber with the broom (x 36.2: GET_THE_BROOM, START_THE_BROOM_DIALOG).
-	public const float Map16Start = 2.4f, Map16Transit = 1f, Map16TransitEnter = 2.2f, Map16Switch = 7f, Map16Key = 16f,
-		Map16TempleDoor = 29f, Map16KeyHole = 30.6f, Map16ChamberDoor = 31.6f, Map16Broom = 36.2f;
+	// Tiles 280 x 168, laid out from (73.6, 57.6) (tile (184, 144)) on: the floor rows 144-147 (its top at y 59.0; a
+	// standing character's centre at y 59.35), walls tiles 184-185 and 278-279, the ceiling rows 166-167 (y 66.2);
+	// the transit to Map 15 at the west side. West to east: the start, the temple's two keepers, the trigger of
+	// SCOLOPENDRA_FIGHT_START (x 86.6; the camera goes to (91.4, 62.7) and wakes Scolopendra), its hall (x 81.6-101.6;
+	// the key appears at x 89.6 when it is beaten), the temple's left door (x 102.6, opens by itself when the key is
+	// taken), the sword chamber's key hole (x 104.2) and door (x 105.2), the chamber with the broom (x 109.8:
+	// GET_THE_BROOM, START_THE_BROOM_DIALOG).
+	const float M16 = 73.6f, M16Y = 57.6f;   // the laid-out part's west end and the height it is raised by
+	public const float Map16FloorTop = M16Y + FloorTop, Map16Ground = M16Y + Ground, Map16Start = M16 + 2.4f, Map16Transit = M16 + 1f,
+		Map16TransitEnter = M16 + 2.2f, Map16FightTrigger = M16 + 13f, Map16Key = M16 + 16f, Map16TempleDoor = M16 + 29f,
+		Map16KeyHole = M16 + 30.6f, Map16ChamberDoor = M16 + 31.6f, Map16Broom = M16 + 36.2f, Map16CameraX = 91.4f, Map16CameraY = 62.7f;
 	public const int Map16TransitID = 161;
 
 	[SceneBuilder("Map 16")]
 	static void Map16() {
-		MapScene m = Maps.Base<Map_16>(16, "MAP_NAME_16", 96, 24, Map16Start, Ground, SoundManager.eMusicID.CLEAN_CLANK, BGManager.eBGType.NIGHT_SKY);
-		m.Floor(0, 3).Wall(0, 1).Wall(94, 95).Block(0, 22, 95, 23);
+		MapScene m = Maps.Base<Map_16>(16, "MAP_NAME_16", 280, 168, Map16Start, Map16Ground, SoundManager.eMusicID.CLEAN_CLANK, BGManager.eBGType.NIGHT_SKY);
+		m.Block(184, 144, 279, 147, Maps.TILE_ROCK).Block(184, 148, 185, 167, Maps.TILE_ROCK).Block(278, 148, 279, 167, Maps.TILE_ROCK).Block(184, 166, 279, 167);
 		Map_16 sc = (Map_16)m.control;
 		GameObject c = m.container.gameObject;
 
-		NPC_LegTemple_Keeper_1 k1 = Talker<NPC_LegTemple_Keeper_1>(m, "NPC_LTKeeper_1", 4f, "07_WTF", "map016_LTKeeper1_Closed");
+		NPC_LegTemple_Keeper_1 k1 = Talker<NPC_LegTemple_Keeper_1>(m, "NPC_LTKeeper_1", M16 + 4f, Map16Ground, "07_WTF", "map016_LTKeeper1_Closed");
 		k1.xmlLTKeeper_Closed = Said(k1);
 		k1.xmlLTKeeper_Open = Xml("Dlg_BackToVillage", "map016_LTKeeper1_Open");
-		NPC_LegTemple_Keeper_2 k2 = Talker<NPC_LegTemple_Keeper_2>(m, "NPC_LTKeeper_2", 5.2f, "07_WTF", "map016_LTKeeper2_Closed");
+		NPC_LegTemple_Keeper_2 k2 = Talker<NPC_LegTemple_Keeper_2>(m, "NPC_LTKeeper_2", M16 + 5.2f, Map16Ground, "07_WTF", "map016_LTKeeper2_Closed");
 		k2.xmlLTKeeper_Closed = Said(k2);
 		k2.xmlLTKeeper_Open = Xml("Dlg_BackToVillage", "map016_LTKeeper2_Open");
 
-		// Scolopendra's hall: its paths, its shot area, the switch that wakes it; beaten, it completes the quest
+		// Scolopendra's hall: its paths, its shot area, the trigger of its fight; beaten, it completes the quest
 		// MAP16_DEFEAT_SCOLOPENDRA (its QuestNotifier), and Map_16 makes the key appear.
 		sc.scolopendraContainer = m.Object("ScolopendraContainer", 0f, 0f);
 		GameObject hall = sc.scolopendraContainer;
@@ -105,90 +114,67 @@ public static class MapScripts2 {
 			new[] { new Vector2(26f, 6f), new Vector2(18f, 5f), new Vector2(10f, 6f) },
 			new[] { new Vector2(10f, 6f), new Vector2(18f, 5f), new Vector2(26f, 6f) }
 		};
-		PathNode[] starts = new PathNode[ways.Length];
-		for (int i = 0; i < ways.Length; i++) {
-			PathNode prev = null;
-			for (int n = 0; n < ways[i].Length; n++) {
-				PathNode node = Build.Child(hall, "Path" + i + "_Node" + n, ways[i][n].x, ways[i][n].y).AddComponent<PathNode>();
-				if (prev != null) { prev.next = node; node.previous = prev; } else starts[i] = node;
-				prev = node;
-			}
-		}
-		GameObject area = Build.Child(hall, "ScolopendraShotArea", 18f, 6f);
-		BoxCollider2D areaBox = area.AddComponent<BoxCollider2D>();
-		areaBox.isTrigger = true;
-		areaBox.size = new Vector2(18f, 6f);
-		Scolopendra scolo = Bosses.Scolopendra(hall, 22f, 6f, starts, areaBox);
-		QuestNotifier sqn = scolo.gameObject.AddComponent<QuestNotifier>();
-		sqn.questID = QuestsManager.eQuestID.MAP16_DEFEAT_SCOLOPENDRA;
-		sqn.objectTag = "SCOLOPENDRA_DEFEATED";
+		PathNode[] starts = Bosses.Paths(hall, new Vector2(M16, M16Y), ways);
+		BoxCollider2D areaBox = MapScripts.Trigger(hall, "ScolopendraShotArea", M16 + 18f, M16Y + 6f, 18f, 6f).GetComponent<BoxCollider2D>();
+		Scolopendra scolo = Bosses.Scolopendra(hall, M16 + 22f, M16Y + 6f, starts, areaBox);
+		Build.Quest(scolo.gameObject, QuestsManager.eQuestID.MAP16_DEFEAT_SCOLOPENDRA, "SCOLOPENDRA_DEFEATED");
 		sc.scolopendraScript = scolo;
-		GameObject sw = Build.Child(hall, "ScolopendraSwitch", Map16Switch, FloorTop + 0.4f);
-		sw.tag = "SimpleSwitch";
-		sw.layer = LayerMask.NameToLayer("InteractItems");
-		Build.SpriteOn(sw, "SimpleSwitch");
-		sw.AddComponent<BoxCollider2D>().isTrigger = true;
-		Build.Animation(sw, ("SimpleSwitch_on", 0.3f), ("SimpleSwitch_off", 0.3f));
-		SimpleSwitch simple = sw.AddComponent<SimpleSwitch>();
-		simple.linkedObjects = new[] { scolo.gameObject };
-		simple.switchSound = Build.Clip("Switch");
+		MapScripts.Sequence(m, "SCOLOPENDRA_FIGHT_START", Map16FightTrigger, Map16Ground);
 
 		// The key (hidden until the quest): taken, it raises MAP16_GET_SCOLOPENDRA_KEY (an EventNotifier on it).
-		GameObject key = m.Place("Item_Key", Map16Key, FloorTop + 0.2f);
+		GameObject key = m.Place("Item_Key", Map16Key, Map16FloorTop + 0.2f);
 		m.Persistent(key);
-		GameObject solid = Build.Child(key, "Solid");   // it falls when it appears: a small solid body rests it on the floor
-		solid.layer = LayerMask.NameToLayer("QuestItems");
-		solid.AddComponent<CircleCollider2D>().radius = 0.1f;
 		key.AddComponent<EventNotifier>().eventID = QuestsManager.eEventID.MAP16_GET_SCOLOPENDRA_KEY;
 		sc.keyItem = key.GetComponent<Key>();
 		key.SetActive(false);
 
-		sc.templeLeftDoor = SideDoor(m, c, "TempleLeftDoor", Map16TempleDoor, 3.2f);
-		SideDoor chamber = SideDoor(m, c, "SwordChamberDoor", Map16ChamberDoor, 3.2f);
-		sc.swordChamberKeyHole = KeyHole(m, "SwordChamberKeyHole", Map16KeyHole, chamber.gameObject);
+		sc.templeLeftDoor = MapScripts.SideDoor(m, "TempleLeftDoor", Map16TempleDoor, Map16FloorTop, 3.2f, Global.eItemState.CLOSED);
+		SideDoor chamber = MapScripts.SideDoor(m, "SwordChamberDoor", Map16ChamberDoor, Map16FloorTop, 3.2f, Global.eItemState.CLOSED);
+		sc.swordChamberKeyHole = MapScripts.Lever(m, "SwordChamberKeyHole", "KeyHole", Map16KeyHole, Map16Ground, chamber.gameObject);
 
 		// The broom's place: the legendary broom (a weapon coupon that counts for MAP16_GET_LEGENDARY_WEAPON) and both
 		// events as the character steps on it (the broom's sequence, then its dialog).
-		GameObject broom = m.Place("Item_WeaponCoupon", Map16Broom, Ground);
+		GameObject broom = m.Place("Item_WeaponCoupon", Map16Broom, Map16Ground);
 		m.Persistent(broom);
 		ShopCoupon coupon = broom.GetComponent<ShopCoupon>();
 		coupon.itemInfo.weaponType = BaseWeapon.eWeaponType.THE_BROOM;
 		coupon.itemName = "THE BROOM";
-		QuestNotifier bqn = broom.AddComponent<QuestNotifier>();
-		bqn.questID = QuestsManager.eQuestID.MAP16_GET_LEGENDARY_WEAPON;
-		bqn.objectTag = "GET_LEGENDARY_WEAPON";
-		Persist(m, Trigger(m, "GET_THE_BROOM", Map16Broom, new Vector2(0.4f, 2f)));
-		Persist(m, Trigger(m, "START_THE_BROOM_DIALOG", Map16Broom, new Vector2(0.4f, 2f)));
+		Build.Quest(broom, QuestsManager.eQuestID.MAP16_GET_LEGENDARY_WEAPON, "GET_LEGENDARY_WEAPON");
+		Persist(m, MapScripts.SceneTrigger(m, "GET_THE_BROOM", Map16Broom, Map16Ground, 0.4f, 2f));
+		Persist(m, MapScripts.SceneTrigger(m, "START_THE_BROOM_DIALOG", Map16Broom, Map16Ground, 0.4f, 2f));
 		m.Dialog("Dlg_BackToVillage", "Dialogs/Dlg_BackToVillage");
 
-		World.TransitPoint(c, Map16TransitID, "Map 15", Map15TransitID, Map16Transit, Ground, Map16TransitEnter - Map16Transit);
+		World.TransitPoint(c, Map16TransitID, "Map 15", Map15TransitID, Map16Transit, Map16Ground, Map16TransitEnter - Map16Transit);
 		Maps.AddParts("Map 16", m);
 	}
 
 	// ---- Map 18 (build index 25): the sky artefact's land, the key advisor, the last HueBot ----
-	// Tiles 80 x 20, walls x 0-1 and 78-79; the transit to Map 19 at the west side. West to east: the start, the
-	// key advisor's trigger (x 4: START_KEYADVISOR_DIALOG), the advisor walking about x 6, the sky temple's key (x 9,
-	// raises MAP18_GET_SKYTEMPLE_KEY), HueBot asleep at x 29 (it wakes when the character comes within 4 m).
-	public const float Map18Start = 2.4f, Map18Transit = 1f, Map18TransitEnter = 2.2f, Map18AdvisorTrigger = 4f, Map18Advisor = 6f,
-		Map18Key = 9f, Map18HueBot = 29f;
+	// Tiles 310 x 20, laid out from x 88.4 (tile 221) on: walls tiles 221-222 and 308-309; the transit to Map 19 at the
+	// west side. West to east: the start, the key advisor's trigger (x 92.4: START_KEYADVISOR_DIALOG), the advisor
+	// walking about x 94.4, the sky temple's key (x 97.4, raises MAP18_GET_SKYTEMPLE_KEY), the trigger of
+	// HUEBOT_FIGHT_START (x 112.4; the camera goes to (117.2, 3)), HueBot asleep at x 117.4.
+	const float M18 = 88.4f;   // the laid-out part's west end
+	public const float Map18Start = M18 + 2.4f, Map18Transit = M18 + 1f, Map18TransitEnter = M18 + 2.2f, Map18AdvisorTrigger = M18 + 4f,
+		Map18Advisor = M18 + 6f, Map18Key = M18 + 9f, Map18FightTrigger = M18 + 24f, Map18HueBot = M18 + 29f, Map18CameraX = 117.2f;
 	public const int Map18TransitID = 181, Map18HueBotID = 100;
 
 	[SceneBuilder("Map 18")]
 	static void Map18() {
-		MapScene m = Maps.Base<Map_18>(18, "MAP_NAME_18", 80, 20, Map18Start, Ground, SoundManager.eMusicID.COSMIC_SAMBA, BGManager.eBGType.NIGHT_SKY);
-		m.Floor(0, 3).Wall(0, 1).Wall(78, 79);
+		MapScene m = Maps.Base<Map_18>(18, "MAP_NAME_18", 310, 20, Map18Start, Ground, SoundManager.eMusicID.COSMIC_SAMBA, BGManager.eBGType.NIGHT_SKY);
+		m.Floor(0, 3).Wall(221, 222).Wall(308, 309);
 		GameObject c = m.container.gameObject;
 
 		NPC_KeyAdvisor advisor = Npc<NPC_KeyAdvisor>(c, "NPC_KeyAdvisor", Map18Advisor, Ground, global::Npc.eNPCBehaviour.IDLE_WALK);
 		advisor.movementMods.maxDistance = 0.8f;
-		Persist(m, Trigger(m, "START_KEYADVISOR_DIALOG", Map18AdvisorTrigger, new Vector2(0.4f, 2f)));
+		Persist(m, MapScripts.SceneTrigger(m, "START_KEYADVISOR_DIALOG", Map18AdvisorTrigger, Ground, 0.4f, 2f));
 		Dlg(m, "01_KeyAdvisor_part1", "01_KeyAdvisor_part1", "map018_02_KeyAdvisor_1");
 
 		GameObject key = m.Place("Item_Key", Map18Key, FloorTop + 0.2f);
 		m.Persistent(key);
 		key.AddComponent<EventNotifier>().eventID = QuestsManager.eEventID.MAP18_GET_SKYTEMPLE_KEY;
 
-		HueBot(c, "HueBot", Map18HueBot, FloorTop + 1.1f, global::HueBot.eHueSequence.HBMAPA18_NORMAL, global::HueBot.eDirectionHuebot.LEFT, Map18HueBotID);
+		MapScripts.Sequence(m, "HUEBOT_FIGHT_START", Map18FightTrigger);
+		Bosses.HueBot(c, "HueBot", Map18HueBot, FloorTop + 1.1f, global::HueBot.eHueSequence.HBMAPA18_NORMAL, global::HueBot.eDirectionHuebot.LEFT, Map18HueBotID);
 		World.TransitPoint(c, Map18TransitID, "Map 19", Map19TransitID, Map18Transit, Ground, Map18TransitEnter - Map18Transit);
 		Maps.AddParts("Map 18", m);
 	}
@@ -207,11 +193,11 @@ public static class MapScripts2 {
 		m.Floor(0, 3).Wall(0, 1).Wall(58, 59).Block(0, 18, 59, 19);
 		Map_19 sc = (Map_19)m.control;
 		GameObject c = m.container.gameObject;
-		NPC_BigDoor_Keeper keeper = Talker<NPC_BigDoor_Keeper>(m, "NPC_BigDoor_Keeper", Map19Keeper, "07_WTF", "map019_BigDoorKeeper_Closed");
+		NPC_BigDoor_Keeper keeper = Talker<NPC_BigDoor_Keeper>(m, "NPC_BigDoor_Keeper", Map19Keeper, Ground, "07_WTF", "map019_BigDoorKeeper_Closed");
 		keeper.xmlBigDoorKeeper_Closed = Said(keeper);
 		keeper.xmlBigDoorKeeper_Open = Xml("01_KeyAdvisor_part1", "map019_BigDoorKeeper_Open");
-		SideDoor door = SideDoor(m, c, "BigDoor", Map19BigDoor, 6.4f);
-		sc.keyHole = KeyHole(m, "KeyHole", Map19KeyHole, door.gameObject);
+		SideDoor door = MapScripts.SideDoor(m, "BigDoor", Map19BigDoor, FloorTop, 6.4f, Global.eItemState.CLOSED);
+		sc.keyHole = MapScripts.Lever(m, "KeyHole", "KeyHole", Map19KeyHole, Ground, door.gameObject);
 		World.TransitPoint(c, Map19TransitID, "Map 18", Map18TransitID, Map19Transit, Ground, Map19TransitEnter - Map19Transit);
 		Maps.AddParts("Map 19", m);
 	}
@@ -219,11 +205,12 @@ public static class MapScripts2 {
 	// ---- Map 20 (build index 27): the anteroom ----
 	// Tiles 290 x 185 (only x 200-289 laid out), the room at the place that Map_20's camera goes to when FusionBot is
 	// beaten ((98.2, 70)): floor rows 0-168 (its top at y 67.4; a standing character's centre at y 67.75), walls
-	// x 200-214 (inner face at x 85.8) and 280-289 (inner face at x 111.8). The character starts at x 88; HueBot (the fusion sequence) waits at x 95, the
-	// fusion pivot and FusionBot over the room's middle (98.2, 69.6). When the fight is over: Willy walks to x 96 and
+	// x 200-214 (inner face at x 85.8) and 280-289 (inner face at x 111.8). The character starts at x 88; the trigger of
+	// HUEBOT_FIGHT_START at x 92.6 (the camera goes to the room, (98.2, 71)); HueBot (the fusion sequence) waits at x 95,
+	// the fusion pivot and FusionBot over the room's middle (98.2, 69.6). When the fight is over: Willy walks to x 96 and
 	// talks, Astromonkey comes in from x 104, smashes the broken FusionBot and turns into Saiyanmonkey, who talks
 	// to Willy; both run off to the right out of the camera's view, the screen fades, the end credits follow.
-	public const float Map20FloorTop = 67.4f, Map20Ground = 67.75f, Map20Start = 88f, Map20HueBot = 95f, Map20CentreX = 98.2f,
+	public const float Map20FloorTop = 67.4f, Map20Ground = 67.75f, Map20Start = 88f, Map20FightTrigger = 92.6f, Map20HueBot = 95f, Map20CentreX = 98.2f,
 		Map20FusionY = 69.6f, Map20WillyStand = 96f, Map20Astromonkey = 104f;
 	public const int Map20HueBotID = 100, Map20FusionBotID = 101;
 
@@ -238,13 +225,14 @@ public static class MapScripts2 {
 
 		// The fusion: HueBot fuses at the pivot (its last step sends FUSIONBOT_FUSION_EFFECT), FusionBot comes out.
 		sc.fusionPivotTrf = m.Object("FusionPivot", Map20CentreX, Map20FusionY).transform;
-		global::HueBot hue = HueBot(c, "HueBot", Map20HueBot, Map20FloorTop + 1.1f, global::HueBot.eHueSequence.FUSION, global::HueBot.eDirectionHuebot.RIGHT, Map20HueBotID);
+		MapScripts.Sequence(m, "HUEBOT_FIGHT_START", Map20FightTrigger, Map20Ground);
+		global::HueBot hue = Bosses.HueBot(c, "HueBot", Map20HueBot, Map20FloorTop + 1.1f, global::HueBot.eHueSequence.FUSION, global::HueBot.eDirectionHuebot.RIGHT, Map20HueBotID);
 		hue.fusionPivot = sc.fusionPivotTrf;
 		sc.fusionBot = Bosses.FusionBot(c, Map20CentreX, Map20FusionY, Map20FusionBotID);
 		sc.soundFusion = Build.Clip("FusionBot_Fusion", 1f);
 		sc.soundRipple = Build.Clip("FusionBot_Ripple", 1f);
-		sc.prefabLightEffect = Fx("Map20_FusionLight", 3f);
-		sc.prefabRippleEffect = Fx("Map20_Ripple", 1f);
+		sc.prefabLightEffect = Bosses.Fx("Map20_FusionLight", 3f);
+		sc.prefabRippleEffect = Bosses.Fx("Map20_Ripple", 1f);
 		Dlg(m, "01_Fusionbot_Raising", "01_Fusionbot_Raising", "map020_02_ApareceFusionbot");
 		m.Object("FusionBot Room Platforms", Map20CentreX, Map20FloorTop + 3f);
 		m.Object("Fusionbot Doors Activator", Map20CentreX, Map20FloorTop).AddComponent<ObjectActivator>().objects = new GameObject[0];
@@ -252,14 +240,14 @@ public static class MapScripts2 {
 		// Willy (the character's own NPC): the walk lists that Map_20 hands him, his standing point (a node that
 		// makes him talk), and his lists before and during the chase.
 		sc.willyObjects = m.Object("WillyObjects", Map20WillyStand, Map20Ground);
-		sc.AI_willyWalkLeft = Actions(c, "AI_WillyWalkLeft", Act(WALK, L, 30f));
-		sc.AI_willyWalkRignt = Actions(c, "AI_WillyWalkRight", Act(WALK, R, 30f));
+		sc.AI_willyWalkLeft = Actions(c, "AI_WillyWalkLeft", Build.Act(WALK, L, 30f));
+		sc.AI_willyWalkRignt = Actions(c, "AI_WillyWalkRight", Build.Act(WALK, R, 30f));
 		sc.AI_WillyStand = Node(sc.willyObjects, "AI_WillyStand", Map20WillyStand, Map20Ground, 0.3f,
-			Act(STAND, R, 0.3f), Act(AINode.eActionType.DIALOG_AND_WAIT, R, 0f, "03_Fusionbot_Defeated"), Act(STAND, R));
+			Build.Act(STAND, R, 0.3f), Build.Act(AINode.eActionType.DIALOG_AND_WAIT, R, 0f, "03_Fusionbot_Defeated"), Build.Act(STAND, R));
 		sc.willyObjects.SetActive(false);
-		sc.AI_WillyPreChase = Actions(c, "AI_WillyPreChase", Act(STAND, R, 0.3f), Act(AINode.eActionType.DIALOG_AND_WAIT, R, 0f, "05_Saiyanmonkey_Appears_2"), Act(STAND, R));
-		sc.AI_WillyChase = Actions(c, "AI_WillyChase", Act(RUN, R, 30f));
-		sc.AI_SaiyanChase = Actions(c, "AI_SaiyanChase", Act(STAND, R, 0.8f), Act(RUN, R, 30f));
+		sc.AI_WillyPreChase = Actions(c, "AI_WillyPreChase", Build.Act(STAND, R, 0.3f), Build.Act(AINode.eActionType.DIALOG_AND_WAIT, R, 0f, "05_Saiyanmonkey_Appears_2"), Build.Act(STAND, R));
+		sc.AI_WillyChase = Actions(c, "AI_WillyChase", Build.Act(RUN, R, 30f));
+		sc.AI_SaiyanChase = Actions(c, "AI_SaiyanChase", Build.Act(STAND, R, 0.8f), Build.Act(RUN, R, 30f));
 		Dlg(m, "03_Fusionbot_Defeated", "01_WillyStory_End", "map020_03_FusionbotDerrotado");
 		Dlg(m, "04_Saiyanmonkey_Appears_1", "04_Saiyanmonkey_Appears_1", "map020_05_ApareceSaiyanmonkey_1");
 		Dlg(m, "05_Saiyanmonkey_Appears_2", "07_WTF", "map020_06_ApareceSaiyanmonkey_2");
@@ -276,7 +264,7 @@ public static class MapScripts2 {
 		monkey.levitationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 		Wire.Fields(monkey);
 		Node(sc.astromonkeyObjects, "AI_AstromonkeyEnter", Map20Astromonkey, Map20Ground, 0.3f,
-			Act(WALK, L, 1.5f), Act(STAND, L, 0.5f), Act(AINode.eActionType.SCENE_EVENT, L, 0f, "START_SMASH"));
+			Build.Act(WALK, L, 1.5f), Build.Act(STAND, L, 0.5f), Build.Act(AINode.eActionType.SCENE_EVENT, L, 0f, "START_SMASH"));
 		sc.astromonkeyObjects.SetActive(false);
 		sc.astromonkey = monkey;
 
@@ -294,14 +282,6 @@ public static class MapScripts2 {
 
 	// ---- Pieces ----
 
-	// Bosses.HueBot, with the light under its laser charger that HueBot's pause and resume look at (GetChild(0)).
-	static global::HueBot HueBot(GameObject parent, string name, float x, float y, global::HueBot.eHueSequence sequence, global::HueBot.eDirectionHuebot direction, int objectID) {
-		global::HueBot bot = Bosses.HueBot(parent, name, x, y, sequence, direction, objectID);
-		if (bot.chargerLaser != null && bot.chargerLaser.transform.childCount == 0)
-			Build.Child(bot.chargerLaser.gameObject, "ChargerLight").SetActive(false);
-		return bot;
-	}
-
 	// A copy of a dialog XML of Resources/Dialogs under the asset name the map's script knows it by.
 	static TextAsset Xml(string resource, string assetName) {
 		TextAsset src = Resources.Load("Dialogs/" + resource, typeof(TextAsset)) as TextAsset;
@@ -315,22 +295,7 @@ public static class MapScripts2 {
 	static Dialog Dlg(MapScene m, string name, string resource, string assetName, bool byTrigger = false, float x = 0f, float y = 0f, Vector2 size = default(Vector2)) {
 		Dialog d = m.Dialog(name, "Dialogs/" + resource, byTrigger, x, y, size);
 		d.XMLConversation = Xml(resource, assetName);
-		d.currentState = Global.eItemState.CLOSED;   // as the scene holds it: ready (a trigger launches only a closed one)
 		return d;
-	}
-
-	// A burst FX prefab that removes itself.
-	static readonly Dictionary<string, GameObject> fx = new Dictionary<string, GameObject>();
-	static GameObject Fx(string name, float seconds) {
-		GameObject go;
-		if (!fx.TryGetValue(name, out go)) {
-			go = EngineLoop.Prefab(name, p => {
-				Build.Particles(p, seconds);
-				p.AddComponent<FXLifetime>().seconds = seconds;
-			});
-			fx[name] = go;
-		}
-		return go;
 	}
 
 	// An NPC standing at (x, y) under `parent`: body with its clips, a rigidbody without gravity (they walk along the
@@ -345,14 +310,10 @@ public static class MapScripts2 {
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(0.4f, 0.7f);
 		box.isTrigger = true;
-		List<tk2dSpriteAnimationClip> clips = new List<tk2dSpriteAnimationClip>();
-		foreach (string n in new[] { "Stand", "Stand_back", "Walk", "Run", "Jump", "Jump_long", "Angry", "Angry_Hammer", "Crazy_Run", "Crazy_Stand" })
-			clips.Add(Tk2dAssets.Clip(n, 8f, 4, n != "Jump" && n != "Jump_long"));
-		clips.AddRange(more);
 		GameObject body = Build.Child(go, "Body");
 		Build.SpriteOn(body, name);
 		T npc = go.AddComponent<T>();
-		npc.myBodyAnim = Tk2dAssets.AddAnimator(body, clips.ToArray());
+		npc.myBodyAnim = Tk2dAssets.AddAnimator(body, Bosses.NpcClips(more));
 		npc.myBodyRenderer = body.GetComponent<Renderer>();
 		npc.myRigidbody = rb;
 		npc.myAudioSource = go.AddComponent<AudioSource>();
@@ -373,81 +334,20 @@ public static class MapScripts2 {
 
 	// An NPC that talks when the character presses ACTION by it ("InteractTrigger", tag NPC on InteractItems), its
 	// Dialog holding a copy of that Resources dialog under the name assetName (Said(npc) gives it back).
-	static T Talker<T>(MapScene m, string name, float x, string resource, string assetName) where T : Npc {
-		T npc = Npc<T>(m.container.gameObject, name, x, Ground, global::Npc.eNPCBehaviour.WAITING);
-		GameObject t = Build.Child(npc.gameObject, "InteractTrigger");
-		t.tag = "NPC";
-		t.layer = LayerMask.NameToLayer("InteractItems");
-		CircleCollider2D circle = t.AddComponent<CircleCollider2D>();
-		circle.isTrigger = true;
-		circle.radius = 0.4f;
-		npc.myInteractTrigger = circle;
-		Dialog d = npc.gameObject.AddComponent<Dialog>();
-		d.XMLConversation = Xml(resource, assetName);
-		d.playOnStart = false;
-		d.activeByTrigger = false;
-		d.enablePersitentState = false;
+	static T Talker<T>(MapScene m, string name, float x, float y, string resource, string assetName) where T : Npc {
+		T npc = Npc<T>(m.container.gameObject, name, x, y, global::Npc.eNPCBehaviour.WAITING);
+		npc.myInteractTrigger = Items.InteractTrigger(npc.gameObject, "NPC", 0.4f);
+		Build.Dialog(npc.gameObject, Xml(resource, assetName));
 		return npc;
 	}
 
 	static TextAsset Said(Npc npc) { return npc.GetComponent<Dialog>().XMLConversation; }
 
-	// A door that slides up (SideDoor, solid while closed; its state kept by a PersistentState).
-	static SideDoor SideDoor(MapScene m, GameObject parent, string name, float x, float height) {
-		GameObject go = Build.Child(parent, name);
-		go.transform.position = new Vector3(x, FloorTop + height / 2f, 0f);
-		go.layer = LayerMask.NameToLayer("MapObjects");
-		Build.SpriteOn(go, "SideDoor");
-		go.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, height);
-		Build.Child(go, "OpenPosition", 0f, height);
-		GameObject dmg = Build.Child(go, "DamageCollider", 0f, -height / 2f + 0.1f);
-		BoxCollider2D d = dmg.AddComponent<BoxCollider2D>();
-		d.isTrigger = true;
-		d.size = new Vector2(0.4f, 0.2f);
-		m.Persistent(go, false);
-		SideDoor door = go.AddComponent<SideDoor>();
-		door.currentState = Global.eItemState.CLOSED;
-		door.myDamageCollider = d;
-		door.openSpeed = 1f;
-		door.requiredActivators = 1;
-		door.activateSound = Build.Clip("SideDoor_Activate");
-		door.stopSound = Build.Clip("SideDoor_Stop");
-		return door;
-	}
-
-	// A key hole (Lever: ACTION at it, when enabled, opens the linked door; its state kept by a PersistentState).
-	static Lever KeyHole(MapScene m, string name, float x, GameObject door) {
-		GameObject go = m.Object(name, x, Ground);
-		go.tag = "Lever";
-		go.layer = LayerMask.NameToLayer("InteractItems");
-		Build.SpriteOn(go, "KeyHole");
-		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.isTrigger = true;
-		box.size = new Vector2(0.6f, 0.8f);
-		Build.Animation(go, ("Lever_on", 0.3f));
-		m.Persistent(go, false);
-		Lever lever = go.AddComponent<Lever>();
-		lever.linkedObjects = new[] { door };
-		lever.switchSound = Build.Clip("KeyHole_Open");
-		return lever;
-	}
-
-	// A trigger box of `size` at (x, y).
+	// A trigger box of `size` at the world position (x, y), under parent.
 	static GameObject Box(GameObject parent, string name, float x, float y, Vector2 size) {
-		GameObject go = Build.Child(parent, name);
+		GameObject go = MapScripts.Trigger(parent, name, 0f, 0f, size.x, size.y);
 		go.transform.position = new Vector3(x, y, 0f);
-		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.isTrigger = true;
-		box.size = size;
 		return go;
-	}
-
-	// A box that sends its event to the scene's control the first time the character walks into it.
-	static SceneEventTrigger Trigger(MapScene m, string eventTag, float x, Vector2 size) {
-		SceneEventTrigger t = Box(m.container.gameObject, "Trigger_" + eventTag, x, Ground, size).AddComponent<SceneEventTrigger>();
-		t.eventTag = eventTag;
-		t.onlyOnce = true;
-		return t;
 	}
 
 	// The trigger used once stays used on the next visits (PersistentState DESTROYED: the trigger is gone).
@@ -462,12 +362,6 @@ public static class MapScripts2 {
 
 	// A list of actions that the scene's script hands to an NPC itself (an AI node without a trigger).
 	static AINode Actions(GameObject parent, string name, params AINode.AIActionData[] actions) {
-		AINode node = Build.Child(parent, name).AddComponent<AINode>();
-		node.aiActions = actions;
-		return node;
-	}
-
-	static AINode.AIActionData Act(AINode.eActionType type, Global.eDirection dir, float time = 0f, string tag = "") {
-		return new AINode.AIActionData(type, dir, global::Npc.eNPCBehaviour.AI_MODE, time, tag);
+		return Build.Actions(Build.Child(parent, name), actions);
 	}
 }

@@ -153,9 +153,11 @@ public static class Maps {
 
 	// ---- Map 01 (build index 8): where a new game starts; Willy's ship lands, he jumps out, the first dialog ----
 	// Tiles 72 x 40: ground rows 0-24 (its top at y 9.8; a standing character's centre at y 10.15), walls x 0-1 and
-	// 70-71, a platform x 30-35 row 29. During "Map_01-ShipLanding" (the SceneContainer's clip, 6 s) the ship comes
-	// down to (6.6, 10.3) with "WillyStartPoint" inside it, which then jumps out to (8.2, 10.15).
+	// 70-71, a platform x 30-35 row 29, the transit to Map 02 at the east side. During "Map_01-ShipLanding" (the
+	// SceneContainer's clip, 6 s) the ship comes down to (6.6, 10.3) with "WillyStartPoint" inside it, which then
+	// jumps out to (8.2, 10.15).
 	public const float Map01LandingSeconds = 6f;
+	public const int Map01TransitID = 11;   // the transit to Map 02 at the east side (x 27.4)
 
 	[SceneBuilder("Map 01")]
 	static void Map01() {
@@ -198,6 +200,7 @@ public static class Maps {
 		// The dialogs that Map_01 starts by name.
 		foreach (string d in new[] { "01_Start", "05_Recogido_Item_1", "05_Recogido_Item_2", "07_Tutorial_Weapon", "08_Tutorial_Items", "09_Tutorial_Savegame" })
 			m.Dialog(d, "Dialogs/" + d);
+		World.TransitPoint(m.container.gameObject, Map01TransitID, "Map 02", World.Map02WestTransitID, 27.4f, 10.15f, -1.2f);
 		AddParts("Map 01", m);
 	}
 }
@@ -323,15 +326,14 @@ public class MapScene {
 
 	// A dialog that DialogsManager.startDialog(name) launches: a child of "DialogsManager" with the XML
 	// (a TextAsset under Resources, e.g. "Dialogs/01_Start"); byTrigger: launched when the character walks into
-	// a trigger box of `size` at (x, y).
+	// a trigger box of `size` at (x, y). Its state is CLOSED, as the scenes hold their dialogs: Dialog sets it only
+	// when a conversation ends, and its trigger launches only a CLOSED one.
 	public Dialog Dialog(string name, string xmlPath, bool byTrigger = false, float x = 0f, float y = 0f, Vector2 size = default(Vector2)) {
 		GameObject go = Build.Child(dialogs.gameObject, name);
-		Dialog d = go.AddComponent<Dialog>();
-		d.XMLConversation = Resources.Load(xmlPath, typeof(TextAsset)) as TextAsset;
+		Dialog d = Build.Dialog(go, Resources.Load(xmlPath, typeof(TextAsset)) as TextAsset);
 		if (d.XMLConversation == null) throw new ArgumentException("No dialog XML '" + xmlPath + "' under Resources");
-		d.playOnStart = false;
 		d.activeByTrigger = byTrigger;
-		d.enablePersitentState = false;
+		d.currentState = Global.eItemState.CLOSED;
 		if (byTrigger) {
 			go.transform.position = new Vector3(x, y, 0f);
 			BoxCollider2D box = go.AddComponent<BoxCollider2D>();

@@ -25,29 +25,32 @@ public static class MenuScenes {
 
 		// The gravonites, standing in the village (Map_00 turns the second one to the left at the start).
 		sc.gravonites = new GameObject[6];
-		for (int i = 0; i < 6; i++)
-			sc.gravonites[i] = Npc<NPC_Gravonite>(m, "Gravonite" + (i + 1), "Gravonite", GravonitesX + GravoniteGap * i, Ground).gameObject;
+		for (int i = 0; i < 6; i++) {
+			NPC_Gravonite g = Npc<NPC_Gravonite>(m.Object("Gravonite" + (i + 1), GravonitesX + GravoniteGap * i, Ground, -0.05f), "Gravonite", new Vector2(0.4f, 0.6f), 4f);
+			g.soundRunning = Build.Clip("Gravonite_Running", 0.5f);
+			sc.gravonites[i] = g.gameObject;
+		}
 
 		// On the dragon's cry: every gravonite in the village runs off to the left and counts as escaped.
 		sc.AI_gravonitesRun = Node(m, "AI_GravonitesRun", GravonitesX + 2f, Ground, 7f,
-			Act(AINode.eActionType.RUN, Global.eDirection.LEFT, GravoniteRunSeconds),
-			Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "GRAVONITE_ESCAPED"), Act(AINode.eActionType.STAND, Global.eDirection.RIGHT)).gameObject;
+			Build.Act(AINode.eActionType.RUN, Global.eDirection.LEFT, GravoniteRunSeconds),
+			Build.Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "GRAVONITE_ESCAPED"), Build.Act(AINode.eActionType.STAND, Global.eDirection.RIGHT)).gameObject;
 		sc.AI_gravonitesRun.SetActive(false);
 
 		// When the dragon is dead: Willy walks to his standing point; the gravonites come back (put beside
 		// AI_gravonitesBack), walk right and stop at their standing points, each one counted.
 		const float willyStandX = 12f;
-		sc.AI_willyWalkLeft = Actions(m, "AI_WillyWalkLeft", willyStandX, Act(AINode.eActionType.RUN, Global.eDirection.LEFT, 30f));
-		sc.AI_willyWalkRignt = Actions(m, "AI_WillyWalkRight", willyStandX, Act(AINode.eActionType.RUN, Global.eDirection.RIGHT, 30f));
+		sc.AI_willyWalkLeft = Actions(m, "AI_WillyWalkLeft", willyStandX, Build.Act(AINode.eActionType.RUN, Global.eDirection.LEFT, 30f));
+		sc.AI_willyWalkRignt = Actions(m, "AI_WillyWalkRight", willyStandX, Build.Act(AINode.eActionType.RUN, Global.eDirection.RIGHT, 30f));
 		sc.AI_willyStand = Actions(m, "AI_WillyStand", willyStandX);   // a mark: Map_00 stops him there
 		sc.AI_willyStand.gameObject.SetActive(false);
 		sc.AI_gravonitesBack = Node(m, "AI_GravonitesBack", 5f, Ground, 4f,
-			Act(AINode.eActionType.STAND, Global.eDirection.RIGHT, 0.5f), Act(AINode.eActionType.WALK, Global.eDirection.RIGHT, 30f)).gameObject;
+			Build.Act(AINode.eActionType.STAND, Global.eDirection.RIGHT, 0.5f), Build.Act(AINode.eActionType.WALK, Global.eDirection.RIGHT, 30f)).gameObject;
 		sc.AI_gravonitesBack.SetActive(false);
 		sc.AI_GravoniteStandPoints = m.Object("AI_GravoniteStandPoints", 0f, 0f);
 		AINode stand = Node(m, "StandPoint", 9.5f, Ground, 0.3f,
-			Act(AINode.eActionType.STAND, Global.eDirection.RIGHT, 0.2f), Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.RIGHT, 0f, "GRAVONITE_STANDING"),
-			Act(AINode.eActionType.STAND, Global.eDirection.RIGHT));
+			Build.Act(AINode.eActionType.STAND, Global.eDirection.RIGHT, 0.2f), Build.Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.RIGHT, 0f, "GRAVONITE_STANDING"),
+			Build.Act(AINode.eActionType.STAND, Global.eDirection.RIGHT));
 		stand.transform.parent = sc.AI_GravoniteStandPoints.transform;
 		sc.AI_GravoniteStandPoints.SetActive(false);
 
@@ -91,53 +94,21 @@ public static class MenuScenes {
 		return d;
 	}
 
-	// An NPC standing on the floor: body sprite and clips, a rigidbody without gravity, a trigger body that the
-	// AI nodes see (tag "NPC"); it waits in AI mode for the scene's orders.
-	static T Npc<T>(MapScene m, string name, string sprite, float x, float y) where T : Npc {
-		GameObject go = m.Object(name, x, y, -0.05f);
-		go.tag = "NPC";
-		GameObject body = Build.Child(go, "Body");
-		Build.SpriteOn(body, sprite);
-		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
-		rb.gravityScale = 0f;
-		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
+	// An NPC standing on the floor (see Build.Npc) with a trigger body that the AI nodes see and an audio source.
+	static T Npc<T>(GameObject go, string sprite, Vector2 size, float runSpeed) where T : Npc {
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.size = new Vector2(0.4f, 0.6f);
+		box.size = size;
 		box.isTrigger = true;
-		T npc = go.AddComponent<T>();
-		npc.myBodyAnim = Build.Animator(body, ("Stand", 1, 10f, true), ("Stand_back", 1, 10f, true), ("Walk", 6, 10f, true), ("Run", 6, 12f, true));
-		npc.myBodyRenderer = body.GetComponent<Renderer>();
-		npc.myRigidbody = rb;
+		T npc = Build.Npc<T>(go, sprite, 1.5f, runSpeed);
 		npc.myAudioSource = go.AddComponent<AudioSource>();
-		npc.soundRunning = Build.Clip(sprite + "_Running", 0.5f);
-		npc.movementMods = new Npc.NPCMovementModifiers { speed = 1.5f, runSpeed = 4f, maxDistance = 2f, lockedDistance = 1f };
-		npc.currentState = global::Npc.eState.ACTIVE;
-		npc.currentBehaviour = global::Npc.eNPCBehaviour.AI_MODE;
 		return npc;
 	}
 
 	// The character's own NPC (Character.myNpc, beside it in the PlayersManager prefab, inactive): the scripts put it
 	// where the character is and move it about instead of the character (Map_00, Map_20's cutscene parts).
 	public static NPC_Willy CharacterNpc(GameObject parent, string name, string sprite) {
-		GameObject go = Build.Child(parent, name, -10f, -10f, -0.1f);
-		go.tag = "NPC";
-		GameObject body = Build.Child(go, "Body");
-		Build.SpriteOn(body, sprite);
-		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
-		rb.gravityScale = 0f;
-		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
-		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.size = new Vector2(0.3f, 0.7f);
-		box.isTrigger = true;
-		NPC_Willy npc = go.AddComponent<NPC_Willy>();
-		npc.myBodyAnim = Build.Animator(body, ("Stand", 1, 10f, true), ("Stand_back", 1, 10f, true), ("Walk", 6, 10f, true), ("Run", 6, 12f, true));
-		npc.myBodyRenderer = body.GetComponent<Renderer>();
-		npc.myRigidbody = rb;
-		npc.myAudioSource = go.AddComponent<AudioSource>();
-		npc.movementMods = new Npc.NPCMovementModifiers { speed = 1.5f, runSpeed = 3.5f, maxDistance = 2f, lockedDistance = 1f };
-		npc.currentState = global::Npc.eState.ACTIVE;
-		npc.currentBehaviour = global::Npc.eNPCBehaviour.AI_MODE;
-		go.SetActive(false);
+		NPC_Willy npc = Npc<NPC_Willy>(Build.Child(parent, name, -10f, -10f, -0.1f), sprite, new Vector2(0.3f, 0.7f), 3.5f);
+		npc.gameObject.SetActive(false);
 		return npc;
 	}
 
@@ -147,19 +118,11 @@ public static class MenuScenes {
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(width, 1f);
 		box.isTrigger = true;
-		AINode node = go.AddComponent<AINode>();
-		node.aiActions = actions;
-		return node;
+		return Build.Actions(go, actions);
 	}
 
 	// A list of actions that the scene's script hands to an NPC itself (an AI node without a trigger).
 	static AINode Actions(MapScene m, string name, float x, params AINode.AIActionData[] actions) {
-		AINode node = m.Object(name, x, Ground).AddComponent<AINode>();
-		node.aiActions = actions;
-		return node;
-	}
-
-	static AINode.AIActionData Act(AINode.eActionType type, Global.eDirection dir = Global.eDirection.RIGHT, float time = 0f, string tag = "") {
-		return new AINode.AIActionData(type, dir, global::Npc.eNPCBehaviour.AI_MODE, time, tag);
+		return Build.Actions(m.Object(name, x, Ground), actions);
 	}
 }

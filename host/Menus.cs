@@ -43,6 +43,14 @@ public static class Menus {
 		}
 	}
 
+	// Options (name, label) one under another from y 0, up/down between them.
+	static MenuUIItem[] ColumnOf(GameObject screen, params (string name, string label)[] rows) {
+		MenuUIItem[] items = new MenuUIItem[rows.Length];
+		for (int i = 0; i < rows.Length; i++) items[i] = Option(screen, rows[i].name, i, rows[i].label, 0f, -Row * i);
+		Column(items);
+		return items;
+	}
+
 	// Left/right between consecutive items.
 	public static void Line(params MenuUIItem[] items) {
 		for (int i = 0; i < items.Length; i++) {
@@ -56,14 +64,9 @@ public static class Menus {
 		return go.AddComponent<T>();
 	}
 
-	static MenuUIItem[] Range(MenuUIItem[] all, int from, int count) {
-		MenuUIItem[] r = new MenuUIItem[count];
-		System.Array.Copy(all, from, r, 0, count);
-		return r;
-	}
-
 	// The options tabs (GAME, CONTROLS, VIDEO, LANGUAGE), then the keyboard/gamepad sub-tabs when `subTabs`.
-	static void Tabs(GameObject screen, List<MenuUIItem> options, bool subTabs) {
+	static List<MenuUIItem> Tabs(GameObject screen, bool subTabs) {
+		List<MenuUIItem> options = new List<MenuUIItem>();
 		string[] names = { "TabGame", "TabControls", "TabVideo", "TabLanguage" };
 		string[] labels = { "GAME", "CONTROLS", "VIDEO", "LANGUAGE" };
 		for (int i = 0; i < 4; i++)
@@ -77,17 +80,30 @@ public static class Menus {
 			options[4].navigationInfo.upItem = options[1];
 			options[5].navigationInfo.upItem = options[1];
 		}
+		return options;
 	}
 
-	// Tabs above, then the rest in one column (the first option goes up to `upTab`).
-	static void TabsAndColumn(List<MenuUIItem> options, int firstOption, int upTab) {
-		MenuUIItem[] column = Range(options.ToArray(), firstOption, options.Count - firstOption);
+	// Options (name, label, x, y) added to `options`, each with the next index.
+	static void Add(List<MenuUIItem> options, GameObject screen, params (string name, string label, float x, float y)[] rows) {
+		foreach (var r in rows) options.Add(Option(screen, r.name, options.Count, r.label, r.x, r.y));
+	}
+
+	// The screen's options: the tabs above, the rest in one column (the first option goes up to the tab `upTab`).
+	static void TabsAndColumn(MenuScreen s, List<MenuUIItem> options, int upTab) {
+		int firstOption = options.FindLastIndex(o => o.menuUIItemInfo.type == MenuUIItem.eMenuUIItemType.TAB_CONTROL) + 1;
+		MenuUIItem[] column = options.GetRange(firstOption, options.Count - firstOption).ToArray();
 		Column(column);
 		column[0].navigationInfo.upItem = options[upTab];
-		int lastTab = firstOption - 1;
-		for (int i = 0; i <= lastTab; i++) {
+		for (int i = 0; i < firstOption; i++)
 			if (options[i].navigationInfo.downItem == null || i >= 4) options[i].navigationInfo.downItem = column[0];
-		}
+		s.options = options.ToArray();
+	}
+
+	// A text, hidden until the screen shows it.
+	static GameObject Hidden(GameObject screen, string name, string text) {
+		GameObject go = Build.Text(screen, name, text).gameObject;
+		go.SetActive(false);
+		return go;
 	}
 
 	// ---- Screens ----
@@ -96,11 +112,8 @@ public static class Menus {
 		ScreenTitle s = Screen<ScreenTitle>(menu, "Title", x, y);
 		s.cutsceneTimeout = 30f;
 		Build.Sprite(s.gameObject, "Logo", "Title_Logo", 0f, 2f);
-		string[] names = { "OptStartGame", "OptOptions", "OptAchievements", "OptCredits", "OptExit" };
-		string[] labels = { "START GAME", "OPTIONS", "ACHIEVEMENTS", "CREDITS", "EXIT" };
-		s.options = new MenuUIItem[5];
-		for (int i = 0; i < 5; i++) s.options[i] = Option(s.gameObject, names[i], i, labels[i], 0f, -Row * i);
-		Column(s.options);
+		s.options = ColumnOf(s.gameObject, ("OptStartGame", "START GAME"), ("OptOptions", "OPTIONS"), ("OptAchievements", "ACHIEVEMENTS"),
+			("OptCredits", "CREDITS"), ("OptExit", "EXIT"));
 		return s;
 	}
 
@@ -152,15 +165,10 @@ public static class Menus {
 	public static ScreenOptions_Game OptionsGame(GameObject menu, float x, float y) {
 		ScreenOptions_Game s = Screen<ScreenOptions_Game>(menu, "Options_Game", x, y);
 		GameObject go = s.gameObject;
-		List<MenuUIItem> o = new List<MenuUIItem>();
-		Tabs(go, o, false);
-		o.Add(Option(go, "OptBGMVolume", 4, "MUSIC VOLUME", 0f, 1.5f));
-		o.Add(Option(go, "OptFXVolume", 5, "FX VOLUME", 0f, 1f));
-		o.Add(Option(go, "OptShowDamage", 6, "SHOW DAMAGE", 0f, 0.5f));
-		o.Add(Option(go, "OptVibration", 7, "VIBRATION", 0f, 0f));
-		o.Add(Option(go, "OptBack", 8, "BACK", 0f, -1f));
-		TabsAndColumn(o, 4, 0);
-		s.options = o.ToArray();
+		List<MenuUIItem> o = Tabs(go, false);
+		Add(o, go, ("OptBGMVolume", "MUSIC VOLUME", 0f, 1.5f), ("OptFXVolume", "FX VOLUME", 0f, 1f), ("OptShowDamage", "SHOW DAMAGE", 0f, 0.5f),
+			("OptVibration", "VIBRATION", 0f, 0f), ("OptBack", "BACK", 0f, -1f));
+		TabsAndColumn(s, o, 0);
 		s.bgmVolSprite = ClippedBar(o[4].gameObject, "BGMVolBar");
 		s.fxVolSprite = ClippedBar(o[5].gameObject, "FXVolBar");
 		s.txtShowDamageValue = Build.Text(o[6].gameObject, "TxtValue", "", 2f, 0f);
@@ -181,14 +189,9 @@ public static class Menus {
 	public static ScreenOptions_Video OptionsVideo(GameObject menu, float x, float y) {
 		ScreenOptions_Video s = Screen<ScreenOptions_Video>(menu, "Options_Video", x, y);
 		GameObject go = s.gameObject;
-		List<MenuUIItem> o = new List<MenuUIItem>();
-		Tabs(go, o, false);
-		o.Add(Option(go, "OptScreenMode", 4, "", 0f, 1.5f));
-		o.Add(Option(go, "OptSize", 5, "", 0f, 1f));
-		o.Add(Option(go, "OptFilterMode", 6, "", 0f, 0.5f));
-		o.Add(Option(go, "OptBack", 7, "BACK", 0f, -1f));
-		TabsAndColumn(o, 4, 2);
-		s.options = o.ToArray();
+		List<MenuUIItem> o = Tabs(go, false);
+		Add(o, go, ("OptScreenMode", "", 0f, 1.5f), ("OptSize", "", 0f, 1f), ("OptFilterMode", "", 0f, 0.5f), ("OptBack", "BACK", 0f, -1f));
+		TabsAndColumn(s, o, 2);
 		s.sampleTestFX = Build.Clip("Options_SampleFX");
 		return s;
 	}
@@ -196,80 +199,65 @@ public static class Menus {
 	public static ScreenOptions_Language OptionsLanguage(GameObject menu, float x, float y) {
 		ScreenOptions_Language s = Screen<ScreenOptions_Language>(menu, "Options_Language", x, y);
 		GameObject go = s.gameObject;
-		List<MenuUIItem> o = new List<MenuUIItem>();
-		Tabs(go, o, false);
+		List<MenuUIItem> o = Tabs(go, false);
 		string[] langs = { "ENGLISH", "ESPAÑOL", "FRANÇAIS", "DEUTSCH" };
 		for (int i = 0; i < 4; i++) {
-			CheckBoxOption c = Option<CheckBoxOption>(go, "OptLanguage" + (i + 1), 4 + i, langs[i], 0f, 1.5f - Row * i);
+			CheckBoxOption c = Option<CheckBoxOption>(go, "OptLanguage" + (i + 1), o.Count, langs[i], 0f, 1.5f - Row * i);
 			c.checkSpr = Build.Sprite(c.gameObject, "CheckBox", "CheckBox_OFF", -1.5f, 0f);
 			o.Add(c);
 		}
-		o.Add(Option(go, "OptBack", 8, "BACK", 0f, -1f));
-		TabsAndColumn(o, 4, 3);
-		s.options = o.ToArray();
+		Add(o, go, ("OptBack", "BACK", 0f, -1f));
+		TabsAndColumn(s, o, 3);
 		s.sampleTestFX = Build.Clip("Options_SampleFX");
 		return s;
 	}
 
 	// Keyboard (gamepad = false) or gamepad remapping: tabs, sub-tabs, the 11 actions, default, [calibrate,] back.
-	static List<MenuUIItem> RemapOptions(GameObject go, bool gamepad) {
-		List<MenuUIItem> o = new List<MenuUIItem>();
-		Tabs(go, o, true);
+	static void RemapOptions(MenuScreen s, bool gamepad) {
+		GameObject go = s.gameObject;
+		List<MenuUIItem> o = Tabs(go, true);
 		string[] actions = { "UP", "DOWN", "LEFT", "RIGHT", "JUMP", "JETPACK", "FIRE 1", "FIRE 2", "ACTION", "MAP", "PAUSE" };
 		for (int i = 0; i < actions.Length; i++) {
-			MenuUIItem opt = Option(go, "OptAction" + (i + 1), 6 + i, "...", 0f, 1.8f - 0.3f * i);
+			MenuUIItem opt = Option(go, "OptAction" + (i + 1), o.Count, "...", 0f, 1.8f - 0.3f * i);
 			Build.Text(opt.gameObject, "Label", actions[i], -2f, 0f);
 			o.Add(opt);
 		}
-		o.Add(Option(go, "OptDefault", o.Count, "DEFAULT", -1f, -2f));
-		if (gamepad) o.Add(Option(go, "OptCalibrate", o.Count, "CALIBRATE", 0f, -2f));
-		o.Add(Option(go, "OptBack", o.Count, "BACK", 1f, -2f));
-		TabsAndColumn(o, 6, 4);
-		return o;
+		Add(o, go, ("OptDefault", "DEFAULT", -1f, -2f));
+		if (gamepad) Add(o, go, ("OptCalibrate", "CALIBRATE", 0f, -2f));
+		Add(o, go, ("OptBack", "BACK", 1f, -2f));
+		TabsAndColumn(s, o, 4);
 	}
 
 	public static ScreenOptions_Keyboard OptionsKeyboard(GameObject menu, float x, float y) {
 		ScreenOptions_Keyboard s = Screen<ScreenOptions_Keyboard>(menu, "Options_Keyboard", x, y);
-		GameObject go = s.gameObject;
-		s.options = RemapOptions(go, false).ToArray();
-		s.pressKeyMsg = Build.Text(go, "PressKeyMsg", "PRESS A KEY").gameObject;
-		s.pressKeyMsg.SetActive(false);
-		s.alreadyUsedMsg = Build.Text(go, "AlreadyUsedMsg", "ALREADY USED").gameObject;
-		s.alreadyUsedMsg.SetActive(false);
+		RemapOptions(s, false);
+		s.pressKeyMsg = Hidden(s.gameObject, "PressKeyMsg", "PRESS A KEY");
+		s.alreadyUsedMsg = Hidden(s.gameObject, "AlreadyUsedMsg", "ALREADY USED");
 		s.warningSignal = WarningSignal();
 		return s;
 	}
 
 	public static ScreenOptions_Gamepad OptionsGamepad(GameObject menu, float x, float y) {
 		ScreenOptions_Gamepad s = Screen<ScreenOptions_Gamepad>(menu, "Options_Gamepad", x, y);
-		GameObject go = s.gameObject;
-		s.options = RemapOptions(go, true).ToArray();
-		s.pressButtonMsg = Build.Text(go, "PressButtonMsg", "PRESS A BUTTON").gameObject;
-		s.pressButtonMsg.SetActive(false);
-		s.alreadyUsedMsg = Build.Text(go, "AlreadyUsedMsg", "ALREADY USED").gameObject;
-		s.alreadyUsedMsg.SetActive(false);
+		RemapOptions(s, true);
+		s.pressButtonMsg = Hidden(s.gameObject, "PressButtonMsg", "PRESS A BUTTON");
+		s.alreadyUsedMsg = Hidden(s.gameObject, "AlreadyUsedMsg", "ALREADY USED");
 		s.warningSignal = WarningSignal();
 		return s;
 	}
 
 	// The "!" sign that the remapping screens put beside an action without a key (a prefab).
-	static GameObject warningSignal;
 	static GameObject WarningSignal() {
-		if (warningSignal == null)
-			warningSignal = EngineLoop.Prefab("WarningSignal", go => Build.SpriteOn(go, "Options_Warning"));
-		return warningSignal;
+		return Build.Asset("WarningSignal", go => Build.SpriteOn(go, "Options_Warning"));
 	}
 
 	public static ScreenOptions_Calibration OptionsCalibration(GameObject menu, float x, float y) {
 		ScreenOptions_Calibration s = Screen<ScreenOptions_Calibration>(menu, "Options_Calibration", x, y);
 		GameObject go = s.gameObject;
-		List<MenuUIItem> o = new List<MenuUIItem>();
-		Tabs(go, o, true);
-		for (int i = 0; i < 6; i++) o.Add(Option(go, "OptAxis" + (i + 1), 6 + i, "...", -2f, 1.5f - 0.4f * i));
-		o.Add(Option(go, "OptDefault", 12, "DEFAULT", -1f, -2f));
-		o.Add(Option(go, "OptBack", 13, "BACK", 1f, -2f));
-		TabsAndColumn(o, 6, 5);
-		s.options = o.ToArray();
+		List<MenuUIItem> o = Tabs(go, true);
+		for (int i = 0; i < 6; i++) Add(o, go, ("OptAxis" + (i + 1), "...", -2f, 1.5f - 0.4f * i));
+		Add(o, go, ("OptDefault", "DEFAULT", -1f, -2f), ("OptBack", "BACK", 1f, -2f));
+		TabsAndColumn(s, o, 5);
 		s.txtGamepadName = Build.Text(go, "TxtGamepadName", "", 1f, 1.8f);
 		s.txtMin = Build.Text(go, "TxtMin", "MIN", 1f, 1f);
 		s.txtMax = Build.Text(go, "TxtMax", "MAX", 2f, 1f);
@@ -324,23 +312,14 @@ public static class Menus {
 
 	public static ScreenPause Pause(GameObject menu, float x, float y) {
 		ScreenPause s = Screen<ScreenPause>(menu, "Pause", x, y);
-		s.options = new MenuUIItem[] {
-			Option(s.gameObject, "OptContinue", 0, "CONTINUE", 0f, 0f),
-			Option(s.gameObject, "OptOptions", 1, "OPTIONS", 0f, -Row),
-			Option(s.gameObject, "OptQuit", 2, "QUIT", 0f, -2f * Row)
-		};
-		Column(s.options);
+		s.options = ColumnOf(s.gameObject, ("OptContinue", "CONTINUE"), ("OptOptions", "OPTIONS"), ("OptQuit", "QUIT"));
 		return s;
 	}
 
 	public static ScreenGameOver GameOver(GameObject menu, float x, float y) {
 		ScreenGameOver s = Screen<ScreenGameOver>(menu, "GameOver", x, y);
 		Build.Text(s.gameObject, "TxtGameOver", "GAME OVER", 0f, 1f);
-		s.options = new MenuUIItem[] {
-			Option(s.gameObject, "OptLoadSaved", 0, "LOAD SAVED GAME", 0f, 0f),
-			Option(s.gameObject, "OptMainMenu", 1, "MAIN MENU", 0f, -Row)
-		};
-		Column(s.options);
+		s.options = ColumnOf(s.gameObject, ("OptLoadSaved", "LOAD SAVED GAME"), ("OptMainMenu", "MAIN MENU"));
 		return s;
 	}
 

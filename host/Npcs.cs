@@ -37,17 +37,6 @@ public static class Npcs {
 		return c;
 	}
 
-	// A dialog launched by a call (not by walking into it), its XML read at Start.
-	static Dialog Talk(GameObject go, TextAsset xml) {
-		Dialog d = go.AddComponent<Dialog>();
-		d.XMLConversation = xml;
-		d.loadOnStart = true;
-		d.playOnStart = false;
-		d.activeByTrigger = false;
-		d.enablePersitentState = false;
-		return d;
-	}
-
 	[PrefabBuilder("NPC_Gravonite")]
 	static void Gravonite(GameObject go) {
 		Npc<NPC_Gravonite>(go, "Dialogs/01_WillyStory");
@@ -71,7 +60,7 @@ public static class Npcs {
 		npc.myInteractTrigger = TalkTrigger(go);
 		npc.myAudioSource = go.AddComponent<AudioSource>();
 		npc.movementMods = new Npc.NPCMovementModifiers { speed = 0.5f, runSpeed = 1.5f, maxDistance = 1f, lockedDistance = 1f };
-		Talk(go, Xml(xmlPath));
+		Build.Dialog(go, Xml(xmlPath));
 	}
 
 	// A sign that says its dialogs in turn, one per ACTION (the XMLs of the tutorial's hints).
@@ -82,7 +71,7 @@ public static class Npcs {
 		InteractDialogLauncher l = go.AddComponent<InteractDialogLauncher>();
 		l.launchMode = InteractDialogLauncher.eDialogLauncherMode.SEQUENTIAL;
 		l.dialogs = new TextAsset[] { Xml("Dialogs/08_Tutorial_Items"), Xml("Dialogs/07_Tutorial_Weapon"), Xml("Dialogs/09_Tutorial_Savegame") };
-		l.myDialog = Talk(go, l.dialogs[0]);
+		l.myDialog = Build.Dialog(go, l.dialogs[0]);
 		l.myDialog.loadOnStart = false;
 	}
 
@@ -90,18 +79,14 @@ public static class Npcs {
 	[PrefabBuilder("NPC_ShipPart")]
 	static void ShipPart(GameObject go) {
 		Items.Pickup<BaseItem>(go, "ShipPart", BaseItem.eItemType.NONE, 0, "GLADYS PART!", 0.15f).collectFX = FXManager.eFXType.STAR_20_MEDIUM;
-		QuestNotifier qn = go.AddComponent<QuestNotifier>();
-		qn.questID = QuestsManager.eQuestID.COLLECT_SHIP;
-		qn.objectTag = "SHIP_PART";
+		Build.Quest(go, QuestsManager.eQuestID.COLLECT_SHIP, "SHIP_PART");
 	}
 
 	// The Scuba-Go's coupon (Items' gear coupon) that completes the quest MAP09_GET_SCUBAGO (objective GET_SCUBAGO).
 	[PrefabBuilder("NPC_ScubaGoCoupon")]
 	static void ScubaGoCoupon(GameObject go) {
 		Items.GearCoupon(go);
-		QuestNotifier qn = go.AddComponent<QuestNotifier>();
-		qn.questID = QuestsManager.eQuestID.MAP09_GET_SCUBAGO;
-		qn.objectTag = "GET_SCUBAGO";
+		Build.Quest(go, QuestsManager.eQuestID.MAP09_GET_SCUBAGO, "GET_SCUBAGO");
 	}
 
 	// The workshop: a zone (a trigger box 1 x 2) that raises the quest event MAP08_FOUND_WORKSHOP the first time the

@@ -6,20 +6,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public static class Prefabs {
-	static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
-
 	// Registers `path` as what Resources.Load(path) returns: the prefab that `build` fills.
 	public static void Register(string path, Action<GameObject> build) {
-		EngineLoop.RegisterResource(path, () => Get(path, build));
-	}
-
-	static GameObject Get(string path, Action<GameObject> build) {
-		GameObject go;
-		if (!built.TryGetValue(path, out go)) {
-			go = EngineLoop.Prefab(path, build);
-			built[path] = go;
-		}
-		return go;
+		EngineLoop.RegisterResource(path, () => Build.Asset(path, build));
 	}
 
 	// The weapon and gear prefabs of Player.cs are built in Arms.cs (its [PrefabBuilder]s).
@@ -56,9 +45,9 @@ public static class Prefabs {
 		Register("Controller Glyphs", ControllerGlyphs);
 		foreach (string bg in Backgrounds) Register(bg, Background);
 		foreach (string fx in FX) Register(fx, go => Effect(go, fx));
-		Register("Loot_Gem", go => Loot(go, "Gem", BaseItem.eItemType.CREDIT_POINTS));
-		Register("Loot_PowerOrb", go => Loot(go, "BaseItem", BaseItem.eItemType.HP_RESTORE));
-		Register("Loot_MineAmmo", go => Loot(go, "BaseItem", BaseItem.eItemType.MINE_AMMO));
+		Register("Loot_Gem", go => Loot<Gem>(go, BaseItem.eItemType.CREDIT_POINTS));
+		Register("Loot_PowerOrb", go => Loot<BaseItem>(go, BaseItem.eItemType.HP_RESTORE));
+		Register("Loot_MineAmmo", go => Loot<BaseItem>(go, BaseItem.eItemType.MINE_AMMO));
 		HostBuilders.RegisterPrefabs();
 	}
 
@@ -107,8 +96,6 @@ public static class Prefabs {
 			Character(go, "BatWilly", global::Character.eCharacterSkin.BAT_WILLY)
 		};
 	}
-
-	static GameObject deathObject, cameraLocator;
 
 	static GameObject Character(GameObject parent, string name, Character.eCharacterSkin skin) {
 		GameObject go = Build.Child(parent, name, -10f, -10f, -0.1f);
@@ -160,8 +147,6 @@ public static class Prefabs {
 		magnet.layer = go.layer; // with the body: the character's own shots pass through it
 		magnet.AddComponent<CircleCollider2D>().isTrigger = true;
 		magnet.SetActive(false);
-		GameObject scuba = Build.Child(go, "ScubaGo");
-		scuba.SetActive(false);
 		GameObject shieldGO = Build.Child(go, "Shield", 0f, 0f, -0.03f);
 		CharacterShield shield = shieldGO.AddComponent<CharacterShield>();
 		shield.mySpr = Build.SpriteOn(shieldGO, "Shield");
@@ -187,21 +172,17 @@ public static class Prefabs {
 		c.soundSplashOut = Build.Clip("Splash_Out");
 		c.soundGroundStep = Build.Clip("Ground_Step", 0.2f);
 		c.soundTeleport = Build.Clip("Teleport", 1f);
-		if (deathObject == null) {
-			// The body that flies off when the character dies (Character_Death: a jump, a spin, growing, gone
-			// once off screen).
-			deathObject = EngineLoop.Prefab("Character_Death", d => {
-				Build.SpriteOn(d, "Willy_Death");
-				d.AddComponent<Rigidbody2D>().gravityScale = 2f;
-				Character_Death death = d.AddComponent<Character_Death>();
-				death.jumpForce = new Vector2(0f, 6f);
-				death.scaleSpeed = 0.5f;
-				death.maxTorque = 5f;
-			});
-			cameraLocator = EngineLoop.Prefab("CameraLocator");
-		}
-		c.deathObject = deathObject;
-		c.cameraLocator = cameraLocator;
+		// The body that flies off when the character dies (Character_Death: a jump, a spin, growing, gone once off
+		// screen).
+		c.deathObject = Build.Asset("Character_Death", d => {
+			Build.SpriteOn(d, "Willy_Death");
+			d.AddComponent<Rigidbody2D>().gravityScale = 2f;
+			Character_Death death = d.AddComponent<Character_Death>();
+			death.jumpForce = new Vector2(0f, 6f);
+			death.scaleSpeed = 0.5f;
+			death.maxTorque = 5f;
+		});
+		c.cameraLocator = Build.Asset("CameraLocator", null);
 
 		JumpController jump = go.AddComponent<JumpController>();
 		jump.jumpForce = 40f;
@@ -215,7 +196,6 @@ public static class Prefabs {
 		GearsManager gm = go.AddComponent<GearsManager>();
 		gm.character = c;
 		gm.magnetGO = magnet;
-		gm.scubaGO = scuba;
 		gm.shieldObj = shield;
 
 		GroundChecker ground = go.AddComponent<GroundChecker>();
@@ -235,10 +215,7 @@ public static class Prefabs {
 		sam.iconRenderer = iconGO.GetComponent<Renderer>();
 		sam.itemCarrier = carrier;
 
-		HitInterface hit = go.AddComponent<HitInterface>();
-		hit.genericDmgFactor = hit.ballisticShotDmgFactor = hit.energyShotDmgFactor = hit.fireDmgFactor = 1f;
-		hit.explosiveDmgFactor = hit.acidDmgFactor = hit.electricDmgFactor = hit.disrupterDmgFactor = 1f;
-		hit.enemyDamageManagement = HitInterface.eDamageManagement.ALLOW;
+		Build.Hit(go).enemyDamageManagement = HitInterface.eDamageManagement.ALLOW;
 
 		go.AddComponent<DraggablePlayer>();
 
@@ -270,7 +247,7 @@ public static class Prefabs {
 		shop.selectSlotMessage.SetActive(false);
 		shop.txtCash = Build.Text(go, "TxtCash", "0", 2f, 3f);
 		shop.txtTechInfo = Build.Text(go, "TxtTechInfo", "", 2f, -2f);
-		shop.txtHelp = Build.Text(go, "TxtHelp", "USE 'BACK'\nBUTTON\nTO EXIT", -2f, -3f);
+		tk2dTextMesh help = Build.Text(go, "TxtHelp", "USE 'BACK'\nBUTTON\nTO EXIT", -2f, -3f);
 		GameObject popup = Build.Child(go, "NoCreditPopup", 0f, 0f, -1f);
 		Build.Text(popup, "Text", "NO CREDIT");
 		shop.noCreditPopup = popup.AddComponent<PopUpMessage>();
@@ -278,7 +255,7 @@ public static class Prefabs {
 		shop.weaponScrollArea = Build.Child(go, "WeaponScrollArea", -2f, 1f).AddComponent<tk2dUIScrollableArea>();
 		shop.gearScrollArea = Build.Child(go, "GearScrollArea", 2f, 1f).AddComponent<tk2dUIScrollableArea>();
 		World.ShopSlots(shop);   // the slots per weapon and gear type, the equipped slots, the tutorial (World.cs)
-		shop.myTranslator = Build.Translator(go, (shop.txtHelp, "USE 'BACK'\nBUTTON\nTO EXIT"), (shop.selectSlotMessage.GetComponent<tk2dTextMesh>(), "SELECT WEAPON\nTO EQUIP"));
+		shop.myTranslator = Build.Translator(go, (help, "USE 'BACK'\nBUTTON\nTO EXIT"), (shop.selectSlotMessage.GetComponent<tk2dTextMesh>(), "SELECT WEAPON\nTO EQUIP"));
 	}
 
 	// ---- The pause menu (the pause and game-over screens and the options screens) ----
@@ -437,57 +414,45 @@ public static class Prefabs {
 	// ---- FX: a particle burst that removes itself when it has played (the special ones with their script) ----
 	static void Effect(GameObject go, string name) {
 		switch (name) {
-			case "Text_Up": TextFX(go, "TextUp"); break;
-			case "Text_Up_Parab": TextFX(go, "TextUpParab"); break;
-			case "Text_Up_HPIcon": {
-				Component c = TextFX(go, "TextUp_HPIcon");
-				if (c != null) Wire.Fields(c);
-				break;
-			}
+			case "Text_Up": TextFX<TextUp>(go); break;
+			case "Text_Up_Parab": TextFX<TextUpParab>(go); break;
+			case "Text_Up_HPIcon": Wire.Fields(TextFX<TextUp_HPIcon>(go)); break;
 			case "Text_Rolling": {
-				Component c = TextFX(go, "TextRolling");
-				if (c != null) {
-					Build.Animation(go, ("Anim_RollingText", 2f));   // the clip that TextRolling plays
-					Wire.Fields(c);
-				}
+				TextRolling c = TextFX<TextRolling>(go);
+				Build.Animation(go, ("Anim_RollingText", 2f));   // the clip that TextRolling plays
+				Wire.Fields(c);
 				break;
 			}
-			case "LaserBeam": {
+			case "LaserBeam":
 				Build.SpriteOn(go, "LaserBeam");
 				Build.Sprite(go, "ImpactSpr", "LaserBeam_Impact");
-				Component c = Build.AddByName(go, "LaserBeam", null);
-				if (c != null) Wire.Fields(c);
+				Wire.Fields(go.AddComponent<LaserBeam>());
 				break;
-			}
-			default: {
+			default:
 				ParticleSystem ps = Build.Particles(go, 1f);
-				Component c = Build.AddByName(go, "ParticleFX", null);
-				if (c is ParticleFX) ((ParticleFX)c).myParticles = ps;
+				go.AddComponent<ParticleFX>().myParticles = ps;
 				go.AddComponent<FXLifetime>().seconds = 1f;
 				break;
-			}
 		}
 	}
 
-	// A text FX: its script with the text mesh it writes.
-	static Component TextFX(GameObject go, string typeName) {
+	// A text FX: its script with the text mesh (its field txtMesh) that it writes.
+	static T TextFX<T>(GameObject go) where T : Component {
 		tk2dTextMesh tm = go.AddComponent<tk2dTextMesh>();
 		go.AddComponent<MeshRenderer>();
-		Component c = Build.AddByName(go, typeName, null);
-		if (c == null) return null;
-		System.Reflection.FieldInfo f = c.GetType().GetField("txtMesh");
-		if (f != null) f.SetValue(c, tm);
+		T c = go.AddComponent<T>();
+		typeof(T).GetField("txtMesh").SetValue(c, tm);
 		return c;
 	}
 
 	// ---- Loot that LootManager drops ----
-	static void Loot(GameObject go, string typeName, BaseItem.eItemType itemType) {
+	static void Loot<T>(GameObject go, BaseItem.eItemType itemType) where T : BaseItem {
 		Build.SpriteOn(go, go.name);
 		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 		go.AddComponent<CircleCollider2D>().radius = 0.15f;
 		GameObject trigger = Build.Child(go, "PickTrigger");
 		trigger.AddComponent<CircleCollider2D>().isTrigger = true;
-		BaseItem item = (BaseItem)Build.AddByName(go, typeName, typeof(BaseItem));
+		T item = go.AddComponent<T>();
 		item.mySprite = go.GetComponent<tk2dSprite>();
 		item.myRenderer = go.GetComponent<Renderer>();
 		item.myRigidbody = rb;

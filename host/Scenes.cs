@@ -1,7 +1,6 @@
 // The scenes that the start can open, as their roots stood in the Unity scenes: FirstLogo (the logos),
 // Astromonkey_Cutscene (the intro movie) and MainMenu (the menu screens). Every scene of the build is registered
 // with its build index (GameState's list); the others load empty.
-using System;
 using UnityEngine;
 using UnityEngine.Video;
 
@@ -12,21 +11,13 @@ public static class Scenes {
 	public static void RegisterAll() {
 		for (int i = 0; i < GameHost.SceneNames.Length; i++) {
 			string name = GameHost.SceneNames[i];
-			EngineLoop.RegisterScene(name, i, Builder(name));
-		}
-	}
-
-	static Action Builder(string name) {
-		switch (name) {
-			case "FirstLogo": return FirstLogo;
-			case "Astromonkey_Cutscene": return AstromonkeyCutscene;
-			case "MainMenu": return MainMenu;
-			default: return HostBuilders.Scene(name);
+			EngineLoop.RegisterScene(name, i, HostBuilders.Scene(name));
 		}
 	}
 
 	// ---- FirstLogo (build index 0): the logos shown one after another, then GameState goes on to the intro ----
-	public static void FirstLogo() {
+	[SceneBuilder("FirstLogo")]
+	static void FirstLogo() {
 		GameObject root = Build.Root("FirstLogo");
 		FirstLogo fl = root.AddComponent<FirstLogo>();
 		fl.fadingTime = 0.5f;
@@ -41,24 +32,10 @@ public static class Scenes {
 		}
 	}
 
-	// The level's manager: LevelManager with the scene's SceneControl on the same object (LevelManager.Awake
-	// takes it with GetComponent), as each map and cutscene scene has.
-	static T LevelManager<T>(int mapID, string mapName, SoundManager.eMusicID music, BGManager.eBGType background) where T : SceneControl {
-		GameObject go = Build.Root("LevelManager");
-		LevelManager lm = go.AddComponent<LevelManager>();
-		lm.mapID = mapID;
-		lm.mapName = mapName;
-		lm.mainMusic = music;
-		lm.background = background;
-		T sc = go.AddComponent<T>();
-		sc.translators = new Translator[0];
-		sc.soundBatSignal = Build.Clip("BatSignal");
-		return sc;
-	}
-
 	// ---- Astromonkey_Cutscene (build index 2): the intro movie, then GameState.GotoMainMenu ----
-	public static void AstromonkeyCutscene() {
-		Astromonkey_Cutscene sc = LevelManager<Astromonkey_Cutscene>(21, "MAP_NAME_ASTROMONKEY", SoundManager.eMusicID.SILENCE, BGManager.eBGType.NONE);
+	[SceneBuilder("Astromonkey_Cutscene")]
+	static void AstromonkeyCutscene() {
+		Astromonkey_Cutscene sc = Build.LevelManager<Astromonkey_Cutscene>(21, "MAP_NAME_ASTROMONKEY", SoundManager.eMusicID.SILENCE);
 
 		GameObject movie = Build.Root("MoviePlayer");
 		PlayMovie pm = movie.AddComponent<PlayMovie>();
@@ -74,8 +51,9 @@ public static class Scenes {
 	}
 
 	// ---- MainMenu (build index 1): the menu screens, the title first ----
-	public static void MainMenu() {
-		MainMenu sc = LevelManager<MainMenu>(0, "", SoundManager.eMusicID.COSMIC_SAMBA, BGManager.eBGType.NONE);
+	[SceneBuilder("MainMenu")]
+	static void MainMenu() {
+		MainMenu sc = Build.LevelManager<MainMenu>(0, "", SoundManager.eMusicID.COSMIC_SAMBA);
 
 		GameObject root = Build.Root("MainMenu");
 		MainMenuManager mm = root.AddComponent<MainMenuManager>();

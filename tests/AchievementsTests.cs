@@ -25,12 +25,10 @@ public class AchievementsTests : GameTest {
 
 	GameObject shopCoupon, suitCoupon;
 
-	// Boots the room, lets the map start (the character standing at its start point) and puts the two coupons
-	// ahead of the character: the shop coupon 0.8 to its right, the suit 1.6.
-	void BootRoom() {
-		Boot("TestRoom_1");
-		GameHost.Run(1f);
-		Vector3 pos = GameHost.Player.character.transform.position;
+	// Boots the room and puts the two coupons ahead of the character: the shop coupon 0.8 to its right, the suit 1.6.
+	void BootWithCoupons() {
+		BootRoom();
+		Vector3 pos = Char.transform.position;
 		shopCoupon = Cutscenes.PlacePickUp(Cutscenes.HunterCoupon, pos.x + 0.8f, pos.y);
 		suitCoupon = Cutscenes.PlacePickUp(Cutscenes.BatSuitCoupon, pos.x + 1.6f, pos.y);
 	}
@@ -40,22 +38,10 @@ public class AchievementsTests : GameTest {
 		return coupon == null || !coupon.GetComponent<Collider2D>().enabled;
 	}
 
-	// Walks the character right until `done` holds.
-	static bool WalkRightUntil(System.Func<bool> done, float maxSeconds = 3f) {
-		GameHost.Hold("RIGHT");
-		bool ok = GameHost.RunUntil(done, maxSeconds);
-		GameHost.Release("RIGHT");
-		return ok;
-	}
-
-	static void WaitForSave() {
-		Assert.True(GameHost.RunUntil(() => !GameDataSaver.instance.savingAchievementsAsync, 5f));
-	}
-
 	[Fact]
 	public void CouponsPickedInPlayUnlockShowSaveAndListTheirAchievements() {
-		BootRoom();
-		Assert.True(WalkRightUntil(() => Data(BAT_WILLY).completed));
+		BootWithCoupons();
+		Assert.True(HoldUntil("RIGHT", () => Data(BAT_WILLY).completed, 3f));
 		GameHost.Run(0.5f);
 
 		// Shown on the HUD, passed to Steam (the completed one set, the progressive one's progress indicated).
@@ -67,16 +53,13 @@ public class AchievementsTests : GameTest {
 		Assert.True(SteamClientStandIn.TryGetProgress("COUPON_HUNTER", out current, out max));
 		Assert.Equal((1u, 16u), (current, max));
 		Assert.False(SteamHas(COUPON_HUNTER));
-		WaitForSave();
+		Assert.True(WaitForSaves());
 		Assert.Equal(0, EngineLoop.ErrorCount);
 
 		// The next boot reads them back; the achievements screen lists them.
-		Boot("MainMenu");
-		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.TITLE, 5f));
-		GameHost.Press("DOWN");
-		GameHost.Press("DOWN");
-		GameHost.Press("ACCEPT");
-		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.ACHIEVEMENTS, 2f));
+		BootMenu();
+		Go("DOWN", "DOWN", "ACCEPT");
+		Assert.Equal(MenuManager.eMenuScreenType.ACHIEVEMENTS, GameHost.MenuScreen);
 		MenuUIItem[] options = GameHost.CurrentScreen.options;
 		AchievementProgress batWilly = (AchievementProgress)options[(int)BAT_WILLY];
 		AchievementProgress couponHunter = (AchievementProgress)options[(int)COUPON_HUNTER];
@@ -91,7 +74,7 @@ public class AchievementsTests : GameTest {
 
 	[Fact]
 	public void ProgressiveAchievementCompletesExactlyAtItsMaxAndIsShownOnce() {
-		BootRoom();
+		BootWithCoupons();
 		// Fifteen coupons found before this one (each coupon sends one step).
 		for (int i = 0; i < 15; i++) AchievementsManager.instance.NotifyAchievement(COUPON_HUNTER);
 		uint current, max;
@@ -101,7 +84,7 @@ public class AchievementsTests : GameTest {
 		Assert.False(Display.gameObject.activeSelf);
 
 		// The sixteenth, picked in play, completes it.
-		Assert.True(WalkRightUntil(() => Data(COUPON_HUNTER).completed, 2f));
+		Assert.True(HoldUntil("RIGHT", () => Data(COUPON_HUNTER).completed, 2f));
 		Assert.Equal(16, Data(COUPON_HUNTER).count);
 		Assert.True(SteamHas(COUPON_HUNTER));
 		Assert.True(Display.gameObject.activeSelf);
@@ -113,16 +96,16 @@ public class AchievementsTests : GameTest {
 		Assert.True(GameHost.RunUntil(() => !Display.gameObject.activeSelf, 5f));
 		GameHost.Run(1f);
 		Assert.False(Display.gameObject.activeSelf);
-		WaitForSave();
+		Assert.True(WaitForSaves());
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
 	[Fact]
 	public void DisabledAchievementsIgnorePickUpsUntilEnabledAgain() {
-		BootRoom();
+		BootWithCoupons();
 		// As the prologue (Map_00) keeps them off until its end.
 		AchievementsManager.instance.SetAchievementsEnabled(false);
-		Assert.True(WalkRightUntil(() => Picked(suitCoupon)));
+		Assert.True(HoldUntil("RIGHT", () => Picked(suitCoupon), 3f));
 		Assert.True(Picked(shopCoupon));
 		Assert.False(Data(BAT_WILLY).completed);
 		Assert.Equal(0, Data(COUPON_HUNTER).count);
@@ -135,28 +118,21 @@ public class AchievementsTests : GameTest {
 		AchievementsManager.instance.NotifyAchievement(BAT_WILLY);
 		Assert.True(Data(BAT_WILLY).completed);
 		Assert.True(SteamHas(BAT_WILLY));
-		WaitForSave();
+		Assert.True(WaitForSaves());
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
 	[Fact]
 	public void ProgressIsSavedWhenQuittingToTheMainMenu() {
-		BootRoom();
+		BootWithCoupons();
 		// Only the shop coupon: stop once it is picked.
-		Assert.True(WalkRightUntil(() => Data(COUPON_HUNTER).count == 1));
+		Assert.True(HoldUntil("RIGHT", () => Data(COUPON_HUNTER).count == 1, 3f));
 		Assert.False(Data(BAT_WILLY).completed);
 		GameHost.Run(0.5f);
-		// Pause, QUIT (GameState.GotoMainMenu saves the achievements).
-		GameHost.Press("PAUSE");
-		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.PAUSE, 1f));
-		GameHost.Press("DOWN");
-		GameHost.Press("DOWN");
-		GameHost.Press("ACCEPT");
-		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "MainMenu", 2f));
-		WaitForSave();
+		QuitToTitle();   // GameState.GotoMainMenu saves the achievements
+		Assert.True(WaitForSaves());
 
-		Boot("MainMenu");
-		GameHost.Run(0.5f);
+		BootMenu();
 		Assert.Equal(1, Data(COUPON_HUNTER).count);
 		Assert.False(Data(BAT_WILLY).completed);
 		Assert.Equal(0, EngineLoop.ErrorCount);

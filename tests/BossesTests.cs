@@ -5,7 +5,6 @@ using Xunit;
 
 // Job 12: the boss fights in TestRoom_2 (Bosses.Arena picks the fight), played with the character's own gun.
 public class BossesTests : GameTest {
-	Character Char { get { return GameHost.Player.character; } }
 
 	// The HUD's boss bar while it is shown (null when hidden): its width (1000 = full) and name.
 	static BossDisplay Bar { get { return UnityEngine.Object.FindObjectOfType<BossDisplay>(); } }
@@ -17,8 +16,7 @@ public class BossesTests : GameTest {
 		Bosses.Arena = arena;
 		Boot(Bosses.Scene);
 		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
-		PlayersManager.instance.SendItemPickEffect(Global.ePlayerId.PLAYER1, new BaseItem.ItemInfo { itemType = BaseItem.eItemType.WEAPON_COUPON, weaponType = BaseWeapon.eWeaponType.MGUN });
-		Char.weaponsManager.EquipWeaponToSlot(BaseWeapon.eWeaponType.MGUN, 0);
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
 		Char.weaponsManager.SET_CURR_WEAPON_LEVEL(gunLevel);
 	}
 
@@ -235,8 +233,7 @@ public class BossesTests : GameTest {
 		EnemyDragon_MAP00 dragon = sc.dragon;
 		Assert.True(Fight(() => GameHost.Player.character.currentState == Character.eCharacterState.ACTIVE && !sc.isSequenceActive, 15f));
 		Walk("RIGHT", 0.6f);
-		PlayersManager.instance.SendItemPickEffect(Global.ePlayerId.PLAYER1, new BaseItem.ItemInfo { itemType = BaseItem.eItemType.WEAPON_COUPON, weaponType = BaseWeapon.eWeaponType.MGUN });
-		Char.weaponsManager.EquipWeaponToSlot(BaseWeapon.eWeaponType.MGUN, 0);
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
 		Char.weaponsManager.SET_CURR_WEAPON_LEVEL(4);
 		Func<int, bool> at = i => Mathf.Abs(dragon.transform.position.x - dragon.stepPositions[i].position.x) < 0.05f;
 		Assert.True(GameHost.RunUntil(() => at(0), 5f));

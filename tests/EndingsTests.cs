@@ -9,15 +9,6 @@ public class EndingsTests : GameTest {
 		get { return HUDManager.instance.dialogWindow.textMesh.text.Replace("\n", ""); }
 	}
 
-	static T Find<T>() where T : UnityEngine.Object {
-		return UnityEngine.Object.FindObjectOfType<T>();
-	}
-
-	// GameState.GotoMainMenu saves the achievements on a thread of their own: let it end within the test.
-	static void WaitForSave() {
-		Assert.True(GameHost.RunUntil(() => !GameDataSaver.instance.savingAchievementsAsync, 5f));
-	}
-
 	// Presses ACCEPT every half second (to read on through dialogs) until `done` holds.
 	static bool AcceptUntil(Func<bool> done, float maxSeconds) {
 		float end = GameHost.Elapsed + maxSeconds;
@@ -51,15 +42,14 @@ public class EndingsTests : GameTest {
 		Assert.True(GameHost.RunUntil(() => sign.theendSign.activeSelf, 10f));
 		Assert.False(sign.thanksSign.activeSelf);
 		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.TITLE, 12f));
-		WaitForSave();
+		Assert.True(WaitForSaves());   // GameState.GotoMainMenu saves the achievements
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
 	[Fact]
 	public void CreditsScreenRollsTheCreditsRoundAndBackReturnsToTheTitle() {
-		Boot("MainMenu");
-		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.TITLE, 5f));
-		for (int i = 0; i < 3; i++) GameHost.Press("DOWN");
+		BootMenu();
+		Go("DOWN", "DOWN", "DOWN");
 		GameHost.Press("ACCEPT");
 		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.CREDITS, 2f));
 		ScreenCredits credits = (ScreenCredits)GameHost.CurrentScreen;
@@ -106,7 +96,7 @@ public class EndingsTests : GameTest {
 		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.TITLE, 10f));
 		Assert.False(GameState.instance.showCharacterUnlockedMsg);
 		Assert.True(GameState.instance.IsCharacterChangeEnabled());
-		WaitForSave();
+		Assert.True(WaitForSaves());   // GameState.GotoMainMenu saves the achievements
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
@@ -121,7 +111,7 @@ public class EndingsTests : GameTest {
 		Assert.True(AcceptUntil(() => ship.takeOff.isPlaying, 3f));
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Map 01", 6f));
 		Assert.Equal(SceneControl.eMapEnterMode.NONE, GameState.instance.mapEnterMode);
-		Assert.Equal(Player.ePlayerState.INGAME, GameHost.Player.currentStatus.mainState);
+		Assert.Equal(Player.ePlayerState.INGAME, Status.mainState);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
@@ -130,7 +120,7 @@ public class EndingsTests : GameTest {
 		Boot("Map 08 Demo_End");
 		GameHost.Run(1f);
 		Assert.Equal("GRAVONITE VILLAGE (DEMO)", HUDManager.instance.transform.Find("MessageSlide").GetComponent<tk2dTextMesh>().text);
-		Assert.Equal(Player.ePlayerState.INGAME, GameHost.Player.currentStatus.mainState);
+		Assert.Equal(Player.ePlayerState.INGAME, Status.mainState);
 		Assert.False(GlobalFader.instance.isFadeActive);
 		// DemoEndCredits does nothing more: the page stays (the demo ends here).
 		GameHost.Run(10f);

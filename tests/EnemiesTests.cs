@@ -6,74 +6,38 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public abstract class EnemyTest : GameTest {
-	protected const float FloorY = 1.7f;   // an enemy's place standing on TestRoom_1's floor (top at 1.4)
-	protected const float StartX = Maps.TestRoomStartX;
+public class EnemiesTests : GameTest {
+	const float FloorY = 1.7f;   // an enemy's place standing on TestRoom_1's floor (top at 1.4)
+	const float StartX = Maps.TestRoomStartX;
 	// The floor between the lava and the right wall, 17 from the start: farther than an enemy sees.
-	protected static readonly float FarX = Maps.RightEdge(Maps.TestRoomLava) + 2.5f;
+	static readonly float FarX = Maps.RightEdge(Maps.TestRoomLava) + 2.5f;
 
-	protected static Character Char { get { return GameHost.Player.character; } }
-	protected static float HP { get { return GameHost.Player.currentStatus.hp; } }
-
-	// Boots the room and waits for the character to stand in it.
-	protected void BootRoom() {
-		Boot("TestRoom_1");
-		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
-		GameHost.Run(0.2f);
+	// A plain shot put on the enemy: it hits it at the next physics step.
+	static BaseShot ShotAt(Enemy e, float damage, Global.eDamageType type, Global.ePlayerId by = Global.ePlayerId.PLAYER1) {
+		return Shot(e.transform.position, damage, by, type);
 	}
 
-	protected static T[] All<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
-
-	// The character picks the M-Gun's coupon (the game's item path) and takes it in hand.
-	protected static void TakeGun() {
-		PlayersManager.instance.SendItemPickEffect(Global.ePlayerId.PLAYER1,
-			new BaseItem.ItemInfo { itemType = BaseItem.eItemType.WEAPON_COUPON, weaponType = BaseWeapon.eWeaponType.MGUN });
-		Char.weaponsManager.EquipWeaponToSlot(BaseWeapon.eWeaponType.MGUN, 0);
-	}
-
-	// An enemy placed in the room, once it has spawned (ACTIVE).
-	protected static T Placed<T>(string name, float x, float y = FloorY, int zone = 0) where T : Enemy {
-		T e = (T)Enemies.Place(name, x, y, zone);
-		Assert.True(GameHost.RunUntil(() => e.currentState == Enemy.eState.ACTIVE, 2f));
-		return e;
-	}
-
-	// A plain shot (BaseShot, the enemies' own) put on the enemy: it hits it at the next physics step.
-	protected static BaseShot ShotAt(Enemy e, float damage, Global.eDamageType type, Global.ePlayerId by = Global.ePlayerId.PLAYER1) {
-		BaseShot shot = Object.Instantiate(Enemies.EnemyShot(), e.transform.position, Quaternion.identity, SceneContainer.instance.transform).GetComponent<BaseShot>();
-		shot.damage = damage;
-		shot.damageType = type;
-		shot.playerId = by;
-		GameHost.Run(0.05f);
-		return shot;
-	}
-}
-
-public class EnemiesTests : EnemyTest {
 	[Fact]
 	public void GeneratorSpawnsASkullyThatChasesAndHurtsThePlayerAndDiesToHisGunDroppingGems() {
 		BootRoom();
-		TakeGun();
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
 		Enemies.PlaceGenerator("Skully", StartX + 3.5f, FloorY);
 		Assert.True(GameHost.RunUntil(() => All<EnemySkully>().Length == 1, 1f));
 		EnemySkully skully = All<EnemySkully>()[0];
-		float spawnX = skully.transform.position.x, hp = HP;
+		float spawnX = skully.transform.position.x, hp = Status.hp;
 
 		// It sees the player, chases him and jumps at him.
-		Assert.True(GameHost.RunUntil(() => HP < hp, 8f));
+		Assert.True(GameHost.RunUntil(() => Status.hp < hp, 8f));
 		Assert.Equal(EnemySkully.eSkullyBehaviour.CHASING, skully.currentBehaviour);
 		Assert.NotEqual(spawnX, skully.transform.position.x);
 
 		// He turns to it and fires until it dies; it leaves its credit in gems and counts for the achievement.
-		GameHost.Hold("FIRE1");
-		bool dead = GameHost.RunUntil(() => {
+		Assert.True(HoldUntil("FIRE1", () => {
 			if (skully == null) return true;
-			bool left = skully.transform.position.x < Char.transform.position.x;
+			bool left = skully.transform.position.x < X;
 			if (left != (Char.lookDirection == Global.eDirection.LEFT)) GameHost.Press(left ? "LEFT" : "RIGHT", 0.02f);
 			return false;
-		}, 15f);
-		GameHost.Release("FIRE1");
-		Assert.True(dead);
+		}, 15f));
 		Gem[] gems = All<Gem>();
 		Assert.NotEmpty(gems);
 		Assert.Equal(25, gems.Sum(g => g.itemInfo.intValue));
@@ -86,7 +50,7 @@ public class EnemiesTests : EnemyTest {
 	[Fact]
 	public void DamageIsScaledByTypeBlockedTypesStopTheShotAndEnemyShotsPassThrough() {
 		BootRoom();
-		EnemySkully skully = Placed<EnemySkully>("Skully", StartX + 3f);
+		EnemySkully skully = PlaceEnemy<EnemySkully>("Skully", StartX + 3f, FloorY);
 
 		ShotAt(skully, 10f, Global.eDamageType.BALLISTIC_SHOT);
 		Assert.Equal(20f, skully.currentStatus.health);
@@ -141,14 +105,14 @@ public class EnemiesTests : EnemyTest {
 	public void EnemiesOfAnotherZoneOrOutOfSightLeaveThePlayerAlone() {
 		BootRoom();
 		Enemies.PlaceGenerator("Skully", StartX + 3f, FloorY, zone: 1);
-		EnemySkully otherZone = Placed<EnemySkully>("Skully", StartX + 2.5f, FloorY, 1);
-		EnemySkully far = Placed<EnemySkully>("Skully", FarX);
+		EnemySkully otherZone = PlaceEnemy<EnemySkully>("Skully", StartX + 2.5f, FloorY, 1);
+		EnemySkully far = PlaceEnemy<EnemySkully>("Skully", FarX, FloorY);
 		GameHost.Run(2f);
 		Assert.Equal(2, All<EnemySkully>().Length);
 		Assert.Equal(EnemySkully.eSkullyBehaviour.IDLE, otherZone.currentBehaviour);
 		Assert.Equal(EnemySkully.eSkullyBehaviour.IDLE, far.currentBehaviour);
 
-		EnemySkully sameZone = Placed<EnemySkully>("Skully", StartX + 2.5f);
+		EnemySkully sameZone = PlaceEnemy<EnemySkully>("Skully", StartX + 2.5f, FloorY);
 		Assert.True(GameHost.RunUntil(() => sameZone.currentBehaviour == EnemySkully.eSkullyBehaviour.CHASING, 1f));
 		Assert.Equal(EnemySkully.eSkullyBehaviour.IDLE, otherZone.currentBehaviour);
 		Assert.Equal(0, EngineLoop.ErrorCount);
@@ -183,8 +147,8 @@ public class EnemiesTests : EnemyTest {
 		GameHost.Run(0.3f);
 		Assert.False(GameState.instance.levelManager.isPaused);
 
-		Object.Instantiate(Enemies.EnemyShot(), skully.transform.position, Quaternion.identity).GetComponent<BaseShot>().damage = 100f;
-		Object.Instantiate(Enemies.EnemyShot(), skully.transform.position, Quaternion.identity).GetComponent<BaseShot>().damage = 100f;
+		Shot(skully.transform.position, 100f, run: 0f);
+		Shot(skully.transform.position, 100f, run: 0f);
 		Assert.True(GameHost.RunUntil(() => skully == null, 0.2f));
 		Assert.Equal(25, All<Gem>().Sum(g => g.itemInfo.intValue));
 		Assert.Equal(1, AchievementsManager.instance.achievements[(int)AchievementsManager.eAchievementID.EXTERMINATOR].count);
@@ -196,15 +160,15 @@ public class EnemiesTests : EnemyTest {
 	[Fact]
 	public void TurretFiresOnlyWhenThePlayerStandsInItsLaser() {
 		BootRoom();
-		float hp = HP;
+		float hp = Status.hp;
 		Enemy toWall = Enemies.Place("SurvTurret", StartX - 1.6f, 1.6f);
 		toWall.transform.localScale = new Vector3(-1f, 1f, 1f);
 		Assert.False(GameHost.RunUntil(() => All<InstantShot>().Length > 0, 3f));
-		Assert.Equal(hp, HP);
+		Assert.Equal(hp, Status.hp);
 
 		Enemy toPlayer = Enemies.Place("SurvTurret", StartX + 3.2f, 1.6f);
 		toPlayer.transform.localScale = new Vector3(-1f, 1f, 1f);
-		Assert.True(GameHost.RunUntil(() => HP < hp, 3f));
+		Assert.True(GameHost.RunUntil(() => Status.hp < hp, 3f));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 }

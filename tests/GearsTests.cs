@@ -1,65 +1,38 @@
 // Job 10, gears: in TestRoom_1 the player gets gears as the game gives them (a gear coupon picked up: GearsManager
 // makes it available and equips it) and uses them: the shield takes the hits, the drone shoots at enemies, the mine
 // launcher spends its mines and the mines gear refills them, the magnet pulls gems, the jet charger refills faster.
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class GearsTests : GameTest {
-	Character Char { get { return GameHost.Player.character; } }
-	Player.StatusData Status { get { return GameHost.Player.currentStatus; } }
-
-	void Start() {
-		Boot("TestRoom_1");
-		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
-		GameHost.Press("RIGHT", 0.05f);
-		GameHost.Run(0.2f);
-	}
-
-	void Coupon(BaseGear.eGearType gear) {
-		PlayersManager.instance.SendItemPickEffect(Global.ePlayerId.PLAYER1, new BaseItem.ItemInfo { itemType = BaseItem.eItemType.GEAR_COUPON, gearType = gear });
-	}
-
 	// An enemy's shot (the enemies' own prefab) coming at the character from 2 m to its right.
-	GameObject EnemyShot(float damage) {
-		GameObject go = UnityEngine.Object.Instantiate(Enemies.EnemyShot(), Char.transform.position + new Vector3(2f, 0f, 0f), Quaternion.identity, SceneContainer.instance.transform);
-		BaseShot s = go.GetComponent<BaseShot>();
-		s.playerId = Global.ePlayerId.ENEMY;
-		s.damage = damage;
+	static BaseShot EnemyShot(float damage) {
+		BaseShot s = Shot(Char.transform.position + new Vector3(2f, 0f, 0f), damage, Global.ePlayerId.ENEMY, Global.eDamageType.ENERGY_SHOT, 0f);
 		s.velocity = new Vector2(-6f, 0f);
-		return go;
+		return s;
 	}
 
+	// Hit by an enemy's shot: the shield takes it (and a hit that drains the shield breaks it: it goes off and out
+	// of the gear slots, the character gets its short immunity); after it the hits reach the HP.
 	[Fact]
-	public void ShieldFromCouponAbsorbsAnEnemyShot() {
-		Start();
-		Coupon(BaseGear.eGearType.SHIELD);
+	public void ShieldFromCouponAbsorbsEnemyShotsUntilDrainedThenBreaksAndHitsReachTheHP() {
+		BootRoom(facing: "RIGHT");
+		PickCoupon(BaseGear.eGearType.SHIELD);
 		Assert.True(Status.shieldActive);
 		Assert.Equal(40f, Status.shieldMaxValue);
 		Assert.Equal(40f, Status.shieldValue);
 		Assert.True(Char.gearsManager.shieldObj.myRenderer.enabled);
 
-		GameObject shot = EnemyShot(15f);
+		BaseShot shot = EnemyShot(15f);
 		Assert.True(GameHost.RunUntil(() => shot == null, 1f));
 		Assert.Equal(25f, Status.shieldValue);
 		Assert.Equal(50f, Status.hp);
 		Assert.True(Status.shieldActive);
-		Assert.Equal(0, EngineLoop.ErrorCount);
-	}
 
-	// A hit that drains the shield breaks it: it goes off and out of the gear slots, the character gets its short
-	// immunity, and after it the hits reach the HP.
-	[Fact]
-	public void DrainedShieldBreaksIsUnequippedAndHitsReachTheHP() {
-		Start();
-		Coupon(BaseGear.eGearType.SHIELD);
-		GameObject shot = EnemyShot(30f);
-		GameHost.RunUntil(() => shot == null, 1f);
 		GameHost.Run(0.5f);
 		shot = EnemyShot(30f);
-		GameHost.RunUntil(() => shot == null, 1f);
+		Assert.True(GameHost.RunUntil(() => shot == null, 1f));
 		Assert.Equal(0f, Status.shieldValue);
 		Assert.False(Status.shieldActive);
 		Assert.False(Char.gearsManager.shieldObj.myRenderer.enabled);
@@ -68,7 +41,7 @@ public class GearsTests : GameTest {
 
 		GameHost.Run(2.2f);
 		shot = EnemyShot(10f);
-		GameHost.RunUntil(() => shot == null, 1f);
+		Assert.True(GameHost.RunUntil(() => shot == null, 1f));
 		Assert.Equal(40f, Status.hp);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
@@ -77,9 +50,9 @@ public class GearsTests : GameTest {
 	// (none without a weapon of the character's own); an enemy farther off is left alone.
 	[Fact]
 	public void DroneShootsAnEnemyInItsRangeWhileFireIsHeld() {
-		Start();
-		Coupon(BaseGear.eGearType.DRONE);
-		Drone drone = UnityEngine.Object.FindObjectOfType<Drone>();
+		BootRoom(facing: "RIGHT");
+		PickCoupon(BaseGear.eGearType.DRONE);
+		Drone drone = Find<Drone>();
 		Assert.NotNull(drone);
 		Assert.True(Vector2.Distance(drone.transform.position, Char.transform.position) < 1.5f);
 		float x = Char.transform.position.x, y = Char.transform.position.y;
@@ -88,15 +61,13 @@ public class GearsTests : GameTest {
 		GameHost.Hold("FIRE1");
 		GameHost.Run(1.5f);
 		Assert.Equal(far.currentStatus.healthMax, far.currentStatus.health);
-		Assert.Empty(UnityEngine.Object.FindObjectsOfType<BaseShot>().Where(s => s.name.StartsWith("Shot_Drone")));
+		Assert.DoesNotContain(All<BaseShot>(), s => s.name.StartsWith("Shot_Drone"));
 
 		Enemy near = Enemies.Place("SurvTurret", x + 2f, y + 2f);
 		GameHost.Release("FIRE1");
 		GameHost.Run(1f);
 		Assert.Equal(near.currentStatus.healthMax, near.currentStatus.health);
-		GameHost.Hold("FIRE1");
-		GameHost.Run(1.5f);
-		GameHost.Release("FIRE1");
+		GameHost.Press("FIRE1", 1.5f);
 		float lost = near.currentStatus.healthMax - near.currentStatus.health;
 		Assert.True(lost > 0f && lost % drone.currentProperties.capacity == 0f, "enemy lost " + lost);
 		Assert.Equal(far.currentStatus.healthMax, far.currentStatus.health);
@@ -107,15 +78,14 @@ public class GearsTests : GameTest {
 	// they run out it throws nothing; the mines gear then refills them for its price per missing mine.
 	[Fact]
 	public void MinesRunOutAndTheMinesGearRefillsThem() {
-		Start();
-		PlayersManager.instance.SendItemPickEffect(Global.ePlayerId.PLAYER1, new BaseItem.ItemInfo { itemType = BaseItem.eItemType.WEAPON_COUPON, weaponType = BaseWeapon.eWeaponType.MINE_LAUNCHER });
-		Char.weaponsManager.EquipWeaponToSlot(BaseWeapon.eWeaponType.MINE_LAUNCHER, 0);
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(BaseWeapon.eWeaponType.MINE_LAUNCHER);
 		Assert.Equal(ShopManager.eItemShopState.SPENDABLE, Status.allGearsStatus.gearsData[(int)BaseGear.eGearType.MINES_AMMO].shopState);
 		int max = Status.maxMineLauncherAmmo;
 		Assert.Equal(max, Status.mineLauncherAmmo);
 
-		int thrown = 0;
-		for (int i = 0; i < max + 1; i++) thrown += Throw();
+		int thrown = 0;   // each: charge, throw, wait past the fire rate
+		for (int i = 0; i < max + 1; i++) thrown += Fire("FIRE1", 0.2f, 0.75f).Count;
 		Assert.Equal(max, thrown);
 		Assert.Equal(0, Status.mineLauncherAmmo);
 		GameHost.Run(0.1f);
@@ -131,30 +101,17 @@ public class GearsTests : GameTest {
 		Assert.False(Char.gearsManager.BuyOrUpgradeGear(BaseGear.eGearType.MINES_AMMO));   // full: nothing to buy
 		GameHost.Run(0.1f);
 		Assert.Equal("x" + max, HUDManager.instance.playerDisplay.minesAmmoText.text);
-		Assert.Equal(1, Throw());
+		Assert.Single(Fire("FIRE1", 0.2f, 0.75f));
 		Assert.Equal(0, EngineLoop.ErrorCount);
-	}
-
-	// Holds FIRE1 to charge, lets go, waits past the fire rate: the mines thrown.
-	int Throw() {
-		HashSet<ExploBullet> seen = new HashSet<ExploBullet>();
-		GameHost.Hold("FIRE1");
-		GameHost.Run(0.2f);
-		GameHost.Release("FIRE1");
-		for (int i = 0; i < 45; i++) {
-			EngineLoop.Step(1);
-			foreach (ExploBullet m in UnityEngine.Object.FindObjectsOfType<ExploBullet>()) seen.Add(m);
-		}
-		return seen.Count;
 	}
 
 	// The magnet pulls a gem from beyond reach to the character; the jet charger refills the jetpack faster; once
 	// unequipped (the shop's slot click) neither does any more.
 	[Fact]
 	public void MagnetPullsGemsAndJetChargerRefillsFasterUntilUnequipped() {
-		Start();
-		Coupon(BaseGear.eGearType.GEMS_MAGNET);
-		Coupon(BaseGear.eGearType.JET_FAST_CHARGE);
+		BootRoom(facing: "RIGHT");
+		PickCoupon(BaseGear.eGearType.GEMS_MAGNET);
+		PickCoupon(BaseGear.eGearType.JET_FAST_CHARGE);
 		Assert.Equal(new[] { BaseGear.eGearType.GEMS_MAGNET, BaseGear.eGearType.JET_FAST_CHARGE }, Status.allGearsStatus.equippedSlots.Take(2));
 
 		Assert.True(PullsGem());

@@ -5,35 +5,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public abstract class HudTest : GameTest {
-	protected const float Ground = Maps.TestRoomStartY;   // a standing character's centre on TestRoom_1's floor
-
-	protected static Character Char { get { return GameHost.Player.character; } }
-	protected static Player.StatusData Status { get { return GameHost.Player.currentStatus; } }
-	protected static float X { get { return Char.transform.position.x; } }
-	protected static PlayerDisplay Display { get { return HUDManager.instance.playerDisplay; } }
-
-	// TestRoom_1 booted straight, the character standing at its start under the player's control.
-	protected void BootRoom() {
-		Boot("TestRoom_1");
-		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
-		GameHost.Run(0.2f);
-	}
-
-	// Holds LEFT or RIGHT until the character is at x.
-	protected static void WalkTo(float x) {
-		string button = x > X ? "RIGHT" : "LEFT";
-		float dir = x > X ? 1f : -1f;
-		GameHost.Hold(button);
-		Assert.True(GameHost.RunUntil(() => (x - X) * dir < 0.1f, 5f));
-		GameHost.Release(button);
-		GameHost.Run(0.3f);
-	}
-
-	protected static T[] All<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
-}
-
-public class HudTests : HudTest {
+public class HudTests : GameTest {
+	static PlayerDisplay Display { get { return HUDManager.instance.playerDisplay; } }
 	static MessageSlide Slide { get { return HUDManager.instance.transform.Find("MessageSlide").GetComponent<MessageSlide>(); } }
 
 	[Fact]
@@ -46,17 +19,13 @@ public class HudTests : HudTest {
 
 		// A gem: the credit counts it, and its value rises from where it was.
 		Items.Place("Gem", X + 0.8f, Ground);
-		GameHost.Hold("RIGHT");
-		Assert.True(GameHost.RunUntil(() => Status.credit > 0, 2f));
-		GameHost.Release("RIGHT");
+		Assert.True(HoldUntil("RIGHT", () => Status.credit > 0));
 		GameHost.Run(0.1f);
 		Assert.Equal(Status.credit.ToString(), Display.txtCreditVal.text);
 		Assert.Contains(All<TextUp>(), t => t.txtMesh.text == Status.credit.ToString());
 
 		// The acid pool takes 35 HP: the bar and the value follow.
-		GameHost.Hold("LEFT");
-		Assert.True(GameHost.RunUntil(() => Status.hp < 50f, 4f));
-		GameHost.Release("LEFT");
+		Assert.True(HoldUntil("LEFT", () => Status.hp < 50f, 4f));
 		GameHost.Run(0.1f);
 		Assert.Equal("15 / 50", Display.txtHpValue.text);
 		Assert.Equal(0.3f, Display.hpBar.scale.x, 3);
@@ -104,9 +73,7 @@ public class HudTests : HudTest {
 		};
 		BootRoom();
 		Assert.Empty(Arrows);   // the junk is in view, the recycler not looked for
-		GameHost.Hold("RIGHT");
-		Assert.True(GameHost.RunUntil(() => Char.GetComponent<SpecialActionsManager>().iconRenderer.enabled, 2f));
-		GameHost.Release("RIGHT");
+		Assert.True(HoldUntil("RIGHT", () => ActionIcon.enabled));
 		GameHost.Press("ACTION");
 		GameHost.Run(0.3f);
 		Assert.True(Char.itemCarrier.isShownInRadar);
@@ -123,30 +90,14 @@ public class HudTests : HudTest {
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// The M-Gun picked up and in hand.
-	static void TakeGun() {
-		PlayersManager.instance.SendItemPickEffect(Global.ePlayerId.PLAYER1,
-			new BaseItem.ItemInfo { itemType = BaseItem.eItemType.WEAPON_COUPON, weaponType = BaseWeapon.eWeaponType.MGUN });
-		Char.weaponsManager.EquipWeaponToSlot(BaseWeapon.eWeaponType.MGUN, 0);
-	}
-
-	static Enemy Place(string enemy, float x, float y) {
-		Enemy e = Enemies.Place(enemy, x, y);
-		Assert.True(GameHost.RunUntil(() => e.currentState == Enemy.eState.ACTIVE, 2f));
-		return e;
-	}
-
 	// With the game option SHOW DAMAGE (on by default) each hit pops its damage over the enemy: a number that rises
 	// and fades; an enemy that came while the option was off shows none.
 	[Fact]
 	public void HitsPopUpTheirDamageOverTheEnemyOnlyWithTheShowDamageOption() {
-		BootRoom();
-		TakeGun();
-		GameHost.Press("RIGHT", 0.05f);
-		Enemy turret = Place("SurvTurret", X + 2f, Ground);
-		GameHost.Hold("FIRE1");
-		Assert.True(GameHost.RunUntil(() => All<TextUpParab>().Length > 0, 1f));
-		GameHost.Release("FIRE1");
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
+		Enemy turret = PlaceEnemy<Enemy>("SurvTurret", X + 2f, Ground);
+		Assert.True(HoldUntil("FIRE1", () => All<TextUpParab>().Length > 0, 1f));
 		TextUpParab number = All<TextUpParab>()[0];
 		Assert.Equal("-" + (turret.currentStatus.healthMax - turret.currentStatus.health), number.txtMesh.text);
 		Assert.Equal(turret.transform.position.x, number.transform.position.x, 0);
@@ -156,7 +107,7 @@ public class HudTests : HudTest {
 		Assert.True(GameHost.RunUntil(() => All<TextUpParab>().Length == 0, 2f));
 
 		GameState.instance.gameOptions.showDamage = false;   // as the game options screen switches it
-		Enemy second = Place("SurvTurret", X + 1.2f, Ground);
+		Enemy second = PlaceEnemy<Enemy>("SurvTurret", X + 1.2f, Ground);
 		GameHost.Hold("FIRE1");
 		Assert.True(GameHost.RunUntil(() => second.currentStatus.health < second.currentStatus.healthMax, 1f));
 		GameHost.Run(0.3f);
@@ -173,7 +124,7 @@ public class HudTests : HudTest {
 		BootRoom();
 		ComboDisplay combo = HUDManager.instance.comboDisplay;
 		for (int kills = 1; kills <= 3; kills++) {
-			Kill(Place("Floater", X + 1.2f * kills, Ground + 1f));
+			Kill(PlaceEnemy<Enemy>("Floater", X + 1.2f * kills, Ground + 1f));
 			Assert.Equal(kills, Status.comboLevel);
 			Assert.Equal(kills == 3, combo.txtComboLevel.gameObject.activeSelf);
 		}
@@ -188,8 +139,8 @@ public class HudTests : HudTest {
 		Assert.Equal(exp + bonus, Status.exp);
 		Assert.True(GameHost.RunUntil(() => !combo.txtExpValue.gameObject.activeSelf, 1.5f));
 
-		Kill(Place("Floater", X + 1.2f, Ground + 1f));
-		Kill(Place("Floater", X + 2.4f, Ground + 1f));
+		Kill(PlaceEnemy<Enemy>("Floater", X + 1.2f, Ground + 1f));
+		Kill(PlaceEnemy<Enemy>("Floater", X + 2.4f, Ground + 1f));
 		GameHost.Run(2.5f);
 		Assert.Equal(0, Status.comboLevel);
 		Assert.Equal(exp + bonus + 20f, Status.exp);
@@ -200,10 +151,7 @@ public class HudTests : HudTest {
 	// A shot of the player's that flies into the enemy and kills it (the floaters come apart from the loot that the
 	// last one dropped, which would stop the shot).
 	static void Kill(Enemy e) {
-		BaseShot shot = Object.Instantiate(Enemies.EnemyShot(), e.transform.position, Quaternion.identity, SceneContainer.instance.transform).GetComponent<BaseShot>();
-		shot.damage = 1000f;
-		shot.damageType = Global.eDamageType.BALLISTIC_SHOT;
-		shot.playerId = Global.ePlayerId.PLAYER1;
+		Shot(e.transform.position, 1000f, run: 0f);
 		Assert.True(GameHost.RunUntil(() => e == null || e.currentState >= Enemy.eState.DYING, 0.5f));
 	}
 

@@ -7,50 +7,25 @@ using UnityEngine;
 using Xunit;
 
 public class ItemsTests : GameTest {
-	Character Char { get { return GameHost.Player.character; } }
-	Player.StatusData Status { get { return GameHost.Player.currentStatus; } }
-	float CharX { get { return Char.transform.position.x; } }
-	// Where the character starts, standing (the floor's top at 1.4; dry floor from the acid pool at 3.0 to the
-	// water at 8.6).
-	const float X = Maps.TestRoomStartX, FloorY = Maps.TestRoomStartY;
-
-	void Start() {
-		Boot("TestRoom_1");
-		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
-	}
-
-	// Holds a direction until `until` holds (or maxSeconds have passed), then lets go.
-	static bool Walk(string button, Func<bool> until, float maxSeconds = 2f) {
-		GameHost.Hold(button);
-		bool done = GameHost.RunUntil(until, maxSeconds);
-		GameHost.Release(button);
-		GameHost.Run(0.1f);
-		return done;
-	}
-
-	// The ACTION icon over the character's head (SpecialActionsManager shows it when there is something to do).
-	Renderer ActionIcon { get { return Char.GetComponent<SpecialActionsManager>().iconRenderer; } }
+	// Where the character starts, standing (dry floor from the acid pool at 3.0 to the water at 8.6).
+	const float StartX = Maps.TestRoomStartX;
 
 	// The coupon inside an alien chest (shown when the chest opens).
 	static GameObject ChestContent(GameObject chest) { return chest.transform.Find("Content").GetChild(0).gameObject; }
 
-	static int Count<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>().Length; }
-
 	// Holds FIRE1 until the target is broken (gone).
 	static void Shoot(GameObject target) {
-		GameHost.Hold("FIRE1");
-		Assert.True(GameHost.RunUntil(() => target == null, 2f));
-		GameHost.Release("FIRE1");
+		Assert.True(HoldUntil("FIRE1", () => target == null));
 	}
 
 	[Fact]
 	public void PicksUpItemsBreaksAVaseForGemsPushesABoxAndAChestOpens() {
-		Start();
-		Items.Place("Gem", CharX + 0.5f, FloorY);
-		Items.Place("WeaponCoupon", CharX + 0.9f, FloorY);
-		Items.Place("GoldenIdol", CharX + 1.3f, FloorY);
-		GameObject key = Items.Place("Key", CharX + 1.7f, FloorY);
-		Assert.True(Walk("RIGHT", () => !key.GetComponent<Collider2D>().enabled));
+		BootRoom();
+		Items.Place("Gem", X + 0.5f, Ground);
+		Items.Place("WeaponCoupon", X + 0.9f, Ground);
+		Items.Place("GoldenIdol", X + 1.3f, Ground);
+		GameObject key = Items.Place("Key", X + 1.7f, Ground);
+		Assert.True(HoldUntil("RIGHT", () => !key.GetComponent<Collider2D>().enabled));
 		Assert.Equal(100, Status.credit);
 		Assert.True(Char.weaponsManager.wmStatus.IsWeaponAvailable(BaseWeapon.eWeaponType.MGUN));
 		Assert.Equal(1, QuestsManager.instance.GetObjectiveCount(QuestsManager.eQuestID.MAP08_FIND_GOLDEN_IDOLS, "GET_GOLDEN_IDOL"));
@@ -60,26 +35,27 @@ public class ItemsTests : GameTest {
 		// 30 credits in gems.
 		Assert.True(Char.weaponsManager.EquipWeaponToSlot(BaseWeapon.eWeaponType.MGUN, 0));
 		GameHost.Press("LEFT", 0.05f);
-		Shoot(Items.Place("Vase", CharX - 1f, 1.65f));
-		Assert.True(GameHost.RunUntil(() => Count<Gem>() == 2, 1f));
-		Assert.True(Walk("LEFT", () => Status.credit == 160));
-		Shoot(Items.Place("Wood", CharX - 1f, 1.8f));
-		Assert.True(Walk("LEFT", () => Status.credit == 190));
+		Shoot(Items.Place("Vase", X - 1f, 1.65f));
+		Assert.True(GameHost.RunUntil(() => All<Gem>().Length == 2, 1f));
+		Assert.True(HoldUntil("LEFT", () => Status.credit == 160));
+		Shoot(Items.Place("Wood", X - 1f, 1.8f));
+		Assert.True(HoldUntil("LEFT", () => Status.credit == 190));
 
 		// Walking into a box pushes it along.
-		GameObject box = Items.Place("MoveableBox", CharX - 0.7f, FloorY - 0.05f);
+		GameObject box = Items.Place("MoveableBox", X - 0.7f, Ground - 0.05f);
 		GameHost.Run(0.3f);
 		float boxX = box.transform.position.x;
-		Walk("LEFT", () => false, 0.5f);
+		GameHost.Press("LEFT", 0.5f);
+		GameHost.Run(0.1f);
 		Assert.True(box.transform.position.x < boxX - 0.1f);
 
 		// An alien chest opens as the character comes near: its extra gems and its gear coupon are picked up.
-		GameObject chest = Items.Place("AlienChest", CharX + 1.6f, FloorY + 0.1f);
-		Assert.True(Walk("RIGHT", () => ChestContent(chest).activeInHierarchy));
+		GameObject chest = Items.Place("AlienChest", X + 1.6f, Ground + 0.1f);
+		Assert.True(HoldUntil("RIGHT", () => ChestContent(chest).activeInHierarchy));
 		GameHost.Run(0.5f);   // the coupon comes out
-		Assert.True(Walk("RIGHT", () => Char.gearsManager.gmStatus.IsGearAvailable(BaseGear.eGearType.SCUBA_GO)));
+		Assert.True(HoldUntil("RIGHT", () => Char.gearsManager.gmStatus.IsGearAvailable(BaseGear.eGearType.SCUBA_GO)));
 		GameHost.Run(1f);   // its gems land
-		Assert.True(Walk("RIGHT", () => Status.credit == 310));
+		Assert.True(HoldUntil("RIGHT", () => Status.credit == 310));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
@@ -88,25 +64,24 @@ public class ItemsTests : GameTest {
 	// its extra gems.
 	[Fact]
 	public void TakenGemAndBrokenRockStayGoneOnTheNextVisitAndAnOpenedChestKeepsOnlyItsCoupon() {
-		Start();
-		Items.Place("WeaponCoupon", X + 0.5f, FloorY);
-		Items.Place("Gem", X + 0.8f, FloorY, 101);
-		Assert.True(Walk("RIGHT", () => Status.credit == 100 && Char.weaponsManager.wmStatus.IsWeaponAvailable(BaseWeapon.eWeaponType.MGUN)));
-		Assert.True(Char.weaponsManager.EquipWeaponToSlot(BaseWeapon.eWeaponType.MGUN, 0));
-		Shoot(Items.Place("Rock", X + 1.8f, 1.6f, 102));
-		GameObject chest = Items.Place("AlienChest", X + 2.2f, 2.7f, 103);   // over the character's head: its coupon out of reach
-		Assert.True(Walk("RIGHT", () => ChestContent(chest).activeInHierarchy));
-		Assert.True(GameHost.RunUntil(() => Count<Gem>() > 0, 1f));      // its extra gems
+		BootRoom();
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
+		Items.Place("Gem", StartX + 0.8f, Ground, 101);
+		Assert.True(HoldUntil("RIGHT", () => Status.credit == 100));
+		Shoot(Items.Place("Rock", StartX + 1.8f, 1.6f, 102));
+		GameObject chest = Items.Place("AlienChest", StartX + 2.2f, 2.7f, 103);   // over the character's head: its coupon out of reach
+		Assert.True(HoldUntil("RIGHT", () => ChestContent(chest).activeInHierarchy));
+		Assert.True(GameHost.RunUntil(() => All<Gem>().Length > 0, 1f));      // its extra gems
 
 		GameState.instance.LoadMapByIndex(Array.IndexOf(GameHost.SceneNames, "TestRoom_1"));
 		Assert.True(GameHost.RunUntil(() => chest == null && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
-		GameObject gem = Items.Place("Gem", X + 0.8f, FloorY, 101), rock = Items.Place("Rock", X + 1.8f, 1.6f, 102), other = Items.Place("Gem", X - 0.5f, FloorY);
-		chest = Items.Place("AlienChest", X + 2.2f, 2.7f, 103);
+		GameObject gem = Items.Place("Gem", StartX + 0.8f, Ground, 101), rock = Items.Place("Rock", StartX + 1.8f, 1.6f, 102), other = Items.Place("Gem", StartX - 0.5f, Ground);
+		chest = Items.Place("AlienChest", StartX + 2.2f, 2.7f, 103);
 		GameHost.Run(0.1f);
 		Assert.True(gem == null && rock == null && other != null);
-		Assert.True(Walk("RIGHT", () => ChestContent(chest).activeInHierarchy, 3f));
+		Assert.True(HoldUntil("RIGHT", () => ChestContent(chest).activeInHierarchy, 3f));
 		GameHost.Run(1f);
-		Assert.Equal(1, Count<Gem>());
+		Assert.Single(All<Gem>());
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
@@ -115,21 +90,19 @@ public class ItemsTests : GameTest {
 	// the quest COLLECT_TRASH.
 	[Fact]
 	public void JunkCarriedAndThrownIntoTheRecyclerIsDeliveredForGrowingRewards() {
-		Start();
-		Items.Place("WeaponCoupon", CharX + 0.4f, FloorY);
-		Assert.True(Walk("RIGHT", () => Char.weaponsManager.wmStatus.IsWeaponAvailable(BaseWeapon.eWeaponType.MGUN)));
-		Assert.True(Char.weaponsManager.EquipWeaponToSlot(BaseWeapon.eWeaponType.MGUN, 0));
-		Items.Place("Recycler", CharX + 2f, FloorY + 0.2f);
+		BootRoom();
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
+		Items.Place("Recycler", X + 2f, Ground + 0.2f);
 		for (int n = 1; n <= 2; n++) {
-			GameObject junk = Items.Place("Trash", CharX + 0.5f, FloorY - 0.15f);
-			Assert.True(Walk("RIGHT", () => ActionIcon.enabled));
+			GameObject junk = Items.Place("Trash", X + 0.5f, Ground - 0.15f);
+			Assert.True(HoldUntil("RIGHT", () => ActionIcon.enabled));
 			GameHost.Press("ACTION");
 			GameHost.Run(0.3f);
 			Assert.True(Char.itemCarrier.isCarryingItem);
 			Assert.Equal(Char.itemCarrier.transform.position, junk.transform.position);
 			GameHost.Press("FIRE1");
 			Assert.False(Char.itemCarrier.isCarryingItem);
-			Assert.Equal(0, Count<BaseShot>());
+			Assert.Empty(All<BaseShot>());
 			Assert.True(GameHost.RunUntil(() => junk == null, 3f));
 			Assert.Equal(n == 1 ? 300 : 700, Status.credit);
 			Assert.Equal(n, QuestsManager.instance.GetObjectiveCount(QuestsManager.eQuestID.COLLECT_TRASH, "TRASH_ITEM"));

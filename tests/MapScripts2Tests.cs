@@ -3,11 +3,9 @@ using UnityEngine;
 using Xunit;
 
 // Job 20, second half: the scripted events of Map_15, Map_16, Map_18, Map_19 and Map_20 on their scenes
-// (host/MapScripts2.cs), played by walking, pressing ACTION and reading dialogs; the bosses' killing blow goes
-// through their HitInterface (the fights themselves are BossesTests').
-public class MapScripts2Tests : GameTest {
-	static Character Char { get { return GameHost.Player.character; } }
-	static float CharX { get { return Char.transform.position.x; } }
+// (host/MapScripts2.cs), played by walking, pressing ACTION and reading dialogs; the bosses' fights start from their
+// sequence triggers, and the killing blow goes through their HitInterface (the fights themselves are BossesTests').
+public class MapScripts2Tests : WorldTest {
 	static SceneControl Scene { get { return GameState.instance.levelManager.sceneControl; } }
 	static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
@@ -23,13 +21,13 @@ public class MapScripts2Tests : GameTest {
 	}
 
 	// Walks until the character's x passes `x` (or until `until` holds).
-	static void WalkTo(float x, Func<bool> until = null, float seconds = 15f) {
-		string way = x > CharX ? "RIGHT" : "LEFT";
+	static void Walk(float x, Func<bool> until = null, float seconds = 15f) {
+		string way = x > X ? "RIGHT" : "LEFT";
 		GameHost.Hold(way);
-		bool ok = GameHost.RunUntil(() => (until != null && until()) || (way == "RIGHT" ? CharX >= x : CharX <= x), seconds);
+		bool ok = GameHost.RunUntil(() => (until != null && until()) || (way == "RIGHT" ? X >= x : X <= x), seconds);
 		GameHost.Release(way);
 		GameHost.Run(0.2f);
-		Assert.True(ok, "walking " + way + " to " + x + ": stopped at " + CharX + " " + Char.currentState + " in " + GameState.instance.loadedSceneName);
+		Assert.True(ok, "walking " + way + " to " + x + ": stopped at " + X + " " + Char.currentState + " in " + GameState.instance.loadedSceneName);
 	}
 
 	// Waits for a dialog (up to `wait` seconds), then presses ACCEPT until no dialog is open; the texts shown, joined.
@@ -46,28 +44,23 @@ public class MapScripts2Tests : GameTest {
 		return said;
 	}
 
-	// The killing blow once the boss can be hurt.
-	static bool Kill(Enemy boss, float seconds) {
-		return GameHost.RunUntil(() => {
-			if (boss == null || boss.currentState == Enemy.eState.DEAD || boss.currentState == Enemy.eState.DYING) return true;
-			if (!boss.myHitInterface.unbreakable && (boss.currentState == Enemy.eState.ACTIVE || boss.currentState == Enemy.eState.HIT))
-				boss.myHitInterface.SendDamage(boss.currentStatus.health + 1f, Global.eDamageType.GENERIC, null, Global.ePlayerId.PLAYER1);
-			return false;
-		}, seconds);
-	}
-
-	static bool MusicPlaying {
-		get {
-			foreach (AudioSource s in SoundManager.instance.GetComponentsInChildren<AudioSource>())
-				if (s.gameObject.name == "Music") return s.isPlaying;
-			throw new InvalidOperationException("no music source");
-		}
+	// Walks towards x into the boss fight's trigger: the sequence holds the character (AI mode) and plays the boss
+	// music while the camera goes to the boss's room (cameraX), whose arrival wakes the boss (woken) out of the
+	// character's reach.
+	static void FightStarts(float x, Func<bool> woken, float cameraX) {
+		Walk(x, () => Scene.isSequenceActive);
+		Assert.Equal(Character.eCharacterState.AI_MODE, Char.currentState);
+		Assert.Equal("Music_ANGRY_BOSS_FIGHT", MusicSource.clip.name);
+		Assert.False(woken());
+		Assert.True(GameHost.RunUntil(woken, 6f));
+		Assert.Equal(cameraX, Camera.x, 1);
+		Assert.True(x - X > 2f);
 	}
 
 	static string Xml(string npc) { return Find<Dialog>(npc).XMLConversation.name; }
 
-	// Map 15: HueBot wakes as the character comes near and, beaten, tells Map_15 (music off); its death opens the
-	// cage; stepping in completes the rescue quest: the gravonites' sequence holds the character while the three run
+	// Map 15: HueBot's trigger starts its fight (the camera to its room, boss music, woken on arrival, the sequence
+	// over); beaten, it tells Map_15 (music off); its death opens the cage; stepping in completes the rescue quest: the gravonites' sequence holds the character while the three run
 	// out and are counted, then the freed group shows and the help kid thanks. Coming back (via Map 16) the cage
 	// groups are gone and HueBot stays beaten.
 	[Fact]
@@ -77,7 +70,8 @@ public class MapScripts2Tests : GameTest {
 		Assert.Equal("map015_GravoniteKid_AskHelp", Xml("NPC_Gravonite_HelpKid"));
 		HueBot bot = UnityEngine.Object.FindObjectOfType<HueBot>();
 		Assert.True(MusicPlaying);
-		WalkTo(MapScripts2.Map15HueBot - 3.5f, () => bot.currentState == Enemy.eState.ACTIVE);
+		FightStarts(MapScripts2.Map15HueBot, () => bot.currentState == Enemy.eState.ACTIVE, MapScripts2.Map15CameraX);
+		Assert.False(sc.isSequenceActive);
 		Assert.True(Kill(bot, 10f));
 		Assert.True(GameHost.RunUntil(() => bot == null, 10f));
 		Assert.False(MusicPlaying);
@@ -85,7 +79,7 @@ public class MapScripts2Tests : GameTest {
 		Assert.True(GameHost.RunUntil(() => cage.currentState == Global.eItemState.OPEN, 3f));
 
 		GameObject locked = sc.lockedGroup;
-		WalkTo(MapScripts2.Map15RescueZone, () => sc.isSequenceActive);
+		Walk(MapScripts2.Map15RescueZone, () => sc.isSequenceActive);
 		Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP15_RESCUE_GRAVONITES));
 		Assert.Contains("Goodbye, Willy", ReadDialogs());
 		Assert.True(GameHost.RunUntil(() => locked == null, 5f));
@@ -94,9 +88,9 @@ public class MapScripts2Tests : GameTest {
 		Assert.Equal(Character.eCharacterState.ACTIVE, Char.currentState);
 		Assert.Equal("map015_GravoniteKid_Thanks", Xml("NPC_Gravonite_HelpKid"));
 
-		WalkTo(MapScripts2.Map15Transit + 1f, () => GameState.instance.loadedSceneName == "Map 16");
+		Walk(MapScripts2.Map15Transit + 1f, () => GameState.instance.loadedSceneName == "Map 16");
 		Assert.True(ActiveIn("Map 16", 5f));
-		WalkTo(MapScripts2.Map16Transit - 1f, () => GameState.instance.loadedSceneName == "Map 15");
+		Walk(MapScripts2.Map16Transit - 1f, () => GameState.instance.loadedSceneName == "Map 15");
 		Assert.True(ActiveIn("Map 15", 5f));
 		GameHost.Run(0.5f);
 		Assert.Null(GameObject.Find("LockedGroup"));
@@ -105,7 +99,8 @@ public class MapScripts2Tests : GameTest {
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Map 16: the switch wakes Scolopendra; beaten, its quest makes the key appear; taking it opens the temple's door
+	// Map 16: the fight's trigger sends the camera to the hall, whose arrival wakes Scolopendra (its awakening ends
+	// the sequence); beaten, its quest makes the key appear; taking it opens the temple's door
 	// and enables the sword chamber's key hole, which opens the chamber with ACTION; the broom completes its quest
 	// (the second keeper's line changes) and its place runs the broom's sequence and its dialog. Back from Map 15
 	// the temple remembers all of it.
@@ -114,11 +109,11 @@ public class MapScripts2Tests : GameTest {
 		Enter("Map 16");
 		Map_16 sc = (Map_16)Scene;
 		Assert.Equal("map016_LTKeeper1_Closed", Xml("NPC_LTKeeper_1"));
-		WalkTo(MapScripts2.Map16Switch);
-		GameHost.Press("ACTION");
 		Scolopendra boss = sc.scolopendraScript;
 		Assert.True(MusicPlaying);
-		Assert.True(GameHost.RunUntil(() => boss.currentState == Enemy.eState.ACTIVE, 2f));
+		FightStarts(MapScripts2.Map16Key, () => boss.currentState == Enemy.eState.ACTIVE, MapScripts2.Map16CameraX);
+		Assert.Equal(MapScripts2.Map16CameraY, Camera.y, 1);
+		Assert.True(GameHost.RunUntil(() => !sc.isSequenceActive && Char.currentState == Character.eCharacterState.ACTIVE, 2f));
 		Assert.True(Kill(boss, 10f));
 		Assert.True(GameHost.RunUntil(() => boss == null, 10f));
 		Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP16_DEFEAT_SCOLOPENDRA));
@@ -126,27 +121,27 @@ public class MapScripts2Tests : GameTest {
 		Key key = sc.keyItem;
 		Assert.True(GameHost.RunUntil(() => key.gameObject.activeSelf && key.currentState == Global.eItemState.ACTIVE, 3f));
 
-		WalkTo(MapScripts2.Map16Key + 1f);
+		Walk(MapScripts2.Map16Key + 1f);
 		Assert.True(GameHost.RunUntil(() => key == null, 5f), "key at " + (key != null ? key.transform.position.ToString() + " " + key.currentState : ""));
 		Assert.True(QuestsManager.instance.IsEventCompleted(QuestsManager.eEventID.MAP16_GET_SCOLOPENDRA_KEY));
 		Assert.Equal("map016_LTKeeper1_Open", Xml("NPC_LTKeeper_1"));
 		Assert.True(GameHost.RunUntil(() => sc.templeLeftDoor.currentState == Global.eItemState.OPEN, 3f));
 		SideDoor chamber = Find<SideDoor>("SwordChamberDoor");
-		WalkTo(MapScripts2.Map16KeyHole);
+		Walk(MapScripts2.Map16KeyHole);
 		Assert.Equal(Global.eItemState.CLOSED, chamber.currentState);
 		GameHost.Press("ACTION");
 		Assert.True(GameHost.RunUntil(() => chamber.currentState == Global.eItemState.OPEN, 3f));
 
-		WalkTo(MapScripts2.Map16Broom, () => sc.isSequenceActive);
+		Walk(MapScripts2.Map16Broom, () => sc.isSequenceActive);
 		Assert.Contains("legendary broom", ReadDialogs());
 		Assert.False(sc.isSequenceActive);
 		Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP16_GET_LEGENDARY_WEAPON));
 		Assert.True(AchievementsManager.instance.IsAchievementCompleted(AchievementsManager.eAchievementID.SWEEP_THEM_ALL));
 		Assert.Equal("map016_LTKeeper2_Open", Xml("NPC_LTKeeper_2"));
 
-		WalkTo(MapScripts2.Map16Transit - 1f, () => GameState.instance.loadedSceneName == "Map 15", 30f);
+		Walk(MapScripts2.Map16Transit - 1f, () => GameState.instance.loadedSceneName == "Map 15", 30f);
 		Assert.True(ActiveIn("Map 15", 5f));
-		WalkTo(MapScripts2.Map15Transit + 1f, () => GameState.instance.loadedSceneName == "Map 16");
+		Walk(MapScripts2.Map15Transit + 1f, () => GameState.instance.loadedSceneName == "Map 16");
 		Assert.True(ActiveIn("Map 16", 5f));
 		GameHost.Run(0.5f);
 		sc = (Map_16)Scene;
@@ -156,6 +151,7 @@ public class MapScripts2Tests : GameTest {
 		Assert.Equal(Global.eItemState.OPEN, Find<SideDoor>("SwordChamberDoor").currentState);
 		Assert.False(sc.swordChamberKeyHole.GetComponent<Collider2D>().enabled);
 		Assert.Null(GameObject.Find("Trigger_GET_THE_BROOM"));
+		Assert.Null(GameObject.Find("Sequence_SCOLOPENDRA_FIGHT_START"));
 		Assert.Equal("map016_LTKeeper1_Open", Xml("NPC_LTKeeper_1"));
 		Assert.Equal("map016_LTKeeper2_Open", Xml("NPC_LTKeeper_2"));
 		Assert.Null(UnityEngine.Object.FindObjectOfType<ShopCoupon>());
@@ -164,44 +160,51 @@ public class MapScripts2Tests : GameTest {
 
 	// Map 19 without the sky temple's key: its key hole takes no ACTION and the big door's keeper says the closed
 	// line. Map 18: the advisor's trigger stops him (STAND, AI mode) for his dialog; when it ends he walks about
-	// again (END_AI); the key raises MAP18_GET_SKYTEMPLE_KEY. Back in Map 19 the key hole opens the door, which
+	// again (END_AI); the key raises MAP18_GET_SKYTEMPLE_KEY; HueBot's trigger starts its fight (beaten: music off).
+	// Back in Map 19 the key hole opens the door, which
 	// stays open after a trip to Map 18 and back (where the advisor's trigger and the key are gone).
 	[Fact]
 	public void Map18_19_KeyAdvisorThenTheSkyTempleKeyOpensTheKeyHole() {
 		Enter("Map 19");
 		SideDoor door = Find<SideDoor>("BigDoor");
 		Assert.Equal("map019_BigDoorKeeper_Closed", Xml("NPC_BigDoor_Keeper"));
-		WalkTo(MapScripts2.Map19KeyHole);
+		Walk(MapScripts2.Map19KeyHole);
 		GameHost.Press("ACTION");
 		GameHost.Run(1.5f);
 		Assert.Equal(Global.eItemState.CLOSED, door.currentState);
 
-		WalkTo(MapScripts2.Map19Transit + 1f, () => GameState.instance.loadedSceneName == "Map 18");
+		Walk(MapScripts2.Map19Transit + 1f, () => GameState.instance.loadedSceneName == "Map 18");
 		Assert.True(ActiveIn("Map 18", 5f));
 		NPC_KeyAdvisor advisor = Find<NPC_KeyAdvisor>("NPC_KeyAdvisor");
 		Assert.Equal(Npc.eNPCBehaviour.IDLE_WALK, advisor.currentBehaviour);
-		WalkTo(MapScripts2.Map18AdvisorTrigger + 0.5f, () => Scene.isDialogActive);
+		Walk(MapScripts2.Map18AdvisorTrigger + 0.5f, () => Scene.isDialogActive);
 		Assert.Equal(Npc.eNPCBehaviour.AI_MODE, advisor.currentBehaviour);
 		Assert.Equal(AINode.eActionType.STAND, advisor.currentAction);
 		Assert.Contains("keys of the sky", ReadDialogs());
 		Assert.Equal(Npc.eNPCBehaviour.IDLE_WALK, advisor.currentBehaviour);
-		WalkTo(MapScripts2.Map18Key + 0.5f);
+		Walk(MapScripts2.Map18Key + 0.5f);
 		Assert.True(GameHost.RunUntil(() => QuestsManager.instance.IsEventCompleted(QuestsManager.eEventID.MAP18_GET_SKYTEMPLE_KEY), 3f));
+		HueBot hue = UnityEngine.Object.FindObjectOfType<HueBot>();
+		FightStarts(MapScripts2.Map18HueBot, () => hue.currentState == Enemy.eState.ACTIVE, MapScripts2.Map18CameraX);
+		Assert.True(Kill(hue, 10f));
+		Assert.True(GameHost.RunUntil(() => hue == null, 10f));
+		Assert.False(MusicPlaying);
 
-		WalkTo(MapScripts2.Map18Transit - 1f, () => GameState.instance.loadedSceneName == "Map 19");
+		Walk(MapScripts2.Map18Transit - 1f, () => GameState.instance.loadedSceneName == "Map 19");
 		Assert.True(ActiveIn("Map 19", 5f));
 		door = Find<SideDoor>("BigDoor");
 		Assert.Equal("map019_BigDoorKeeper_Open", Xml("NPC_BigDoor_Keeper"));
-		WalkTo(MapScripts2.Map19KeyHole);
+		Walk(MapScripts2.Map19KeyHole);
 		GameHost.Press("ACTION");
 		Assert.True(GameHost.RunUntil(() => door.currentState == Global.eItemState.OPEN, 3f));
 
-		WalkTo(MapScripts2.Map19Transit + 1f, () => GameState.instance.loadedSceneName == "Map 18");
+		Walk(MapScripts2.Map19Transit + 1f, () => GameState.instance.loadedSceneName == "Map 18");
 		Assert.True(ActiveIn("Map 18", 5f));
 		GameHost.Run(0.5f);
 		Assert.Null(GameObject.Find("Trigger_START_KEYADVISOR_DIALOG"));
 		Assert.Null(UnityEngine.Object.FindObjectOfType<Key>());
-		WalkTo(MapScripts2.Map18Transit - 1f, () => GameState.instance.loadedSceneName == "Map 19");
+		Assert.Null(UnityEngine.Object.FindObjectOfType<HueBot>());
+		Walk(MapScripts2.Map18Transit - 1f, () => GameState.instance.loadedSceneName == "Map 19");
 		Assert.True(ActiveIn("Map 19", 5f));
 		GameHost.Run(0.5f);
 		Assert.Equal(Global.eItemState.OPEN, Find<SideDoor>("BigDoor").currentState);
@@ -209,7 +212,8 @@ public class MapScripts2Tests : GameTest {
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Map 20: coming near, HueBot fuses (FUSIONBOT_FUSION_EFFECT): it goes and FusionBot comes out with its dialog;
+	// Map 20: HueBot's trigger sends the camera to the room, whose arrival wakes HueBot; it fuses
+	// (FUSIONBOT_FUSION_EFFECT): it goes and FusionBot comes out with its dialog, whose end ends the sequence;
 	// beaten, it tells Map_20 the fight is over (GRAVOS_HERO): the camera goes to the room and the character gives
 	// way to Willy, who walks to his place and talks; Astromonkey comes in, smashes FusionBot's remains and turns
 	// into Saiyanmonkey, who talks with Willy; both run off the screen, it fades to black, the end credits start.
@@ -220,10 +224,12 @@ public class MapScripts2Tests : GameTest {
 		HueBot hue = UnityEngine.Object.FindObjectOfType<HueBot>();
 		FusionBot bot = sc.fusionBot;
 		Assert.False(bot.gameObject.activeSelf);
-		WalkTo(MapScripts2.Map20HueBot - 1.8f);
+		FightStarts(MapScripts2.Map20HueBot, () => hue.currentState == Enemy.eState.ACTIVE, MapScripts2.Map20CentreX);
 		Assert.True(GameHost.RunUntil(() => bot.gameObject.activeSelf, 20f));
 		Assert.False(hue.gameObject.activeSelf);
+		Assert.True(sc.isSequenceActive);
 		Assert.Contains("SYSTEMS ONLINE", ReadDialogs());
+		Assert.False(sc.isSequenceActive);
 		Assert.True(Kill(bot, 15f));
 		Assert.True(GameHost.RunUntil(() => sc.willyObjects.activeSelf, 15f));
 		Assert.True(AchievementsManager.instance.IsAchievementCompleted(AchievementsManager.eAchievementID.GRAVOS_HERO));

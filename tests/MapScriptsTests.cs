@@ -2,9 +2,9 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 20, first half: the scripted events of Map 04, 05, 06 and 12 (host/MapScripts.cs) run by what the player does
-// (walking into triggers, ACTION at a lever, shooting, talking), their persistent state kept across a save and reload
-// or a map transit, and the environment effects (backgrounds and their skies, clouds, a fluid fall, a dark zone,
+// Job 20, first half: the scripted events of Map 02 and 03 (host/World.cs) and Map 04, 05, 06 and 12
+// (host/MapScripts.cs) run by what the player does (walking into triggers, ACTION at a lever, shooting, talking), their
+// persistent state kept across a save and reload or a map transit, and the environment effects (backgrounds and their skies, clouds, a fluid fall, a dark zone,
 // fire, tiles' lighting).
 public class MapScriptsTests : WorldTest {
 	static DialogWindow Window { get { return HUDManager.instance.dialogWindow; } }
@@ -15,22 +15,17 @@ public class MapScriptsTests : WorldTest {
 	// A dialog on screen (its window shown, the scene in dialog).
 	static bool Talking { get { return Window.gameObject.activeSelf || GameState.instance.levelManager.sceneControl.isDialogActive; } }
 
-	// Presses ACCEPT through the dialog on screen until it closes.
-	static void Talk() {
+	// Presses ACCEPT through the dialog on screen until it closes; the texts shown, joined.
+	static string Talk() {
 		Assert.True(GameHost.RunUntil(() => Window.gameObject.activeSelf, 3f));
+		string said = "";
 		for (int i = 0; i < 40 && Talking; i++) {
+			said += Window.textMesh.text + "|";
 			GameHost.Press("ACCEPT");
 			GameHost.Run(0.3f);
 		}
 		Assert.False(Talking);
-	}
-
-	// Holds a direction until `until` holds, then lets go.
-	static bool HoldUntil(string button, System.Func<bool> until, float maxSeconds) {
-		GameHost.Hold(button);
-		bool ok = GameHost.RunUntil(until, maxSeconds);
-		GameHost.Release(button);
-		return ok;
+		return said;
 	}
 
 	// Walks that way into a sequence's trigger: the character stops there (AI mode) while the sequence runs.
@@ -72,6 +67,65 @@ public class MapScriptsTests : WorldTest {
 	}
 
 	static string ShownBackgroundName() { return ShownBackground().GetComponent<tk2dSprite>().CurrentSpriteName; }
+
+	// Map 02: the junk up on the ledge keeps the west transit closed: walking into it, Map_02 has Willy say to recycle
+	// everything; once Gladys is destroyed (Map 07's quest), the map's power-up dialog is gone when the map loads.
+	[Fact]
+	public void Map02JunkKeepsTheWestTransitClosedAndGladysGoneRemovesThePowerUpDialog() {
+		BootMap("Map 02");
+		Assert.True(Scene<Map_02>().dialogPowerUp != null);
+		Assert.True(HoldUntil("LEFT", () => Talking, 5f));
+		Assert.Contains("recycle all the junk", Talk());
+		Assert.Equal("Map 02", GameState.instance.loadedSceneName);
+
+		QuestsManager.instance.NotifyQuestItemAction(QuestsManager.eQuestID.MAP07_DESTROY_GLADYS, "BOMB_COLLECTED");
+		SaveAndReload(World.Map02SavePoint, World.Map02SavePointID);
+		Assert.True(Scene<Map_02>().dialogPowerUp == null);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 03: door C leads up to the cage's ledge; the WC pushed into the recycler and the mine launcher each get
+	// Willy's line; the fight's trigger sends the camera to HueBot's room, whose arrival wakes HueBot to the boss
+	// music; beaten (music off), it opens the cage's door, and stepping in frees Astromonkey: the character watches
+	// him break out, stop and look back (END_FREE_MONKEY: the sequence ends, "07_WTF"), then he runs off.
+	[Fact]
+	public void Map03FromTheWCAndTheMineLauncherToHueBotAndAstromonkeysEscape() {
+		BootMap("Map 03");
+		Map_03 sc = Scene<Map_03>();
+		WalkTo(World.Map03DoorC);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => Mathf.Abs(X - World.Map03DoorD) < 0.3f && Free, 3f));
+
+		int credit = Player.currentStatus.credit;
+		Assert.True(HoldUntil("RIGHT", () => Talking, 8f));
+		Assert.Contains("A toilet", Talk());
+		Assert.True(Player.currentStatus.credit > credit);
+		Assert.True(HoldUntil("RIGHT", () => Talking, 5f));
+		Assert.Contains("A mine launcher", Talk());
+		Assert.True(Character.weaponsManager.wmStatus.IsWeaponAvailable(BaseWeapon.eWeaponType.MINE_LAUNCHER));
+
+		HueBot bot = Object.FindObjectOfType<HueBot>();
+		WalkIntoSequence("RIGHT");
+		Assert.NotEqual(Enemy.eState.ACTIVE, bot.currentState);
+		Assert.True(GameHost.RunUntil(() => bot.currentState == Enemy.eState.ACTIVE && Free, 4f));
+		Assert.Equal(World.Map03CameraX, Camera.x, 1);
+		Assert.Equal("Music_ANGRY_BOSS_FIGHT", MusicSource.clip.name);
+		Assert.True(Kill(bot, 10f));
+		Assert.True(GameHost.RunUntil(() => bot == null, 10f));
+		Assert.False(MusicPlaying);
+		SideDoor door = Object.FindObjectOfType<SideDoor>();
+		Assert.True(GameHost.RunUntil(() => door.currentState == Global.eItemState.OPEN, 4f));
+
+		Astromonkey monkey = sc.astromonkey;
+		WalkIntoSequence("RIGHT");
+		Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP03_FREE_ASTROMONKEY));
+		Assert.True(GameHost.RunUntil(() => Window.gameObject.activeSelf, 5f));
+		Assert.True(monkey.transform.position.x > World.Map03CageBars);   // out of the cage
+		Assert.Equal(Global.eDirection.RIGHT, Character.lookDirection);   // the character watched him
+		Assert.Contains("Thanks for the help", Talk());
+		Assert.True(GameHost.RunUntil(() => monkey == null && Free, 5f));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
 
 	// ---- Map 06 (the job's test): ACTION at the lever opens the dungeon door, which stays open after a reload ----
 	[Fact]
@@ -198,8 +252,7 @@ public class MapScriptsTests : WorldTest {
 	[Fact]
 	public void Map12WormWakesWithTheCameraAndItsDeathClearsTheHallForGood() {
 		BootMap("Map 12");
-		PlayersManager.instance.SendItemPickEffect(Global.ePlayerId.PLAYER1, new BaseItem.ItemInfo { itemType = BaseItem.eItemType.WEAPON_COUPON, weaponType = BaseWeapon.eWeaponType.MGUN });
-		Character.weaponsManager.EquipWeaponToSlot(BaseWeapon.eWeaponType.MGUN, 0);   // an M-Gun in hand
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);   // an M-Gun in hand
 		Map_12 sc = Scene<Map_12>();
 		Worm worm = Object.FindObjectOfType<Worm>();
 		Egg egg = Object.FindObjectOfType<Egg>();

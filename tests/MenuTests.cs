@@ -3,31 +3,14 @@
 using UnityEngine;
 using Xunit;
 
-// The menu tests' base: boot the menu, press buttons, read the focus and the texts.
+// The menu tests' base: the main menu's texts.
 public abstract class MenuTest : GameTest {
-	// Boots the main menu and waits for its title screen.
-	protected void BootMenu() {
-		Boot("MainMenu");
-		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.TITLE, 5f));
-		GameHost.Run(0.2f);
-	}
-
-	// Presses the buttons one after another, with a short pause after each for the menu to follow.
-	protected static void Go(params string[] buttons) {
-		foreach (string b in buttons) {
-			GameHost.Press(b);
-			GameHost.Run(0.1f);
-		}
-	}
-
 	// The same button n times (for Go).
 	protected static string[] Times(int n, string button) {
 		string[] r = new string[n];
 		for (int i = 0; i < n; i++) r[i] = button;
 		return r;
 	}
-
-	protected static string Focus { get { return GameHost.CurrentMenu.focusManager.currentMenuItem.name; } }
 
 	// A text of the main menu, by its path under the menu's root.
 	protected static string Text(string path) {

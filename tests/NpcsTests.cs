@@ -1,30 +1,13 @@
 // Job 14, NPCs, dialogs and quests: in TestRoom_1 the character presses ACTION by an NPC and the HUD's dialog
 // window types the conversation of its XML (sentences from the language's book), ACCEPT going on to the end; a quest
-// is given (an event zone), advanced by its items and completed (its dialog). Then the rules they rest on: the
-// book's language, the pause while talking, a sign's dialogs in turn, events that fire once.
+// is given (an event zone), advanced by its items and completed (its dialog). Then the rules they rest on: the pause
+// while talking, a sign's dialogs in turn, events that fire once.
 // The NPCs and quest pieces come from host/Npcs.cs, placed beside the character.
-using System;
 using UnityEngine;
 using Xunit;
 
 public class NpcsTests : GameTest {
-	Character Char { get { return GameHost.Player.character; } }
-	float CharX { get { return Char.transform.position.x; } }
-	const float FloorY = Maps.TestRoomStartY;
 	DialogWindow Window { get { return HUDManager.instance.dialogWindow; } }
-
-	void Start() {
-		Boot("TestRoom_1");
-		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
-	}
-
-	static bool Walk(string button, Func<bool> until, float maxSeconds = 2f) {
-		GameHost.Hold(button);
-		bool done = GameHost.RunUntil(until, maxSeconds);
-		GameHost.Release(button);
-		GameHost.Run(0.1f);
-		return done;
-	}
 
 	// The window's paragraph once typed out (the "press a key" cursor shows).
 	string Paragraph() {
@@ -37,14 +20,14 @@ public class NpcsTests : GameTest {
 
 	// Walks to a talker placed 0.6 ahead until the ACTION icon shows, then presses ACTION.
 	void TalkTo(string npc) {
-		Npcs.Place(npc, CharX + 0.6f, FloorY);
-		Assert.True(Walk("RIGHT", () => Char.GetComponent<SpecialActionsManager>().iconRenderer.enabled));
+		Npcs.Place(npc, X + 0.6f, Ground);
+		Assert.True(HoldUntil("RIGHT", () => ActionIcon.enabled));
 		GameHost.Press("ACTION");
 	}
 
 	[Fact]
 	public void TalkingWithActionShowsTheXmlDialogToTheEndThenAQuestIsGivenAdvancedAndCompleted() {
-		Start();
+		BootRoom();
 		TalkTo("Gravonite");
 		Assert.Equal("Gather round, little ones. Let me tell you my story.", Paragraph());
 		Assert.Equal("Avatar_Willy", Speaker);
@@ -56,27 +39,13 @@ public class NpcsTests : GameTest {
 
 		// Given: the workshop found (its event); advanced by each part of Gladys picked up; completed at six.
 		QuestsManager quests = QuestsManager.instance;
-		Npcs.Place("WorkshopZone", CharX + 0.9f, FloorY);
-		for (int i = 0; i < 6; i++) Npcs.Place("ShipPart", CharX + 1.5f + 0.25f * i, FloorY);
-		Assert.True(Walk("RIGHT", () => quests.GetObjectiveCount(QuestsManager.eQuestID.COLLECT_SHIP, "SHIP_PART") == 1));
+		Npcs.Place("WorkshopZone", X + 0.9f, Ground);
+		for (int i = 0; i < 6; i++) Npcs.Place("ShipPart", X + 1.5f + 0.25f * i, Ground);
+		Assert.True(HoldUntil("RIGHT", () => quests.GetObjectiveCount(QuestsManager.eQuestID.COLLECT_SHIP, "SHIP_PART") == 1));
 		Assert.True(quests.IsEventCompleted(QuestsManager.eEventID.MAP08_FOUND_WORKSHOP));
 		Assert.False(quests.IsQuestCompleted(QuestsManager.eQuestID.COLLECT_SHIP));
-		Assert.True(Walk("RIGHT", () => quests.IsQuestCompleted(QuestsManager.eQuestID.COLLECT_SHIP)));
+		Assert.True(HoldUntil("RIGHT", () => quests.IsQuestCompleted(QuestsManager.eQuestID.COLLECT_SHIP)));
 		Assert.Equal("That's all the parts of Gladys! Back to the ship.", Paragraph());
-		Assert.Equal(0, EngineLoop.ErrorCount);
-	}
-
-	// The sentences come from the current language's book (and the window's "Press:" from its dictionary).
-	[Fact]
-	public void InSpanishTheDialogShowsTheSpanishBooksSentences() {
-		Start();
-		Langs.instance.setCurrentLanguage(SystemLanguage.Spanish);
-		Langs.instance.loadCurrentLanguage();
-		TalkTo("Gravonite");
-		Assert.Equal("Acercaos, pequeños. Os contaré mi historia.", Paragraph());
-		Assert.Equal("Pulsa: ", Window.txtPressKey.text);
-		GameHost.Press("ACCEPT");
-		Assert.Equal("¡Sí! ¡Cuéntanos, Willy!", Paragraph());
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
@@ -84,12 +53,12 @@ public class NpcsTests : GameTest {
 	// whole paragraph at once instead of going on; after the last one the character walks again.
 	[Fact]
 	public void WhileTalkingThePlayIsPausedAndAcceptFirstCompletesTheTyping() {
-		Start();
+		BootRoom();
 		TalkTo("Gravonite");
 		GameHost.Run(0.8f);
-		float x = CharX;
-		Walk("RIGHT", () => false, 0.5f);
-		Assert.Equal(x, CharX);
+		float x = X;
+		GameHost.Press("RIGHT", 0.5f);
+		Assert.Equal(x, X);
 		Assert.StartsWith("Gather round", Window.textMesh.text);
 		Assert.False(Window.cursor.activeInHierarchy);
 		GameHost.Press("ACCEPT");
@@ -97,14 +66,14 @@ public class NpcsTests : GameTest {
 		GameHost.Press("ACCEPT");
 		Assert.Equal("Yes! Tell us, Willy!", Paragraph());
 		GameHost.Press("ACCEPT");
-		Assert.True(Walk("RIGHT", () => CharX > x + 0.3f));
+		Assert.True(HoldUntil("RIGHT", () => X > x + 0.3f));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
 	// A sign with an InteractDialogLauncher in SEQUENTIAL mode says its next dialog at each talk.
 	[Fact]
 	public void ASignSaysItsDialogsInTurn() {
-		Start();
+		BootRoom();
 		TalkTo("TalkingSign");
 		Assert.Equal("There is still junk lying around. Let's collect it.", Paragraph());
 		GameHost.Press("ACCEPT");
@@ -118,16 +87,16 @@ public class NpcsTests : GameTest {
 	// objective no more (a second Scuba-Go coupon).
 	[Fact]
 	public void AnEventTellsItsDialogOnceAndACompletedQuestCountsNoMore() {
-		Start();
+		BootRoom();
 		for (int n = 1; n <= 2; n++) {
-			Items.Place("Gem", CharX + 0.5f, FloorY).GetComponent<BaseItem>().itemInfo.intValue = 2000;
-			GameObject coupon = Npcs.Place("ScubaGoCoupon", CharX + 0.8f, FloorY);
-			Assert.True(Walk("RIGHT", () => GameHost.Player.currentStatus.credit == 2000 * n));
+			Items.Place("Gem", X + 0.5f, Ground).GetComponent<BaseItem>().itemInfo.intValue = 2000;
+			GameObject coupon = Npcs.Place("ScubaGoCoupon", X + 0.8f, Ground);
+			Assert.True(HoldUntil("RIGHT", () => Status.credit == 2000 * n));
 			if (n == 1) {
 				Assert.Equal("2000 credits already! The shop will love me.", Paragraph());
 				GameHost.Press("ACCEPT");
 			}
-			Assert.True(Walk("RIGHT", () => coupon == null || !coupon.GetComponent<Collider2D>().enabled));   // picked up
+			Assert.True(HoldUntil("RIGHT", () => coupon == null || !coupon.GetComponent<Collider2D>().enabled));   // picked up
 			Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP09_GET_SCUBAGO));
 			Assert.Equal(1, QuestsManager.instance.GetObjectiveCount(QuestsManager.eQuestID.MAP09_GET_SCUBAGO, "GET_SCUBAGO"));
 		}

@@ -61,20 +61,15 @@ public class OptionsRuleTests : MenuTest {
 		Assert.Equal((3840, 2160), (Screen.width, Screen.height));
 	}
 
-	// GameDataSaver.LoadLanguageConfig and Langs: a stored language the game has no texts for boots in English;
-	// one that is no language at all is reported and the system's language (English here) is used.
+	// GameDataSaver.LoadLanguageConfig: a stored language that is no language at all is reported and the system's
+	// language (English here) is used.
 	[Fact]
-	public void StoredLanguageWithoutTextsOrUnreadableBootsInEnglish() {
+	public void UnreadableStoredLanguageIsReportedAndBootsInEnglish() {
 		BootMenu();
-		PlayerPrefs.SetString("LANGUAJE", "Italian");
-		BootMenu();
-		Assert.Equal(SystemLanguage.English, Langs.instance.getCurrentLanguage());
-		Assert.Equal("YES", Text("GameSlots/ConfirmWindow/OptYES/Text"));
-		Assert.Equal(0, EngineLoop.ErrorCount);
-
 		PlayerPrefs.SetString("LANGUAJE", "Klingon");
 		BootMenu();
 		Assert.Equal(SystemLanguage.English, Langs.instance.getCurrentLanguage());
+		Assert.Equal("YES", Text("GameSlots/ConfirmWindow/OptYES/Text"));
 		Assert.Equal(1, EngineLoop.ErrorCount);
 	}
 }

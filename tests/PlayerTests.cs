@@ -1,25 +1,12 @@
-// Job 8, the player: walk, jump, jetpack, fluids, damage, death and respawn -- in TestRoom_1 (floor, a save point
-// and an acid pool left of the start, water and lava pools to the right) with the keyboard; and Map 01, where a new
-// game starts.
-using System.Threading;
+// Job 8, the player: walk, jump, jetpack, fluids, damage and death -- in TestRoom_1 (floor, a save point and an acid
+// pool left of the start, water and lava pools to the right) with the keyboard; and Map 01, where a new game starts.
+// The respawn at a save point after death is SavePointTests'.
 using UnityEngine;
 using Xunit;
 
 public class PlayerTests : GameTest {
-	Character Willy { get { return GameHost.Player.character; } }
-	Player.StatusData Status { get { return GameHost.Player.currentStatus; } }
-	float X { get { return Willy.transform.position.x; } }
-	float Y { get { return Willy.transform.position.y; } }
-	TileMapManager.eFluidType Fluid { get { return Willy.GetComponent<FluidCheckerPlayer>().fluidType; } }
-
-	// TestRoom_1 booted straight, until the character stands at its start point under the player's control.
-	void BootTestRoom() {
-		Boot("TestRoom_1");
-		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Willy != null && Willy.currentState == Character.eCharacterState.ACTIVE, 5f));
-		GameHost.Run(0.2f);
-		Near(Maps.TestRoomStartX, X);
-		Near(Maps.TestRoomStartY, Y);
-	}
+	float Y { get { return Char.transform.position.y; } }
+	TileMapManager.eFluidType Fluid { get { return Char.GetComponent<FluidCheckerPlayer>().fluidType; } }
 
 	static void Near(float expected, float actual, float tolerance = 0.05f) {
 		Assert.InRange(actual, expected - tolerance, expected + tolerance);
@@ -27,11 +14,13 @@ public class PlayerTests : GameTest {
 
 	[Fact]
 	public void JumpsWalksIntoWaterFliesOutWithTheJetpackAndDiesInLava() {
-		BootTestRoom();
+		BootRoom();
+		Near(Maps.TestRoomStartX, X);
+		Near(Ground, Y);
 		GameHost.Press("JUMP");
-		Assert.True(GameHost.RunUntil(() => Y > Maps.TestRoomStartY + 1f, 1f));
-		Assert.True(GameHost.RunUntil(() => Willy.currentAction == Character.eActionType.STANDING, 2f));
-		Near(Maps.TestRoomStartY, Y);
+		Assert.True(GameHost.RunUntil(() => Y > Ground + 1f, 1f));
+		Assert.True(GameHost.RunUntil(() => Char.currentAction == Character.eActionType.STANDING, 2f));
+		Near(Ground, Y);
 
 		GameHost.Hold("RIGHT");
 		Assert.True(GameHost.RunUntil(() => Fluid == TileMapManager.eFluidType.WATER, 3f));
@@ -44,64 +33,44 @@ public class PlayerTests : GameTest {
 		GameHost.Release("JETPACK");
 		Assert.InRange(Status.jetpack, 0.5f, 2.9f);
 
-		Assert.True(GameHost.RunUntil(() => Willy.currentState == Character.eCharacterState.DYING, 4f));
+		Assert.True(GameHost.RunUntil(() => Char.currentState == Character.eCharacterState.DYING, 4f));
 		GameHost.Release("RIGHT");
 		Assert.Equal(0f, Status.hp);
 		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.GAME_OVER, 4f));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Acid takes 35 HP on entering, then the character is immune for 2 s; at 0 HP it dies, the game-over screen's
-	// LOAD SAVED GAME brings it back at the save point where it saved, with the saved HP.
+	// Acid takes 35 HP on entering, then the character is immune for 2 s; at 0 HP it dies.
 	[Fact]
-	public void AcidHurtsWithImmunityKillsAtZeroHPAndLoadSavedGameRespawnsAtTheSavePoint() {
-		BootTestRoom();
-		GameHost.Hold("LEFT");
-		Assert.True(GameHost.RunUntil(() => X < Maps.TestRoomSavePointX + 0.3f, 2f));
-		GameHost.Release("LEFT");
-		GameHost.Run(0.3f);
-		GameHost.Press("ACTION");
-		Assert.True(GameDataSaver.instance.savingGameAsync);
-		Assert.True(SpinWait.SpinUntil(() => !GameDataSaver.instance.savingGameAsync, 10000));   // the save's thread
-
-		GameHost.Hold("LEFT");
-		Assert.True(GameHost.RunUntil(() => Fluid == TileMapManager.eFluidType.ACID, 2f));
-		GameHost.Release("LEFT");
+	public void AcidHurtsWithImmunityAndKillsAtZeroHP() {
+		BootRoom();
+		Assert.True(HoldUntil("LEFT", () => Fluid == TileMapManager.eFluidType.ACID, 4f));
 		GameHost.Run(0.1f);
 		Assert.Equal(15f, Status.hp);
 		GameHost.Run(1.5f);
 		Assert.Equal(15f, Status.hp);
-		Assert.True(GameHost.RunUntil(() => Willy.currentState == Character.eCharacterState.DYING, 2f));
+		Assert.True(GameHost.RunUntil(() => Char.currentState == Character.eCharacterState.DYING, 2f));
 		Assert.Equal(0f, Status.hp);
-		Assert.False(Willy.gameObject.activeSelf);
-
-		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.GAME_OVER, 3f));
-		Assert.Equal(Player.ePlayerState.GAMEOVER_MENU, Status.mainState);
-		GameHost.Press("ACCEPT");
-		Assert.True(GameHost.RunUntil(() => Status.mainState == Player.ePlayerState.INGAME && Willy.gameObject.activeSelf
-			&& Willy.currentState == Character.eCharacterState.ACTIVE, 3f));
-		Assert.Equal("TestRoom_1", GameHost.ActiveScene);
-		Near(Maps.TestRoomSavePointX, X);
-		Assert.Equal(50f, Status.hp);
+		Assert.False(Char.gameObject.activeSelf);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
 	// The jetpack burns 1 fuel a second; empty, it stops though the button is held, and refills after a release.
 	[Fact]
 	public void JetpackFuelRunsOutThenRefills() {
-		BootTestRoom();
+		BootRoom();
 		GameHost.Hold("JETPACK");
 		GameHost.Run(1f);
-		Assert.Equal(Character.eActionType.FLYING, Willy.currentAction);
-		Assert.True(Y > Maps.TestRoomStartY + 1.5f);
+		Assert.Equal(Character.eActionType.FLYING, Char.currentAction);
+		Assert.True(Y > Ground + 1.5f);
 		Assert.InRange(Status.jetpack, 1.9f, 2.1f);
 		Assert.True(GameHost.RunUntil(() => Status.jetpack <= 0f, 2.5f));
-		Assert.True(GameHost.RunUntil(() => Willy.currentAction == Character.eActionType.STANDING, 3f));
-		Near(Maps.TestRoomStartY, Y);
+		Assert.True(GameHost.RunUntil(() => Char.currentAction == Character.eActionType.STANDING, 3f));
+		Near(Ground, Y);
 		GameHost.Release("JETPACK");
 		Assert.True(GameHost.RunUntil(() => Status.jetpack >= Status.jetpackMax, 4f));
 		GameHost.Press("JETPACK", 0.5f);
-		Assert.True(Y > Maps.TestRoomStartY + 0.3f);
+		Assert.True(Y > Ground + 0.3f);
 	}
 
 	// A new game's map: the ship lands with Willy in it (the player has no control), he jumps out onto the ground,
@@ -109,7 +78,7 @@ public class PlayerTests : GameTest {
 	[Fact]
 	public void Map01LandsTheShipThenTheFirstDialogThenThePlayerWalks() {
 		Boot("Map 01");
-		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Willy != null && Willy.currentState == Character.eCharacterState.AI_MODE, 2f));
+		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Char.currentState == Character.eCharacterState.AI_MODE, 2f));
 		DialogWindow window = HUDManager.instance.dialogWindow;
 		Assert.True(GameHost.RunUntil(() => window.gameObject.activeSelf, Maps.Map01LandingSeconds + 2f));
 		Assert.True(GameState.instance.levelManager.sceneControl.isDialogActive);
@@ -121,9 +90,8 @@ public class PlayerTests : GameTest {
 			GameHost.Press("ACCEPT");
 		}
 		Assert.False(GameState.instance.levelManager.sceneControl.isDialogActive);
-		Assert.Equal(Character.eCharacterState.ACTIVE, Willy.currentState);
-		GameHost.Hold("RIGHT");
-		GameHost.Run(0.5f);
+		Assert.Equal(Character.eCharacterState.ACTIVE, Char.currentState);
+		GameHost.Press("RIGHT", 0.5f);
 		Assert.True(X > 9f);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}

@@ -5,13 +5,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class ScreensTests : HudTest {
+public class ScreensTests : GameTest {
 	static float Playtime { get { return PlaygameTimer.playtime; } }
 	static StatsScreenManager Stats { get { return GameState.instance.statsManager; } }
-	static string Focus { get { return GameHost.CurrentMenu.focusManager.currentMenuItem.name; } }
 
+	// PAUSE stops the level and the play timer; in the pause menu MAP does not open the map, OPTIONS opens the game
+	// options and CANCEL comes back to it; CANCEL resumes, and so does CONTINUE.
 	[Fact]
-	public void PauseStopsTheLevelAndThePlayTimerAndCancelResumesThem() {
+	public void PauseStopsTheLevelAndTheTimerItsOptionsComeBackMapIsIgnoredCancelAndContinueResume() {
 		BootRoom();
 		GameHost.Run(1f);
 		Assert.InRange(Playtime, 1f, 1.5f);
@@ -23,9 +24,18 @@ public class ScreensTests : HudTest {
 		Assert.True(GameState.instance.levelManager.isPaused);
 		float y = Char.transform.position.y, time = Playtime;
 		Assert.True(y > Ground + 0.3f);
+		Go("MAP");
 		GameHost.Run(1f);
 		Assert.Equal(y, Char.transform.position.y);   // the jump hangs in the air
 		Assert.Equal(time, Playtime);
+		Assert.False(Stats.stayingStats);
+		Assert.Equal(MenuManager.eMenuScreenType.PAUSE, GameHost.MenuScreen);
+
+		Go("DOWN", "ACCEPT");
+		Assert.Equal(MenuManager.eMenuScreenType.OPTIONS_GAME, GameHost.MenuScreen);
+		Go("CANCEL");
+		Assert.Equal(MenuManager.eMenuScreenType.PAUSE, GameHost.MenuScreen);
+		Assert.Equal("OptContinue", Focus);
 
 		GameHost.Press("CANCEL");
 		Assert.Equal(MenuManager.eMenuScreenType.NONE, GameHost.MenuScreen);
@@ -34,32 +44,15 @@ public class ScreensTests : HudTest {
 		Assert.False(GameState.instance.levelManager.isPaused);
 		Assert.Equal(Ground, Char.transform.position.y, 1);
 		Assert.InRange(Playtime, time + 1f, time + 1.2f);
-		Assert.Equal(0, EngineLoop.ErrorCount);
-	}
 
-	// In the pause menu: OPTIONS opens the game options and CANCEL comes back; MAP does not open the map over it;
-	// CONTINUE resumes.
-	[Fact]
-	public void ThePauseMenusOptionsComeBackToItMapIsIgnoredThereAndContinueResumes() {
-		BootRoom();
-		GameHost.Press("PAUSE");
-		GameHost.Press("MAP");
-		GameHost.Run(0.5f);
-		Assert.False(Stats.stayingStats);
-		Assert.Equal(MenuManager.eMenuScreenType.PAUSE, GameHost.MenuScreen);
-		GameHost.Press("DOWN");
-		GameHost.Press("ACCEPT");
-		GameHost.Run(0.2f);
-		Assert.Equal(MenuManager.eMenuScreenType.OPTIONS_GAME, GameHost.MenuScreen);
-		GameHost.Press("CANCEL");
-		GameHost.Run(0.2f);
-		Assert.Equal(MenuManager.eMenuScreenType.PAUSE, GameHost.MenuScreen);
-		Assert.Equal("OptContinue", Focus);
-		GameHost.Press("ACCEPT");
-		GameHost.Run(0.2f);
+		Go("PAUSE", "ACCEPT");   // CONTINUE
 		Assert.Equal(MenuManager.eMenuScreenType.NONE, GameHost.MenuScreen);
-		Assert.Equal(Player.ePlayerState.INGAME, Status.mainState);
 		Assert.False(GameState.instance.levelManager.isPaused);
+
+		Steamworks.SteamClientStandIn.RaiseOverlay(true);   // the Steam overlay opens during play: the game pauses
+		GameHost.Run(0.2f);
+		Assert.Equal(MenuManager.eMenuScreenType.PAUSE, GameHost.MenuScreen);
+		Assert.True(GameState.instance.levelManager.isPaused);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
@@ -88,7 +81,7 @@ public class ScreensTests : HudTest {
 	// ---- The map screen ----
 
 	// Has the camera seen this place of the map (a cell of the fog of war, GameState.MapProperties.fogOfWar)?
-	static bool Explored(float x, float y) {
+	internal static bool Explored(float x, float y) {
 		int columns = Mathf.CeilToInt(GameState.instance.tilemapManager.GetSizeZone(0).x / Hud.FogCellWidth);
 		return GameState.instance.currentMapProps.fogOfWar[(int)(y / Hud.FogCellHeight) * columns + (int)(x / Hud.FogCellWidth)];
 	}
@@ -134,25 +127,18 @@ public class ScreensTests : HudTest {
 
 // The explored area belongs to its map: kept while the player is in another map and shown again on coming back.
 public class MapScreenTests : WorldTest {
-	static bool Explored(float x, float y) {
-		int columns = Mathf.CeilToInt(GameState.instance.tilemapManager.GetSizeZone(0).x / Hud.FogCellWidth);
-		return GameState.instance.currentMapProps.fogOfWar[(int)(y / Hud.FogCellHeight) * columns + (int)(x / Hud.FogCellWidth)];
-	}
-
 	[Fact]
 	public void TheAreaExploredInAMapIsStillOnItsMapAfterAVisitToAnother() {
 		BootMap("Map 02");
-		Assert.True(Explored(World.Map02Start, World.Ground));
+		Assert.True(ScreensTests.Explored(World.Map02Start, World.Ground));
 		GoToMap03();
-		GameHost.Hold("LEFT");   // into Map 03's transit back to Map 02
-		Assert.True(GameHost.RunUntil(() => GameState.instance.loadedSceneName == "Map 02", 10f));
-		GameHost.Release("LEFT");
+		Assert.True(HoldUntil("LEFT", () => GameState.instance.loadedSceneName == "Map 02", 10f));   // into Map 03's transit back
 		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 2 && Character.currentState == global::Character.eCharacterState.ACTIVE, 3f));
 		GameHost.Run(0.5f);
 		Assert.True(X > World.Map02TransitEnter - 1f);   // back at the east end, far from the start
 		GameHost.Press("MAP");
 		Assert.True(GameHost.RunUntil(() => GameState.instance.statsManager.stayingStats, 1f));
-		Assert.True(Explored(World.Map02Start, World.Ground));
+		Assert.True(ScreensTests.Explored(World.Map02Start, World.Ground));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 }

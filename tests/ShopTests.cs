@@ -4,20 +4,12 @@ using Xunit;
 // Job 15: the shop (ACTION at Map 02's shop machine), its slots from the Shop prefab, played with the pad.
 public class ShopTests : WorldTest {
 	static ShopManager Shop { get { return ShopManager.instance; } }
-	static WeaponsManager.WeaponsManagerStatus Weapons { get { return Player.currentStatus.allWeaponsStatus; } }
-
-	static void Coupon(BaseItem.ItemInfo coupon) {
-		PlayersManager.instance.SendItemPickEffect(Global.ePlayerId.PLAYER1, coupon);
-	}
-
-	static void WeaponCoupon(BaseWeapon.eWeaponType type) {
-		Coupon(new BaseItem.ItemInfo { itemType = BaseItem.eItemType.WEAPON_COUPON, weaponType = type });
-	}
+	static WeaponsManager.WeaponsManagerStatus Weapons { get { return Status.allWeaponsStatus; } }
 
 	// Credit to spend, held by a player who has had the first-2000-credits talk (Player.CheckPlayerEvents) already.
 	static void Credit(int value) {
-		Player.currentStatus.AddCredit(value);
-		Player.playerEventsData.oldCreditValue = Player.currentStatus.credit;
+		Status.AddCredit(value);
+		Player.playerEventsData.oldCreditValue = Status.credit;
 	}
 
 	static void OpenShop() {
@@ -26,49 +18,41 @@ public class ShopTests : WorldTest {
 		Assert.True(GameHost.RunUntil(() => ShopCameraControl.instance.getCurrentState() == ShopCameraControl.eShopCameraState.STAYING_SHOP, 2f));
 	}
 
-	// Each press moves the focus one item or clicks it (the click lands 0.1 s later).
-	static void Presses(params string[] buttons) {
-		foreach (string b in buttons) {
-			GameHost.Press(b);
-			GameHost.Run(0.2f);
-		}
-	}
-
 	[Fact]
 	public void BuyingAtTheMachineSpendsCreditEquipsAndUpgradesTheWeaponAndShortCreditShowsThePopup() {
 		BootMap("Map 02");
-		WeaponCoupon(BaseWeapon.eWeaponType.MGUN);
+		PickCoupon(BaseWeapon.eWeaponType.MGUN);
 		BaseWeapon.WeaponLevelProperties[] levels = Weapons.weaponsData[0].baseWeapon.levelsProperties;
 		int credit = levels[0].upgradePrice + levels[1].upgradePrice + levels[2].upgradePrice - 1;
 		Credit(credit);
 		OpenShop();
-		Assert.Equal(global::Character.eCharacterState.IN_SHOP, Character.currentState);
+		Assert.Equal(global::Character.eCharacterState.IN_SHOP, Char.currentState);
 		ShopWeaponSlot mgun = Shop.weaponSlots[0];
 		Assert.Equal(credit.ToString("#,##0"), Shop.txtCash.text);
 		Assert.Equal(levels[0].upgradePrice.ToString("#,##0"), mgun.upgradeButton.txtPrice.text);
 
-		Presses("LEFT", "ACCEPT");   // the MGun's upgrade button: bought
+		Go("LEFT", "ACCEPT");   // the MGun's upgrade button: bought
 		credit -= levels[0].upgradePrice;
-		Assert.Equal(credit, Player.currentStatus.credit);
+		Assert.Equal(credit, Status.credit);
 		Assert.Equal(BaseWeapon.eWeaponType.MGUN, Weapons.equippedSlots[0]);
 		Assert.Equal(BaseWeapon.eWeaponType.MGUN, Weapons.currentWeaponType);
 		Assert.Equal("Lv. 2/" + levels.Length, mgun.infoCard.txtWeaponLevel.text);
 		Assert.Equal(credit.ToString("#,##0"), Shop.txtCash.text);
 		Assert.Equal(levels[1].upgradePrice.ToString("#,##0"), mgun.upgradeButton.txtPrice.text);
 
-		Presses("ACCEPT");   // upgraded
+		Go("ACCEPT");   // upgraded
 		credit -= levels[1].upgradePrice;
-		Assert.Equal(credit, Player.currentStatus.credit);
+		Assert.Equal(credit, Status.credit);
 		Assert.Equal(2, Weapons.weaponsData[0].baseWeapon.currentLevel);
 		Assert.False(Shop.noCreditPopup.gameObject.activeSelf);
 
-		Presses("ACCEPT");   // one credit short
+		Go("ACCEPT");   // one credit short
 		Assert.True(Shop.noCreditPopup.gameObject.activeSelf);
-		Assert.Equal(credit, Player.currentStatus.credit);
+		Assert.Equal(credit, Status.credit);
 		Assert.Equal(2, Weapons.weaponsData[0].baseWeapon.currentLevel);
 
 		GameHost.Press("CANCEL");
-		Assert.True(GameHost.RunUntil(() => Character.currentState == global::Character.eCharacterState.ACTIVE, 2f));
+		Assert.True(GameHost.RunUntil(() => Char.currentState == global::Character.eCharacterState.ACTIVE, 2f));
 		Assert.False(Shop.isVisible);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
@@ -76,24 +60,24 @@ public class ShopTests : WorldTest {
 	[Fact]
 	public void LockedWeaponsCannotBeBoughtAndTheEquipActionMovesAWeaponToTheChosenSlot() {
 		BootMap("Map 02");
-		WeaponCoupon(BaseWeapon.eWeaponType.PULSE);
+		PickCoupon(BaseWeapon.eWeaponType.PULSE);
 		Credit(50000);
 		int price = Weapons.weaponsData[(int)BaseWeapon.eWeaponType.PULSE].baseWeapon.GetBuyPrice();
 		OpenShop();
 
-		Presses("LEFT", "ACCEPT");   // the MGun: no coupon, its button does nothing
+		Go("LEFT", "ACCEPT");   // the MGun: no coupon, its button does nothing
 		Assert.Equal(ShopManager.eItemShopState.LOCKED, Weapons.weaponsData[0].shopState);
-		Assert.Equal(50000, Player.currentStatus.credit);
+		Assert.Equal(50000, Status.credit);
 		Assert.False(Shop.noCreditPopup.gameObject.activeSelf);
 
-		Presses("DOWN", "DOWN", "DOWN", "DOWN", "ACCEPT");   // the Pulse: bought, into the free slot 0
-		Assert.Equal(50000 - price, Player.currentStatus.credit);
+		Go("DOWN", "DOWN", "DOWN", "DOWN", "ACCEPT");   // the Pulse: bought, into the free slot 0
+		Assert.Equal(50000 - price, Status.credit);
 		Assert.Equal(BaseWeapon.eWeaponType.PULSE, Weapons.equippedSlots[0]);
 
-		Presses("LEFT", "ACCEPT");   // its equip button: pick a slot
+		Go("LEFT", "ACCEPT");   // its equip button: pick a slot
 		Assert.True(Shop.selectSlotMessage.activeSelf);
 		Assert.Same(Shop.equippedWeaponsSlots[0].uiItem, Shop.focusManager.currentUIItem);
-		Presses("RIGHT", "ACCEPT");   // slot 1: the weapon moves there, slot 0 is left empty
+		Go("RIGHT", "ACCEPT");   // slot 1: the weapon moves there, slot 0 is left empty
 		Assert.Equal(BaseWeapon.eWeaponType.NONE, Weapons.equippedSlots[0]);
 		Assert.Equal(BaseWeapon.eWeaponType.PULSE, Weapons.equippedSlots[1]);
 		Assert.False(Shop.selectSlotMessage.activeSelf);
@@ -106,24 +90,24 @@ public class ShopTests : WorldTest {
 	[Fact]
 	public void AGearIsUnequippedFromItsSlotUpgradedAndEquippedAgainWithItsNewLevel() {
 		BootMap("Map 02");
-		Coupon(new BaseItem.ItemInfo { itemType = BaseItem.eItemType.GEAR_COUPON, gearType = BaseGear.eGearType.GEMS_MAGNET });
-		GearsManager gears = Character.gearsManager;
+		PickCoupon(BaseGear.eGearType.GEMS_MAGNET);
+		GearsManager gears = Char.gearsManager;
 		Assert.True(gears.magnetGO.activeSelf);   // a gear's coupon equips it
-		BaseGear magnet = Player.currentStatus.allGearsStatus.gearsData[(int)BaseGear.eGearType.GEMS_MAGNET].baseGear;
+		BaseGear magnet = Status.allGearsStatus.gearsData[(int)BaseGear.eGearType.GEMS_MAGNET].baseGear;
 		Credit(magnet.GetBuyPrice());
 		OpenShop();
 		ShopEquippedGearSlot slot0 = Shop.equippedGearSlots[0];
 		Assert.True(slot0.iconSpr.gameObject.activeSelf);
 
-		Presses("DOWN", "ACCEPT");   // the first equipped gear slot: unequipped
+		Go("DOWN", "ACCEPT");   // the first equipped gear slot: unequipped
 		Assert.False(gears.magnetGO.activeSelf);
 		Assert.False(slot0.iconSpr.gameObject.activeSelf);
 
-		Presses("RIGHT", "RIGHT", "RIGHT", "RIGHT", "RIGHT", "RIGHT", "DOWN", "DOWN", "ACCEPT");   // the magnet's upgrade button
-		Assert.Equal(0, Player.currentStatus.credit);
+		Go("RIGHT", "RIGHT", "RIGHT", "RIGHT", "RIGHT", "RIGHT", "DOWN", "DOWN", "ACCEPT");   // the magnet's upgrade button
+		Assert.Equal(0, Status.credit);
 		Assert.Equal(1, magnet.currentLevel);
 		Assert.False(gears.magnetGO.activeSelf);
-		Presses("LEFT", "ACCEPT");   // its equip button
+		Go("LEFT", "ACCEPT");   // its equip button
 		Assert.True(gears.magnetGO.activeSelf);
 		Assert.True(slot0.iconSpr.gameObject.activeSelf);
 		Assert.Equal(magnet.levelsProperties[1].range, gears.magnetGO.GetComponent<CircleCollider2D>().radius);

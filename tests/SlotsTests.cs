@@ -6,8 +6,6 @@ using UnityEngine;
 using Xunit;
 
 public abstract class SlotsTest : MenuTest {
-	protected static Character Character { get { return GameHost.Player.character; } }
-
 	protected static string SlotText(int slot, string text) {
 		return Text("GameSlots/Slot" + slot + "/FocusGraphic/" + text);
 	}
@@ -27,22 +25,11 @@ public abstract class SlotsTest : MenuTest {
 
 	// Boots the test room, walks to its save point and saves there (ACTION), as a player would.
 	protected void SaveInTestRoom() {
-		Boot("TestRoom_1");
-		Assert.True(GameHost.RunUntil(() => Character != null && Character.currentState == Character.eCharacterState.ACTIVE, 5f));
-		GameHost.Hold("LEFT");
-		GameHost.RunUntil(() => Character.transform.position.x < Maps.TestRoomSavePointX + 0.1f, 5f);
-		GameHost.Release("LEFT");
-		GameHost.Run(0.5f);
-		GameHost.Press("ACTION");
-		Assert.True(GameHost.RunUntil(() => File.Exists(SlotFile(0)) && !GameDataSaver.instance.savingGameAsync, 5f));
+		BootRoom();
+		WalkTo(Maps.TestRoomSavePointX);
+		SaveAt(Maps.TestRoomSavePointID);
+		Assert.True(File.Exists(SlotFile(0)));
 		GameHost.Run(1f);
-	}
-
-	// The pause menu's QUIT: back to the main menu's title.
-	protected static void QuitToTitle() {
-		Go("PAUSE", "DOWN", "DOWN", "ACCEPT");
-		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.TITLE, 5f));
-		GameHost.Run(0.2f);
 	}
 
 	// ACCEPT on the focused slot: the cartridge goes in, the screen fades, the game loads.
@@ -66,7 +53,7 @@ public class SlotsTests : SlotsTest {
 		StartSlot("TestRoom_1");
 		GameHost.Run(0.5f);
 		Assert.Equal(SceneControl.eMapEnterMode.LOADED_GAME, GameState.instance.mapEnterMode);
-		Assert.Equal(Maps.TestRoomSavePointX, Character.transform.position.x, 1);
+		Assert.Equal(Maps.TestRoomSavePointX, X, 1);
 		Assert.Equal(0, SaveSlot);
 
 		QuitToTitle();
@@ -144,8 +131,8 @@ public class SlotRuleTests : SlotsTest {
 		Go("ACCEPT", "UP");
 		Assert.Equal(1, GameObject.Find("MainMenu").transform.Find("GameSlots/Slot1/CharacterSelector").GetComponent<CharacterSelector>().charID);
 		StartSlot("Map 00");
-		Assert.Equal("BatWilly", Character.name);
-		Assert.Equal(1, GameHost.Player.currentStatus.currentCharacterID);
+		Assert.Equal("BatWilly", Char.name);
+		Assert.Equal(1, Status.currentCharacterID);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 }

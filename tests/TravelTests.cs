@@ -1,11 +1,34 @@
 using UnityEngine;
 using Xunit;
 
-// The world's tests (travel here; the shop and save points in their files): on the maps of host/World.cs.
+// The world's tests (travel here; the shop, save points and map scripts in their files): on the maps of host/World.cs,
+// host/MapScripts.cs and host/MapScripts2.cs.
 public abstract class WorldTest : GameTest {
 	protected static Player Player { get { return GameHost.Player; } }
 	protected static Character Character { get { return GameHost.Player.character; } }
-	protected static float X { get { return Character.transform.position.x; } }
+
+	// SoundManager's music source (its clip is named after the music's id: "Music_ANGRY_BOSS_FIGHT") and the camera.
+	protected static AudioSource MusicSource {
+		get {
+			foreach (AudioSource s in SoundManager.instance.GetComponentsInChildren<AudioSource>())
+				if (s.gameObject.name == "Music") return s;
+			throw new System.InvalidOperationException("no music source");
+		}
+	}
+
+	protected static bool MusicPlaying { get { return MusicSource.isPlaying; } }
+
+	protected static Vector3 Camera { get { return GameCameraControl.instance.transform.position; } }
+
+	// The killing blow once the boss can be hurt (the fights themselves are BossesTests').
+	protected static bool Kill(Enemy boss, float seconds) {
+		return GameHost.RunUntil(() => {
+			if (boss == null || boss.currentState == Enemy.eState.DEAD || boss.currentState == Enemy.eState.DYING) return true;
+			if (!boss.myHitInterface.unbreakable && (boss.currentState == Enemy.eState.ACTIVE || boss.currentState == Enemy.eState.HIT))
+				boss.myHitInterface.SendDamage(boss.currentStatus.health + 1f, Global.eDamageType.GENERIC, null, Global.ePlayerId.PLAYER1);
+			return false;
+		}, seconds);
+	}
 
 	// Boots straight into a map and lets it start (the character standing, the level in progress).
 	protected void BootMap(string map) {
@@ -14,8 +37,9 @@ public abstract class WorldTest : GameTest {
 		GameHost.Run(0.5f);
 	}
 
-	// Walks (holding LEFT or RIGHT) until the character is at x, then lets it stop.
-	protected static void WalkTo(float x) {
+	// Walks (holding LEFT or RIGHT) until the character is at x, or for 10 s when something stops it on the way (the
+	// world's tests look at where it stopped), then lets it stop.
+	protected static new void WalkTo(float x) {
 		string button = x > X ? "RIGHT" : "LEFT";
 		float dir = x > X ? 1f : -1f;
 		GameHost.Hold(button);

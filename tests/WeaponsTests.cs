@@ -2,55 +2,22 @@
 // equipped to a slot as the shop does), holds FIRE1 / FIRE2, and the weapons' shots fly, hit crates and explode.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class WeaponsTests : GameTest {
-	Character Char { get { return GameHost.Player.character; } }
-	Player.StatusData Status { get { return GameHost.Player.currentStatus; } }
-
-	// TestRoom_1 with the character standing, looking right.
-	void Start() {
-		Boot("TestRoom_1");
-		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
-		GameHost.Press("RIGHT", 0.05f);
-		GameHost.Run(0.2f);
-	}
-
-	// A weapon coupon picked up (PlayersManager), then the weapon equipped to a slot (the shop's call).
-	void Give(BaseWeapon.eWeaponType type, int slot) {
-		PlayersManager.instance.SendItemPickEffect(Global.ePlayerId.PLAYER1, new BaseItem.ItemInfo { itemType = BaseItem.eItemType.WEAPON_COUPON, weaponType = type });
-		Assert.True(Char.weaponsManager.EquipWeaponToSlot(type, slot));
-	}
-
 	BreakableObject Crate(float dx, float health = 1000f, string tag = "Untagged", float height = 0.4f) {
 		return Arms.Crate(Char.transform.position + new Vector3(dx, 0f, 0f), health, tag, height);
 	}
 
-	// Holds a button for `seconds` then lets it go for `after` seconds, collecting every shot alive at some frame.
-	List<BaseShot> Fire(string button, float seconds, float after = 0f) {
-		List<BaseShot> seen = new List<BaseShot>();
-		GameHost.Hold(button);
-		int frames = (int)Math.Round(seconds / EngineLoop.StepSeconds), total = frames + (int)Math.Round(after / EngineLoop.StepSeconds);
-		for (int i = 0; i < total; i++) {
-			if (i == frames) GameHost.Release(button);
-			EngineLoop.Step(1);
-			foreach (BaseShot s in UnityEngine.Object.FindObjectsOfType<BaseShot>())
-				if (!seen.Contains(s)) seen.Add(s);
-		}
-		GameHost.Release(button);
-		return seen;
-	}
-
 	[Fact]
 	public void MGunFromCouponFiresShotsThatFlyAndHitACrate() {
-		Start();
-		Give(BaseWeapon.eWeaponType.MGUN, 0);
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
 		BreakableObject crate = Crate(2f);
 		GameHost.Hold("FIRE1");
 		GameHost.Run(0.1f);
-		BaseShot shot = UnityEngine.Object.FindObjectOfType<BaseShot>();
+		BaseShot shot = Find<BaseShot>();
 		Assert.NotNull(shot);
 		Assert.Equal(LayerMask.NameToLayer("CharacterShot"), shot.gameObject.layer);
 		float x = shot.transform.position.x;
@@ -62,7 +29,7 @@ public class WeaponsTests : GameTest {
 		float lost = 1000f - crate.health;
 		Assert.True(lost >= 5 * 5f && lost % 5f == 0f, "crate lost " + lost);   // several 5-point M-Gun hits
 		Assert.Equal(50f, Status.hp);
-		Assert.Empty(UnityEngine.Object.FindObjectsOfType<BaseShot>());        // every shot ended on the crate
+		Assert.Empty(All<BaseShot>());        // every shot ended on the crate
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
@@ -78,8 +45,8 @@ public class WeaponsTests : GameTest {
 	[InlineData(BaseWeapon.eWeaponType.MINE_LAUNCHER, "ExploBullet")]
 	[InlineData(BaseWeapon.eWeaponType.THE_BROOM, null)]
 	public void EachWeaponHitsACrateInFront(BaseWeapon.eWeaponType type, string shotClass) {
-		Start();
-		Give(type, 0);
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(type);
 		bool broom = type == BaseWeapon.eWeaponType.THE_BROOM;
 		// (a tall crate, near: the mini nukes leave with a random climb or dive, and blow up on the floor close by)
 		BreakableObject crate = broom ? Crate(0.45f, 1000f, "Enemy") : Crate(1f, 1000f, "Untagged", 3f);
@@ -92,9 +59,9 @@ public class WeaponsTests : GameTest {
 
 	[Fact]
 	public void Fire2ShootsWithTheSecondSlotAndFire1SwitchesBack() {
-		Start();
-		Give(BaseWeapon.eWeaponType.PULSE, 1);
-		Give(BaseWeapon.eWeaponType.MGUN, 0);
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(BaseWeapon.eWeaponType.PULSE, 1);
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
 		WeaponsManager.WeaponsManagerStatus wm = Status.allWeaponsStatus;
 		GameObject mgun = wm.weaponsData[(int)BaseWeapon.eWeaponType.MGUN].weaponObject;
 		GameObject pulse = wm.weaponsData[(int)BaseWeapon.eWeaponType.PULSE].weaponObject;
@@ -120,8 +87,8 @@ public class WeaponsTests : GameTest {
 	// within its radius, once each, and nothing beyond it.
 	[Fact]
 	public void MineBlastDamagesTargetsWithinItsRadiusOnly() {
-		Start();
-		Give(BaseWeapon.eWeaponType.MINE_LAUNCHER, 0);
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(BaseWeapon.eWeaponType.MINE_LAUNCHER);
 		BreakableObject hit = Crate(1.5f, 1000f, "Untagged", 3f), near = Crate(2.0f, 1000f, "Untagged", 3f), far = Crate(3.0f, 1000f, "Untagged", 3f);
 		List<BaseShot> mines = Fire("FIRE1", 0.4f, 1f);
 		Assert.Single(mines);
@@ -136,8 +103,8 @@ public class WeaponsTests : GameTest {
 	// Holding FIRE1 fires once every fireRate seconds, and a shot that meets nothing ends when it has flown its range.
 	[Fact]
 	public void ShotsComeAtTheFireRateAndEndAtTheirRange() {
-		Start();
-		Give(BaseWeapon.eWeaponType.MGUN, 0);
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
 		BaseWeapon.WeaponLevelProperties p = Status.allWeaponsStatus.weaponsData[0].baseWeapon.currentProperties;
 		float startX = Char.transform.position.x;
 		float farthest = 0f;
@@ -145,7 +112,7 @@ public class WeaponsTests : GameTest {
 		List<BaseShot> seen = new List<BaseShot>();
 		for (int i = 0; i < 60; i++) {
 			EngineLoop.Step(1);
-			foreach (BaseShot s in UnityEngine.Object.FindObjectsOfType<BaseShot>()) {
+			foreach (BaseShot s in All<BaseShot>()) {
 				if (!seen.Contains(s)) seen.Add(s);
 				farthest = Math.Max(farthest, s.transform.position.x);
 			}
@@ -153,10 +120,10 @@ public class WeaponsTests : GameTest {
 		GameHost.Release("FIRE1");
 		// one shot every fireRate seconds (rounded up to whole frames)
 		Assert.InRange(seen.Count, (int)(1f / (p.fireRate + EngineLoop.StepSeconds)), (int)Math.Ceiling(1f / p.fireRate));
-		GameHost.RunUntil(() => UnityEngine.Object.FindObjectsOfType<BaseShot>().Length == 0, 2f);
-		for (int i = 0; i < 60 && UnityEngine.Object.FindObjectsOfType<BaseShot>().Length > 0; i++) EngineLoop.Step(1);
+		GameHost.RunUntil(() => All<BaseShot>().Length == 0, 2f);
+		for (int i = 0; i < 60 && All<BaseShot>().Length > 0; i++) EngineLoop.Step(1);
 		Assert.InRange(farthest - startX, p.range, p.range + 0.6f);
-		Assert.Empty(UnityEngine.Object.FindObjectsOfType<BaseShot>());
+		Assert.Empty(All<BaseShot>());
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
@@ -164,8 +131,8 @@ public class WeaponsTests : GameTest {
 	// its bonus on top. Without credit nothing changes.
 	[Fact]
 	public void UpgradeAndLevelUpRaiseTheShotsDamage() {
-		Start();
-		Give(BaseWeapon.eWeaponType.MGUN, 0);
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
 		BaseWeapon mgun = Status.allWeaponsStatus.weaponsData[0].baseWeapon;
 		Assert.False(Char.weaponsManager.BuyOrUpgradeWeapon(BaseWeapon.eWeaponType.MGUN));
 		Assert.Equal(0, mgun.currentLevel);
@@ -186,9 +153,7 @@ public class WeaponsTests : GameTest {
 	// Damage of one shot on a fresh crate.
 	float FirstHit() {
 		BreakableObject crate = Crate(1.5f);
-		GameHost.Hold("FIRE1");
-		GameHost.RunUntil(() => crate.health < 1000f, 1f);
-		GameHost.Release("FIRE1");
+		HoldUntil("FIRE1", () => crate.health < 1000f, 1f);
 		float lost = 1000f - crate.health;
 		GameHost.Run(1f);
 		UnityEngine.Object.Destroy(crate.gameObject);

@@ -49,8 +49,7 @@ namespace Rewired
 		internal Controller controller;
 
 		public int id { get; private set; }
-		public int actionId { get { return data.actionId; } }
-		public AxisRange axisRange { get { return data.axisRange; } }
+		internal int actionId { get { return data.actionId; } }
 		public int elementIdentifierId { get { return data.elementId; } }
 		public KeyCode keyCode { get { return data.keyCode; } }
 

@@ -82,17 +82,11 @@ namespace Rewired
 		}
 	}
 
+	// The game's handlers take it but read nothing from it.
 	public class ControllerStatusChangedEventArgs : EventArgs
 	{
-		internal ControllerType controllerType;
-		internal int controllerId;
-		internal string name;
-
-		internal ControllerStatusChangedEventArgs(Controller c)
+		internal ControllerStatusChangedEventArgs()
 		{
-			controllerType = c.type;
-			controllerId = c.id;
-			name = c.name;
 		}
 	}
 }

@@ -5,13 +5,11 @@ namespace Rewired
 {
 	public class ControllerMap
 	{
-		internal Player player;
 		internal Controller controller;
 		internal List<ActionElementMap> elementMaps = new List<ActionElementMap>();
 
-		internal ControllerMap(Player player, Controller controller, IEnumerable<ElementMapData> entries)
+		internal ControllerMap(Controller controller, IEnumerable<ElementMapData> entries)
 		{
-			this.player = player;
 			this.controller = controller;
 			SetEntries(entries);
 		}

@@ -23,15 +23,7 @@ namespace Rewired
 
 		static List<ElementMapData> PlayerKeyboard()
 		{
-			return new List<ElementMapData> {
-				ElementMapData.Key(0, KeyCode.UpArrow, Pos),
-				ElementMapData.Key(0, KeyCode.DownArrow, Neg),
-				ElementMapData.Key(1, KeyCode.LeftArrow, Neg),
-				ElementMapData.Key(1, KeyCode.RightArrow, Pos),
-				ElementMapData.Key(0, KeyCode.W, Pos),
-				ElementMapData.Key(0, KeyCode.S, Neg),
-				ElementMapData.Key(1, KeyCode.A, Neg),
-				ElementMapData.Key(1, KeyCode.D, Pos),
+			return With(KeyboardAxes(0, 1),
 				ElementMapData.Key(12, KeyCode.Z),
 				ElementMapData.Key(12, KeyCode.Space),
 				ElementMapData.Key(2, KeyCode.X),
@@ -39,63 +31,71 @@ namespace Rewired
 				ElementMapData.Key(4, KeyCode.V),
 				ElementMapData.Key(5, KeyCode.E),
 				ElementMapData.Key(6, KeyCode.M),
-				ElementMapData.Key(7, KeyCode.Escape),
-			};
+				ElementMapData.Key(7, KeyCode.Escape));
 		}
 
 		static List<ElementMapData> SystemKeyboard()
 		{
-			return new List<ElementMapData> {
-				ElementMapData.Key(9, KeyCode.UpArrow, Pos),
-				ElementMapData.Key(9, KeyCode.DownArrow, Neg),
-				ElementMapData.Key(8, KeyCode.LeftArrow, Neg),
-				ElementMapData.Key(8, KeyCode.RightArrow, Pos),
-				ElementMapData.Key(9, KeyCode.W, Pos),
-				ElementMapData.Key(9, KeyCode.S, Neg),
-				ElementMapData.Key(8, KeyCode.A, Neg),
-				ElementMapData.Key(8, KeyCode.D, Pos),
+			return With(KeyboardAxes(9, 8),
 				ElementMapData.Key(10, KeyCode.Return),
 				ElementMapData.Key(10, KeyCode.Space),
 				ElementMapData.Key(11, KeyCode.Escape),
-				ElementMapData.Key(11, KeyCode.Backspace),
-			};
+				ElementMapData.Key(11, KeyCode.Backspace));
 		}
 
 		static List<ElementMapData> PlayerJoystick()
 		{
-			return new List<ElementMapData> {
-				ElementMapData.Axis(0, LeftStickY, Pos, Pos),
-				ElementMapData.Axis(0, LeftStickY, Neg, Neg),
-				ElementMapData.Axis(1, LeftStickX, Neg, Neg),
-				ElementMapData.Axis(1, LeftStickX, Pos, Pos),
-				ElementMapData.Button(0, DPadUp, Pos),
-				ElementMapData.Button(0, DPadDown, Neg),
-				ElementMapData.Button(1, DPadLeft, Neg),
-				ElementMapData.Button(1, DPadRight, Pos),
+			return With(JoystickAxes(0, 1),
 				ElementMapData.Button(12, BtnA),
 				ElementMapData.Button(2, RightShoulder),
 				ElementMapData.Button(3, BtnX),
 				ElementMapData.Button(4, BtnY),
 				ElementMapData.Button(5, BtnB),
 				ElementMapData.Button(6, Back),
-				ElementMapData.Button(7, Start),
-			};
+				ElementMapData.Button(7, Start));
 		}
 
 		static List<ElementMapData> SystemJoystick()
 		{
-			return new List<ElementMapData> {
-				ElementMapData.Axis(9, LeftStickY, Pos, Pos),
-				ElementMapData.Axis(9, LeftStickY, Neg, Neg),
-				ElementMapData.Axis(8, LeftStickX, Neg, Neg),
-				ElementMapData.Axis(8, LeftStickX, Pos, Pos),
-				ElementMapData.Button(9, DPadUp, Pos),
-				ElementMapData.Button(9, DPadDown, Neg),
-				ElementMapData.Button(8, DPadLeft, Neg),
-				ElementMapData.Button(8, DPadRight, Pos),
+			return With(JoystickAxes(9, 8),
 				ElementMapData.Button(10, BtnA),
 				ElementMapData.Button(11, BtnB),
-				ElementMapData.Button(7, Start),
+				ElementMapData.Button(7, Start));
+		}
+
+		static List<ElementMapData> With(List<ElementMapData> map, params ElementMapData[] more)
+		{
+			map.AddRange(more);
+			return map;
+		}
+
+		// The arrows and W/A/S/D drive the vertical and the horizontal axis actions.
+		static List<ElementMapData> KeyboardAxes(int vertical, int horizontal)
+		{
+			return new List<ElementMapData> {
+				ElementMapData.Key(vertical, KeyCode.UpArrow, Pos),
+				ElementMapData.Key(vertical, KeyCode.DownArrow, Neg),
+				ElementMapData.Key(horizontal, KeyCode.LeftArrow, Neg),
+				ElementMapData.Key(horizontal, KeyCode.RightArrow, Pos),
+				ElementMapData.Key(vertical, KeyCode.W, Pos),
+				ElementMapData.Key(vertical, KeyCode.S, Neg),
+				ElementMapData.Key(horizontal, KeyCode.A, Neg),
+				ElementMapData.Key(horizontal, KeyCode.D, Pos),
+			};
+		}
+
+		// The left stick and the D-pad drive the vertical and the horizontal axis actions.
+		static List<ElementMapData> JoystickAxes(int vertical, int horizontal)
+		{
+			return new List<ElementMapData> {
+				ElementMapData.Axis(vertical, LeftStickY, Pos, Pos),
+				ElementMapData.Axis(vertical, LeftStickY, Neg, Neg),
+				ElementMapData.Axis(horizontal, LeftStickX, Neg, Neg),
+				ElementMapData.Axis(horizontal, LeftStickX, Pos, Pos),
+				ElementMapData.Button(vertical, DPadUp, Pos),
+				ElementMapData.Button(vertical, DPadDown, Neg),
+				ElementMapData.Button(horizontal, DPadLeft, Neg),
+				ElementMapData.Button(horizontal, DPadRight, Pos),
 			};
 		}
 	}

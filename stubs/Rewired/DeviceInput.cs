@@ -6,7 +6,7 @@ namespace Rewired
 {
 	public static class DeviceInput
 	{
-		// Hardware guid of the gamepad unless ConnectJoystick is given another (ControllerGlyphs matches glyphs on it)
+		// Hardware guid of the gamepad (ControllerGlyphs matches glyphs on it)
 		public const string DefaultJoystickGuid = "5c1c0a2e-7e3b-4b8e-9d55-2d8a6f0c0001";
 
 		// A key held down (true) or released (false). A press and release between two frames still counts as down for one frame.
@@ -33,9 +33,9 @@ namespace Rewired
 		}
 
 		// Plugs in the gamepad (replacing one already in): given to player 0, raises ReInput.ControllerConnectedEvent. Returns its id.
-		public static int ConnectJoystick(string name = "Gamepad", string guid = DefaultJoystickGuid)
+		public static int ConnectJoystick(string name = "Gamepad")
 		{
-			ReInput.Connect(name, new Guid(guid));
+			ReInput.Connect(name, new Guid(DefaultJoystickGuid));
 			return ReInput.joystick.id;
 		}
 
@@ -43,27 +43,6 @@ namespace Rewired
 		public static void DisconnectJoystick()
 		{
 			ReInput.Disconnect();
-		}
-
-		// Every key, button and axis back to rest
-		public static void ReleaseAll()
-		{
-			ReInput.keyboard.keysDown.Clear();
-			Joystick j = ReInput.joystick;
-			if (j != null)
-			{
-				Array.Clear(j.buttonsDown, 0, j.buttonsDown.Length);
-				Array.Clear(j.axisDevice, 0, j.axisDevice.Length);
-			}
-		}
-
-		// The gamepad's vibration level on that motor (0 without a gamepad or once the duration has passed)
-		public static float GetVibration(int motor)
-		{
-			Joystick j = ReInput.joystick;
-			if (j == null || motor < 0 || motor >= j.motorLevel.Length)
-				return 0f;
-			return j.motorLevel[motor];
 		}
 	}
 }

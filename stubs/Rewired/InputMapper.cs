@@ -57,10 +57,7 @@ namespace Rewired
 			public ActionElementMap actionElementMapToReplace { get; set; }
 		}
 
-		public class InputMappedEventData
-		{
-			internal ActionElementMap actionElementMap;
-		}
+		public class InputMappedEventData { }
 
 		public class ConflictFoundEventData
 		{
@@ -221,7 +218,7 @@ namespace Rewired
 			context = null;
 			Action<InputMappedEventData> ev = InputMappedEvent;
 			if (ev != null)
-				ReInput.Safe(() => ev(new InputMappedEventData { actionElementMap = created }));
+				ReInput.Safe(() => ev(new InputMappedEventData()));
 		}
 	}
 }

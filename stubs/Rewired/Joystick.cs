@@ -1,4 +1,4 @@
-// Stand-in for Rewired's Joystick (input library not available here): a gamepad with 6 axes and 14 buttons whose values DeviceInput sets; vibration kept as state.
+// Stand-in for Rewired's Joystick (input library not available here): a gamepad with 6 axes and 14 buttons whose values DeviceInput sets; two vibration motors that nothing reads back.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,13 +21,10 @@ namespace Rewired
 		internal bool[] buttonsCur = new bool[buttonNames.Length];
 		internal bool[] buttonsPrev = new bool[buttonNames.Length];
 
-		internal float[] motorLevel = new float[2];
-		internal float[] motorTime = new float[2];
-
 		List<ControllerElementIdentifier> axisIdentifiers = new List<ControllerElementIdentifier>();
 
 		public bool supportsVibration { get { return true; } }
-		public int vibrationMotorCount { get { return motorLevel.Length; } }
+		public int vibrationMotorCount { get { return 2; } }
 		public IList<ControllerElementIdentifier> AxisElementIdentifiers { get { return axisIdentifiers.AsReadOnly(); } }
 
 		internal Joystick(int id, string name, Guid guid) : base(ControllerType.Joystick, id, name, guid, axisNames.Length)
@@ -36,13 +33,9 @@ namespace Rewired
 				axisIdentifiers.Add(new ControllerElementIdentifier(i, axisNames[i]));
 		}
 
-		// duration <= 0: until set again
+		// No motors to drive here.
 		public void SetVibration(int motor, float level, float duration)
 		{
-			if (motor < 0 || motor >= motorLevel.Length)
-				return;
-			motorLevel[motor] = level;
-			motorTime[motor] = duration > 0f ? duration : float.PositiveInfinity;
 		}
 
 		internal string ElementName(int elementId)
@@ -79,13 +72,6 @@ namespace Rewired
 				buttonsPrev[i] = buttonsCur[i];
 				buttonsCur[i] = buttonsDown[i] || buttonsTapped[i];
 				buttonsTapped[i] = false;
-			}
-			for (int m = 0; m < motorLevel.Length; m++)
-			{
-				if (motorLevel[m] == 0f) continue;
-				motorTime[m] -= EngineLoop.StepSeconds;
-				if (motorTime[m] <= 0f)
-					motorLevel[m] = 0f;
 			}
 		}
 

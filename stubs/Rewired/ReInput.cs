@@ -43,8 +43,8 @@ namespace Rewired
 			nextJoystickId = 0;
 			joystickMaps.Clear();
 			joystickCalibrations.Clear();
-			player0 = new Player(0, false);
-			systemPlayer = new Player(9999999, true);
+			player0 = new Player(false);
+			systemPlayer = new Player(true);
 			allPlayers.Clear();
 			allPlayers.Add(player0);
 			allPlayers.Add(systemPlayer);
@@ -112,9 +112,8 @@ namespace Rewired
 					joystick.calibrationMap.axes[i].SetData(calib[i]);
 			player0.controllers.Add(joystick);
 			Action<ControllerStatusChangedEventArgs> ev = ControllerConnectedEvent;
-			ControllerStatusChangedEventArgs args = new ControllerStatusChangedEventArgs(joystick);
 			if (ev != null)
-				Safe(() => ev(args));
+				Safe(() => ev(new ControllerStatusChangedEventArgs()));
 		}
 
 		internal static void Disconnect()
@@ -128,7 +127,7 @@ namespace Rewired
 			joystick = null;
 			Action<ControllerStatusChangedEventArgs> ev = ControllerDisconnectedEvent;
 			if (ev != null)
-				Safe(() => ev(new ControllerStatusChangedEventArgs(j)));
+				Safe(() => ev(new ControllerStatusChangedEventArgs()));
 		}
 
 		// Keep player 0's map and the calibration of this joystick by its hardware guid

@@ -1,5 +1,5 @@
 // Stand-in for the running Steam client behind Steamworks.NET: the stand-in's own state and calls for the host
-// and tests (persona name, achievements kept in memory, the cloud folder, raising the overlay callback).
+// and tests (achievements kept in memory, the cloud folder, raising the overlay callback).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,9 +7,6 @@ using UnityEngine;
 
 namespace Steamworks {
 	public static class SteamClientStandIn {
-		// Name that SteamFriends.GetPersonaName() answers (a setting; not cleared on reset)
-		public static string PersonaName = "Player";
-
 		internal static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
 		internal static readonly Dictionary<string, uint[]> progress = new Dictionary<string, uint[]>();
 		static readonly List<object> callbacks = new List<object>();
@@ -25,7 +22,7 @@ namespace Steamworks {
 		}
 
 		// Folder of the cloud files: <persistentDataPath>/SteamCloud
-		public static string CloudFolder {
+		internal static string CloudFolder {
 			get { return Path.Combine(Application.persistentDataPath, "SteamCloud"); }
 		}
 

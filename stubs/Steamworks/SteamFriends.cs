@@ -1,8 +1,8 @@
-// Stand-in for Steamworks.NET's SteamFriends: the persona name from SteamClientStandIn.PersonaName, no friends.
+// Stand-in for Steamworks.NET's SteamFriends: a fixed persona name, no friends.
 namespace Steamworks {
 	public static class SteamFriends {
 		public static string GetPersonaName() {
-			return SteamClientStandIn.PersonaName;
+			return "Player";
 		}
 
 		public static int GetFriendCount(EFriendFlags iFriendFlags) {

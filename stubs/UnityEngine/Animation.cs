@@ -21,8 +21,6 @@ namespace UnityEngine {
 		private double position;
 		private int playFrame = -1;
 
-		internal string playingClip;
-
 		public bool isPlaying { get { return playing; } }
 
 		public bool Play() {
@@ -39,7 +37,6 @@ namespace UnityEngine {
 						return false;
 					}
 					playing = true;
-					playingClip = animation;
 					playingLength = clips[i].length;
 					position = 0;
 					playFrame = EngineLoop.FrameCount;
@@ -72,7 +69,6 @@ namespace UnityEngine {
 			position += Time.deltaTime;
 			if (position >= playingLength - MediaAssets.Epsilon) {
 				playing = false;
-				playingClip = null;
 				position = 0;
 			}
 		}

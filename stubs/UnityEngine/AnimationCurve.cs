@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's AnimationCurve and Keyframe (engine not available here): curves of keys evaluated for
-// real (cubic Hermite between neighbouring keys, held flat before the first key and after the last).
+// real (cubic Hermite with flat tangents between neighbouring keys, held flat before the first key and after the last).
 using System;
 
 namespace UnityEngine {
@@ -7,21 +7,13 @@ namespace UnityEngine {
 	public struct Keyframe {
 		internal float time;
 		internal float value;
-		internal float inTangent;
-		internal float outTangent;
 
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-
-		public Keyframe(float time, float value, float inTangent, float outTangent) {
-			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-		}
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	[Serializable]
 	public class AnimationCurve {
 		[SerializeField] Keyframe[] m_Keys = new Keyframe[0];
-
-		public AnimationCurve() { }
 
 		// For the host: a curve authored in code (keys are sorted by time).
 		public AnimationCurve(params Keyframe[] keys) {
@@ -40,16 +32,12 @@ namespace UnityEngine {
 			return Hermite(k[i], k[i + 1], time);
 		}
 
-		// Slopes are per unit of time, so they are scaled by the segment's length dt.
-		// An infinite slope means a step: the value holds until the next key.
+		// Zero slopes at both keys: the value eases out of a and into b.
 		static float Hermite(Keyframe a, Keyframe b, float time) {
 			float dt = b.time - a.time;
 			if (dt <= 0f) return b.value;
-			float m0 = a.outTangent * dt, m1 = b.inTangent * dt;
-			if (float.IsInfinity(m0) || float.IsInfinity(m1)) return a.value;
 			float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
-			return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * m0
-				+ (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * m1;
+			return (2f * s3 - 3f * s2 + 1f) * a.value + (-2f * s3 + 3f * s2) * b.value;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace UnityEngine {
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
 		// GAME_DATA_PATH (read on each access), else <current directory>/PersistentData; created if missing.
-		public static string persistentDataPath {
+		internal static string persistentDataPath {
 			get {
 				string p = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
 				if (string.IsNullOrEmpty(p)) p = Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's 2D colliders (engine not available here): box, circle, polygon (by the box around
-// its points) and edge shapes in world space from the transform; trigger flag, material, point and touch tests.
+// Stand-in for UnityEngine's 2D colliders (engine not available here): box, circle and polygon (by the box around
+// its points) shapes in world space from the transform; trigger flag, material, point and touch tests.
 // Also the 3D Collider, which keeps only its enabled flag.
 using System;
 
@@ -13,7 +13,7 @@ namespace UnityEngine {
 		// The world's own id for this collider (ordering of touching pairs).
 		internal readonly int physicsId = Physics2DWorld.NewId();
 
-		public Collider2D() { Physics2DWorld.Touch(); }
+		internal Collider2D() { Physics2DWorld.Touch(); }
 
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
 		public PhysicsMaterial2D sharedMaterial { get { return m_Material; } set { m_Material = value; } }
@@ -56,7 +56,7 @@ namespace UnityEngine {
 			Transform t = transform;
 			Vector3 pos = t.position;
 			Quaternion rot = t.rotation;
-			Vector3 scale = Physics2DWorld.LossyScale(t);
+			Vector3 scale = t.lossyScale;
 			float minX = float.PositiveInfinity, minY = float.PositiveInfinity;
 			float maxX = float.NegativeInfinity, maxY = float.NegativeInfinity;
 			foreach (Vector2 lp in localPoints) {
@@ -71,7 +71,7 @@ namespace UnityEngine {
 		internal Shape2D BoxOfSize(Vector2 size) {
 			Transform t = transform;
 			Quaternion rot = t.rotation;
-			Vector3 scale = Physics2DWorld.LossyScale(t);
+			Vector3 scale = t.lossyScale;
 			Vector2 c = ToWorld(m_Offset, t.position, rot, scale);
 			Vector3 ax = rot * new Vector3(size.x * 0.5f * scale.x, 0f, 0f);
 			Vector3 ay = rot * new Vector3(0f, size.y * 0.5f * scale.y, 0f);
@@ -95,7 +95,7 @@ namespace UnityEngine {
 
 		internal override Shape2D WorldShape() {
 			Transform t = transform;
-			Vector3 scale = Physics2DWorld.LossyScale(t);
+			Vector3 scale = t.lossyScale;
 			Vector2 c = ToWorld(offset, t.position, t.rotation, scale);
 			return Shape2D.Circle(c, m_Radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y)));
 		}
@@ -109,18 +109,6 @@ namespace UnityEngine {
 
 		internal override Shape2D WorldShape() {
 			if (m_Points == null || m_Points.Length == 0) return BoxOfSize(new Vector2(1f, 1f));
-			return BoxAround(m_Points);
-		}
-	}
-
-	// Acts as the box around its points (a flat box for a straight horizontal or vertical edge).
-	public class EdgeCollider2D : Collider2D {
-		[SerializeField] Vector2[] m_Points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
-
-		public Vector2[] points { get { return m_Points; } set { m_Points = value; } }
-
-		internal override Shape2D WorldShape() {
-			if (m_Points == null || m_Points.Length == 0) return base.WorldShape();
 			return BoxAround(m_Points);
 		}
 	}

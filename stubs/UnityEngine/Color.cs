@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine's Color and Color32 (engine not available here): RGBA colours as floats (0..1) and bytes.
+// Stand-in for UnityEngine's Color and Color32 (engine not available here): RGBA colours as floats (0..1), and the
+// alpha byte of a Color32 (all the game reads of one).
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 	[Serializable]
@@ -31,32 +31,14 @@ namespace UnityEngine {
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
-		// Each channel clamped to [0, 1] and scaled to the nearest byte.
+		// Alpha clamped to [0, 1] and scaled to the nearest byte.
 		public static implicit operator Color32(Color c) {
-			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		}
-
-		static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f, MidpointRounding.AwayFromZero); }
-
-		public override string ToString() {
-			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+			return new Color32 { a = (byte)Math.Round(Mathf.Clamp01(c.a) * 255f, MidpointRounding.AwayFromZero) };
 		}
 	}
 
 	[Serializable]
 	public struct Color32 {
-		internal byte r;
-		internal byte g;
-		internal byte b;
 		public byte a;
-
-		internal Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-		// For the stand-ins (textures): back to a float colour.
-		internal Color ToColor() { return new Color(r / 255f, g / 255f, b / 255f, a / 255f); }
-
-		public override string ToString() {
-			return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
-		}
 	}
 }

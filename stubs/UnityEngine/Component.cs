@@ -14,7 +14,7 @@ namespace UnityEngine {
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go != null ? go.tr : null; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
+		public string tag { get { return go.tag; } }
 
 		// Whether the component takes part in OnEnable/updates (a disabled Behaviour does not).
 		internal virtual bool LifecycleEnabled { get { return true; } }

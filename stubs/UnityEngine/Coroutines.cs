@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's coroutine types (Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame,
-// WaitForFixedUpdate, AsyncOperation) and the scheduler that resumes them on the EngineLoop's frames.
+// WaitForFixedUpdate) and the scheduler that resumes them on the EngineLoop's frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,10 +15,6 @@ namespace UnityEngine {
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-	public class AsyncOperation : YieldInstruction {
-		public bool isDone { get; internal set; }
-	}
-
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -27,13 +23,11 @@ namespace UnityEngine {
 		internal Coroutines.Wait wait;
 		internal int frame;          // frame from which it may resume (see Coroutines.Ready)
 		internal double until;        // WaitForSeconds: scaled time to reach
-		internal Coroutine child;    // nested coroutine to wait for
-		internal AsyncOperation op;
 		internal Coroutine() { }
 	}
 
 	internal static class Coroutines {
-		internal enum Wait { Frame, Seconds, FixedUpdate, EndOfFrame, Child, Async }
+		internal enum Wait { Frame, Seconds, FixedUpdate, EndOfFrame }
 		internal static List<Coroutine> all = new List<Coroutine>();
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method) {
@@ -67,12 +61,6 @@ namespace UnityEngine {
 				co.wait = Wait.FixedUpdate; co.frame = EngineLoop.phase < EngineLoop.Phase.AfterFixed ? f : f + 1;
 			} else if (y is WaitForEndOfFrame) {
 				co.wait = Wait.EndOfFrame; co.frame = EngineLoop.phase < EngineLoop.Phase.EndOfFrame ? f : f + 1;
-			} else if (y is Coroutine) {
-				co.wait = Wait.Child; co.child = (Coroutine)y;
-			} else if (y is IEnumerator) {
-				co.wait = Wait.Child; co.child = Start(co.owner, (IEnumerator)y, null);
-			} else if (y is AsyncOperation) {
-				co.wait = Wait.Async; co.op = (AsyncOperation)y;
 			}
 		}
 
@@ -83,8 +71,6 @@ namespace UnityEngine {
 				case Wait.Seconds: return pass == Wait.Frame && f >= co.frame && Time.Reached(co.until);
 				case Wait.FixedUpdate: return pass == Wait.FixedUpdate && f >= co.frame;
 				case Wait.EndOfFrame: return pass == Wait.EndOfFrame && f >= co.frame;
-				case Wait.Child: return pass == Wait.Frame && (co.child == null || co.child.done);
-				case Wait.Async: return pass == Wait.Frame && (co.op == null || co.op.isDone);
 			}
 			return false;
 		}

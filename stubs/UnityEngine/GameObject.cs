@@ -81,13 +81,13 @@ namespace UnityEngine {
 			return default(T);
 		}
 
-		public T[] GetComponents<T>() {
+		internal T[] GetComponents<T>() {
 			List<T> r = new List<T>();
 			foreach (Component c in components) if (c is T && !c.destroyed) r.Add((T)(object)c);
 			return r.ToArray();
 		}
 
-		public T GetComponentInChildren<T>() {
+		internal T GetComponentInChildren<T>() {
 			T[] all = GetComponentsInChildren<T>();
 			return all.Length > 0 ? all[0] : default(T);
 		}
@@ -159,8 +159,8 @@ namespace UnityEngine {
 
 		// ---- Finds (live, active scene objects only) ----
 		public static GameObject Find(string name) {
-			foreach (GameObject go in EngineLoop.objects)
-				if (Findable(go) && go.objName == name) return go;
+			foreach (GameObject go in LiveActive())
+				if (go.objName == name) return go;
 			return null;
 		}
 
@@ -171,11 +171,19 @@ namespace UnityEngine {
 
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			List<GameObject> r = new List<GameObject>();
-			foreach (GameObject go in EngineLoop.objects)
-				if (Findable(go) && go.tagValue == tag) r.Add(go);
+			foreach (GameObject go in LiveActive())
+				if (go.tagValue == tag) r.Add(go);
 			return r.ToArray();
 		}
 
-		static bool Findable(GameObject go) { return !go.destroyed && !go.dying && !go.held && go.activeInHierarchy; }
+		// Live scene objects (not assets, not destroyed, not held back by a loading scene) that are active in the
+		// hierarchy. Objects created while the caller goes through them are included.
+		internal static IEnumerable<GameObject> LiveActive() {
+			List<GameObject> list = EngineLoop.objects;
+			for (int i = 0; i < list.Count; i++) {
+				GameObject go = list[i];
+				if (go.Live && go.activeInHierarchy) yield return go;
+			}
+		}
 	}
 }

@@ -85,14 +85,10 @@ namespace UnityEngine {
 		// Helpers for the stand-ins (not called by the game).
 		internal static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
 		internal static float Clamp01(float v) { return v < 0f ? 0f : (v > 1f ? 1f : v); }
-		internal static float Min(float a, float b) { return a < b ? a : b; }
 		internal static float Max(float a, float b) { return a > b ? a : b; }
 		internal static float MoveTowards(float current, float target, float maxDelta) {
 			if (Math.Abs(target - current) <= maxDelta) return target;
 			return current + Math.Sign(target - current) * maxDelta;
-		}
-		internal static bool Approximately(float a, float b) {
-			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
 		}
 	}
 }

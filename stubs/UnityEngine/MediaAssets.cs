@@ -39,8 +39,8 @@ namespace UnityEngine {
 		}
 
 		// A looping AudioSource keeps playing its clip until stopped.
-		public static AudioSource Loop(AudioSource source, bool loop = true) {
-			source.m_Loop = loop;
+		public static AudioSource Loop(AudioSource source) {
+			source.m_Loop = true;
 			return source;
 		}
 
@@ -52,10 +52,9 @@ namespace UnityEngine {
 			return system;
 		}
 
-		// A renderer's box: its size, centred on the transform's position plus `offset`.
-		public static Renderer SetBounds(Renderer renderer, Vector3 size, Vector3 offset = default(Vector3)) {
+		// A renderer's box: its size.
+		public static Renderer SetBounds(Renderer renderer, Vector3 size) {
 			renderer.m_BoundsSize = size;
-			renderer.m_BoundsOffset = offset;
 			return renderer;
 		}
 	}

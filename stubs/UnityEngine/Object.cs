@@ -56,12 +56,9 @@ namespace UnityEngine {
 		}
 
 		// ---- Finds ----
-		// Components of live scene objects (not assets, not destroyed, not held back by a loading scene) that are active in the hierarchy.
+		// Components of the live scene objects that are active in the hierarchy (GameObject.LiveActive).
 		internal static IEnumerable<T> LiveComponents<T>() {
-			List<GameObject> list = EngineLoop.objects;
-			for (int i = 0; i < list.Count; i++) {
-				GameObject go = list[i];
-				if (go.destroyed || go.held || go.dying || !go.activeInHierarchy) continue;
+			foreach (GameObject go in GameObject.LiveActive()) {
 				List<Component> cs = go.components;
 				for (int j = 0; j < cs.Count; j++) {
 					Component c = cs[j];
@@ -84,8 +81,7 @@ namespace UnityEngine {
 		public static Object[] FindObjectsOfType(Type type) {
 			List<Object> r = new List<Object>();
 			if (typeof(GameObject).IsAssignableFrom(type)) {
-				foreach (GameObject go in EngineLoop.objects)
-					if (!go.destroyed && !go.held && !go.dying && go.activeInHierarchy) r.Add(go);
+				r.AddRange(GameObject.LiveActive());
 			} else {
 				foreach (Component c in LiveComponents<Component>())
 					if (type.IsInstanceOfType(c)) r.Add(c);

@@ -10,22 +10,16 @@ namespace UnityEngine {
 
 	public enum CollisionDetectionMode2D { Discrete = 0, Continuous = 1 }
 
-	[Flags]
-	public enum RigidbodyConstraints2D {
-		None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7
-	}
+	public enum RigidbodyConstraints2D { None, FreezeRotation }
 
 	public class Physics2D {
-		static readonly Vector2 defaultGravity = new Vector2(0f, -9.81f);
-		static Vector2 s_Gravity = defaultGravity;
+		static readonly Vector2 s_Gravity = new Vector2(0f, -9.81f);
 		// Queries hit trigger colliders unless a ContactFilter2D says otherwise.
-		internal static bool queriesHitTriggers = true;
+		const bool queriesHitTriggers = true;
 
 		static Physics2D() { Physics2DWorld.Touch(); }
 
-		public static Vector2 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
-
-		internal static void ResetSettings() { s_Gravity = defaultGravity; queriesHitTriggers = true; }
+		public static Vector2 gravity { get { return s_Gravity; } }
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) {
 			List<RaycastHit2D> hits = Physics2DWorld.RaycastAll(origin, direction, distance, layerMask, queriesHitTriggers);
@@ -75,17 +69,15 @@ namespace UnityEngine {
 
 	public struct RaycastHit2D {
 		Collider2D m_Collider;
-		Vector2 m_Point, m_Normal;
-		float m_Distance, m_Fraction;
+		Vector2 m_Point;
+		float m_Distance;
 
-		internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float distance, float fraction) {
-			m_Collider = collider; m_Point = point; m_Normal = normal; m_Distance = distance; m_Fraction = fraction;
+		internal RaycastHit2D(Collider2D collider, Vector2 point, float distance) {
+			m_Collider = collider; m_Point = point; m_Distance = distance;
 		}
 
 		public Vector2 point { get { return m_Point; } }
-		public Vector2 normal { get { return m_Normal; } }
 		public float distance { get { return m_Distance; } }
-		internal float fraction { get { return m_Fraction; } }
 		public Collider2D collider { get { return m_Collider; } }
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.m_Collider != null; }
@@ -140,8 +132,6 @@ namespace UnityEngine {
 	public class PhysicsMaterial2D : Object {
 		[SerializeField] float m_Friction = 0.4f;
 		[SerializeField] float m_Bounciness = 0f;
-
-		public PhysicsMaterial2D() { }
 
 		public PhysicsMaterial2D(string name) { this.name = name; }
 

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's Quaternion (engine not available here): rotations as unit quaternions, for real.
 // Euler angles are in degrees and compose as Unity documents them: z first, then x, then y (q = Ry * Rx * Rz).
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 	[Serializable]
@@ -80,12 +79,6 @@ namespace UnityEngine {
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
 
-		// Same rotation (q and -q included), within a small tolerance.
-		internal static bool SameRotation(Quaternion a, Quaternion b) {
-			float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-			return Math.Abs(dot) > 0.999999f;
-		}
-
 		static Quaternion Normalized(Quaternion q) {
 			float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
 			if (n < Vector3.kEpsilon) return identity;
@@ -96,10 +89,6 @@ namespace UnityEngine {
 			float d = (float)(radians * 180.0 / Math.PI);
 			d = Mathf.Repeat(d, 360f);
 			return d >= 360f ? 0f : d;
-		}
-
-		public override string ToString() {
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 		}
 	}
 }

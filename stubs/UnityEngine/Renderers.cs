@@ -12,8 +12,7 @@ namespace UnityEngine {
 		[SerializeField] private bool m_Enabled = true;
 		[SerializeField] private string m_SortingLayerName = "Default";
 		[SerializeField] private int m_SortingOrder;
-		// Bounds around the transform's position: centre offset and size (MediaAssets.SetBounds sets them).
-		[SerializeField] internal Vector3 m_BoundsOffset;
+		// The size of the bounds (MediaAssets.SetBounds sets it).
 		[SerializeField] internal Vector3 m_BoundsSize = new Vector3(1f, 1f, 0f);
 
 		private Material m_Material;
@@ -43,9 +42,9 @@ namespace UnityEngine {
 			set { m_SortingOrder = value; }
 		}
 
-		// World-space box: centred on the transform's position (plus an offset), of the size the host gave.
+		// World-space box of the size the host gave.
 		public Bounds bounds {
-			get { return new Bounds(transform.position + m_BoundsOffset, m_BoundsSize); }
+			get { return new Bounds(m_BoundsSize); }
 		}
 
 		public bool isVisible {

@@ -9,7 +9,6 @@ namespace UnityEngine {
 		string content;
 		internal TextAsset(string name, string text) { objName = name; content = text; }
 		public string text { get { return content; } }
-		public override string ToString() { return content; }
 	}
 
 	public static class Resources {

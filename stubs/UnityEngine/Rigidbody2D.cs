@@ -22,7 +22,7 @@ namespace UnityEngine {
 		// Velocity after this step's integration, before contacts (for Collision2D.relativeVelocity).
 		internal Vector2 stepVelocity;
 
-		public Rigidbody2D() { Physics2DWorld.Touch(); }
+		internal Rigidbody2D() { Physics2DWorld.Touch(); }
 
 		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 		public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
@@ -72,9 +72,7 @@ namespace UnityEngine {
 			}
 			pendingForce = Vector2.zero;
 			pendingTorque = 0f;
-			if ((m_Constraints & RigidbodyConstraints2D.FreezePositionX) != 0) m_Velocity.x = 0f;
-			if ((m_Constraints & RigidbodyConstraints2D.FreezePositionY) != 0) m_Velocity.y = 0f;
-			if ((m_Constraints & RigidbodyConstraints2D.FreezeRotation) != 0) m_AngularVelocity = 0f;
+			if (m_Constraints == RigidbodyConstraints2D.FreezeRotation) m_AngularVelocity = 0f;
 			stepVelocity = m_Velocity;
 
 			Transform t = transform;

@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement {
 	internal sealed class SceneData {
 		internal string name;
 		internal int buildIndex;
-		internal bool loaded = true;
 		internal SceneData(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
 	}
 
@@ -21,8 +20,6 @@ namespace UnityEngine.SceneManagement {
 
 		public string name { get { return data != null ? data.name : null; } }
 		public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
-		public bool isLoaded { get { return data != null && data.loaded; } }
-		public bool IsValid() { return data != null; }
 	}
 
 	public static class SceneManager {
@@ -64,7 +61,6 @@ namespace UnityEngine.SceneManagement {
 			}
 			foreach (GameObject go in EngineLoop.objects)
 				if (go.sceneData == sourceScene.data) go.sceneData = destinationScene.data;
-			sourceScene.data.loaded = false;
 			if (active == sourceScene.data) active = destinationScene.data;
 		}
 
@@ -80,7 +76,6 @@ namespace UnityEngine.SceneManagement {
 			if (mode == LoadSceneMode.Single) {
 				foreach (GameObject go in EngineLoop.objects.ToArray())
 					if (!go.destroyed && go.transform.parentT == null && go.sceneData != dontDestroy) EngineLoop.DestroyNow(go);
-				active.loaded = false;
 			}
 			SceneData scene = new SceneData(name, reg.buildIndex);
 			if (mode == LoadSceneMode.Single) active = scene;

@@ -3,21 +3,19 @@
 namespace UnityEngine {
 
 	public struct Resolution {
-		public int width { get; set; }
-		public int height { get; set; }
+		public int width { get; internal set; }
+		public int height { get; internal set; }
 	}
 
 	public static class Screen {
 		private static int screenWidth = 1280;
 		private static int screenHeight = 720;
-		internal static bool fullScreen;
 		internal static Resolution desktop = new Resolution { width = 1920, height = 1080 };
 
 		static Screen() {
 			EngineLoop.Resetting += () => {
 				screenWidth = 1280;
 				screenHeight = 720;
-				fullScreen = false;
 			};
 		}
 
@@ -30,7 +28,6 @@ namespace UnityEngine {
 		public static void SetResolution(int width, int height, bool fullscreen) {
 			screenWidth = width;
 			screenHeight = height;
-			fullScreen = fullscreen;
 		}
 	}
 

@@ -1,49 +1,12 @@
-// Stand-in for UnityEngine's SystemLanguage enum (engine not available here).
+// Stand-in for UnityEngine's SystemLanguage enum (engine not available here): the four languages the game offers,
+// and Italian, one it has no texts for (a stored or system language that the game must fall back from).
 namespace UnityEngine {
 
 	public enum SystemLanguage {
-		Afrikaans,
-		Arabic,
-		Basque,
-		Belarusian,
-		Bulgarian,
-		Catalan,
-		Chinese,
-		Czech,
-		Danish,
-		Dutch,
 		English,
-		Estonian,
-		Faroese,
-		Finnish,
 		French,
 		German,
-		Greek,
-		Hebrew,
-		Hungarian,
-		Icelandic,
-		Indonesian,
 		Italian,
-		Japanese,
-		Korean,
-		Latvian,
-		Lithuanian,
-		Norwegian,
-		Polish,
-		Portuguese,
-		Romanian,
-		Russian,
-		SerboCroatian,
-		Slovak,
-		Slovenian,
-		Spanish,
-		Swedish,
-		Thai,
-		Turkish,
-		Ukrainian,
-		Vietnamese,
-		ChineseSimplified,
-		ChineseTraditional,
-		Unknown
+		Spanish
 	}
 }

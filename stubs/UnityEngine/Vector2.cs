@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's Vector2 (engine not available here): 2D vector maths for real.
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 	[Serializable]
@@ -64,9 +63,5 @@ namespace UnityEngine {
 
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-
-		public override string ToString() {
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
-		}
 	}
 }

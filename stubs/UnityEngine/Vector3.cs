@@ -74,12 +74,9 @@ namespace UnityEngine {
 				change = new Vector3(change.x / m * maxChange, change.y / m * maxChange, change.z / m * maxChange);
 			}
 			target = current - change;
-			Vector3 k = new Vector3((currentVelocity.x + omega * change.x) * deltaTime,
-				(currentVelocity.y + omega * change.y) * deltaTime, (currentVelocity.z + omega * change.z) * deltaTime);
-			currentVelocity = new Vector3((currentVelocity.x - omega * k.x) * decay,
-				(currentVelocity.y - omega * k.y) * decay, (currentVelocity.z - omega * k.z) * decay);
-			Vector3 output = new Vector3(target.x + (change.x + k.x) * decay, target.y + (change.y + k.y) * decay,
-				target.z + (change.z + k.z) * decay);
+			Vector3 k = (currentVelocity + change * omega) * deltaTime;
+			currentVelocity = (currentVelocity - k * omega) * decay;
+			Vector3 output = target + (change + k) * decay;
 			// Past the target (the step went beyond the plane through it, facing back to the start)? Stop on it.
 			Vector3 toTarget = originalTarget - current;
 			Vector3 beyond = output - originalTarget;
@@ -98,7 +95,6 @@ namespace UnityEngine {
 
 		// Helpers for the stand-ins (Transform's parent chain, physics).
 		internal static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-		internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }

@@ -6,10 +6,8 @@ using System;
 namespace UnityEngine.Video {
 
 	public enum VideoAudioOutputMode {
-		None,
 		AudioSource,
-		Direct,
-		APIOnly
+		Direct
 	}
 
 	public sealed class VideoClip : Object {

@@ -6,9 +6,9 @@ using UnityEngine;
 
 public static class Tk2dAssets {
 	// fps of the one-frame placeholder clip that an animator makes for a clip name nobody defined.
-	public const float DefaultFps = 30f;
+	internal const float DefaultFps = 30f;
 	// Size (world units) of a sprite whose size was not given: 1 x 1.
-	public static readonly Vector2 DefaultSpriteSize = new Vector2(1f, 1f);
+	internal static readonly Vector2 DefaultSpriteSize = new Vector2(1f, 1f);
 
 	static readonly object gate = new object();
 	static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
@@ -16,7 +16,7 @@ public static class Tk2dAssets {
 	static readonly Dictionary<int, Vector2> sizes = new Dictionary<int, Vector2>();
 
 	// The id of a sprite name in the (single) sprite collection; a new name gets the next id. Same name, same id.
-	public static int SpriteId(string name) {
+	internal static int SpriteId(string name) {
 		if (name == null) name = "";
 		lock (gate) {
 			int id;

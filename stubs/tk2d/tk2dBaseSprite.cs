@@ -1,20 +1,8 @@
 // Stand-in for 2D Toolkit's tk2dBaseSprite: a sprite's state (sprite id/name, colour, scale, flip) and its bounds.
 using UnityEngine;
 
-public abstract class tk2dBaseSprite : MonoBehaviour {
+public abstract class tk2dBaseSprite : tk2dDrawable {
 	[SerializeField] int _spriteId = -1;
-	[SerializeField] Color _color = Color.white;
-	[SerializeField] Vector3 _scale = Vector3.one;
-
-	public Color color {
-		get { return _color; }
-		set { _color = value; }
-	}
-
-	public Vector3 scale {
-		get { return _scale; }
-		set { _scale = value; }
-	}
 
 	// Flipped = negative scale.x, as 2D Toolkit does it.
 	public bool FlipX {
@@ -60,23 +48,8 @@ public abstract class tk2dBaseSprite : MonoBehaviour {
 	}
 
 	Bounds MakeBounds(Vector2 size) {
-		Vector3 s = WorldScale(transform);
+		Vector3 s = transform.lossyScale;
 		Vector3 size3 = new Vector3(Mathf.Abs(size.x * _scale.x * s.x), Mathf.Abs(size.y * _scale.y * s.y), 0f);
-		return new Bounds(transform.position, size3);
-	}
-
-	internal static Vector3 WorldScale(Transform t) {
-		Vector3 s = Vector3.one;
-		for (Transform p = t; p != null; p = p.parent) {
-			Vector3 l = p.localScale;
-			s = new Vector3(s.x * l.x, s.y * l.y, s.z * l.z);
-		}
-		return s;
-	}
-
-	// A tk2d sprite draws through a mesh renderer; give it one if the host didn't (scripts read GetComponent<Renderer>()).
-	void Awake() {
-		if (GetComponent<Renderer>() == null)
-			gameObject.AddComponent<MeshRenderer>();
+		return new Bounds(size3);
 	}
 }

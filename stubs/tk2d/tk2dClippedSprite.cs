@@ -2,7 +2,7 @@
 using UnityEngine;
 
 public class tk2dClippedSprite : tk2dBaseSprite {
-	public Vector2 clipBottomLeft = new Vector2(0f, 0f);
+	[SerializeField] internal Vector2 clipBottomLeft = new Vector2(0f, 0f);
 	public Vector2 clipTopRight = new Vector2(1f, 1f);
 
 	public Rect ClipRect {

@@ -1,14 +1,15 @@
 // Stand-in for 2D Toolkit's tk2dSpriteAnimationClip: a named run of frames at an fps, looping or played once.
 using System;
+using UnityEngine;
 
 [Serializable]
 public class tk2dSpriteAnimationClip {
-	public enum WrapMode { Loop, Once }
+	internal enum WrapMode { Loop, Once }
 
-	public string name = "";
-	public float fps = Tk2dAssets.DefaultFps;
+	[SerializeField] internal string name = "";
+	[SerializeField] internal float fps = Tk2dAssets.DefaultFps;
 	public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
-	public WrapMode wrapMode = WrapMode.Once;
+	[SerializeField] internal WrapMode wrapMode = WrapMode.Once;
 
 	internal int FrameCount {
 		get { return (frames == null || frames.Length == 0) ? 1 : frames.Length; }

@@ -1,15 +1,13 @@
 // Stand-in for 2D Toolkit's tk2dSpriteAnimator: plays clips of its library on the frame loop (Time.deltaTime),
-// shows each frame's sprite, raises AnimationEventTriggered for frames with an event and AnimationCompleted when a
-// played-once clip ends. A clip name that the library lacks plays as a one-frame, played-once placeholder.
+// raises AnimationEventTriggered for frames with an event and AnimationCompleted when a played-once clip ends.
+// A clip name that the library lacks plays as a one-frame, played-once placeholder.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class tk2dSpriteAnimator : MonoBehaviour {
-	// The prefab's settings (serialized, so Instantiate copies them); set by the host, see Tk2dAssets.
+	// The prefab's setting (serialized, so Instantiate copies it); set by the host, see Tk2dAssets.
 	public tk2dSpriteAnimation library;
-	public int defaultClipId;
-	public bool playAutomatically;
 
 	[NonSerialized] public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
 	[NonSerialized] public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip, int> AnimationEventTriggered;
@@ -47,7 +45,7 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 		StartClip(clip);
 	}
 
-	// Resumes the current clip after Stop(), replays it if it ended, or plays the default clip.
+	// Resumes the current clip after Stop(), replays it if it ended, or plays the library's first clip.
 	public void Play() {
 		if (currentClip == null) {
 			StartClip(DefaultClip());
@@ -68,11 +66,6 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 		tk2dBaseSprite s = Sprite;
 	}
 
-	void Start() {
-		if (playAutomatically && currentClip == null)
-			StartClip(DefaultClip());
-	}
-
 	void Update() {
 		if (!playing || currentClip == null) return;
 		clipTime += Time.deltaTime;
@@ -80,10 +73,8 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 	}
 
 	tk2dSpriteAnimationClip DefaultClip() {
-		if (library != null && library.clips != null && library.clips.Length > 0) {
-			int i = (defaultClipId >= 0 && defaultClipId < library.clips.Length) ? defaultClipId : 0;
-			if (library.clips[i] != null) return library.clips[i];
-		}
+		if (library != null && library.clips != null && library.clips.Length > 0 && library.clips[0] != null)
+			return library.clips[0];
 		return FindClip("default");
 	}
 
@@ -105,7 +96,6 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 		nextFrame = 0;
 		playing = true;
 		finished = false;
-		ShowFrame(clip, 0);
 	}
 
 	// Enters every frame reached by clipTime (events in order), then ends a played-once clip.
@@ -120,7 +110,6 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 		while (nextFrame <= reached) {
 			int frame = nextFrame % n;
 			nextFrame++;
-			ShowFrame(clip, frame);
 			if (clip.frames != null && frame < clip.frames.Length && clip.frames[frame] != null
 				&& !string.IsNullOrEmpty(clip.frames[frame].eventInfo) && AnimationEventTriggered != null) {
 				AnimationEventTriggered(this, clip, frame);
@@ -143,11 +132,5 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 				nextFrame -= n;
 			}
 		}
-	}
-
-	void ShowFrame(tk2dSpriteAnimationClip clip, int frame) {
-		if (clip.frames == null || frame >= clip.frames.Length || clip.frames[frame] == null) return;
-		int id = clip.frames[frame].spriteId;
-		if (id >= 0) Sprite.spriteId = id;
 	}
 }

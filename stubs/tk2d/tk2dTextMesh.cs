@@ -2,34 +2,20 @@
 // glyph cell (GlyphWidth x LineHeight world units at scale 1).
 using UnityEngine;
 
-public class tk2dTextMesh : MonoBehaviour {
+public class tk2dTextMesh : tk2dDrawable {
 	internal const float GlyphWidth = 0.1f;
 	internal const float LineHeight = 0.2f;
 
 	[SerializeField] string _text = "";
-	[SerializeField] Color _color = Color.white;
-	[SerializeField] Vector3 _scale = Vector3.one;
-	[SerializeField] int _wordWrapWidth = 600;
 
 	public string text {
 		get { return _text; }
 		set { _text = value ?? ""; }
 	}
 
-	public Color color {
-		get { return _color; }
-		set { _color = value; }
-	}
-
-	public Vector3 scale {
-		get { return _scale; }
-		set { _scale = value; }
-	}
-
 	// Wrap width in pixels (the game compares it with bounds * 100).
 	public int wordWrapWidth {
-		get { return _wordWrapWidth; }
-		set { _wordWrapWidth = value; }
+		get { return 600; }
 	}
 
 	// Width = longest line's characters * GlyphWidth, height = lines * LineHeight, both times |scale|.
@@ -41,12 +27,6 @@ public class tk2dTextMesh : MonoBehaviour {
 			if (l.Length > longest) longest = l.Length;
 		float w = longest * GlyphWidth * Mathf.Abs(_scale.x);
 		float h = lines.Length * LineHeight * Mathf.Abs(_scale.y);
-		return new Bounds(new Vector3(w * 0.5f, -h * 0.5f, 0f), new Vector3(w, h, 0f));
-	}
-
-	// A tk2d text mesh draws through a mesh renderer; give it one if the host didn't.
-	void Awake() {
-		if (GetComponent<Renderer>() == null)
-			gameObject.AddComponent<MeshRenderer>();
+		return new Bounds(new Vector3(w, h, 0f));
 	}
 }

@@ -10,9 +10,9 @@ public class tk2dTileMap : MonoBehaviour {
 	public int height;
 
 	// The stand-in's own settings of the map (serialized; see Tk2dAssets.AddTileMap):
-	public int layerCount = 11;          // the game uses layers 0..10
-	public int collisionLayer = 6;       // TileMapManager's platform layer, the one with collisions (9 is "NoCollision")
-	public Vector2 tileSize = new Vector2(0.4f, 0.4f);
+	[SerializeField] internal int layerCount = 11;          // the game uses layers 0..10
+	[SerializeField] internal Vector2 tileSize = new Vector2(0.4f, 0.4f);
+	internal const int CollisionLayer = 6;   // TileMapManager's platform layer, the one with collisions (9 is "NoCollision")
 	internal const string CollisionChildName = "Collision";
 
 	[SerializeField] Layer[] layers;
@@ -39,8 +39,8 @@ public class tk2dTileMap : MonoBehaviour {
 			if (layers[i] == null) layers[i] = new Layer(width, height);
 			else if (!layers[i].HasSize(width, height)) layers[i].Resize(width, height);
 		}
-		if (colorChannel == null) colorChannel = new ColorChannel();
-		if (!colorChannel.HasSize(width, height)) colorChannel.Resize(width, height);
+		if (colorChannel == null) colorChannel = new ColorChannel(width, height);
+		else if (!colorChannel.HasSize(width, height)) colorChannel.Resize(width, height);
 	}
 
 	public void ClearTile(int x, int y, int layer) {
@@ -83,8 +83,8 @@ public class tk2dTileMap : MonoBehaviour {
 		int ground = LayerMask.NameToLayer("Ground");
 		col.layer = ground >= 0 ? ground : 0;
 
-		if (collisionLayer < 0 || collisionLayer >= layers.Length) return;
-		Layer solid = layers[collisionLayer];
+		if (CollisionLayer >= layers.Length) return;
+		Layer solid = layers[CollisionLayer];
 		for (int y = 0; y < height; y++) {
 			int x = 0;
 			while (x < width) {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // Cámara de la tienda y de la pantalla de estadísticas/mapa: entra en la pantalla, la muestra,
-// y al pedir salir la oculta y devuelve al jugador al juego.
+// y al pedir salir la oculta (el jugador vuelve al juego por su cuenta, Player.Update).
 public class ShopCameraControl : MonoBehaviour {
 
 	public enum eShopCameraState {
@@ -79,10 +79,6 @@ public class ShopCameraControl : MonoBehaviour {
 					StatsScreenManager stats = GameState.instance.statsManager;
 					if (stats != null) {
 						stats.Hide();
-					}
-					Player player = PlayersManager.instance.player1;
-					if (player.currentStatus.mainState == Player.ePlayerState.STATS_SCREEN) {
-						player.SetPlayerState(Player.ePlayerState.INGAME);
 					}
 					SetState(eShopCameraState.NONE);
 				}

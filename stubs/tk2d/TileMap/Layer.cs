@@ -1,4 +1,5 @@
-// Stand-in for 2D Toolkit's tk2dRuntime.TileMap.Layer: one layer of a tile map, a grid of tile ids (-1 = empty).
+// Stand-in for 2D Toolkit's tk2dRuntime.TileMap.Layer: one layer of a tile map, a grid of tile ids (-1 = empty);
+// also the grid helper that it shares with ColorChannel.
 using System;
 using UnityEngine;
 
@@ -9,42 +10,52 @@ namespace tk2dRuntime.TileMap {
 		public int height;
 		[SerializeField] int[] tiles = new int[0];
 
-		public Layer() {
-		}
-
 		internal Layer(int width, int height) {
 			Resize(width, height);
 		}
 
 		// Tile id at x, y; -1 when empty or outside the layer.
 		public int GetTile(int x, int y) {
-			if (x < 0 || y < 0 || x >= width || y >= height || tiles == null || tiles.Length != width * height) return -1;
-			return tiles[y * width + x];
+			return Grid.Inside(x, y, width, height) && Grid.Fits(tiles, width, height) ? tiles[y * width + x] : -1;
 		}
 
 		public void SetTile(int x, int y, int tileId) {
-			if (x < 0 || y < 0 || x >= width || y >= height) return;
-			if (tiles == null || tiles.Length != width * height) Resize(width, height);
+			if (!Grid.Inside(x, y, width, height)) return;
+			if (!Grid.Fits(tiles, width, height)) Resize(width, height);
 			tiles[y * width + x] = tileId;
 		}
 
 		internal bool HasSize(int w, int h) {
-			return width == w && height == h && tiles != null && tiles.Length == w * h;
+			return width == w && height == h && Grid.Fits(tiles, w, h);
 		}
 
-		// New size; tiles that fit are kept, the rest is empty.
 		internal void Resize(int w, int h) {
-			if (w < 0) w = 0;
-			if (h < 0) h = 0;
-			int[] old = tiles;
-			int oldW = width, oldH = height;
-			bool oldOk = old != null && old.Length == oldW * oldH;
-			tiles = new int[w * h];
-			for (int y = 0; y < h; y++)
-				for (int x = 0; x < w; x++)
-					tiles[y * w + x] = (oldOk && x < oldW && y < oldH) ? old[y * oldW + x] : -1;
-			width = w;
-			height = h;
+			Grid.Resize(ref tiles, ref width, ref height, w, h, -1);
+		}
+	}
+
+	// The cells of a w x h grid, row by row.
+	internal static class Grid {
+		internal static bool Fits<T>(T[] cells, int w, int h) {
+			return cells != null && cells.Length == w * h;
+		}
+
+		internal static bool Inside(int x, int y, int w, int h) {
+			return x >= 0 && y >= 0 && x < w && y < h;
+		}
+
+		// New size; cells that fit are kept, the rest are `empty`.
+		internal static void Resize<T>(ref T[] cells, ref int w, ref int h, int newW, int newH, T empty) {
+			newW = Math.Max(newW, 0);
+			newH = Math.Max(newH, 0);
+			T[] old = cells;
+			bool oldOk = Fits(old, w, h);
+			cells = new T[newW * newH];
+			for (int y = 0; y < newH; y++)
+				for (int x = 0; x < newW; x++)
+					cells[y * newW + x] = (oldOk && x < w && y < h) ? old[y * w + x] : empty;
+			w = newW;
+			h = newH;
 		}
 	}
 }
