@@ -125,6 +125,18 @@ public class GearsTests : GameTest {
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
+	// The Scuba-Go takes away half of the water's pull up (level 0): the character, who floats at the surface
+	// without it (PlayerTests), goes down in the pool.
+	[Fact]
+	public void ScubaGoLetsTheCharacterSinkInWater() {
+		BootRoom(facing: "RIGHT");
+		PickCoupon(BaseGear.eGearType.SCUBA_GO);
+		Assert.True(HoldUntil("RIGHT", () => X > Maps.LeftEdge(Maps.TestRoomWater) + 0.8f, 3f));
+		GameHost.Run(1.5f);
+		Assert.True(Char.transform.position.y < Ground - 0.9f);   // near the bottom (0.55), not at the surface (1.1 to 1.5)
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
 	bool PullsGem() {
 		int credit = Status.credit;
 		GameObject gem = UnityEngine.Object.Instantiate(Resources.Load("Loot_Gem") as GameObject, Char.transform.position + new Vector3(1.8f, 0.2f, 0f), Quaternion.identity, SceneContainer.instance.transform);
