@@ -20,7 +20,8 @@ public class PrefabBuilderAttribute : Attribute {
 }
 
 public static class HostBuilders {
-	static IEnumerable<(MethodInfo method, T attr)> Marked<T>() where T : Attribute {
+	// The host's static methods marked with T, each with its mark.
+	public static IEnumerable<(MethodInfo method, T attr)> Marked<T>() where T : Attribute {
 		foreach (Type t in typeof(HostBuilders).Assembly.GetTypes())
 			foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				foreach (T a in m.GetCustomAttributes<T>())

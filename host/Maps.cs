@@ -14,7 +14,6 @@
 // and the parts of an existing map (Map 01, TestRoom_1) are added with [MapPart("Map 01")] static void X(MapScene m).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 // Marks a static method `void X(MapScene m)` that adds its objects to a map built here (Map 01, TestRoom_1)
@@ -104,23 +103,15 @@ public static class Maps {
 	// gets GameState started the way FirstLogo starts it, and two frames for its first steps (GameState.Start,
 	// InitializeAsync), so that GameHost.Boot("TestRoom_1") plays like a map entered from the game.
 	public static void StartGameStateBefore(string scene) {
-		if (Array.IndexOf(GameHost.SceneNames, scene) <= 6 || GameStateStarted()) return;
+		if (Array.IndexOf(GameHost.SceneNames, scene) <= 6 || UnityEngine.Object.FindObjectOfType<GameState>() != null) return;
 		GameState.instance.Initialize();
 		EngineLoop.Step(2);
 	}
 
-	static bool GameStateStarted() {
-		FieldInfo f = typeof(GameState).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
-		UnityEngine.Object o = f.GetValue(null) as UnityEngine.Object;
-		return o != null;
-	}
-
 	// Runs the [MapPart(scene)] methods of the host's files on a map built here.
 	public static void AddParts(string scene, MapScene m) {
-		foreach (Type t in typeof(Maps).Assembly.GetTypes())
-			foreach (MethodInfo mi in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				foreach (MapPartAttribute a in mi.GetCustomAttributes<MapPartAttribute>())
-					if (a.scene == scene) mi.Invoke(null, new object[] { m });
+		foreach (var (mi, a) in HostBuilders.Marked<MapPartAttribute>())
+			if (a.scene == scene) mi.Invoke(null, new object[] { m });
 	}
 
 	// ---- TestRoom_1 (build index 29): a bare room -- floor, walls, a platform, a save point, three pools ----

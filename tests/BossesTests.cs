@@ -14,8 +14,7 @@ public class BossesTests : GameTest {
 	// Boots the arena with the character standing in it, an M-Gun (of that level) in its hand.
 	void Arena(string arena, int gunLevel = 0) {
 		Bosses.Arena = arena;
-		Boot(Bosses.Scene);
-		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
+		BootRoom(Bosses.Scene);
 		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
 		Char.weaponsManager.SET_CURR_WEAPON_LEVEL(gunLevel);
 	}

@@ -1,4 +1,3 @@
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -9,8 +8,8 @@ using Xunit;
 public class MapScriptsTests : WorldTest {
 	static DialogWindow Window { get { return HUDManager.instance.dialogWindow; } }
 	static T Scene<T>() where T : SceneControl { return (T)GameState.instance.levelManager.sceneControl; }
-	static bool InSequence { get { return Character.currentState == global::Character.eCharacterState.AI_MODE; } }
-	static bool Free { get { return Character.currentState == global::Character.eCharacterState.ACTIVE && !GameState.instance.levelManager.sceneControl.isSequenceActive; } }
+	static bool InSequence { get { return Char.currentState == Character.eCharacterState.AI_MODE; } }
+	static bool Free { get { return Char.currentState == Character.eCharacterState.ACTIVE && !GameState.instance.levelManager.sceneControl.isSequenceActive; } }
 
 	// A dialog on screen (its window shown, the scene in dialog).
 	static bool Talking { get { return Window.gameObject.activeSelf || GameState.instance.levelManager.sceneControl.isDialogActive; } }
@@ -36,14 +35,8 @@ public class MapScriptsTests : WorldTest {
 	// ACTION at a save point, then killed and "load saved" on the game over screen: the map comes back as saved.
 	static void SaveAndReload(float savePointX, int pointID) {
 		WalkTo(savePointX);
-		GameHost.Press("ACTION");
-		Assert.True(SpinWait.SpinUntil(() => !GameDataSaver.instance.savingGameAsync, 5000));
-		Character.GetComponent<HitInterface>().SendInstantKill();
-		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.GAME_OVER, 6f));
-		GameHost.Run(0.5f);
-		GameHost.Press("ACCEPT");
-		Assert.True(GameHost.RunUntil(() => Character.currentState == global::Character.eCharacterState.ACTIVE && GameHost.MenuScreen == MenuManager.eMenuScreenType.NONE, 5f));
-		GameHost.Run(0.5f);
+		SaveAt(pointID);
+		DieAndLoadTheSave();
 		Assert.Equal(savePointX, X, 1);
 	}
 
@@ -96,13 +89,13 @@ public class MapScriptsTests : WorldTest {
 		GameHost.Press("ACTION");
 		Assert.True(GameHost.RunUntil(() => Mathf.Abs(X - World.Map03DoorD) < 0.3f && Free, 3f));
 
-		int credit = Player.currentStatus.credit;
+		int credit = Status.credit;
 		Assert.True(HoldUntil("RIGHT", () => Talking, 8f));
 		Assert.Contains("A toilet", Talk());
-		Assert.True(Player.currentStatus.credit > credit);
+		Assert.True(Status.credit > credit);
 		Assert.True(HoldUntil("RIGHT", () => Talking, 5f));
 		Assert.Contains("A mine launcher", Talk());
-		Assert.True(Character.weaponsManager.wmStatus.IsWeaponAvailable(BaseWeapon.eWeaponType.MINE_LAUNCHER));
+		Assert.True(Char.weaponsManager.wmStatus.IsWeaponAvailable(BaseWeapon.eWeaponType.MINE_LAUNCHER));
 
 		HueBot bot = Object.FindObjectOfType<HueBot>();
 		WalkIntoSequence("RIGHT");
@@ -121,7 +114,7 @@ public class MapScriptsTests : WorldTest {
 		Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP03_FREE_ASTROMONKEY));
 		Assert.True(GameHost.RunUntil(() => Window.gameObject.activeSelf, 5f));
 		Assert.True(monkey.transform.position.x > World.Map03CageBars);   // out of the cage
-		Assert.Equal(Global.eDirection.RIGHT, Character.lookDirection);   // the character watched him
+		Assert.Equal(Global.eDirection.RIGHT, Char.lookDirection);   // the character watched him
 		Assert.Contains("Thanks for the help", Talk());
 		Assert.True(GameHost.RunUntil(() => monkey == null && Free, 5f));
 		Assert.Equal(0, EngineLoop.ErrorCount);
@@ -171,7 +164,7 @@ public class MapScriptsTests : WorldTest {
 		Assert.True(GameHost.RunUntil(() => sc.freeGroup.activeSelf && InSequence, 1f));
 		Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP06_RESCUE_GRAVONITES));
 		GameHost.Run(0.2f);
-		Assert.Equal(Global.eDirection.LEFT, Character.lookDirection);   // at the big gravonite
+		Assert.Equal(Global.eDirection.LEFT, Char.lookDirection);   // at the big gravonite
 		Assert.True(GameHost.RunUntil(() => Free, 3f));
 
 		SaveAndReload(MapScripts.Map06SavePoint, MapScripts.Map06SavePointID);
@@ -205,10 +198,10 @@ public class MapScriptsTests : WorldTest {
 
 		QuestsManager.instance.NotifyEvent(QuestsManager.eEventID.MAP08_FOUND_TELEPORT_ROOM);
 		Assert.True(HoldUntil("RIGHT", () => GameState.instance.loadedSceneName == "Map 06", 15f));
-		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 6 && Character.currentState == global::Character.eCharacterState.ACTIVE, 3f));
+		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 6 && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		GameHost.Run(0.3f);
 		Assert.True(HoldUntil("RIGHT", () => GameState.instance.loadedSceneName == "Map 05", 5f));
-		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 5 && Character.currentState == global::Character.eCharacterState.ACTIVE, 3f));
+		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 5 && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		GameHost.Run(0.3f);
 		sc = Scene<Map_05>();
 		Assert.True(sc.npcManuelScared == null && sc.escapeSeqNodesObj == null);
@@ -233,14 +226,14 @@ public class MapScriptsTests : WorldTest {
 		GameHost.Run(3.5f);
 		Assert.Equal(Global.eItemState.CLOSED, transit.currentState);
 
-		int credit = Player.currentStatus.credit;
+		int credit = Status.credit;
 		BaseQuestItem junk = Object.FindObjectOfType<BaseQuestItem>();
 		Assert.True(HoldUntil("RIGHT", () => junk.currentState != Global.eItemState.ACTIVE, 8f));
-		Assert.True(GameHost.RunUntil(() => Player.currentStatus.credit > credit, 3f));
+		Assert.True(GameHost.RunUntil(() => Status.credit > credit, 3f));
 		Assert.True(GameHost.RunUntil(() => transit.currentState == Global.eItemState.OPEN, 4f));
 
 		Assert.True(HoldUntil("LEFT", () => GameState.instance.loadedSceneName == "Map 05", 10f));
-		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 5 && Character.currentState == global::Character.eCharacterState.ACTIVE, 3f));
+		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 5 && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		Assert.InRange(X, MapScripts.Map05WestTransit + 0.6f, MapScripts.Map05WestTransit + 1.4f);
 		Assert.Equal("BG_NightSky_2", ShownBackgroundName());
 		Assert.Equal(0, EngineLoop.ErrorCount);
@@ -380,9 +373,9 @@ public class MapScriptsTests : WorldTest {
 		Assert.Equal(1.5f, circle.localScale.x, 2);
 		Assert.Equal(1f, circle.GetComponent<tk2dSprite>().color.a, 2);
 
-		float hp = Player.currentStatus.hp;
+		float hp = Status.hp;
 		PersistentFire fire = Object.FindObjectOfType<PersistentFire>();
-		Assert.True(HoldUntil("RIGHT", () => Player.currentStatus.hp < hp, 6f));
+		Assert.True(HoldUntil("RIGHT", () => Status.hp < hp, 6f));
 		Assert.True(GameHost.RunUntil(() => !fire.myCollider.enabled && !fire.myParticles.isPlaying, 15f));
 		Assert.True(GameHost.RunUntil(() => fire == null, 2f));
 		Assert.Equal(0, EngineLoop.ErrorCount);

@@ -133,7 +133,7 @@ public class MapScreenTests : WorldTest {
 		Assert.True(ScreensTests.Explored(World.Map02Start, World.Ground));
 		GoToMap03();
 		Assert.True(HoldUntil("LEFT", () => GameState.instance.loadedSceneName == "Map 02", 10f));   // into Map 03's transit back
-		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 2 && Character.currentState == global::Character.eCharacterState.ACTIVE, 3f));
+		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 2 && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		GameHost.Run(0.5f);
 		Assert.True(X > World.Map02TransitEnter - 1f);   // back at the east end, far from the start
 		GameHost.Press("MAP");

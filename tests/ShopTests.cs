@@ -9,7 +9,7 @@ public class ShopTests : WorldTest {
 	// Credit to spend, held by a player who has had the first-2000-credits talk (Player.CheckPlayerEvents) already.
 	static void Credit(int value) {
 		Status.AddCredit(value);
-		Player.playerEventsData.oldCreditValue = Status.credit;
+		GameHost.Player.playerEventsData.oldCreditValue = Status.credit;
 	}
 
 	static void OpenShop() {
@@ -26,7 +26,7 @@ public class ShopTests : WorldTest {
 		int credit = levels[0].upgradePrice + levels[1].upgradePrice + levels[2].upgradePrice - 1;
 		Credit(credit);
 		OpenShop();
-		Assert.Equal(global::Character.eCharacterState.IN_SHOP, Char.currentState);
+		Assert.Equal(Character.eCharacterState.IN_SHOP, Char.currentState);
 		ShopWeaponSlot mgun = Shop.weaponSlots[0];
 		Assert.Equal(credit.ToString("#,##0"), Shop.txtCash.text);
 		Assert.Equal(levels[0].upgradePrice.ToString("#,##0"), mgun.upgradeButton.txtPrice.text);
@@ -52,7 +52,7 @@ public class ShopTests : WorldTest {
 		Assert.Equal(2, Weapons.weaponsData[0].baseWeapon.currentLevel);
 
 		GameHost.Press("CANCEL");
-		Assert.True(GameHost.RunUntil(() => Char.currentState == global::Character.eCharacterState.ACTIVE, 2f));
+		Assert.True(GameHost.RunUntil(() => Char.currentState == Character.eCharacterState.ACTIVE, 2f));
 		Assert.False(Shop.isVisible);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}

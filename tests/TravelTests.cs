@@ -4,9 +4,6 @@ using Xunit;
 // The world's tests (travel here; the shop, save points and map scripts in their files): on the maps of host/World.cs,
 // host/MapScripts.cs and host/MapScripts2.cs.
 public abstract class WorldTest : GameTest {
-	protected static Player Player { get { return GameHost.Player; } }
-	protected static Character Character { get { return GameHost.Player.character; } }
-
 	// SoundManager's music source (its clip is named after the music's id: "Music_ANGRY_BOSS_FIGHT") and the camera.
 	protected static AudioSource MusicSource {
 		get {
@@ -32,9 +29,8 @@ public abstract class WorldTest : GameTest {
 
 	// Boots straight into a map and lets it start (the character standing, the level in progress).
 	protected void BootMap(string map) {
-		Boot(map);
-		Assert.True(GameHost.RunUntil(() => Character != null && Character.currentState == global::Character.eCharacterState.ACTIVE, 5f));
-		GameHost.Run(0.5f);
+		BootRoom(map);
+		GameHost.Run(0.3f);
 	}
 
 	// Walks (holding LEFT or RIGHT) until the character is at x, or for 10 s when something stops it on the way (the
@@ -52,11 +48,11 @@ public abstract class WorldTest : GameTest {
 	protected static void GoToMap03() {
 		WalkTo(World.Map02DoorA);
 		GameHost.Press("ACTION");
-		Assert.True(GameHost.RunUntil(() => X > World.Map02DoorB - 0.1f && Character.currentState == global::Character.eCharacterState.ACTIVE, 3f));
+		Assert.True(GameHost.RunUntil(() => X > World.Map02DoorB - 0.1f && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		GameHost.Hold("RIGHT");
 		Assert.True(GameHost.RunUntil(() => GameState.instance.loadedSceneName == "Map 03", 10f));
 		GameHost.Release("RIGHT");
-		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 3 && Character.currentState == global::Character.eCharacterState.ACTIVE, 3f));
+		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 3 && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		GameHost.Run(0.5f);
 	}
 }
@@ -71,8 +67,8 @@ public class TravelTests : WorldTest {
 		Assert.IsType<Map_03>(GameState.instance.levelManager.sceneControl);
 		Assert.Null(Object.FindObjectOfType<ShopMachine>());   // Map 02's objects went with its SceneContainer
 		Assert.InRange(X, World.Map03TransitEnter - 0.1f, World.Map03TransitEnter + 0.5f);
-		Assert.Equal(World.Ground, Character.transform.position.y, 1);
-		Assert.Equal(Global.eDirection.RIGHT, Character.lookDirection);
+		Assert.Equal(World.Ground, Char.transform.position.y, 1);
+		Assert.Equal(Global.eDirection.RIGHT, Char.lookDirection);
 		Assert.True(GameState.instance.IsMapDiscovered(3));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
@@ -85,14 +81,14 @@ public class TravelTests : WorldTest {
 		GameHost.Press("ACTION");
 		GameHost.Run(1f);
 		Assert.Equal("Map 02", GameState.instance.loadedSceneName);
-		Assert.Equal(global::Character.eCharacterState.ACTIVE, Character.currentState);
+		Assert.Equal(Character.eCharacterState.ACTIVE, Char.currentState);
 		Assert.True(teleport.quickNote.activeSelf);
 
 		QuestsManager.instance.NotifyEvent(QuestsManager.eEventID.MAP08_FOUND_TELEPORT_ROOM);
 		GoToMap03();
 		WalkTo(World.Map03Teleport);
 		GameHost.Press("ACTION");   // Map 03's teleport: to Map 02's, whose map now opens it
-		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 2 && Character.currentState == global::Character.eCharacterState.ACTIVE, 5f));
+		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 2 && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
 		Assert.Equal(World.Map02Teleport, X, 1);
 		teleport = ((Map_02)GameState.instance.levelManager.sceneControl).teleport;
 		Assert.Equal(Global.eItemState.OPEN, teleport.currentState);
@@ -100,7 +96,7 @@ public class TravelTests : WorldTest {
 
 		GameHost.Run(0.5f);
 		GameHost.Press("ACTION");
-		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 3 && Character.currentState == global::Character.eCharacterState.ACTIVE, 5f));
+		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 3 && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
 		Assert.Equal(World.Map03Teleport, X, 1);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
