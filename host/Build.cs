@@ -163,6 +163,15 @@ public static class Build {
 		return new AINode.AIActionData(type, dir, global::Npc.eNPCBehaviour.AI_MODE, time, tag);
 	}
 
+	// A white gradient through these alphas at these times (a fade for the scripts that evaluate one).
+	public static Gradient Fade(params (float time, float alpha)[] alphas) {
+		Gradient g = new Gradient();
+		GradientAlphaKey[] keys = new GradientAlphaKey[alphas.Length];
+		for (int i = 0; i < alphas.Length; i++) keys[i] = new GradientAlphaKey { time = alphas[i].time, alpha = alphas[i].alpha };
+		g.SetKeys(new[] { new GradientColorKey { color = Color.white, time = 0f }, new GradientColorKey { color = Color.white, time = 1f } }, keys);
+		return g;
+	}
+
 	// A translator over these texts, each with its Langs key.
 	public static Translator Translator(GameObject go, params (tk2dTextMesh text, string key)[] entries) {
 		Translator t = go.AddComponent<Translator>();

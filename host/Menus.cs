@@ -1,12 +1,36 @@
 // The menu screens as the main menu scene and the PauseMenu prefab held them: each MenuScreen with its options
 // (MenuUIItem on a tk2dUIItem, a "FocusGraphic" sprite and a "Text"), in the order and with the children, names
 // and fields that the screens' scripts read; focus navigation between the options; the main menu's background.
+// Each fixed label is kept with its Langs key for the Translator of the scene or prefab being built (Translator()).
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class Menus {
 	public static readonly Color NoFocusColor = new Color(1f, 1f, 1f, 0.35f);
 	const float Row = 0.5f;
+
+	// The languages' names, each in its own language (the same in every dictionary: no key).
+	static readonly string[] LanguageNames = { "ENGLISH", "ESPAÑOL", "FRANÇAIS", "DEUTSCH" };
+
+	// ---- Fixed labels ----
+
+	// The fixed labels built since the last Translator(), each with its Langs key: MENU_ and the label ("FIRE 1" ->
+	// MENU_FIRE_1), save YES and NO, which the screens' code translates under their own keys.
+	static readonly List<(tk2dTextMesh text, string key)> labels = new List<(tk2dTextMesh, string)>();
+
+	static tk2dTextMesh Label(GameObject parent, string name, string label, float x = 0f, float y = 0f) {
+		tk2dTextMesh text = Build.Text(parent, name, label, x, y);
+		labels.Add((text, label == "YES" || label == "NO" ? label : "MENU_" + label.Replace(' ', '_')));
+		return text;
+	}
+
+	// The Translator of the scene or prefab (on `go`) over the fixed labels of the screens built for it.
+	public static Translator Translator(GameObject go) {
+		Translator t = Build.Translator(go, labels.ToArray());
+		labels.Clear();
+		return t;
+	}
 
 	// ---- Options ----
 
@@ -15,7 +39,8 @@ public static class Menus {
 		GameObject go = Build.Child(screen, name, x, y);
 		tk2dUIItem ui = go.AddComponent<tk2dUIItem>();
 		tk2dSprite focus = Build.Sprite(go, "FocusGraphic", "Menu_OptionFocus");
-		Build.Text(go, "Text", label);
+		if (label == "" || label == "..." || Array.IndexOf(LanguageNames, label) >= 0) Build.Text(go, "Text", label);   // written by the screen
+		else Label(go, "Text", label);
 		T item = go.AddComponent<T>();
 		item.tkUIItem = ui;
 		item.focusSpr = focus;
@@ -101,7 +126,7 @@ public static class Menus {
 
 	// A text, hidden until the screen shows it.
 	static GameObject Hidden(GameObject screen, string name, string text) {
-		GameObject go = Build.Text(screen, name, text).gameObject;
+		GameObject go = Label(screen, name, text).gameObject;
 		go.SetActive(false);
 		return go;
 	}
@@ -133,8 +158,8 @@ public static class Menus {
 			Build.Text(graph, "TxtSector", "", 0f, 0.3f);
 			Build.Text(graph, "TxtSaveTime", "", 0f, 0f);
 			Build.Text(graph, "TxtPlayedTime", "", 0f, -0.3f);
-			Build.Text(graph, "TxtNewGame", "NEW GAME", 0f, 0f);
-			Build.Text(graph, "TxtBadFormat", "BAD FORMAT", 0f, 0f).gameObject.SetActive(false);
+			Label(graph, "TxtNewGame", "NEW GAME");
+			Label(graph, "TxtBadFormat", "BAD FORMAT").gameObject.SetActive(false);
 			s.slotRedRenderer[i] = Build.Sprite(slot.gameObject, "SlotRed", "Slot_Red", 0f, 1f).GetComponent<Renderer>();
 			s.miniAvatars[i] = Build.Sprite(slot.gameObject, "MiniAvatar", "Avatar_Willy", 0f, -1f);
 			GameObject selGO = Build.Child(slot.gameObject, "CharacterSelector", 0f, -0.7f);
@@ -200,9 +225,8 @@ public static class Menus {
 		ScreenOptions_Language s = Screen<ScreenOptions_Language>(menu, "Options_Language", x, y);
 		GameObject go = s.gameObject;
 		List<MenuUIItem> o = Tabs(go, false);
-		string[] langs = { "ENGLISH", "ESPAÑOL", "FRANÇAIS", "DEUTSCH" };
 		for (int i = 0; i < 4; i++) {
-			CheckBoxOption c = Option<CheckBoxOption>(go, "OptLanguage" + (i + 1), o.Count, langs[i], 0f, 1.5f - Row * i);
+			CheckBoxOption c = Option<CheckBoxOption>(go, "OptLanguage" + (i + 1), o.Count, LanguageNames[i], 0f, 1.5f - Row * i);
 			c.checkSpr = Build.Sprite(c.gameObject, "CheckBox", "CheckBox_OFF", -1.5f, 0f);
 			o.Add(c);
 		}
@@ -219,7 +243,7 @@ public static class Menus {
 		string[] actions = { "UP", "DOWN", "LEFT", "RIGHT", "JUMP", "JETPACK", "FIRE 1", "FIRE 2", "ACTION", "MAP", "PAUSE" };
 		for (int i = 0; i < actions.Length; i++) {
 			MenuUIItem opt = Option(go, "OptAction" + (i + 1), o.Count, "...", 0f, 1.8f - 0.3f * i);
-			Build.Text(opt.gameObject, "Label", actions[i], -2f, 0f);
+			Label(opt.gameObject, "Label", actions[i], -2f, 0f);
 			o.Add(opt);
 		}
 		Add(o, go, ("OptDefault", "DEFAULT", -1f, -2f));
@@ -246,9 +270,15 @@ public static class Menus {
 		return s;
 	}
 
-	// The "!" sign that the remapping screens put beside an action without a key (a prefab).
+	// The "!" sign that the remapping screens put beside an action without a key (a prefab): it flashes in and
+	// out in a second and removes itself (ButtonWarningSignal).
 	static GameObject WarningSignal() {
-		return Build.Asset("WarningSignal", go => Build.SpriteOn(go, "Options_Warning"));
+		return Build.Asset("WarningSignal", go => {
+			ButtonWarningSignal w = go.AddComponent<ButtonWarningSignal>();
+			w.mySprite = Build.SpriteOn(go, "Options_Warning");
+			w.colorGradient = Build.Fade((0f, 0f), (0.2f, 1f), (0.8f, 1f), (1f, 0f));
+			w.speed = 1f;
+		});
 	}
 
 	public static ScreenOptions_Calibration OptionsCalibration(GameObject menu, float x, float y) {
@@ -274,7 +304,7 @@ public static class Menus {
 		GameObject go = s.gameObject;
 		s.options = new MenuUIItem[] { Option(go, "OptBack", 0, "BACK", 0f, -3f) };
 		s.content = Build.Child(go, "Content", 0f, -4f);
-		Build.Text(s.content, "TxtCredits", "CREDITS");
+		Label(s.content, "TxtCredits", "CREDITS");
 		s.content.SetActive(false);
 		s.startPoint = Build.Child(go, "StartPoint", 0f, -4f).transform;
 		s.endPoint = Build.Child(go, "EndPoint", 0f, 12f).transform;
@@ -318,7 +348,7 @@ public static class Menus {
 
 	public static ScreenGameOver GameOver(GameObject menu, float x, float y) {
 		ScreenGameOver s = Screen<ScreenGameOver>(menu, "GameOver", x, y);
-		Build.Text(s.gameObject, "TxtGameOver", "GAME OVER", 0f, 1f);
+		Label(s.gameObject, "TxtGameOver", "GAME OVER", 0f, 1f);
 		s.options = ColumnOf(s.gameObject, ("OptLoadSaved", "LOAD SAVED GAME"), ("OptMainMenu", "MAIN MENU"));
 		return s;
 	}

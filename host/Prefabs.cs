@@ -272,7 +272,7 @@ public static class Prefabs {
 			Menus.OptionsVideo(go, 5 * gap, -50f),
 			Menus.OptionsCalibration(go, 6 * gap, -50f)
 		};
-		pm.translators = new Translator[0];
+		pm.translators = new Translator[] { Menus.Translator(go) };
 	}
 
 	// ---- The HUD camera and its displays ----

@@ -73,12 +73,7 @@ public static class Scenes {
 		};
 		Menus.Background(0f, 0f);
 
-		// The scene's fixed texts that have a Langs key (the confirm window's answers).
-		Transform confirm = root.transform.Find("GameSlots").Find("ConfirmWindow");
-		sc.translators = new Translator[] {
-			Build.Translator(sc.gameObject,
-				(confirm.Find("OptYES").Find("Text").GetComponent<tk2dTextMesh>(), "YES"),
-				(confirm.Find("OptNO").Find("Text").GetComponent<tk2dTextMesh>(), "NO"))
-		};
+		// The scene's fixed texts, each with its Langs key.
+		sc.translators = new Translator[] { Menus.Translator(sc.gameObject) };
 	}
 }

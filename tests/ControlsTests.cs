@@ -89,7 +89,8 @@ public class ControlsTests : ControlsTest {
 
 public class ControlsRuleTests : ControlsTest {
 	// ScreenOptions_Keyboard.OnInputMapperConflict with the input manager's conflict table: a key that another
-	// gameplay action uses is taken from it (that action shows "..." and a warning sign).
+	// gameplay action uses is taken from it (that action shows "..." and a warning sign, which flashes and goes once
+	// the action has a key again).
 	[Fact]
 	public void KeyOfAnotherActionIsTakenFromIt() {
 		ToKeyboardJump();
@@ -99,6 +100,10 @@ public class ControlsRuleTests : ControlsTest {
 		Assert.NotNull(GameObject.Find("WarningSignal(Clone)"));
 		Assert.True(Drives("C", GameInputManager.eButtonType.JUMP));
 		Assert.False(Drives("C", GameInputManager.eButtonType.FIRE1));
+		Go("DOWN", "DOWN", "ACCEPT", "K");
+		Assert.Equal("K", Text("Options_Keyboard/OptAction7/Text"));
+		GameHost.Run(1f);
+		Assert.Null(GameObject.Find("WarningSignal(Clone)"));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 

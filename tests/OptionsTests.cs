@@ -20,6 +20,7 @@ public class OptionsTests : MenuTest {
 		Go("UP", "UP", "UP", "RIGHT", "DOWN", "DOWN", "ACCEPT");   // tab LANGUAGE, ESPAÑOL
 		Assert.Equal(SystemLanguage.Spanish, Langs.instance.getCurrentLanguage());
 		Assert.Equal("SÍ", Text("GameSlots/ConfirmWindow/OptYES/Text"));
+		Assert.Equal(("VOLVER", "IDIOMA"), (Text("Options_Language/OptBack/Text"), Text("Options_Language/TabLanguage/Text")));
 		Go("UP", "UP", "UP", "LEFT");
 		Assert.Equal("VENTANA", Text("Options_Video/OptScreenMode/Text"));
 		Go("CANCEL");
@@ -29,6 +30,8 @@ public class OptionsTests : MenuTest {
 		BootMenu();
 		Assert.Equal(SystemLanguage.Spanish, Langs.instance.getCurrentLanguage());
 		Assert.Equal("SÍ", Text("GameSlots/ConfirmWindow/OptYES/Text"));
+		Assert.Equal(("EMPEZAR PARTIDA", "SALTAR"), (Text("Title/OptStartGame/Text"), Text("Options_Keyboard/OptAction5/Label")));
+		Assert.Equal("CONTINUAR", PauseMenuManager.instance.transform.Find("Pause/OptContinue/Text").GetComponent<tk2dTextMesh>().text);
 		GameState.GameOptions o = GameState.instance.gameOptions;
 		Assert.Equal((Global.eScreenMode.WINDOW, Global.eScreenSize.ZOOM_2X, FilterMode.Bilinear, false, false),
 			(o.screenMode, o.screenSize, o.filterMode, o.showDamage, o.vibration));
