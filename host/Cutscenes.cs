@@ -109,10 +109,32 @@ public static class Cutscenes {
 	}
 
 	// ---- Map 08 Demo_End (build index 28): the demo's last page, loaded as a map (the player in play, the map
-	// name shown). DemoEndCredits's Start and Update do nothing: nothing hands on from here, the demo ends. ----
+	// name shown). DemoEndCredits's Start and Update do nothing: nothing hands on from here, the demo ends. Its
+	// credits pages fade in and out one after another (CreditsFadingPage: the end of each starts the next; the
+	// first, blank, hides at once and starts the second); their texts have Langs keys. ----
+	public const float DemoEndPageSeconds = 3f;
+	public static readonly string[] DemoEndPageKeys = { "", "MAP_NAME_08_DEMO_END", "MENU_CREDITS" };
+
 	[SceneBuilder("Map 08 Demo_End")]
 	static void DemoEnd() {
-		Build.LevelManager<DemoEndCredits>(8, "MAP_NAME_08_DEMO_END", SoundManager.eMusicID.SILENCE);
+		DemoEndCredits sc = Build.LevelManager<DemoEndCredits>(8, "MAP_NAME_08_DEMO_END", SoundManager.eMusicID.SILENCE);
+		GameObject root = Build.Root("CreditsPages");
+		CreditsFadingPage[] pages = new CreditsFadingPage[DemoEndPageKeys.Length];
+		(tk2dTextMesh, string)[] texts = new (tk2dTextMesh, string)[DemoEndPageKeys.Length - 1];
+		for (int i = 0; i < pages.Length; i++) {
+			GameObject go = Build.Child(root, "Page" + (i + 1));
+			pages[i] = go.AddComponent<CreditsFadingPage>();
+			pages[i].texts = new tk2dTextMesh[0];
+			pages[i].fadeGradient = Build.Fade((0f, 0f), (0.25f, 1f), (0.75f, 1f), (1f, 0f));
+			pages[i].fadeTime = DemoEndPageSeconds;
+			if (i == 0) continue;
+			tk2dTextMesh text = Build.Text(go, "Text");
+			pages[i].texts = new[] { text };
+			texts[i - 1] = (text, DemoEndPageKeys[i]);
+			pages[i - 1].fadeoutCallback = pages[i].StartFade;
+			go.SetActive(false);
+		}
+		sc.translators = new Translator[] { Build.Translator(sc.gameObject, texts) };
 	}
 
 	// ---- Pick-ups that carry an Achievement, put into a running map by a test (as Items.Place does): the

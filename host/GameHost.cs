@@ -238,7 +238,8 @@ public static class GameHost {
 			global::MenuScreen screen = CurrentScreen;
 			sb.AppendLine("Menu screen: " + MenuScreen + (screen != null ? " (" + screen.name + ")" : ""));
 			MenuUIFocusManager focus = menu.focusManager;
-			if (focus != null && focus.currentMenuItem != null) sb.AppendLine("Menu focus: " + focus.currentMenuItem.name);
+			Transform label = focus != null && focus.currentMenuItem != null ? focus.currentMenuItem.transform.Find("Text") : null;
+			if (label != null) sb.AppendLine("Menu focus: " + focus.currentMenuItem.name + " \"" + label.GetComponent<tk2dTextMesh>().text + "\"");
 		} else {
 			sb.AppendLine("Menu screen: none");
 		}

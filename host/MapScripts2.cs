@@ -232,7 +232,7 @@ public static class MapScripts2 {
 		sc.soundFusion = Build.Clip("FusionBot_Fusion", 1f);
 		sc.soundRipple = Build.Clip("FusionBot_Ripple", 1f);
 		sc.prefabLightEffect = Bosses.Fx("Map20_FusionLight", 3f);
-		sc.prefabRippleEffect = Bosses.Fx("Map20_Ripple", 1f);
+		sc.prefabRippleEffect = Screens.FusionRipple();
 		Dlg(m, "01_Fusionbot_Raising", "01_Fusionbot_Raising", "map020_02_ApareceFusionbot");
 		m.Object("FusionBot Room Platforms", Map20CentreX, Map20FloorTop + 3f);
 		m.Object("Fusionbot Doors Activator", Map20CentreX, Map20FloorTop).AddComponent<ObjectActivator>().objects = new GameObject[0];

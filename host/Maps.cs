@@ -83,7 +83,11 @@ public static class Maps {
 		m.sceneAnimation = scGO.AddComponent<Animation>();
 		m.container = scGO.AddComponent<SceneContainer>();
 
-		m.startPoint = Build.Child(scGO, "WillyStartPoint", startX, startY).transform;
+		m.startPoint = Build.Child(scGO, "WillyStartPoint", startX, startY).AddComponent<WillyStartPoint>().transform;
+		// The bridge to the page that holds the game (GameInterface): its pause and resume calls pause the level.
+		GameInterface gi = Build.Child(scGO, "GameInterface").AddComponent<GameInterface>();
+		gi.pauseDelegate = () => m.level.SetLevelPaused(true);
+		gi.unPauseDelegate = () => m.level.SetLevelPaused(false);
 		return m;
 	}
 

@@ -7,6 +7,8 @@ using UnityEngine.Video;
 public static class Scenes {
 	// Length of the intro movie (Astromonkey_Cutscene fades out at 69.5 s of it).
 	public const float IntroMovieSeconds = 71.5f;
+	// The movie's times of the fast-forward sign (from the start) and of the caption (6 s of fading, then hidden).
+	public const float IntroSkipSignSeconds = 10f, IntroCaptionStart = 2f;
 
 	public static void RegisterAll() {
 		for (int i = 0; i < GameHost.SceneNames.Length; i++) {
@@ -45,7 +47,23 @@ public static class Scenes {
 		GameObject screen = Build.Child(movie, "Screen", 0f, 0f, 1f);
 		pm.render = screen.AddComponent<MeshRenderer>();
 		pm.dialogsForMovie = new PlayMovie.DialogForMovie[0];
-		pm.effectsForMovie = new PlayMovie.EffectsForMovie[0];
+		// Over the movie at their times (PlayMovie shows and hides them): the fast-forward sign that blinks while
+		// ACCEPT or CANCEL may skip the movie's start, and a caption that fades in, holds and fades out.
+		GameObject skip = Build.Child(movie, "FF_Button", 5f, -2.5f, -0.1f);
+		skip.AddComponent<FF_Button>().contentObjects = new[] { Build.Sprite(skip, "Icon", "FF_Icon").gameObject };
+		skip.SetActive(false);
+		tk2dTextMesh caption = Build.Text(movie, "Caption", "ASTROMONKEY", 0f, 2.5f, -0.1f);
+		TextFader fader = caption.gameObject.AddComponent<TextFader>();
+		fader.textMesh = caption;
+		fader.fadeInTime = 1f;
+		fader.holdTime = 4f;
+		fader.fadeOutIime = 1f;
+		fader.fadeGradient = Build.Fade((0f, 0f), (1f, 1f));
+		caption.gameObject.SetActive(false);
+		pm.effectsForMovie = new PlayMovie.EffectsForMovie[] {
+			new PlayMovie.EffectsForMovie { gameObject = skip, timeToStart = 0f, timeToEnd = IntroSkipSignSeconds },
+			new PlayMovie.EffectsForMovie { gameObject = caption.gameObject, timeToStart = IntroCaptionStart, timeToEnd = IntroCaptionStart + 6.5f }
+		};
 		pm.playOnStart = true;
 		sc.moviePlayer = pm;
 	}

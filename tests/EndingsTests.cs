@@ -122,8 +122,16 @@ public class EndingsTests : GameTest {
 		Assert.Equal("GRAVONITE VILLAGE (DEMO)", HUDManager.instance.transform.Find("MessageSlide").GetComponent<tk2dTextMesh>().text);
 		Assert.Equal(Player.ePlayerState.INGAME, Status.mainState);
 		Assert.False(GlobalFader.instance.isFadeActive);
+		// Its credits pages fade one after another (the end of one starts the next), then none is left on show.
+		Transform page2 = GameObject.Find("CreditsPages").transform.Find("Page2"), page3 = page2.parent.Find("Page3");
+		Assert.Equal((true, false), (page2.gameObject.activeSelf, page3.gameObject.activeSelf));
+		Assert.Equal("GRAVONITE VILLAGE (DEMO)", page2.Find("Text").GetComponent<tk2dTextMesh>().text);
+		GameHost.Run(Cutscenes.DemoEndPageSeconds);
+		Assert.Equal((false, true), (page2.gameObject.activeSelf, page3.gameObject.activeSelf));
+		Assert.Equal("CREDITS", page3.Find("Text").GetComponent<tk2dTextMesh>().text);
 		// DemoEndCredits does nothing more: the page stays (the demo ends here).
 		GameHost.Run(10f);
+		Assert.False(page3.gameObject.activeSelf);
 		Assert.Equal("Map 08 Demo_End", GameHost.ActiveScene);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}

@@ -217,6 +217,8 @@ public class MapScripts2Tests : WorldTest {
 	// beaten, it tells Map_20 the fight is over (GRAVOS_HERO): the camera goes to the room and the character gives
 	// way to Willy, who walks to his place and talks; Astromonkey comes in, smashes FusionBot's remains and turns
 	// into Saiyanmonkey, who talks with Willy; both run off the screen, it fades to black, the end credits start.
+	// Around it: the corridor's camera tuner, the fusion's ripple, the wall screens broken at the end, Saiyanmonkey's
+	// afterimages.
 	[Fact]
 	public void Map20_FromTheFusionToTheEndCredits() {
 		Enter("Map 20");
@@ -224,11 +226,16 @@ public class MapScripts2Tests : WorldTest {
 		HueBot hue = UnityEngine.Object.FindObjectOfType<HueBot>();
 		FusionBot bot = sc.fusionBot;
 		Assert.False(bot.gameObject.activeSelf);
+		Assert.Equal("Back", GameObject.Find("BigScreen_1").transform.Find("Picture").GetComponent<Renderer>().sortingLayerName);
+		GameHost.Run(3f);
+		Assert.Equal(Screens.TunerOffsetY, Camera.y - Char.transform.position.y, 1);
 		FightStarts(MapScripts2.Map20HueBot, () => hue.currentState == Enemy.eState.ACTIVE, MapScripts2.Map20CentreX);
 		Assert.True(GameHost.RunUntil(() => bot.gameObject.activeSelf, 20f));
 		Assert.False(hue.gameObject.activeSelf);
+		Assert.True(GameHost.RunUntil(() => Find<CircleRippleEffect>() != null, 2f));
 		Assert.True(sc.isSequenceActive);
 		Assert.Contains("SYSTEMS ONLINE", ReadDialogs());
+		Assert.Null(Find<CircleRippleEffect>());
 		Assert.False(sc.isSequenceActive);
 		Assert.True(Kill(bot, 15f));
 		Assert.True(GameHost.RunUntil(() => sc.willyObjects.activeSelf, 15f));
@@ -236,6 +243,9 @@ public class MapScripts2Tests : WorldTest {
 		Assert.False(Char.gameObject.activeSelf);
 		NPC_Willy willy = Char.myNpc;
 		Assert.True(willy.gameObject.activeSelf);
+		Assert.All(All<ScreenAnimator>(), s => Assert.Equal(ScreenAnimator.eScreenAnimType.BROKEN, s.currentAnimType));
+		Assert.All(All<ScreenAnimator_small>(), s => Assert.Equal(ScreenAnimator_small.eScreenAnimType.BROKEN, s.currentAnimType));
+		Assert.Equal(4, All<ScreenAnimator>().Length + All<ScreenAnimator_small>().Length);
 
 		Assert.Contains("got back home", ReadDialogs(10f));
 		Assert.True(sc.astromonkey.gameObject.activeInHierarchy);
@@ -246,12 +256,15 @@ public class MapScripts2Tests : WorldTest {
 		Assert.False(sc.astromonkey.gameObject.activeInHierarchy);
 		Assert.Contains("true power", ReadDialogs(10f));
 		Assert.Contains("What on earth", ReadDialogs(3f));
-		float willyX = 0f;
+		float willyX = 0f, shadowLag = 0f;
+		Transform saiyan = sc.saiyanmonkey.transform, shadow = saiyan.Find("Shadow3");
 		Assert.True(GameHost.RunUntil(() => {
 			if (willy.gameObject.activeSelf) willyX = willy.transform.position.x;
+			if (saiyan.gameObject.activeSelf) shadowLag = Math.Max(shadowLag, saiyan.position.x - shadow.position.x);
 			return !willy.gameObject.activeSelf && !sc.saiyanmonkey.gameObject.activeSelf;
 		}, 20f));
 		Assert.True(willyX > MapScripts2.Map20CentreX + 6f, "Willy left the view at x " + willyX);
+		Assert.True(shadowLag > 0.2f, "Saiyanmonkey's last shadow was " + shadowLag + " behind him");
 		Assert.True(GameHost.RunUntil(() => GameState.instance.loadedSceneName == "End_Credits", 10f));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}

@@ -10,7 +10,8 @@ public class ScreensTests : GameTest {
 	static StatsScreenManager Stats { get { return GameState.instance.statsManager; } }
 
 	// PAUSE stops the level and the play timer; in the pause menu MAP does not open the map, OPTIONS opens the game
-	// options and CANCEL comes back to it; CANCEL resumes, and so does CONTINUE.
+	// options and CANCEL comes back to it; CANCEL resumes, and so does CONTINUE. The page that holds the game
+	// (GameInterface) pauses and resumes the level; the Steam overlay opens the pause menu.
 	[Fact]
 	public void PauseStopsTheLevelAndTheTimerItsOptionsComeBackMapIsIgnoredCancelAndContinueResume() {
 		BootRoom();
@@ -47,6 +48,11 @@ public class ScreensTests : GameTest {
 
 		Go("PAUSE", "ACCEPT");   // CONTINUE
 		Assert.Equal(MenuManager.eMenuScreenType.NONE, GameHost.MenuScreen);
+		Assert.False(GameState.instance.levelManager.isPaused);
+		GameObject page = GameObject.Find("GameInterface");   // the page that holds the game pauses and resumes it
+		page.SendMessage("SendPause");
+		Assert.True(GameState.instance.levelManager.isPaused);
+		page.SendMessage("SendUnPause");
 		Assert.False(GameState.instance.levelManager.isPaused);
 
 		Steamworks.SteamClientStandIn.RaiseOverlay(true);   // the Steam overlay opens during play: the game pauses
