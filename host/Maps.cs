@@ -146,9 +146,15 @@ public static class Maps {
 	// Tiles 72 x 40: ground rows 0-24 (its top at y 9.8; a standing character's centre at y 10.15), walls x 0-1 and
 	// 70-71, a platform x 30-35 row 29, the transit to Map 02 at the east side. During "Map_01-ShipLanding" (the
 	// SceneContainer's clip, 6 s) the ship comes down to (6.6, 10.3) with "WillyStartPoint" inside it, which then
-	// jumps out to (8.2, 10.15).
-	public const float Map01LandingSeconds = 6f;
+	// jumps out to (8.2, 10.15). The tutorial (MAP01_COMPLETE_TUTORIAL), east of the landing: two pieces of junk
+	// (x 15, 15.8) to push into the recycler (x 16.8), an M-Gun coupon (x 19), the shop machine (x 20.6) to equip
+	// it at, a save point (x 22.2); the transit stays closed (MapTransit_Checker) until the junk is recycled, and
+	// walking into it while closed, Map_01 says what is left to do.
+	public const float Map01LandingSeconds = 6f, Map01Ground = 10.15f, Map01Recycler = 16.8f, Map01Coupon = 19f, Map01Shop = 20.6f,
+		Map01SavePoint = 22.2f;
+	public static readonly float[] Map01Junk = { 15f, 15.8f };
 	public const int Map01TransitID = 11;   // the transit to Map 02 at the east side (x 27.4)
+	public const int Map01SavePointID = 101;
 
 	[SceneBuilder("Map 01")]
 	static void Map01() {
@@ -191,7 +197,17 @@ public static class Maps {
 		// The dialogs that Map_01 starts by name.
 		foreach (string d in new[] { "01_Start", "05_Recogido_Item_1", "05_Recogido_Item_2", "07_Tutorial_Weapon", "08_Tutorial_Items", "09_Tutorial_Savegame" })
 			m.Dialog(d, "Dialogs/" + d);
-		World.TransitPoint(m.container.gameObject, Map01TransitID, "Map 02", World.Map02WestTransitID, 27.4f, 10.15f, -1.2f);
+		GameObject c = m.container.gameObject;
+		MapTransitPoint tp = World.TransitPoint(c, Map01TransitID, "Map 02", World.Map02WestTransitID, 27.4f, Map01Ground, -1.2f);
+		tp.currentState = Global.eItemState.CLOSED;
+		m.Persistent(tp.gameObject, false);
+		tp.gameObject.AddComponent<MapTransit_Checker>().myTransitPoint = tp;
+		foreach (float x in Map01Junk)
+			Build.Quest(m.Persistent(m.Place(Items.Prefab("Trash"), x, 10f)).gameObject, QuestsManager.eQuestID.MAP01_COMPLETE_TUTORIAL, "TRASH_ITEM");
+		m.Place(Items.Prefab("Recycler"), Map01Recycler, 10.2f);
+		m.Persistent(m.Place(Items.Prefab("WeaponCoupon"), Map01Coupon, Map01Ground));
+		World.ShopMachine(c, Map01Shop, Map01Ground);
+		World.SavePoint(c, Map01SavePointID, Map01SavePoint, Map01Ground);
 		AddParts("Map 01", m);
 	}
 }

@@ -61,6 +61,40 @@ public class MapScriptsTests : WorldTest {
 
 	static string ShownBackgroundName() { return ShownBackground().GetComponent<tk2dSprite>().CurrentSpriteName; }
 
+	// Map 01's tutorial (MAP01_COMPLETE_TUTORIAL): after the landing, the two pieces of junk pushed into the recycler
+	// each get Willy's line and pay; the transit stays closed until the last is in, then MapTransit_Checker opens it.
+	// The M-Gun coupon on the way, the weapon equipped at the shop machine and the game saved complete the quest.
+	[Fact]
+	public void Map01TutorialJunkOpensTheTransitThenTheWeaponAndTheSaveCompleteTheQuest() {
+		Boot("Map 01");
+		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Window.gameObject.activeSelf, Maps.Map01LandingSeconds + 2f));
+		Assert.Contains("pick up the junk", Talk());
+		MapTransitPoint transit = Object.FindObjectOfType<MapTransitPoint>();
+		Assert.Equal(Global.eItemState.CLOSED, transit.currentState);
+
+		int credit = Status.credit;
+		Assert.True(HoldUntil("RIGHT", () => Talking, 8f));
+		Assert.Contains("I can recycle this", Talk());
+		Assert.True(Status.credit > credit);
+		GameHost.Run(3.5f);
+		Assert.Equal(Global.eItemState.CLOSED, transit.currentState);   // one piece left
+		Assert.True(HoldUntil("RIGHT", () => Talking, 8f));
+		Assert.Contains("all the junk here", Talk());
+		Assert.True(GameHost.RunUntil(() => transit.currentState == Global.eItemState.OPEN, 4f));
+
+		WalkTo(Maps.Map01Shop);
+		Assert.True(Char.weaponsManager.wmStatus.IsWeaponAvailable(BaseWeapon.eWeaponType.MGUN));
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => ShopManager.instance.isVisible, 2f));
+		Go("LEFT", "LEFT", "ACCEPT", "ACCEPT", "CANCEL");   // the M-Gun's equip button, slot 0, out
+		Assert.True(GameHost.RunUntil(() => Char.currentState == Character.eCharacterState.ACTIVE, 2f));
+		Assert.False(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP01_COMPLETE_TUTORIAL));
+		WalkTo(Maps.Map01SavePoint);
+		SaveAt(Maps.Map01SavePointID);
+		Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP01_COMPLETE_TUTORIAL));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
 	// Map 02: the junk up on the ledge keeps the west transit closed: walking into it, Map_02 has Willy say to recycle
 	// everything; once Gladys is destroyed (Map 07's quest), the map's power-up dialog is gone when the map loads.
 	[Fact]
