@@ -93,9 +93,10 @@ public static class MapScripts {
 	// The dungeon door (a SideDoor at x 7, rising 3.2 into the ceiling) opens with the lever at x 8.2; a save point at
 	// x 9.6, the start at x 11; the trigger of START_GRAVONITES_RESCUE_QUEST at x 13 with Manuel (x 15) on his AI node
 	// (he asks, opens the dungeon -- OPEN_GRAVONITES_RESCUE_DUNGEON -- and ends the sequence); the trigger of
-	// HUEBOT_FIGHT_START at x 19 and HueBot at x 26; the transit to Map 05 at x 46.6. ----
+	// HUEBOT_FIGHT_START, a plate on each side of HueBot (x 26) at x 20 and 32 (the character steps on one 6 from
+	// HueBot, out of its reach, whether it comes from the start or from Map 05); the transit to Map 05 at x 46.6. ----
 	public const float Map06Start = 11f, Map06DoorX = 7f, Map06DoorHeight = 3.2f, Map06Lever = 8.2f, Map06SavePoint = 9.6f,
-		Map06RescueTrigger = 13f, Map06Manuel = 15f, Map06HueBotTrigger = 19f, Map06HueBot = 26f, Map06Transit = 46.6f, Map06BigGravonite = 1.4f;
+		Map06RescueTrigger = 13f, Map06Manuel = 15f, Map06HueBotTriggerOffset = 6f, Map06HueBot = 26f, Map06Transit = 46.6f, Map06BigGravonite = 1.4f;
 	public static readonly float[] Map06Locked = { 5f, 3.8f, 2.6f };
 	public const int Map06TransitID = 61, Map06SavePointID = 601;
 
@@ -138,7 +139,11 @@ public static class MapScripts {
 			Act(AINode.eActionType.END_AI, Global.eDirection.LEFT, 0f, "", Npc.eNPCBehaviour.WAITING));
 		NpcAt<NPC_Gravonite>(c, "NpcManuel", Map06Manuel, Npc.eNPCBehaviour.WAITING);
 
-		Sequence(m, "HUEBOT_FIGHT_START", Map06HueBotTrigger);
+		BoxCollider2D west = Sequence(m, "HUEBOT_FIGHT_START", Map06HueBot).GetComponent<BoxCollider2D>(), east = west.gameObject.AddComponent<BoxCollider2D>();
+		west.offset = new Vector2(-Map06HueBotTriggerOffset, 0f);
+		east.offset = new Vector2(Map06HueBotTriggerOffset, 0f);
+		east.size = west.size;
+		east.isTrigger = true;
 		Bosses.HueBot(c, "HueBot", Map06HueBot, 1.4f + 1.1f, HueBot.eHueSequence.HBMAPA06_NORMAL, HueBot.eDirectionHuebot.LEFT, 90);
 		Maps.AddParts("Map 06", m);
 	}

@@ -216,7 +216,8 @@ public class MapScriptsTests : WorldTest {
 	}
 
 	// Map 05: MANUEL_ESCAPE enables the escape's first node, Manuel runs to the last one, which ends the sequence
-	// (GRAVONITE_FIRST_ENCOUNTER) and takes him away; back from Map 06, he and his nodes are gone, and the teleport
+	// (GRAVONITE_FIRST_ENCOUNTER) and takes him away; on to Map 06, whose HueBot fight starts on the way in (its
+	// sequence: the boss music, then HueBot wakes); back from Map 06, he and his nodes are gone, and the teleport
 	// opens once Map 08's teleport room is found.
 	[Fact]
 	public void Map05ManuelEscapesOnceAndIsGoneOnTheNextVisit() {
@@ -234,7 +235,11 @@ public class MapScriptsTests : WorldTest {
 		Assert.True(HoldUntil("RIGHT", () => GameState.instance.loadedSceneName == "Map 06", 15f));
 		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 6 && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		GameHost.Run(0.3f);
-		Assert.True(HoldUntil("RIGHT", () => GameState.instance.loadedSceneName == "Map 05", 5f));
+		HueBot bot = Object.FindObjectOfType<HueBot>();
+		WalkIntoSequence("LEFT");
+		Assert.Equal("Music_ANGRY_BOSS_FIGHT", MusicSource.clip.name);
+		Assert.True(GameHost.RunUntil(() => bot.currentState == Enemy.eState.ACTIVE && Free, 5f));
+		Assert.True(HoldUntil("RIGHT", () => GameState.instance.loadedSceneName == "Map 05", 8f));
 		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 5 && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		GameHost.Run(0.3f);
 		sc = Scene<Map_05>();
