@@ -399,9 +399,10 @@ public static class Bosses {
 	}
 
 	// ---- TestRoom_2 (build index 30): a closed room (floor rows 0-3, top at y 1.4; walls x 0-1 and 46-47; ceiling
-	// rows 22-23) with the arena of Bosses.Arena; the character starts at (2.4, 1.75). HueBot's arena: HueBot
-	// (HBMAPA06) at x 9 facing left, which wakes when the character comes within 4. ----
-	public const float StartX = 2.4f, StartY = 1.75f, FloorTop = 1.4f;
+	// rows 22-23) with the arena of Bosses.Arena; the character starts at (2.4, 1.75). Behind it, the weapon as the
+	// game gives one: an M-Gun coupon (x 1.6) to walk over and the shop machine (x 1) to equip it at. HueBot's
+	// arena: HueBot (HBMAPA06) at x 9 facing left, which wakes when the character comes within 4. ----
+	public const float StartX = 2.4f, StartY = 1.75f, FloorTop = 1.4f, CouponX = 1.6f, ShopX = 1f;
 
 	[SceneBuilder(Scene)]
 	static void TestRoom2() {
@@ -423,6 +424,8 @@ public static class Bosses {
 	static MapScene Room<T>(float startX = StartX, float startY = StartY) where T : SceneControl {
 		MapScene m = Maps.Base<T>(30, "MAP_NAME_TESTROOM", 48, 24, startX, startY, SoundManager.eMusicID.ANGRY_BOSS_FIGHT, BGManager.eBGType.NIGHT_SKY);
 		m.Floor(0, 3).Wall(0, 1).Wall(46, 47).Block(0, 22, 47, 23);
+		m.Place(Items.Prefab("WeaponCoupon"), CouponX, StartY);
+		World.ShopMachine(m.container.gameObject, ShopX, StartY);
 		return m;
 	}
 

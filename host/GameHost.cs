@@ -245,7 +245,7 @@ public static class GameHost {
 		Player p = Player;
 		if (p != null && p.currentStatus != null) {
 			Player.StatusData s = p.currentStatus;
-			sb.Append("Player: " + s.mainState + ", level " + s.currentLevel + ", HP " + s.hp + "/" + s.hpMax + ", credit " + s.credit);
+			sb.Append("Player: " + s.mainState + ", level " + s.currentLevel + ", exp " + s.exp.ToString("0", CultureInfo.InvariantCulture) + ", HP " + s.hp + "/" + s.hpMax + ", credit " + s.credit);
 			if (p.character != null) {
 				Vector3 pos = p.character.transform.position;
 				sb.Append(", character " + p.character.name + " " + p.character.currentState
