@@ -14,6 +14,7 @@
 // and the parts of an existing map (Map 01, TestRoom_1) are added with [MapPart("Map 01")] static void X(MapScene m).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 // Marks a static method `void X(MapScene m)` that adds its objects to a map built here (Map 01, TestRoom_1)
@@ -101,10 +102,15 @@ public static class Maps {
 
 	// GameHost.Boot calls this before it loads the first scene: a map booted straight (no FirstLogo before it)
 	// gets GameState started the way FirstLogo starts it, and two frames for its first steps (GameState.Start,
-	// InitializeAsync), so that GameHost.Boot("TestRoom_1") plays like a map entered from the game.
+	// InitializeAsync), so that GameHost.Boot("TestRoom_1") plays like a map entered from the game. It plays in the
+	// first game slot, as a game slot's game does (GameState.LoadSavedGame sets currentSaveSlot; SaveGame saves a
+	// straight boot there too), so that the game over's LOAD SAVED GAME reloads as the game does: the slot's save,
+	// else a new game (the reload of a game with no slot, GameState.ReloadLastSavedGame's last branch, leaves the
+	// character at 0 HP).
 	public static void StartGameStateBefore(string scene) {
 		if (Array.IndexOf(GameHost.SceneNames, scene) <= 6 || UnityEngine.Object.FindObjectOfType<GameState>() != null) return;
 		GameState.instance.Initialize();
+		typeof(GameState).GetField("currentSaveSlot", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GameState.instance, 0);
 		EngineLoop.Step(2);
 	}
 
