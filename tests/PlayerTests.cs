@@ -37,6 +37,12 @@ public class PlayerTests : GameTest {
 		GameHost.Release("RIGHT");
 		Assert.Equal(0f, Status.hp);
 		Assert.True(GameHost.RunUntil(() => GameHost.MenuScreen == MenuManager.eMenuScreenType.GAME_OVER, 4f));
+
+		// LOAD SAVED GAME with no save in the game's slot: a new game, at full HP.
+		GameHost.Run(0.5f);
+		GameHost.Press("ACCEPT");
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Map 01", 5f));
+		Assert.Equal(Status.hpMax, Status.hp);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
