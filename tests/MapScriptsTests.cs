@@ -61,6 +61,40 @@ public class MapScriptsTests : WorldTest {
 
 	static string ShownBackgroundName() { return ShownBackground().GetComponent<tk2dSprite>().CurrentSpriteName; }
 
+	// Map 01's tutorial (MAP01_COMPLETE_TUTORIAL): after the landing, the two pieces of junk pushed into the recycler
+	// each get Willy's line and pay; the transit stays closed until the last is in, then MapTransit_Checker opens it.
+	// The M-Gun coupon on the way, the weapon equipped at the shop machine and the game saved complete the quest.
+	[Fact]
+	public void Map01TutorialJunkOpensTheTransitThenTheWeaponAndTheSaveCompleteTheQuest() {
+		Boot("Map 01");
+		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Window.gameObject.activeSelf, Maps.Map01LandingSeconds + 2f));
+		Assert.Contains("pick up the junk", Talk());
+		MapTransitPoint transit = Object.FindObjectOfType<MapTransitPoint>();
+		Assert.Equal(Global.eItemState.CLOSED, transit.currentState);
+
+		int credit = Status.credit;
+		Assert.True(HoldUntil("RIGHT", () => Talking, 8f));
+		Assert.Contains("I can recycle this", Talk());
+		Assert.True(Status.credit > credit);
+		GameHost.Run(3.5f);
+		Assert.Equal(Global.eItemState.CLOSED, transit.currentState);   // one piece left
+		Assert.True(HoldUntil("RIGHT", () => Talking, 8f));
+		Assert.Contains("all the junk here", Talk());
+		Assert.True(GameHost.RunUntil(() => transit.currentState == Global.eItemState.OPEN, 4f));
+
+		WalkTo(Maps.Map01Shop);
+		Assert.True(Char.weaponsManager.wmStatus.IsWeaponAvailable(BaseWeapon.eWeaponType.MGUN));
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => ShopManager.instance.isVisible, 2f));
+		Go("LEFT", "LEFT", "ACCEPT", "ACCEPT", "CANCEL");   // the M-Gun's equip button, slot 0, out
+		Assert.True(GameHost.RunUntil(() => Char.currentState == Character.eCharacterState.ACTIVE, 2f));
+		Assert.False(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP01_COMPLETE_TUTORIAL));
+		WalkTo(Maps.Map01SavePoint);
+		SaveAt(Maps.Map01SavePointID);
+		Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP01_COMPLETE_TUTORIAL));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
 	// Map 02: the junk up on the ledge keeps the west transit closed: walking into it, Map_02 has Willy say to recycle
 	// everything; once Gladys is destroyed (Map 07's quest), the map's power-up dialog is gone when the map loads.
 	[Fact]
@@ -182,7 +216,8 @@ public class MapScriptsTests : WorldTest {
 	}
 
 	// Map 05: MANUEL_ESCAPE enables the escape's first node, Manuel runs to the last one, which ends the sequence
-	// (GRAVONITE_FIRST_ENCOUNTER) and takes him away; back from Map 06, he and his nodes are gone, and the teleport
+	// (GRAVONITE_FIRST_ENCOUNTER) and takes him away; on to Map 06, whose HueBot fight starts on the way in (its
+	// sequence: the boss music, then HueBot wakes); back from Map 06, he and his nodes are gone, and the teleport
 	// opens once Map 08's teleport room is found.
 	[Fact]
 	public void Map05ManuelEscapesOnceAndIsGoneOnTheNextVisit() {
@@ -200,7 +235,11 @@ public class MapScriptsTests : WorldTest {
 		Assert.True(HoldUntil("RIGHT", () => GameState.instance.loadedSceneName == "Map 06", 15f));
 		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 6 && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		GameHost.Run(0.3f);
-		Assert.True(HoldUntil("RIGHT", () => GameState.instance.loadedSceneName == "Map 05", 5f));
+		HueBot bot = Object.FindObjectOfType<HueBot>();
+		WalkIntoSequence("LEFT");
+		Assert.Equal("Music_ANGRY_BOSS_FIGHT", MusicSource.clip.name);
+		Assert.True(GameHost.RunUntil(() => bot.currentState == Enemy.eState.ACTIVE && Free, 5f));
+		Assert.True(HoldUntil("RIGHT", () => GameState.instance.loadedSceneName == "Map 05", 8f));
 		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 5 && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		GameHost.Run(0.3f);
 		sc = Scene<Map_05>();
