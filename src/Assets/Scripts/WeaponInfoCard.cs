@@ -59,6 +59,9 @@ public class WeaponInfoCard : MonoBehaviour
             case BaseWeapon.eWeaponType.THE_BROOM:
                 weaponIconName = "ico_wp_TheBroom";
                 break;
+            case BaseWeapon.eWeaponType.TRACKER:
+                weaponIconName = "ico_wp_Tracker";
+                break;
         }
     }
 

@@ -18,6 +18,7 @@ public class BaseWeapon : MonoBehaviour
 		MINI_NUKER,
 		DEFLEKTOR,
 		THE_BROOM,
+		TRACKER,
 		NONE
 	}
 

@@ -16,7 +16,7 @@ public class WeaponsManager : MonoBehaviour
 
 		public WeaponsManagerStatus()
 		{
-			weaponsData = new WeaponData[12];
+			weaponsData = new WeaponData[(int)BaseWeapon.eWeaponType.NONE + 1];
 			equippedSlots = new BaseWeapon.eWeaponType[2];
 			equippedSlots[0] = (equippedSlots[1] = BaseWeapon.eWeaponType.NONE);
 			weaponVisible = false;

@@ -497,7 +497,7 @@ public class GameDataSaver : MonoBehaviour {
         data.playtime = PlaygameTimer.playtime;
 
         // Estados de las armas
-        data.weaponsStates = new ShopItemSavedState[ 11 ];
+        data.weaponsStates = new ShopItemSavedState[ (int)BaseWeapon.eWeaponType.NONE ];
         for ( BaseWeapon.eWeaponType wt = BaseWeapon.eWeaponType.MGUN; wt != BaseWeapon.eWeaponType.NONE; wt++ ) {
             data.weaponsStates[ (int)wt ].level = ps.allWeaponsStatus.weaponsData[ (int)wt ].baseWeapon.currentLevel;
             data.weaponsStates[ (int)wt ].shopState = ps.allWeaponsStatus.weaponsData[ (int)wt ].shopState;
