@@ -1,7 +1,6 @@
 // The weapons and gears that Player.Initialize loads by name (Player.cs: "Weapon_MGun"... and "Gear_MinesAmmo"...),
 // each built from its game class with the children and fields that its script reads, its level table and its own
-// shot prefabs (the BaseShot subclass of each weapon, on layer CharacterShot, tagged "Shot"). Weapon_Bouncer and
-// Weapon_Deflektor have no class of their own in the game: they carry BaseWeapon, which shoots nothing.
+// shot prefabs (the BaseShot subclass of each weapon, on layer CharacterShot, tagged "Shot").
 // Also a target for the tests: a crate (the game's BreakableObject with its HitInterface) placed in the scene.
 using System;
 using System.Collections.Generic;
@@ -159,7 +158,7 @@ public static class Arms {
 				break;
 			}
 			case "Weapon_Tracker": {
-				WeaponTracker w = Common<WeaponTracker>(go, BaseWeapon.eWeaponType.NONE, "TRACKER",
+				WeaponTracker w = Common<WeaponTracker>(go, BaseWeapon.eWeaponType.TRACKER, "TRACKER",
 					Levels(4, new L(1500, 5f, 4f, 15f, 0.5f), new L(1000, 0.5f, 0.5f, 5f, -0.05f)),
 					Shots("Shot_Tracker", 2, typeof(Tracker), Global.eDamageType.EXPLOSIVE, 0.06f));
 				w.shotStartPos = Build.Child(go, "ShotStartPos", 0.25f, 0.03f).transform;
@@ -169,14 +168,36 @@ public static class Arms {
 				w.smokeParticles = Build.Particles(Build.Child(go, "SmokeParticles", -0.1f, 0.05f), 0.5f, false, false);
 				break;
 			}
-			case "Weapon_Bouncer":
-				Common<BaseWeapon>(go, BaseWeapon.eWeaponType.BOUNCER, "BOUNCER",
-					Levels(5, new L(1000, 6f, 3f, 8f, 0.3f), new L(800, 0.25f, 0.5f, 2f, -0.02f)), new GameObject[0]);
+			case "Weapon_Bouncer": {
+				// range: the seconds a ball bounces about (Bouncer.CheckRange); solid balls that fall and bounce back
+				// off floors and walls, and hurt what they run into (Bouncer.OnCollisionEnter2D)
+				WeaponBouncer w = Common<WeaponBouncer>(go, BaseWeapon.eWeaponType.BOUNCER, "BOUNCER",
+					Levels(5, new L(1000, 6f, 3f, 8f, 0.3f), new L(800, 0.25f, 0.5f, 2f, -0.02f)),
+					Shots("Shot_Bouncer", 3, typeof(Bouncer), Global.eDamageType.ENERGY_SHOT, 0.06f, s => {
+						s.myCollider.isTrigger = false;
+						s.myCollider.sharedMaterial = new PhysicsMaterial2D("Bouncer") { bounciness = 1f };
+						s.myRigidbody.gravityScale = 1f;
+						s.impactFX = FXManager.eFXType.SHOT_SPARK_BLUE_STAR;
+					}));
+				w.shotStartPoint = Build.Child(go, "ShotStartPoint", 0.22f, 0.02f).transform;
+				Flare(w.shotStartPoint.gameObject, "Bouncer_fire/0", out w.fireFxSprite, out w.fireFXRenderer, out w.fireFXLight);
 				break;
-			case "Weapon_Deflektor":
-				Common<BaseWeapon>(go, BaseWeapon.eWeaponType.DEFLEKTOR, "DEFLEKTOR",
-					Levels(5, new L(1000, 0f, 1f, 0f, 0.3f), new L(800, 0f, 0.25f, 0f, -0.02f)), new GameObject[0]);
+			}
+			case "Weapon_Deflektor": {
+				// range: the seconds the shield stays up after each shot; the shield is on the character's layer, so
+				// that its own shots pass through it and the shots it turns back (moved to CharacterShot) leave it
+				WeaponDeflektor w = Common<WeaponDeflektor>(go, BaseWeapon.eWeaponType.DEFLEKTOR, "DEFLEKTOR",
+					Levels(5, new L(1000, 0f, 0.5f, 0f, 0.3f), new L(800, 0f, 0.1f, 0f, -0.02f)), new GameObject[0]);
+				tk2dSprite shield = Build.Sprite(go, "Deflector", "Deflektor_shield", 0.3f, 0f, -0.01f);
+				shield.gameObject.tag = "Deflector";
+				shield.gameObject.layer = LayerMask.NameToLayer("CharacterBody");
+				BoxCollider2D box = shield.gameObject.AddComponent<BoxCollider2D>();
+				box.size = new Vector2(0.2f, 0.9f);
+				box.isTrigger = true;
+				w.deflectorCollider = box;
+				w.deflectorRenderer = shield.GetComponent<Renderer>();
 				break;
+			}
 		}
 	}
 
@@ -318,6 +339,27 @@ public static class Arms {
 		for (int i = 0; i < levels.Length; i++)
 			g.levelsProperties[i] = new BaseGear.GearLevelProperties { upgradePrice = levels[i].price, capacity = levels[i].capacity, range = levels[i].range, fireRate = levels[i].fireRate };
 		return g;
+	}
+
+	// ---- TestRoom_1's weapons shelf, up under the ceiling out of the way of the floor below, reached with the
+	// jetpack: tiles 16-31 of row 16 (x 6.2-12.6, its top at y 6.6; a standing character's centre at y 6.95), with a
+	// coupon of each weapon (the first at x 7.4, one every 0.3, in the order of eWeaponType), the shop machine that
+	// equips them, and at the shelf's east end a practice target: a crate of 1000 points, 0.8 high, tagged "Enemy" on
+	// the Enemies layer (the broom hits what is so tagged; the trackers chase that layer) ----
+	public const float ShelfY = 6.95f, ShelfCouponX = 7.4f, ShelfCouponStep = 0.3f, ShelfShopX = 11.2f, ShelfTargetX = 12.4f;
+
+	[MapPart("TestRoom_1")]
+	static void WeaponsShelf(MapScene m) {
+		m.Platform(16, 16, 16);
+		for (BaseWeapon.eWeaponType type = BaseWeapon.eWeaponType.MGUN; type != BaseWeapon.eWeaponType.NONE; type++) {
+			GameObject coupon = m.Place(Items.Prefab("WeaponCoupon"), ShelfCouponX + ShelfCouponStep * (int)type, ShelfY);
+			m.Persistent(coupon);
+			ShopCoupon c = coupon.GetComponent<ShopCoupon>();
+			c.itemInfo.weaponType = type;
+			c.itemName = c.myText.text = type.ToString().Replace('_', ' ');
+		}
+		World.ShopMachine(m.container.gameObject, ShelfShopX, ShelfY);
+		Crate(new Vector3(ShelfTargetX, ShelfY + 0.05f), 1000f, "Enemy", 0.8f, "Enemies").transform.parent = m.container.transform;
 	}
 
 	// ---- A target for the tests: a crate (BreakableObject with its HitInterface) of `health` points, 0.4 wide and

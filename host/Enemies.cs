@@ -243,6 +243,7 @@ public static class Enemies {
 		shot.myCollider = shot.GetComponent<Collider2D>();
 		shot.damageType = type;
 		shot.range = 10f;
+		shot.useDeflector = true;   // turned back by the Deflektor's shield and the broom's sweep
 		shot.deflectorFactors = shot.theBroomFactors = new BaseShot.DeflectorFactors { velocityFactor = 1f, damageFactor = 1f };
 	}
 
