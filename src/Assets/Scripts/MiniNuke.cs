@@ -3,7 +3,6 @@ using UnityEngine;
 public class MiniNuke : BaseShot
 {
 	private const float THRUST = 4.0f;			// Lo que tarda en alcanzar la velocidad del disparo
-	private const float FALL_ACCELERATION = 3.0f;
 	private const float EXPLOSION_RANGE = 0.6f;
 	private const float EXPLOSION_RANGE_PER_LEVEL = 0.25f;
 
@@ -32,7 +31,6 @@ public class MiniNuke : BaseShot
 			return;
 
 		velocity.x = Mathf.Lerp(velocity.x, targetXVelocity, THRUST * Time.deltaTime);
-		velocity.y -= FALL_ACCELERATION * Time.deltaTime;
 
 		if (myRigidbody)
 			myRigidbody.velocity = velocity;
