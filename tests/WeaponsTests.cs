@@ -44,6 +44,8 @@ public class WeaponsTests : GameTest {
 	[InlineData(BaseWeapon.eWeaponType.MINI_NUKER, "MiniNuke")]
 	[InlineData(BaseWeapon.eWeaponType.MINE_LAUNCHER, "ExploBullet")]
 	[InlineData(BaseWeapon.eWeaponType.THE_BROOM, null)]
+	[InlineData(BaseWeapon.eWeaponType.BOUNCER, "Bouncer")]
+	[InlineData(BaseWeapon.eWeaponType.TRACKER, "Tracker")]
 	public void EachWeaponHitsACrateInFront(BaseWeapon.eWeaponType type, string shotClass) {
 		BootRoom(facing: "RIGHT");
 		GiveWeapon(type);
@@ -54,6 +56,96 @@ public class WeaponsTests : GameTest {
 		if (shotClass != null) Assert.Contains(shots, s => s.GetType().Name == shotClass);
 		Assert.True(crate.health < 1000f, type + ": crate untouched");
 		Assert.Equal(50f, Status.hp);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// TestRoom_1's weapons shelf, from the start: up with the jetpack, along the shelf over a coupon of each weapon, to
+	// the shop machine, whose last weapon slot (the Tracker's, last of eWeaponType) equips it; it hits the target.
+	[Fact]
+	public void TheTestRoomShelfGivesEveryWeaponAndItsShopEquipsTheLast() {
+		BootRoom(facing: "RIGHT");
+		Assert.True(HoldUntil("JETPACK", () => Char.transform.position.y > Arms.ShelfY + 0.4f, 3f));
+		GameHost.Hold("RIGHT");
+		Assert.True(GameHost.RunUntil(() => X > Arms.ShelfShopX, 4f));
+		GameHost.Release("RIGHT");
+		GameHost.Run(0.5f);
+		Assert.All(Status.allWeaponsStatus.weaponsData, d => Assert.True(d.baseWeapon == null || d.shopState != ShopManager.eItemShopState.LOCKED));
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => Char.currentState == Character.eCharacterState.IN_SHOP, 3f));
+		GameHost.Run(1.5f);
+		Go("LEFT", "LEFT");
+		for (int i = 0; i < (int)BaseWeapon.eWeaponType.TRACKER; i++) Go("DOWN");
+		Assert.Equal(Langs._tr("WEAPON_TECH_INFO_TRACKER"), ShopManager.instance.txtTechInfo.text);
+		Go("ACCEPT", "ACCEPT");   // its equip button, then the first equipped slot
+		Assert.Equal(BaseWeapon.eWeaponType.TRACKER, Status.allWeaponsStatus.equippedSlots[0]);
+		Assert.Equal("TRACKER", ShopManager.instance.equippedWeaponsSlots[0].infoCard.txtWeaponName.text);
+		GameHost.Press("CANCEL");
+		Assert.True(GameHost.RunUntil(() => Char.currentState == Character.eCharacterState.ACTIVE, 2f));
+		BreakableObject target = Array.Find(All<BreakableObject>(), b => b.tag == "Enemy");
+		Assert.True(HoldUntil("RIGHT", () => X > Arms.ShelfTargetX - 0.5f, 2f));
+		Assert.Contains(Fire("FIRE1", 0.3f, 1f), s => s is Tracker);
+		Assert.True(target.health < 1000f);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// The Deflektor's shield turns an enemy's shot back, as the player's, onto what is behind it; with the button let
+	// go the shield drops and the next shot hurts.
+	[Fact]
+	public void DeflektorTurnsEnemyShotsBackWhileFireIsHeld() {
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(BaseWeapon.eWeaponType.DEFLEKTOR);
+		BreakableObject crate = Crate(2.5f, 1000f, "Untagged", 3f);
+		GameHost.Hold("FIRE1");
+		GameHost.Run(0.1f);
+		BaseShot shot = EnemyShotAtThePlayer();
+		Assert.True(GameHost.RunUntil(() => shot.velocity.x > 0f, 1f));
+		Assert.Equal(Global.ePlayerId.PLAYER1, shot.playerId);
+		Assert.True(GameHost.RunUntil(() => shot == null, 1f));
+		Assert.Equal(993f, crate.health);
+		Assert.Equal(50f, Status.hp);
+
+		GameHost.Release("FIRE1");
+		GameHost.Run(1f);
+		shot = EnemyShotAtThePlayer();
+		Assert.True(GameHost.RunUntil(() => shot == null, 1f));
+		Assert.Equal(43f, Status.hp);
+		Assert.Equal(993f, crate.health);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	BaseShot EnemyShotAtThePlayer() {
+		BaseShot shot = UnityEngine.Object.Instantiate(Enemies.EnemyShot(), Char.transform.position + new Vector3(1.5f, 0.1f, 0f), Quaternion.identity, SceneContainer.instance.transform).GetComponent<BaseShot>();
+		shot.damage = 7f;
+		shot.playerId = Global.ePlayerId.ENEMY;
+		shot.velocity = new Vector2(-4f, 0f);
+		return shot;
+	}
+
+	// The mini nukes keep the climb or dive that the weapon gave them (at most 3 at the first level) and, meeting
+	// nothing, fly their range.
+	[Fact]
+	public void MiniNukesKeepTheirClimbOrDiveAndFlyTheirRange() {
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(BaseWeapon.eWeaponType.MINI_NUKER);
+		float range = Status.allWeaponsStatus.weaponsData[(int)BaseWeapon.eWeaponType.MINI_NUKER].baseWeapon.currentProperties.range;
+		Dictionary<MiniNuke, (Vector3 start, Vector3 end, float vy)> flights = new Dictionary<MiniNuke, (Vector3, Vector3, float)>();
+		GameHost.Hold("FIRE1");
+		for (int i = 0; i < (int)(6f / EngineLoop.StepSeconds); i++) {
+			if (i == (int)(4f / EngineLoop.StepSeconds)) GameHost.Release("FIRE1");
+			EngineLoop.Step(1);
+			foreach (MiniNuke n in All<MiniNuke>()) {
+				if (!n.myCollider.enabled) continue;   // blown up
+				float vy = n.velocity.y;
+				if (!flights.ContainsKey(n)) flights[n] = (n.transform.position, n.transform.position, vy);
+				Assert.Equal(flights[n].vy, vy, 3);
+				Assert.InRange(vy, -3f, 3f);
+				flights[n] = (flights[n].start, n.transform.position, vy);
+			}
+		}
+		Assert.True(flights.Count >= 4);
+		foreach (var f in flights.Values)
+			if (f.vy >= 0f) Assert.InRange((f.end - f.start).magnitude, range - 0.3f, range + 0.3f);
+		Assert.Empty(All<MiniNuke>());
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
