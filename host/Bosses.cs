@@ -240,8 +240,8 @@ public static class Bosses {
 		bot.percentageHardMode = 50;
 		bot.shotPrefab = Shot("FusionBot_Shot");
 		bot.explosionCannonPrefab = Fx("Explosion_Cannon");
-		bot.prefabInLightEffect = Fx("FusionBot_InLight", 0.5f);
-		bot.prefabOutLightEffect = Fx("FusionBot_OutLight", 0.5f);
+		bot.prefabInLightEffect = Interactables.TeleportLight("FusionBot_InLight", 0.5f);
+		bot.prefabOutLightEffect = Interactables.TeleportLight("FusionBot_OutLight", 0.5f);
 		bot.prefabPosLightEffect = Fx("FusionBot_PosLight", 1f);
 		bot.prefabRippleEffect = Fx("FusionBot_Ripple", 1f);
 		bot.shotVolume = 1f;

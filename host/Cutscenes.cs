@@ -106,6 +106,7 @@ public static class Cutscenes {
 		Build.SpriteOn(ship, "WillyShip");
 		ship.AddComponent<TravelShip>().takeOff = Build.Animation(ship, ("WillyShip_TakeOff", 3f));
 		sc.shipGO = ship;
+		Interactables.SpaceJunk();
 	}
 
 	// ---- Map 08 Demo_End (build index 28): the demo's last page, loaded as a map (the player in play, the map

@@ -2,8 +2,9 @@
 // components with the fields and children that their scripts read: pick-ups (gem, key, golden idol, weapon and
 // gear coupons), the alien chest with its content, breakables (vase, rock, wood), a moveable box (pushed by walking
 // into it), a quest item (trash: a portable object, picked up with ACTION, thrown with FIRE into the recycler) and
-// the recycler. Each is a prefab registered as "Item_<name>" (so a map's builder can also put one
-// with MapScene.Place("Item_Gem", x, y)).
+// the recycler; and the pieces of issue 17's maps: a gems bunch, Pac-Man gems, a gems vein, a breakable plant, the
+// legendary sword with the broom's coupon, the disrupter mine of the express dispenser. Each is a prefab registered
+// as "Item_<name>" (so a map's builder can also put one with MapScene.Place("Item_Gem", x, y)).
 //
 // Use, in a running map (e.g. after GameHost.Boot("TestRoom_1")):  Items.Place("Gem", x, y)  puts a copy into the
 // scene's SceneContainer at a world position (as the map held it; GameState.ClearScene removes it with the map).
@@ -107,6 +108,9 @@ public static class Items {
 		c.myText = Build.Text(go, "Text", itemName, 0f, -0.3f);
 		c.itemName = itemName;
 		c.showFlashFX = true;
+		Achievement ach = go.AddComponent<Achievement>();   // every shop coupon of the maps counts for COUPON_HUNTER
+		ach.achievementID = AchievementsManager.eAchievementID.COUPON_HUNTER;
+		c.myAchievement = ach;
 		return c;
 	}
 
@@ -118,6 +122,41 @@ public static class Items {
 	[PrefabBuilder("Item_GearCoupon")]
 	public static void GearCoupon(GameObject go) {
 		Coupon(go, BaseItem.eItemType.GEAR_COUPON, "SCUBA-GO").itemInfo.gearType = BaseGear.eGearType.SCUBA_GO;
+	}
+
+	// A bunch of gems: all its credits at once.
+	[PrefabBuilder("Item_GemsBunch")]
+	static void GemsBunch(GameObject go) {
+		Pickup<GemsBunch>(go, "GemsBunch", BaseItem.eItemType.CREDIT_POINTS, 250, "", 0.25f);
+	}
+
+	// A gem of the rows laid out like Pac-Man's dots: Gem_Pacman makes it a small one worth 20.
+	[PrefabBuilder("Item_GemPacman")]
+	static void GemPacman(GameObject go) {
+		Gem_Pacman p = go.AddComponent<Gem_Pacman>();
+		p.gem = Pickup<Gem>(go, "Gem/A_blue", BaseItem.eItemType.CREDIT_POINTS, 20, "", 0.3f);
+		p.value = 20;
+	}
+
+	// The legendary sword in its stone: touched, it plays its pick animation, then leaves the broom's coupon where it
+	// stood (LegendarySword.theBroomItem_Obj) and goes for good.
+	[PrefabBuilder("Item_LegendarySword")]
+	static void LegendarySword(GameObject go) {
+		LegendarySword s = Pickup<LegendarySword>(go, "LegendarySword", BaseItem.eItemType.NONE, 0, "", 0.3f);
+		s.myPickAnim = Build.Animation(go, ("LegendarySword_Pick", 1f));
+		s.pickSound = Build.Clip("LegendarySword_Pick", 1f);
+		s.theBroomItem_Obj = Prefab("TheBroom");
+	}
+
+	// The broom's coupon (THE_BROOM), which counts for the quest of the legendary weapon; the sword that leaves it
+	// keeps the map's memory.
+	[PrefabBuilder("Item_TheBroom")]
+	static void TheBroom(GameObject go) {
+		ShopCoupon c = Coupon(go, BaseItem.eItemType.WEAPON_COUPON, "THE BROOM");
+		c.itemInfo.weaponType = BaseWeapon.eWeaponType.THE_BROOM;
+		c.persistentStateEnabled = false;
+		go.GetComponent<PersistentState>().autodestroyByState = false;
+		Build.Quest(go, QuestsManager.eQuestID.MAP16_GET_LEGENDARY_WEAPON, "GET_LEGENDARY_WEAPON");
 	}
 
 	// The alien chest: floats closed until the character comes within 1 m, then opens ("AlienChest_open"), shows
@@ -136,9 +175,11 @@ public static class Items {
 		chest.openSound = Build.Clip("AlienChest_Open");
 	}
 
-	// ---- Breakables: a solid body on "MapObjects" that shots hurt through its HitInterface ----
+	// ---- Breakables: a solid body on "MapObjects" that shots hurt through its HitInterface, tagged "Enemy" as the
+	// game's code looks for what can be hit (the broom's sweep, the drone's aim, a disrupter mine's contact) ----
 	static T Breakable<T>(GameObject go, string sprite, float health, int lootGems, Vector2 size) where T : BreakableObject {
 		go.layer = LayerMask.NameToLayer("MapObjects");
+		go.tag = "Enemy";
 		Build.SpriteOn(go, sprite);
 		go.AddComponent<BoxCollider2D>().size = size;
 		HitInterface hit = Build.Hit(go);
@@ -177,6 +218,39 @@ public static class Items {
 		BreakableWood w = Breakable<BreakableWood>(go, "Wood", 20f, 30, new Vector2(0.4f, 0.8f));
 		w.hitParticles = FXManager.eFXType.WOOD_BURST_SMALL;
 		w.breakParticles = FXManager.eFXType.WOOD_BURST_MEDIUM;
+	}
+
+	// A vein of crystal gems in the rock: shots chip it, broken it drops its gems and stays broken.
+	[PrefabBuilder("Item_GemsVein")]
+	static void GemsVein(GameObject go) {
+		PersistentState ps = go.AddComponent<PersistentState>();
+		ps.autodestroyByState = true;
+		Breakable<GemsVein>(go, "GemsVein_Crystal", 40f, 150, new Vector2(0.4f, 0.8f)).veinType = global::GemsVein.eGemsVeinType.CRYSTAL;
+	}
+
+	// A plant of the flora (a trigger that the character walks through): a shot or a blow breaks it into leaves and
+	// light, with gems, and counts for LAWN_MOWER; broken, it is not there on the next visit. Its red balls twitch
+	// now and then (myAnim).
+	[PrefabBuilder("Item_BreakablePlant")]
+	static void BreakablePlant(GameObject go) {
+		go.layer = LayerMask.NameToLayer("MapObjects");
+		Build.SpriteOn(go, "Plant_RedBalls");
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.isTrigger = true;
+		box.size = new Vector2(0.4f, 0.5f);
+		PersistentState ps = go.AddComponent<PersistentState>();
+		ps.autodestroyByState = true;
+		Achievement ach = go.AddComponent<Achievement>();
+		ach.achievementID = AchievementsManager.eAchievementID.LAWN_MOWER;
+		global::BreakablePlant p = go.AddComponent<global::BreakablePlant>();
+		p.plantType = global::BreakablePlant.eBreakableDecoPlantType.RED_BALLS;
+		p.myHitInterface = Build.Hit(go);
+		p.myPersistentState = ps;
+		p.myAchievement = ach;
+		p.myAnim = Build.Animator(Build.Child(go, "Balls", 0f, 0.15f, -0.01f), ("Plant_RedBalls_twitch", 4, 10f, false));
+		p.breakSound = Build.Clip("Plant_Break");
+		p.lootValue = 10;
+		p.lootProbability = 1f;
 	}
 
 	// ---- Carried and pushed objects ----
@@ -228,6 +302,32 @@ public static class Items {
 		c.isTrigger = true;
 		c.radius = radius;
 		return c;
+	}
+
+	// The disrupter mine that an express dispenser hands out: it hangs at the dispenser until picked up with ACTION
+	// (a portable object, tag PortableItem), and thrown (FIRE) it goes off after its countdown, or at once against an
+	// enemy, with a disrupter blast; then the dispenser loads another.
+	public static GameObject DisrupterMine() {
+		return Build.Asset("DisrupterMine", go => {
+			go.layer = LayerMask.NameToLayer("MapObjects");
+			Build.SpriteOn(go, "DisrupterMine");
+			Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
+			rb.constraints = RigidbodyConstraints2D.FreezeRotation;
+			CircleCollider2D body = go.AddComponent<CircleCollider2D>();
+			body.radius = 0.12f;
+			CircleCollider2D trigger = InteractTrigger(go, "PortableItem", 0.3f);
+			go.AddComponent<PortableObject>().normalCollider = body;
+			DisrupterMine mine = go.AddComponent<DisrupterMine>();
+			mine.myRigidbody = rb;
+			mine.myCollider = body;
+			mine.myRenderer = go.GetComponent<Renderer>();
+			mine.myInteractTrigger = trigger;
+			mine.detonationTime = 3f;
+			mine.detonationSound = Build.Clip("DisrupterMine_Detonation", 1f);
+			mine.damageType = Global.eDamageType.DISRUPTER;
+			mine.damage = 40f;
+			mine.range = 1.2f;
+		});
 	}
 
 	[PrefabBuilder("Item_Recycler")]

@@ -1,5 +1,5 @@
 // The map scripts' scenes, second half (job 20): "Map 15" (Map_15: HueBot and the caged gravonites), "Map 16" (Map_16:
-// Scolopendra's temple, its key, the sword chamber's key hole and the broom), "Map 18" (Map_18: the key advisor and
+// Scolopendra's temple, its key, the sword chamber's key hole and temple door, the legendary sword and the broom), "Map 18" (Map_18: the key advisor and
 // the sky temple's key), "Map 19" (Map_19: the sky temple's key hole) and "Map 20" (Map_20: the HueBot fusion, the
 // FusionBot, then the final sequence: Willy, Astromonkey's smash, Saiyanmonkey, the chase, the end credits), each
 // built on Maps.Base with what its script reads. Maps 15 and 16 are joined by a map transit, and so are 18 and 19,
@@ -80,12 +80,14 @@ public static class MapScripts2 {
 	// the transit to Map 15 at the west side. West to east: the start, the temple's two keepers, the trigger of
 	// SCOLOPENDRA_FIGHT_START (x 86.6; the camera goes to (91.4, 62.7) and wakes Scolopendra), its hall (x 81.6-101.6;
 	// the key appears at x 89.6 when it is beaten), the temple's left door (x 102.6, opens by itself when the key is
-	// taken), the sword chamber's key hole (x 104.2) and door (x 105.2), the chamber with the broom (x 109.8:
-	// GET_THE_BROOM, START_THE_BROOM_DIALOG).
+	// taken), the sword chamber's key hole (x 104.2) and temple door (x 105.2; it leads past the chamber's wall, x 106.2,
+	// to the door inside at x 107.2), the chamber with the legendary sword (x 109.8: GET_THE_BROOM,
+	// START_THE_BROOM_DIALOG) and a vein of gems (x 110.7).
 	const float M16 = 73.6f, M16Y = 57.6f;   // the laid-out part's west end and the height it is raised by
 	public const float Map16FloorTop = M16Y + FloorTop, Map16Ground = M16Y + Ground, Map16Start = M16 + 2.4f, Map16Transit = M16 + 1f,
 		Map16TransitEnter = M16 + 2.2f, Map16FightTrigger = M16 + 13f, Map16Key = M16 + 16f, Map16TempleDoor = M16 + 29f,
-		Map16KeyHole = M16 + 30.6f, Map16ChamberDoor = M16 + 31.6f, Map16Broom = M16 + 36.2f, Map16CameraX = 91.4f, Map16CameraY = 62.7f;
+		Map16KeyHole = M16 + 30.6f, Map16ChamberDoor = M16 + 31.6f, Map16ChamberInside = M16 + 33.6f, Map16Broom = M16 + 36.2f,
+		Map16GemsVein = M16 + 37.1f, Map16CameraX = 91.4f, Map16CameraY = 62.7f;
 	public const int Map16TransitID = 161;
 
 	[SceneBuilder("Map 16")]
@@ -129,17 +131,15 @@ public static class MapScripts2 {
 		key.SetActive(false);
 
 		sc.templeLeftDoor = MapScripts.SideDoor(m, "TempleLeftDoor", Map16TempleDoor, Map16FloorTop, 3.2f, Global.eItemState.CLOSED);
-		SideDoor chamber = MapScripts.SideDoor(m, "SwordChamberDoor", Map16ChamberDoor, Map16FloorTop, 3.2f, Global.eItemState.CLOSED);
+		TempleDoor chamber = Interactables.TempleDoors(m, "SwordChamberDoor", Map16ChamberDoor, Map16ChamberInside, Map16Ground);
+		m.Block(265, 148, 266, 165, Maps.TILE_ROCK);   // the chamber's wall, between its two doors
 		sc.swordChamberKeyHole = MapScripts.Lever(m, "SwordChamberKeyHole", "KeyHole", Map16KeyHole, Map16Ground, chamber.gameObject);
 
-		// The broom's place: the legendary broom (a weapon coupon that counts for MAP16_GET_LEGENDARY_WEAPON) and both
-		// events as the character steps on it (the broom's sequence, then its dialog).
-		GameObject broom = m.Place("Item_WeaponCoupon", Map16Broom, Map16Ground);
-		m.Persistent(broom);
-		ShopCoupon coupon = broom.GetComponent<ShopCoupon>();
-		coupon.itemInfo.weaponType = BaseWeapon.eWeaponType.THE_BROOM;
-		coupon.itemName = "THE BROOM";
-		Build.Quest(broom, QuestsManager.eQuestID.MAP16_GET_LEGENDARY_WEAPON, "GET_LEGENDARY_WEAPON");
+		// The broom's place: the legendary sword, which leaves the broom's coupon (it counts for
+		// MAP16_GET_LEGENDARY_WEAPON), and both events as the character steps on it (the broom's sequence, then its
+		// dialog); a vein of crystal gems at the chamber's end.
+		m.Persistent(m.Place("Item_LegendarySword", Map16Broom, Map16Ground));
+		m.Persistent(m.Place("Item_GemsVein", Map16GemsVein, Map16FloorTop + 0.4f));
 		Persist(m, MapScripts.SceneTrigger(m, "GET_THE_BROOM", Map16Broom, Map16Ground, 0.4f, 2f));
 		Persist(m, MapScripts.SceneTrigger(m, "START_THE_BROOM_DIALOG", Map16Broom, Map16Ground, 0.4f, 2f));
 		m.Dialog("Dlg_BackToVillage", "Dialogs/Dlg_BackToVillage");
@@ -300,7 +300,7 @@ public static class MapScripts2 {
 
 	// An NPC standing at (x, y) under `parent`: body with its clips, a rigidbody without gravity (they walk along the
 	// floor), a trigger body that the AI nodes see (tag NPC), an obstacle checker at its sides.
-	static T Npc<T>(GameObject parent, string name, float x, float y, global::Npc.eNPCBehaviour behaviour, params tk2dSpriteAnimationClip[] more) where T : Npc {
+	internal static T Npc<T>(GameObject parent, string name, float x, float y, global::Npc.eNPCBehaviour behaviour, params tk2dSpriteAnimationClip[] more) where T : Npc {
 		GameObject go = Build.Child(parent, name);
 		go.transform.position = new Vector3(x, y, -0.05f);
 		go.tag = "NPC";

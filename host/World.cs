@@ -329,7 +329,8 @@ public static class World {
 		return tp;
 	}
 
-	// A teleport: ACTION at it (when open) takes the character to the teleport with the destination's id.
+	// A teleport: ACTION at it (when open) takes the character to the teleport with the destination's id. Its vortex
+	// turns (two twirls), its stones hover about it.
 	public static Teleport Teleport(GameObject parent, int id, string toMap, int toId, Global.eItemState state, float x, float y) {
 		GameObject go = Build.Child(parent, "Teleport" + id, x, y);
 		go.tag = "Teleport";
@@ -337,7 +338,11 @@ public static class World {
 		CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
 		circle.radius = 0.4f;
 		circle.isTrigger = true;
-		Build.Sprite(go, "Vortex", "Teleport_Vortex", 0f, 0f, -0.01f);
+		GameObject vortex = Build.Sprite(go, "Vortex", "Teleport_Vortex", 0f, 0f, -0.01f).gameObject;   // shown while open
+		Build.Sprite(vortex, "Twirl1", "Teleport_Twirl1");
+		Build.Sprite(vortex, "Twirl2", "Teleport_Twirl2");
+		vortex.AddComponent<TeleportVortex>();
+		for (int i = 0; i < 2; i++) Build.Sprite(go, "Stone" + i, "Teleport_Stone", i == 0 ? -0.5f : 0.5f, 0.5f, 0.01f).gameObject.AddComponent<TeleportStone>();
 		Build.Child(go, "EnterPoint", 0f, 0f);
 		Teleport t = go.AddComponent<Teleport>();
 		t.currentState = state;

@@ -59,6 +59,13 @@ public class MapScripts2Tests : WorldTest {
 
 	static string Xml(string npc) { return Find<Dialog>(npc).XMLConversation.name; }
 
+	// Walks to the door at x, ACTION: the character comes out at its linked door at toX.
+	static void ThroughDoor(float x, float toX) {
+		Walk(x);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => Mathf.Abs(X - toX) < 0.3f && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
+	}
+
 	// Map 15: HueBot's trigger starts its fight (the camera to its room, boss music, woken on arrival, the sequence
 	// over); beaten, it tells Map_15 (music off); its death opens the cage; stepping in completes the rescue quest: the gravonites' sequence holds the character while the three run
 	// out and are counted, then the freed group shows and the help kid thanks. Coming back (via Map 16) the cage
@@ -101,9 +108,9 @@ public class MapScripts2Tests : WorldTest {
 
 	// Map 16: the fight's trigger sends the camera to the hall, whose arrival wakes Scolopendra (its awakening ends
 	// the sequence); beaten, its quest makes the key appear; taking it opens the temple's door
-	// and enables the sword chamber's key hole, which opens the chamber with ACTION; the broom completes its quest
-	// (the second keeper's line changes) and its place runs the broom's sequence and its dialog. Back from Map 15
-	// the temple remembers all of it.
+	// and enables the sword chamber's key hole, which opens the chamber's temple door with ACTION; through it, the
+	// legendary sword leaves the broom, which completes its quest (the second keeper's line changes), and its place
+	// runs the broom's sequence and its dialog. Back from Map 15 the temple remembers all of it.
 	[Fact]
 	public void Map16_ScolopendraKeyOpensTheSwordChamberAndItStaysOpen() {
 		Enter("Map 16");
@@ -126,11 +133,12 @@ public class MapScripts2Tests : WorldTest {
 		Assert.True(QuestsManager.instance.IsEventCompleted(QuestsManager.eEventID.MAP16_GET_SCOLOPENDRA_KEY));
 		Assert.Equal("map016_LTKeeper1_Open", Xml("NPC_LTKeeper_1"));
 		Assert.True(GameHost.RunUntil(() => sc.templeLeftDoor.currentState == Global.eItemState.OPEN, 3f));
-		SideDoor chamber = Find<SideDoor>("SwordChamberDoor");
+		TempleDoor chamber = Find<TempleDoor>("SwordChamberDoor");
 		Walk(MapScripts2.Map16KeyHole);
 		Assert.Equal(Global.eItemState.CLOSED, chamber.currentState);
 		GameHost.Press("ACTION");
 		Assert.True(GameHost.RunUntil(() => chamber.currentState == Global.eItemState.OPEN, 3f));
+		ThroughDoor(MapScripts2.Map16ChamberDoor, MapScripts2.Map16ChamberInside);
 
 		Walk(MapScripts2.Map16Broom, () => sc.isSequenceActive);
 		Assert.Contains("legendary broom", ReadDialogs());
@@ -138,7 +146,9 @@ public class MapScripts2Tests : WorldTest {
 		Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP16_GET_LEGENDARY_WEAPON));
 		Assert.True(AchievementsManager.instance.IsAchievementCompleted(AchievementsManager.eAchievementID.SWEEP_THEM_ALL));
 		Assert.Equal("map016_LTKeeper2_Open", Xml("NPC_LTKeeper_2"));
+		Assert.True(Char.weaponsManager.wmStatus.IsWeaponAvailable(BaseWeapon.eWeaponType.THE_BROOM));
 
+		ThroughDoor(MapScripts2.Map16ChamberInside, MapScripts2.Map16ChamberDoor);
 		Walk(MapScripts2.Map16Transit - 1f, () => GameState.instance.loadedSceneName == "Map 15", 30f);
 		Assert.True(ActiveIn("Map 15", 5f));
 		Walk(MapScripts2.Map15Transit + 1f, () => GameState.instance.loadedSceneName == "Map 16");
@@ -148,7 +158,7 @@ public class MapScripts2Tests : WorldTest {
 		Assert.False(sc.scolopendraContainer.activeSelf);
 		Assert.False(sc.keyItem.gameObject.activeSelf);
 		Assert.Equal(Global.eItemState.OPEN, sc.templeLeftDoor.currentState);
-		Assert.Equal(Global.eItemState.OPEN, Find<SideDoor>("SwordChamberDoor").currentState);
+		Assert.Equal(Global.eItemState.OPEN, Find<TempleDoor>("SwordChamberDoor").currentState);
 		Assert.False(sc.swordChamberKeyHole.GetComponent<Collider2D>().enabled);
 		Assert.Null(GameObject.Find("Trigger_GET_THE_BROOM"));
 		Assert.Null(GameObject.Find("Sequence_SCOLOPENDRA_FIGHT_START"));
