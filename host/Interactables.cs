@@ -131,7 +131,7 @@ public static class Interactables {
 		Build.SpriteOn(sw, "SimpleSwitch");
 		BoxCollider2D box = sw.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;
-		box.size = new Vector2(0.4f, 0.6f);
+		box.size = new Vector2(0.6f, 0.8f);
 		Build.Animation(sw, ("SimpleSwitch_off", 0.3f), ("SimpleSwitch_on", 0.3f));
 		SimpleSwitch s = sw.AddComponent<SimpleSwitch>();
 		s.linkedObjects = new[] { go };
@@ -173,6 +173,7 @@ public static class Interactables {
 			GameObject go = Build.Root("MovieTrash" + (i + 1), 13f - 2f * i, 9.5f - 1f * i, 1f);
 			MovieTrashItem t = go.AddComponent<MovieTrashItem>();
 			t.sprite = Build.SpriteOn(go, "MovieTrash_" + (i + 1));
+			t.sprite.color = new Color(1f, 1f, 1f, 0f);   // unseen until it fades in
 			t.fadeInGradient = fadeIn;
 			t.startDelay = 0.5f + i;
 			t.rotation = 40f - 30f * i;

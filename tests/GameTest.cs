@@ -72,6 +72,15 @@ public abstract class GameTest : IDisposable {
 		GameHost.Run(0.3f);
 	}
 
+	// Walks that way into a dialog's trigger, then presses ACCEPT through the dialog until it closes.
+	protected static void WalkIntoDialog(string button) {
+		Assert.True(HoldUntil(button, () => GameState.instance.levelManager.sceneControl.isDialogActive, 3f));
+		while (GameState.instance.levelManager.sceneControl.isDialogActive) {
+			GameHost.Run(0.5f);
+			GameHost.Press("ACCEPT");
+		}
+	}
+
 	// Presses the buttons one after another, with a pause after each for the game to follow (a menu's click lands
 	// 0.1 s after the press).
 	protected static void Go(params string[] buttons) {

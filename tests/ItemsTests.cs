@@ -1,7 +1,8 @@
 // Job 13, items and breakables: in TestRoom_1 the character walks into pick-ups (a gem, a coupon, a golden idol, a
 // key, a chest's content), a weapon's shots break a vase and a wooden post that drop gems, walking pushes a box;
 // then the rules they rest on: what a map remembers of its pieces on the next visit, and junk carried (ACTION) and
-// thrown (FIRE) into the recycler. The pieces come from host/Items.cs, placed beside the character.
+// thrown (FIRE) into the recycler. The pieces come from host/Items.cs, placed beside the character; issue 17's pieces
+// are played where host/Interactables.cs builds them (Map 15's plants, Map 18's gems and dispenser, Map 02's signal).
 using System;
 using UnityEngine;
 using Xunit;
@@ -107,6 +108,95 @@ public class ItemsTests : GameTest {
 			Assert.Equal(n == 1 ? 300 : 700, Status.credit);
 			Assert.Equal(n, QuestsManager.instance.GetObjectiveCount(QuestsManager.eQuestID.COLLECT_TRASH, "TRASH_ITEM"));
 		}
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	static int AchievementCount(AchievementsManager.eAchievementID id) { return AchievementsManager.instance.achievements[(int)id].count; }
+
+	// The broom sweeps what can be hit (breakables are tagged "Enemy"): a vase and a vein of gems break under it; a
+	// coupon of the maps counts one more for COUPON_HUNTER.
+	[Fact]
+	public void TheBroomBreaksAVaseAndAGemsVeinAndAMapCouponCountsForCouponHunter() {
+		BootRoom(facing: "RIGHT");
+		GiveWeapon(BaseWeapon.eWeaponType.THE_BROOM);
+		Shoot(Items.Place("Vase", X + 0.45f, 1.65f));
+		Shoot(Items.Place("GemsVein", X + 0.45f, 1.8f));
+		Assert.True(GameHost.RunUntil(() => All<Gem>().Length >= 3, 1f));
+		Items.Place("WeaponCoupon", X - 0.5f, Ground);
+		Assert.True(HoldUntil("LEFT", () => AchievementCount(AchievementsManager.eAchievementID.COUPON_HUNTER) == 1));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 15's flora: shots break its plants (leaves, gems, one LAWN_MOWER each); broken, they are not there on the
+	// map's next visit.
+	[Fact]
+	public void PlantsOfTheFloraBreakUnderShotsForGemsAndLawnMowerAndStayBroken() {
+		BootRoom("Map 15", "LEFT");
+		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
+		Assert.Equal(2, All<BreakablePlant>().Length);
+		Assert.True(HoldUntil("FIRE1", () => All<BreakablePlant>().Length == 0));
+		Assert.Equal(2, AchievementCount(AchievementsManager.eAchievementID.LAWN_MOWER));
+		Assert.True(GameHost.RunUntil(() => All<Gem>().Length == 2, 1f));
+
+		LevelManager map = GameState.instance.levelManager;
+		GameState.instance.LoadMapByIndex(Array.IndexOf(GameHost.SceneNames, "Map 15"));
+		Assert.True(GameHost.RunUntil(() => map == null && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
+		GameHost.Run(0.2f);
+		Assert.Empty(All<BreakablePlant>());
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 18: past the key advisor's talk, a row of Pac-Man gems (small ones, 20 credits each), then the express
+	// dispenser: its disrupter mine, taken with ACTION and thrown with FIRE, goes off after its countdown, and the
+	// dispenser loads the next one.
+	[Fact]
+	public void PacmanGemsThenTheExpressDispenserLoadsAnotherMineWhenItsMineGoesOff() {
+		BootRoom("Map 18");
+		WalkIntoDialog("RIGHT");   // the key advisor's
+		Gem dot = Find<Gem_Pacman>().gem;
+		Assert.True(GameHost.RunUntil(() => dot.transform.localScale.x < 0.5f, 1f));
+		Assert.True(HoldUntil("RIGHT", () => X > Interactables.Map18Dispenser, 10f));
+		Assert.Equal(7 * 20, Status.credit);
+
+		ExpressDispenser dispenser = Find<ExpressDispenser>();
+		Assert.True(GameHost.RunUntil(() => dispenser.currentState == ExpressDispenser.eDispenserState.READY, 3f));
+		DisrupterMine mine = Find<DisrupterMine>();
+		Assert.True(HoldUntil("LEFT", () => ActionIcon.enabled, 1f));
+		GameHost.Press("ACTION");
+		GameHost.Run(0.3f);
+		Assert.True(Char.itemCarrier.isCarryingItem);
+		Assert.Equal(ExpressDispenser.eDispenserState.ACTIVE, dispenser.currentState);
+		GameHost.Press("FIRE1");
+		Assert.False(Char.itemCarrier.isCarryingItem);
+		Assert.True(GameHost.RunUntil(() => mine == null, 5f));
+		Assert.Equal(ExpressDispenser.eDispenserState.LOADING, dispenser.currentState);
+		Assert.True(GameHost.RunUntil(() => dispenser.currentState == ExpressDispenser.eDispenserState.READY && Find<DisrupterMine>() != null, 3f));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 02's bat signal: its switch takes no ACTION until BAT_WILLY and GRAVOS_HERO are done; then (the map loaded
+	// again) it turns the character into Bat-Willy, and, once the logo has shown, back into Willy.
+	[Fact]
+	public void TheBatSignalSwitchesToBatWillyAndBackOnceTheCharacterChangeIsUnlocked() {
+		BootRoom("Map 02");
+		SimpleSwitch signal = Find<SimpleSwitch>();
+		Assert.False(signal.GetComponent<Collider2D>().enabled);
+		AchievementsManager.instance.NotifyAchievement(AchievementsManager.eAchievementID.BAT_WILLY);
+		AchievementsManager.instance.NotifyAchievement(AchievementsManager.eAchievementID.GRAVOS_HERO);
+		GameState.instance.LoadMapByIndex(Array.IndexOf(GameHost.SceneNames, "Map 02"));
+		Assert.True(GameHost.RunUntil(() => Find<SimpleSwitch>() != null && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
+		Assert.True(HoldUntil("RIGHT", () => X > World.Map02DoorA, 5f));
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => X > World.Map02DoorB - 0.1f && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
+		WalkTo(Interactables.Map02BatSignal);
+		GameHost.Press("ACTION");
+		Assert.Equal(Character.eCharacterSkin.BAT_WILLY, Char.characterSkin);
+		Assert.Equal(1, GameState.instance.gameOptions.characterSkin);
+		GameObject logo = Find<BatSignal>().batWillyLogoTrf.gameObject;
+		Assert.True(logo.activeSelf);
+		Assert.True(GameHost.RunUntil(() => !logo.activeSelf, 1.5f));
+		GameHost.Press("ACTION");
+		Assert.Equal(Character.eCharacterSkin.WILLY, Char.characterSkin);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 }

@@ -57,7 +57,8 @@ public abstract class WorldTest : GameTest {
 	}
 }
 
-// Job 16: doors, map transits and teleports between Map 02 and Map 03 (host/World.cs).
+// Job 16: doors, map transits and teleports between Map 02 and Map 03 (host/World.cs); issue 17's laser door (Map 03)
+// and cell door (Map 18) where host/Interactables.cs builds them.
 public class TravelTests : WorldTest {
 	[Fact]
 	public void ThroughTheDoorAndTheTransitMap03LoadsWithWillyAtItsEnterPoint() {
@@ -98,6 +99,58 @@ public class TravelTests : WorldTest {
 		GameHost.Press("ACTION");
 		Assert.True(GameHost.RunUntil(() => GameState.instance.levelManager.mapID == 3 && Char.currentState == Character.eCharacterState.ACTIVE, 5f));
 		Assert.Equal(World.Map03Teleport, X, 1);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 03, east of door C: the closed laser door stops the character (and burns it); its lever opens it for good,
+	// and the bunch of gems behind it gives all its credits.
+	[Fact]
+	public void ALeverOpensTheLaserDoorToABunchOfGemsAndItStaysOpen() {
+		BootMap("Map 03");
+		SideDoor_Laser laser = Object.FindObjectOfType<SideDoor_Laser>();
+		float hp = Status.hp;
+		WalkTo(Interactables.Map03GemsBunch);
+		Assert.True(X < Interactables.Map03LaserDoor);
+		Assert.True(Status.hp < hp);
+		WalkTo(Interactables.Map03Lever);
+		GameHost.Press("ACTION");
+		Assert.Equal(Global.eItemState.OPEN, laser.currentState);
+		Assert.False(laser.transform.Find("LaserAndAura").gameObject.activeSelf);
+		WalkTo(Interactables.Map03GemsBunch);
+		Assert.Equal(250, Status.credit);
+
+		GameState.instance.LoadMapByIndex(System.Array.IndexOf(GameHost.SceneNames, "Map 03"));
+		Assert.True(GameHost.RunUntil(() => laser == null && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
+		GameHost.Run(0.2f);
+		Assert.Equal(Global.eItemState.OPEN, Object.FindObjectOfType<SideDoor_Laser>().currentState);
+		Assert.Null(Object.FindObjectOfType<GemsBunch>());
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 18's cell: its door takes no ACTION while closed; its lever raises the bars, the gravonite locked in it
+	// walks about, and the door leads into the cell and back out.
+	[Fact]
+	public void ALeverOpensTheCellDoorFreesItsPrisonerAndTheDoorLeadsIntoTheCell() {
+		BootMap("Map 18");
+		WalkIntoDialog("RIGHT");   // the key advisor's
+		CellDoor cell = Object.FindObjectOfType<CellDoor>();
+		Npc prisoner = cell.lockedObjects[0].GetComponent<Npc>();
+		Assert.Equal(Npc.eNPCBehaviour.LOCKED, prisoner.currentBehaviour);
+		WalkTo(Interactables.Map18CellDoor);
+		GameHost.Press("ACTION");
+		GameHost.Run(0.5f);
+		Assert.True(X > Interactables.Map18CellLever, "at " + X);
+
+		WalkTo(Interactables.Map18CellLever);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => cell.currentState == Global.eItemState.OPEN, 2f));
+		Assert.Equal(Npc.eNPCBehaviour.IDLE_WALK, prisoner.currentBehaviour);
+		WalkTo(Interactables.Map18CellDoor);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => Mathf.Abs(X - Interactables.Map18CellExit) < 0.3f && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
+		GameHost.Run(0.3f);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => Mathf.Abs(X - Interactables.Map18CellDoor) < 0.3f && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 }
