@@ -130,7 +130,7 @@ public static class MapScripts {
 		sc.freeGroup.SetActive(false);
 
 		Sequence(m, "START_GRAVONITES_RESCUE_QUEST", Map06RescueTrigger);
-		m.Dialog("06_Rescue", "Dialogs/01_WillyStory");
+		m.Dialog("06_Rescue", "Dialogs/map006_Manuel_Rescue");
 		sc.manuelRescueStart_AINode = Node(c, "AI_ManuelRescueStart", Map06Manuel, false, true,
 			Act(AINode.eActionType.DIALOG_AND_WAIT, Global.eDirection.LEFT, 0f, "06_Rescue"),
 			Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "OPEN_GRAVONITES_RESCUE_DUNGEON"),

@@ -39,21 +39,25 @@ public static class MapScripts2 {
 		Map_15 sc = (Map_15)m.control;
 		GameObject c = m.container.gameObject;
 
-		NPC_GravBlue_HelpKid kid = Talker<NPC_GravBlue_HelpKid>(m, "NPC_Gravonite_HelpKid", Map15HelpKid, Ground, "03_Gravonite_Final", "map015_GravoniteKid_AskHelp");
+		NPC_GravBlue_HelpKid kid = Talker<NPC_GravBlue_HelpKid>(m, "NPC_Gravonite_HelpKid", Map15HelpKid, Ground, "map015_GravoniteKid_AskHelp", "map015_GravoniteKid_AskHelp");
 		kid.xmlGravonite_Kid_Ask_Help = Said(kid);
-		kid.xmlGravonite_Kid_Thanks = Xml("03_Gravonite_Final", "map015_GravoniteKid_Thanks");
+		kid.xmlGravonite_Kid_Thanks = Xml("map015_GravoniteKid_Thanks", "map015_GravoniteKid_Thanks");
 
-		// The caged group: the cage's door (opened by HueBot's death), three gravonites that wait for the big
-		// gravonite's dialog to end (WAIT_FOR_DIALOG: any dialog's end, so the help kid's talk would free them
-		// too), then run out, each telling the scene FREE_GRAVONITES_COUNT; the rescue zone.
+		// The caged group: the cage's door (opened by HueBot's death), three gravonites pacing in the cage between
+		// its back (a node that turns them west) and the rescue zone (a node that turns them east). The character
+		// stepping into the zone takes it away (quest MAP15_RESCUE_GRAVONITES, the big gravonite's thanks): the
+		// gravonites walk on to the cage's exit node, run out and each tells the scene FREE_GRAVONITES_COUNT. They get
+		// that node at the rescue, not before: no other dialog's end (the help kid's) frees them.
 		sc.lockedGroup = m.Object("LockedGroup", Map15CageDoor, Ground);
 		SideDoor cage = MapScripts.SideDoor(m, "CageDoor", Map15CageDoor, FloorTop, 2.4f, Global.eItemState.CLOSED, sc.lockedGroup);
+		float[] caged = { Map15RescueZone, M15 + 22.5f, M15 + 22.8f };
 		for (int i = 0; i < 3; i++)
-			Npc<NPC_Gravonite>(sc.lockedGroup, "CagedGravonite" + (i + 1), M15 + 21.6f + 0.8f * i, Ground, global::Npc.eNPCBehaviour.AI_MODE);
-		Node(sc.lockedGroup, "AI_Caged", M15 + 22.4f, Ground, 3f,
-			Build.Act(AINode.eActionType.WAIT_FOR_DIALOG, Global.eDirection.LEFT), Build.Act(AINode.eActionType.RUN, Global.eDirection.LEFT, 1.5f),
+			Npc<NPC_Gravonite>(sc.lockedGroup, "CagedGravonite" + (i + 1), caged[i], Ground, global::Npc.eNPCBehaviour.AI_MODE);
+		Node(sc.lockedGroup, "AI_CageBack", M15 + 22.7f, Ground, 0.6f, Build.Act(AINode.eActionType.WALK, Global.eDirection.LEFT));
+		Node(sc.lockedGroup, "AI_CageExit", M15 + 20.4f, Ground, 0.3f, Build.Act(AINode.eActionType.RUN, Global.eDirection.LEFT, 1f),
 			Build.Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "FREE_GRAVONITES_COUNT"), Build.Act(AINode.eActionType.HIDE, Global.eDirection.LEFT));
 		GameObject zone = Box(sc.lockedGroup, "RescueZone", Map15RescueZone, Ground, new Vector2(0.6f, 2f));
+		zone.AddComponent<AINode>().aiActions = new[] { Build.Act(AINode.eActionType.WALK, Global.eDirection.RIGHT) };
 		SimpleQuestNotifier qn = zone.AddComponent<SimpleQuestNotifier>();
 		qn.questID = QuestsManager.eQuestID.MAP15_RESCUE_GRAVONITES;
 		qn.objectTag = "GRAVONITES_FREE";
@@ -193,7 +197,7 @@ public static class MapScripts2 {
 		m.Floor(0, 3).Wall(0, 1).Wall(58, 59).Block(0, 18, 59, 19);
 		Map_19 sc = (Map_19)m.control;
 		GameObject c = m.container.gameObject;
-		NPC_BigDoor_Keeper keeper = Talker<NPC_BigDoor_Keeper>(m, "NPC_BigDoor_Keeper", Map19Keeper, Ground, "07_WTF", "map019_BigDoorKeeper_Closed");
+		NPC_BigDoor_Keeper keeper = Talker<NPC_BigDoor_Keeper>(m, "NPC_BigDoor_Keeper", Map19Keeper, Ground, "map019_BigDoorKeeper_Closed", "map019_BigDoorKeeper_Closed");
 		keeper.xmlBigDoorKeeper_Closed = Said(keeper);
 		keeper.xmlBigDoorKeeper_Open = Xml("01_KeyAdvisor_part1", "map019_BigDoorKeeper_Open");
 		SideDoor door = MapScripts.SideDoor(m, "BigDoor", Map19BigDoor, FloorTop, 6.4f, Global.eItemState.CLOSED);
@@ -283,7 +287,7 @@ public static class MapScripts2 {
 	// ---- Pieces ----
 
 	// A copy of a dialog XML of Resources/Dialogs under the asset name the map's script knows it by.
-	static TextAsset Xml(string resource, string assetName) {
+	internal static TextAsset Xml(string resource, string assetName) {
 		TextAsset src = Resources.Load("Dialogs/" + resource, typeof(TextAsset)) as TextAsset;
 		if (src == null) throw new System.ArgumentException("No dialog XML 'Dialogs/" + resource + "' under Resources");
 		TextAsset t = Object.Instantiate(src);
@@ -300,7 +304,7 @@ public static class MapScripts2 {
 
 	// An NPC standing at (x, y) under `parent`: body with its clips, a rigidbody without gravity (they walk along the
 	// floor), a trigger body that the AI nodes see (tag NPC), an obstacle checker at its sides.
-	static T Npc<T>(GameObject parent, string name, float x, float y, global::Npc.eNPCBehaviour behaviour, params tk2dSpriteAnimationClip[] more) where T : Npc {
+	internal static T Npc<T>(GameObject parent, string name, float x, float y, global::Npc.eNPCBehaviour behaviour, params tk2dSpriteAnimationClip[] more) where T : Npc {
 		GameObject go = Build.Child(parent, name);
 		go.transform.position = new Vector3(x, y, -0.05f);
 		go.tag = "NPC";
@@ -334,17 +338,17 @@ public static class MapScripts2 {
 
 	// An NPC that talks when the character presses ACTION by it ("InteractTrigger", tag NPC on InteractItems), its
 	// Dialog holding a copy of that Resources dialog under the name assetName (Said(npc) gives it back).
-	static T Talker<T>(MapScene m, string name, float x, float y, string resource, string assetName) where T : Npc {
+	internal static T Talker<T>(MapScene m, string name, float x, float y, string resource, string assetName) where T : Npc {
 		T npc = Npc<T>(m.container.gameObject, name, x, y, global::Npc.eNPCBehaviour.WAITING);
 		npc.myInteractTrigger = Items.InteractTrigger(npc.gameObject, "NPC", 0.4f);
 		Build.Dialog(npc.gameObject, Xml(resource, assetName));
 		return npc;
 	}
 
-	static TextAsset Said(Npc npc) { return npc.GetComponent<Dialog>().XMLConversation; }
+	internal static TextAsset Said(Npc npc) { return npc.GetComponent<Dialog>().XMLConversation; }
 
 	// A trigger box of `size` at the world position (x, y), under parent.
-	static GameObject Box(GameObject parent, string name, float x, float y, Vector2 size) {
+	internal static GameObject Box(GameObject parent, string name, float x, float y, Vector2 size) {
 		GameObject go = MapScripts.Trigger(parent, name, 0f, 0f, size.x, size.y);
 		go.transform.position = new Vector3(x, y, 0f);
 		return go;
