@@ -1,12 +1,13 @@
 // Job 14, NPCs, dialogs and quests: in TestRoom_1 the character presses ACTION by an NPC and the HUD's dialog
 // window types the conversation of its XML (sentences from the language's book), ACCEPT going on to the end; a quest
 // is given (an event zone), advanced by its items and completed (its dialog). Then the rules they rest on: the pause
-// while talking, a sign's dialogs in turn, events that fire once.
+// while talking, a sign's dialogs in turn, events that fire once; and in the NPCs' maps (host/NpcMaps.cs), the lines
+// that follow the quests, the keepers who open their rooms when asked, and Map 15's rescue after the help kid's talk.
 // The NPCs and quest pieces come from host/Npcs.cs, placed beside the character.
 using UnityEngine;
 using Xunit;
 
-public class NpcsTests : GameTest {
+public class NpcsTests : WorldTest {
 	DialogWindow Window { get { return HUDManager.instance.dialogWindow; } }
 
 	// The window's paragraph once typed out (the "press a key" cursor shows).
@@ -24,6 +25,26 @@ public class NpcsTests : GameTest {
 		Assert.True(HoldUntil("RIGHT", () => ActionIcon.enabled));
 		GameHost.Press("ACTION");
 	}
+
+	// Walks up to a map's NPC (it may walk about) until the ACTION icon shows by it, talks and reads its line to the end
+	// (unwrapped).
+	string Talk(string npc) {
+		Transform t = GameObject.Find(npc).transform;
+		Assert.True(HoldUntil(t.position.x > X ? "RIGHT" : "LEFT", () => ActionIcon.enabled && Mathf.Abs(t.position.x - X) < 0.6f, 8f), npc);
+		GameHost.Press("ACTION");
+		string said = Paragraph().Replace("\n", "");
+		GameHost.Press("ACCEPT");
+		Assert.True(GameHost.RunUntil(() => !Window.gameObject.activeInHierarchy, 1f));
+		return said;
+	}
+
+	static string Line(string npc) { return GameObject.Find(npc).GetComponent<Dialog>().XMLConversation.name; }
+
+	static QuestsManager Quests { get { return QuestsManager.instance; } }
+
+	static bool Open(string door) { return GameObject.Find(door).GetComponent<Door>().currentState == Global.eItemState.OPEN; }
+
+	static float Mark { get { return GameObject.Find("QuestAdvisorMark").transform.position.x; } }
 
 	[Fact]
 	public void TalkingWithActionShowsTheXmlDialogToTheEndThenAQuestIsGivenAdvancedAndCompleted() {
@@ -102,6 +123,126 @@ public class NpcsTests : GameTest {
 		}
 		GameHost.Run(1f);
 		Assert.False(Window.gameObject.activeInHierarchy);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 08: Manuel welcomes; the workshop found, he asks for Gladys' parts and the radar's mark goes to the way to the
+	// lake; the first idol's chest moves the idols advisor's hint on. With the Scuba-Go asked for (at the lake) and the
+	// six parts, Manuel asks for the legendary weapon, and the mine's and the teleport room's keepers open their doors
+	// at the end of their talk; the teleport room found opens the world's teleports.
+	[Fact]
+	public void Map08_TheVillagersLinesFollowTheQuestsAndTheKeepersOpenTheirRooms() {
+		BootMap("Map 08");
+		Assert.Equal(NpcMaps.Map08Manuel, Mark, 1);
+		Assert.Equal("Welcome to our village! My workshop is right behind me, have a look.", Talk("NPC_Manuel"));
+		Assert.True(HoldUntil("RIGHT", () => Quests.IsEventCompleted(QuestsManager.eEventID.MAP08_FOUND_WORKSHOP), 3f));
+		Assert.Equal("map008_Manuel_GladysParts", Line("NPC_Manuel"));
+		Assert.Equal(NpcMaps.Map08TransitEnter, Mark, 1);
+		Assert.Equal("The teleport room is for villagers only.", Talk("NPC_TPDoorKeeper"));
+		Assert.True(Quests.IsEventCompleted(QuestsManager.eEventID.FOUND_IDOL_1));
+		Assert.Equal("map008_IdolsAdvisor_Idol2", Line("NPC_IdolsAdvisor"));
+		Assert.False(Open("TeleportRoomDoor"));
+
+		Quests.NotifyEvent(QuestsManager.eEventID.MAP08_SCUBAGO_REQUESTED);
+		for (int i = 0; i < 6; i++) Npcs.Place("ShipPart", X - 0.6f - 0.25f * i, Ground);
+		Assert.True(HoldUntil("LEFT", () => Quests.IsQuestCompleted(QuestsManager.eQuestID.COLLECT_SHIP), 3f));
+		Assert.Equal("That's all the parts of Gladys! Back to the ship.", Paragraph());
+		GameHost.Press("ACCEPT");
+		Assert.Equal("Time to fix her and get out of here.", Paragraph());
+		GameHost.Press("ACCEPT");
+		Assert.Equal("I can fix Gladys if you bring me her six parts. They fell into the lake.", Talk("NPC_Manuel"));
+		Assert.True(Quests.IsEventCompleted(QuestsManager.eEventID.MAP08_LEGENDARY_WP_REQUESTED));
+		Assert.Equal(NpcMaps.Map08MineKeeper, Mark, 1);
+		Assert.Equal("Manuel sent you? Then I will open the mine for you.", Talk("NPC_MineZoneKeeper"));
+		Assert.True(GameHost.RunUntil(() => Open("MineDoor"), 2f));
+		Assert.Equal("map008_MineZoneKeeper_DoorOpen", Line("NPC_MineZoneKeeper"));
+
+		Assert.Equal("You are after the Scuba-Go? I will open the teleport room for you.", Talk("NPC_TPDoorKeeper"));
+		Assert.True(GameHost.RunUntil(() => Open("TeleportRoomDoor"), 2f));
+		WalkTo(NpcMaps.Map08TPDoor);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => X > NpcMaps.Map08TPRoomDoor - 0.3f, 3f));
+		Assert.True(HoldUntil("RIGHT", () => Quests.IsEventCompleted(QuestsManager.eEventID.MAP08_FOUND_TELEPORT_ROOM), 3f));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 09: the lake's keeper sends Willy away until Manuel's workshop is found, then asks for a Scuba-Go; asked, its
+	// keeper opens his room; with the Scuba-Go both change their lines, and Willy sinks in the lake to Gladys' parts.
+	[Fact]
+	public void Map09_TheLakesKeeperAsksForTheScubaGoWhoseKeeperOpensItsRoom() {
+		BootMap("Map 09");
+		Assert.Equal("The lake is dangerous. Stay away from it!", Talk("NPC_WaterZoneKeeper"));
+		Assert.False(Quests.IsEventCompleted(QuestsManager.eEventID.MAP08_SCUBAGO_REQUESTED));
+		Quests.NotifyEvent(QuestsManager.eEventID.MAP08_FOUND_WORKSHOP);
+		Assert.Equal("To dive into the lake you need a Scuba-Go. Ask its keeper.", Talk("NPC_WaterZoneKeeper"));
+		Assert.True(Quests.IsEventCompleted(QuestsManager.eEventID.MAP08_SCUBAGO_REQUESTED));
+		Assert.Equal("I keep the Scuba-Go behind this door.", Talk("NPC_ScubaGoKeeper"));
+		Assert.True(GameHost.RunUntil(() => Open("ScubaGoDoor"), 2f));
+		Assert.Equal("map009_ScubaGoKeeper_Open", Line("NPC_ScubaGoKeeper"));
+
+		WalkTo(NpcMaps.Map09ScubaDoor);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => X > NpcMaps.Map09RoomDoor - 0.3f, 3f));
+		Assert.True(HoldUntil("RIGHT", () => Quests.IsQuestCompleted(QuestsManager.eQuestID.MAP09_GET_SCUBAGO), 3f));
+		Assert.Equal("map009_ScubaGoKeeper_Collected", Line("NPC_ScubaGoKeeper"));
+		Assert.Equal("map009_WaterZoneKeeper_Open", Line("NPC_WaterZoneKeeper"));
+		WalkTo(NpcMaps.Map09RoomDoor);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => X < NpcMaps.Map09ScubaDoor + 0.3f, 3f));
+		Assert.True(HoldUntil("RIGHT", () => Quests.GetObjectiveCount(QuestsManager.eQuestID.COLLECT_SHIP, "SHIP_PART") == 1, 5f));
+		Assert.True(Char.transform.position.y < NpcMaps.Map09FloorTop - 1f);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 11: the child asks for help; the cage's lock opens the cage, the rescue zone completes the quest, and the
+	// child's line turns to thanks.
+	[Fact]
+	public void Map11_TheChildThanksOnceItsFriendsAreRescued() {
+		BootMap("Map 11");
+		Assert.Equal("My friends are locked in that cage! Please, save them!", Talk("NPC_RescueChild"));
+		WalkTo(NpcMaps.Map11Lock);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => GameObject.Find("CageDoor").GetComponent<SideDoor>().currentState == Global.eItemState.OPEN, 4f));
+		Assert.True(HoldUntil("RIGHT", () => Quests.IsQuestCompleted(QuestsManager.eQuestID.MAP11_RESCUE_GRAVONITES), 3f));
+		Assert.Equal("My friends are free! Thank you, Willy!", Talk("NPC_RescueChild"));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 15: talking to the help kid before the rescue frees no gravonite (the end of a dialog is sent to every
+	// object); HueBot beaten and the cage open, the rescue completes and the three run out; the kid thanks.
+	[Fact]
+	public void Map15_TheRescueCompletesAfterTalkingToTheKidFirst() {
+		BootMap("Map 15");
+		Map_15 sc = (Map_15)GameState.instance.levelManager.sceneControl;
+		Assert.Equal("HueBot caged my family! Please, help them!", Talk("NPC_Gravonite_HelpKid"));
+		GameHost.Run(2f);
+		Assert.NotNull(sc.lockedGroup);
+		HueBot bot = Find<HueBot>();
+		Assert.True(HoldUntil("RIGHT", () => sc.isSequenceActive, 5f));
+		Assert.True(GameHost.RunUntil(() => bot.currentState == Enemy.eState.ACTIVE, 6f));
+		Assert.True(Kill(bot, 10f));
+		Assert.True(GameHost.RunUntil(() => GameObject.Find("CageDoor").GetComponent<SideDoor>().currentState == Global.eItemState.OPEN, 10f));
+		Assert.NotNull(sc.lockedGroup);
+		Assert.True(HoldUntil("RIGHT", () => Quests.IsQuestCompleted(QuestsManager.eQuestID.MAP15_RESCUE_GRAVONITES), 10f));
+		Assert.Equal("Goodbye, Willy! Come back soon!", Paragraph());
+		GameHost.Press("ACCEPT");
+		Assert.True(GameHost.RunUntil(() => sc.lockedGroup == null && sc.freeGroup.activeSelf && !sc.isSequenceActive, 5f));
+		Assert.Equal("map015_GravoniteKid_Thanks", Line("NPC_Gravonite_HelpKid"));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 02: the help sign under the junk's ledge (out of a jump's reach) shows the jetpack's hint (its XML's sentence)
+	// while the character stands by it.
+	[Fact]
+	public void Map02_TheJetpacksHelpSignShowsWhileTheCharacterStandsByIt() {
+		BootMap("Map 02");
+		HelpSign sign = Find<HelpSign>();
+		Assert.False(sign.myBubbleSpr.gameObject.activeSelf);
+		WalkTo(NpcMaps.Map02JetpackSign);
+		Assert.True(sign.myBubbleSpr.gameObject.activeSelf);
+		Assert.Equal("Hold JUMP in the air to use the jetpack.", sign.myTextMesh.text);
+		WalkTo(NpcMaps.Map02JetpackSign + 2f);
+		Assert.False(sign.myBubbleSpr.gameObject.activeSelf);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 }
