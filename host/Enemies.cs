@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class Enemies {
+public static partial class Enemies {
 	// The enemy prefabs by name, and their builders.
 	static readonly Dictionary<string, Action<GameObject>> builders = new Dictionary<string, Action<GameObject>> {
 		{ "Skully", Skully }, { "RhinoFrog", RhinoFrog }, { "Floater", Floater }, { "Wasp", Wasp }, { "WaspNest", WaspNest },
@@ -100,6 +100,18 @@ public static class Enemies {
 		e.myFluidChecker = f;
 	}
 
+	// The HP bar over an enemy that takes more than one hit (HPDisplay: shown for a while each time its health
+	// changes, hidden again after displayTime): a child of the enemy with the bar "HP_Bar" (scaled to the health
+	// left) over its background "HP_Bg".
+	public static HPDisplay HPBar(GameObject go, float y) {
+		GameObject bar = Build.Child(go, "HPDisplay", 0f, y, -0.05f);
+		Build.Sprite(bar, "HP_Bg", "HP_Bg");
+		Build.Sprite(bar, "HP_Bar", "HP_Bar", 0f, 0f, -0.01f);
+		HPDisplay display = bar.AddComponent<HPDisplay>();
+		display.displayTime = 2f;
+		return display;
+	}
+
 	// ---- Skully: a skull that walks about, chases the player near it, jumps at it and throws bouncing skulls;
 	// a fire skull: fire hurts it half, explosions double, electricity not at all (blocked) ----
 	static void Skully(GameObject go) {
@@ -118,6 +130,7 @@ public static class Enemies {
 		e.shootAngle = 45f;
 		WalkerCheckers(e, 0.2f, 2);
 		FluidChecker(e);
+		HPBar(go, 0.4f);
 		e.myAchievement = go.AddComponent<Achievement>();
 		e.myAchievement.achievementID = AchievementsManager.eAchievementID.EXTERMINATOR;
 	}
@@ -130,6 +143,7 @@ public static class Enemies {
 		e.maxSoundPitch = 1.2f;
 		WalkerCheckers(e, 0.25f, 1);
 		FluidChecker(e);
+		HPBar(go, 0.45f);
 	}
 
 	// ---- Floater: a flyer (the orange one wanders and chases the player near it) that shoots at the player ----
@@ -145,6 +159,7 @@ public static class Enemies {
 		e.shootRate = 1.5f;
 		e.attackRate = 3f;
 		FluidChecker(e);
+		HPBar(go, 0.35f);
 	}
 
 	// ---- Wasp: flies about in circles around its start position (given by the nest it comes out of) and dives at
@@ -172,6 +187,7 @@ public static class Enemies {
 		e.spawnPos = Build.Child(go, "SpawnPos", 0f, 0.4f).transform;
 		e.childStartPos = Build.Child(go, "ChildStartPos", 0f, 1.2f).transform;
 		Build.Particles(Build.Child(go, "BreakParticles"), 1f, false, false);
+		HPBar(go, 0.55f);
 	}
 
 	// ---- SurvTurret: a fixed turret whose laser looks ahead; when the player crosses it, it opens and fires
@@ -190,6 +206,7 @@ public static class Enemies {
 		GameObject head = Build.Sprite(go, "Head", "SurvTurret_Head", 0f, 0.13f, 0.001f).gameObject;
 		Build.Child(head, "FirePoint", 0.25f, 0.13f);
 		Build.Sprite(head, "ShotFire", "SurvTurret_ShotFire", 0.3f, 0.13f, -0.01f);
+		HPBar(go, 0.45f);
 	}
 
 	// ---- Shots ----
@@ -271,13 +288,33 @@ public static class Enemies {
 			}
 			default: gen = go.AddComponent<Generator>(); break;
 		}
-		gen.objPrefab = Prefab(enemy);
+		return Setup(gen, Prefab(enemy), zone, count, isWave, respawnTime);
+	}
+
+	// The fields that every generator takes.
+	static T Setup<T>(T gen, GameObject prefab, int zone, int count, bool isWave, float respawnTime) where T : Generator {
+		gen.objPrefab = prefab;
 		gen.numberOfObjects = count;
 		gen.isWave = isWave;
 		gen.respawnTime = respawnTime;
 		gen.spawnDelay = 0.5f;
 		gen.startDelay = 0.1f;
 		gen.mapZoneID = zone;
+		return gen;
+	}
+
+	// A generator that a map holds (under its SceneContainer, in its GeneratorsManager's list), built by a scene
+	// builder: NewGenerator's of `enemy`, or a generator class `T` of its own spawning `prefab`.
+	public static Generator MapGenerator(MapScene m, string enemy, float x, float y, int zone = 0, int count = 1, bool isWave = true, float respawnTime = 2f) {
+		Generator gen = NewGenerator(enemy, x, y, zone, count, isWave, respawnTime);
+		gen.transform.parent = m.container.transform;
+		m.AddGenerator(gen);
+		return gen;
+	}
+
+	public static T MapGenerator<T>(MapScene m, GameObject prefab, float x, float y, int zone = 0, int count = 1, bool isWave = true, float respawnTime = 2f) where T : Generator {
+		T gen = Setup(m.Object("Generator_" + prefab.name, x, y).AddComponent<T>(), prefab, zone, count, isWave, respawnTime);
+		m.AddGenerator(gen);
 		return gen;
 	}
 
@@ -290,6 +327,24 @@ public static class Enemies {
 		list.Add(gen);
 		gm.generators = list.ToArray();
 		return gen;
+	}
+
+	// ---- TestRoom_1's enemies: a zone of the room beyond its right wall (tiles 62-111; the floor at the same height),
+	// entered by ACTION at door A, between the save point and the start (x 4.75, a narrow one: neither stands in
+	// reach of the other), which leads to door B at x 26.2 and back. Its generators start when the character comes
+	// in: a Skully at x 30, two RhinoFrogs hopping about x 34, an orange Floater at (38, 4) ----
+	public const float TestRoomDoorA = 4.75f, TestRoomDoorB = 26.2f, TestRoomSkullyX = 30f;
+
+	[MapPart("TestRoom_1")]
+	static void TestRoomEnemies(MapScene m) {
+		int zone = m.Zone(62, 0, 111, 23);
+		GameObject c = m.container.gameObject;
+		Door a = World.Door(c, "DoorA_Enemies", 0, TestRoomDoorA, Maps.TestRoomStartY);
+		a.GetComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.8f);
+		World.Link(a, World.Door(c, "DoorB_Enemies", zone, TestRoomDoorB, Maps.TestRoomStartY));
+		MapGenerator(m, "Skully", TestRoomSkullyX, 1.7f, zone);
+		MapGenerator(m, "RhinoFrog", 34f, 1.8f, zone, 2);
+		MapGenerator(m, "Floater", 38f, 4f, zone);
 	}
 
 	// An enemy placed in the running map (not spawned by a generator, under the SceneContainer) in map zone `zone`.

@@ -115,8 +115,9 @@ public static class Maps {
 	}
 
 	// ---- TestRoom_1 (build index 29): a bare room -- floor, walls, a platform, a save point, three pools ----
-	// Tiles 64 x 24: floor rows 0-3 (its top at y 1.4; a standing character's centre at y 1.75), walls x 0-1 and
-	// 62-63 (inner faces at x 0.6 and 24.6), ceiling rows 22-23 (its bottom at y 8.6). Pools carved in the floor
+	// Tiles 112 x 24: floor rows 0-3 (its top at y 1.4; a standing character's centre at y 1.75), walls x 0-1 and
+	// 62-63 (inner faces at x 0.6 and 24.6), ceiling rows 22-23 (its bottom at y 8.6); beyond the wall x 64-109 (wall
+	// 110-111) for the room's further zones, reached by doors (host/Enemies.cs: the enemies'). Pools carved in the floor
 	// (rows 1-3: bottom at y 0.2, surface at 1.4): acid x 4-7 (world 1.4-3.0), water x 30-35 (11.8-14.2), lava
 	// x 46-48 (18.2-19.4). A save point at x 4.0 (World.SavePoint, id 291), the character's start at x 5.2 facing
 	// the free floor up to the water (x 5.2-11.8: room for other jobs' things), a platform x 38-42 row 7 (world
@@ -131,9 +132,9 @@ public static class Maps {
 
 	[SceneBuilder("TestRoom_1")]
 	static void TestRoom1() {
-		MapScene m = Base<Map_Testroom>(29, "MAP_NAME_TESTROOM", 64, 24, TestRoomStartX, TestRoomStartY,
+		MapScene m = Base<Map_Testroom>(29, "MAP_NAME_TESTROOM", 112, 24, TestRoomStartX, TestRoomStartY,
 			SoundManager.eMusicID.DEFAULT, BGManager.eBGType.NIGHT_SKY);
-		m.Floor(0, 3).Wall(0, 1).Wall(62, 63).Block(0, 22, 63, 23);
+		m.Floor(0, 3).Wall(0, 1).Wall(62, 63).Wall(110, 111).Block(0, 22, 111, 23);
 		m.Platform(38, 7, 5);
 		m.Pool(TestRoomAcid.x0, TestRoomAcid.x1, 1, 3, TileMapManager.eFluidType.ACID);
 		m.Pool(TestRoomWater.x0, TestRoomWater.x1, 1, 3, TileMapManager.eFluidType.WATER);
