@@ -10,8 +10,8 @@ using UnityEngine;
 public static class Bosses {
 	public const string Scene = "TestRoom_2";
 
-	// The fight that TestRoom_2 holds: HueBot, FusionBot, Scolopendra, Dragon (Map 00's), Dragons (red and blue from
-	// their generators), AstromonkeyShip, Astromonkey07.
+	// The fight that TestRoom_2 holds: HueBot, HueBotBroken, FusionBot, Scolopendra, Dragon (Map 00's), Dragons (red
+	// and blue from their generators), AstromonkeyShip, Astromonkey07.
 	public static string Arena = Environment.GetEnvironmentVariable("BOSS_ARENA") ?? "HueBot";
 
 	// ---- Shared parts ----
@@ -161,7 +161,7 @@ public static class Bosses {
 		GameObject bodyGO = body.gameObject, go = bodyGO.transform.parent.gameObject;
 		Build.Hit(bodyGO, true);
 
-		HueBot bot = go.AddComponent<HueBot>();
+		HueBot bot = sequence == global::HueBot.eHueSequence.BROKEN ? go.AddComponent<HueBot_Broken>() : go.AddComponent<HueBot>();
 		EnemyParts(bot, body, 200f, "HUEBOT");
 		bot.currentSequence = sequence;
 		bot.initDirection = direction;
@@ -207,9 +207,47 @@ public static class Bosses {
 		bot.reprogramming_FX = Reprogramming(go);
 		bot.explosionCannonPrefab = Fx("Explosion_Cannon");
 		bot.curve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1.5f));
+		HueBotParts(bot, go, sequence);
 		Wire.Fields(bot);
 		go.SetActive(true);
 		return bot;
+	}
+
+	// The parts that a HueBot's sequences call for: the bomb cannon of maps 11 and 15 (their hard BOMB_ATTACK: a
+	// burst of mines out of the raised cannon), the laser beam cannon of map 18 (its hard BEAM_ATTACK: a beam swept
+	// from low ahead up over the bot, burning where it touches), the broken HueBot's smoke.
+	static void HueBotParts(HueBot bot, GameObject go, HueBot.eHueSequence sequence) {
+		switch (sequence) {
+			case global::HueBot.eHueSequence.HBMAPA11_NORMAL: case global::HueBot.eHueSequence.HBMAPA11_HARD:
+			case global::HueBot.eHueSequence.HBMAPA15_NORMAL: case global::HueBot.eHueSequence.HBMAPA15_HARD: {
+				HueBot_BombCannon bombs = Build.Child(go, "BombCannon", 0f, 0.3f).AddComponent<HueBot_BombCannon>();
+				bombs.hueBot = bot;
+				bombs.bombGo = Mine();
+				bombs.bombRange = 10f;
+				bombs.initAngle = 60f;
+				bombs.finiAngle = 120f;
+				bombs.initSpeed = 2f;
+				bombs.finiSpeed = 4f;
+				bombs.timeNextBomb = 0.3f;
+				bot.bombCannon = bombs;
+				break;
+			}
+			case global::HueBot.eHueSequence.HBMAPA18_NORMAL: case global::HueBot.eHueSequence.HBMAPA18_HARD: {
+				GameObject laserGO = LaserCannon(go, 0.3f);
+				HueBot_LaserBeamCannon laser = laserGO.AddComponent<HueBot_LaserBeamCannon>();
+				laser.huebot = bot;
+				laser.raycastLayerMask = new LayerMask { value = LayerMask.GetMask("CharacterBody", "Ground") };
+				laser.laserBeamForBots = LaserBeam(laserGO);
+				laser.impactSpr = Build.Sprite(laserGO, "ImpactSpr", "LaserBeam_Impact").gameObject;
+				laser.impactSpr.SetActive(false);
+				Wire.Fields(laser);   // its three burn effects
+				bot.laserBeamCannon = laser;
+				break;
+			}
+			case global::HueBot.eHueSequence.BROKEN:
+				((HueBot_Broken)bot).smookes = new[] { Particles(go, "Smoke0", 1f, true, true), Particles(go, "Smoke1", 1f, true, true) };
+				break;
+		}
 	}
 
 	static HueBot.HueBotShotModifiers ShotMods(bool left, params float[] angles) {
@@ -263,11 +301,7 @@ public static class Bosses {
 		bot.myAudioSource2 = Build.Child(go, "AudioSource2").AddComponent<AudioSource>();
 
 		// The laser: a beam cannon turning from initAngle through midAngle to finiAngle.
-		GameObject laserGO = Build.Child(go, "LaserBeamCannon", 0f, -0.3f, -0.02f);
-		laserGO.AddComponent<AudioSource>();
-		HueBot_LaserBeam beam = laserGO.AddComponent<HueBot_LaserBeam>();
-		beam.damage = 20f;
-		beam.damageType = Global.eDamageType.ENERGY_SHOT;
+		GameObject laserGO = LaserCannon(go, -0.3f);
 		FusionBot_LaserBeamCannon laser = laserGO.AddComponent<FusionBot_LaserBeamCannon>();
 		laser.fusionBot = bot;
 		laser.raycastLayerMask = new LayerMask { value = LayerMask.GetMask("CharacterBody", "Ground") };
@@ -322,6 +356,16 @@ public static class Bosses {
 		p.bombModifiers = new AttackPivot.fusionBotBomb { startAttackTime = 0.5f, attackTime = 3f, endAttackTime = 0.5f, initAngle = leftSide ? 30f : 150f, incAngle = leftSide ? 10f : -10f, initSpeed = 3f, incSpeed = 0.5f, bombTime = 0.2f, numBombs = 4 };
 		p.genkiModifiers = new AttackPivot.fusionBotGenki { startAttackTime = 1.5f, attackTime = 6f, endAttackTime = 1f, speed = 3f };
 		return p;
+	}
+
+	// A bot's laser beam cannon: its sound and the beam shot that it hurts with (HueBot_LaserBeam).
+	static GameObject LaserCannon(GameObject bot, float y) {
+		GameObject laserGO = Build.Child(bot, "LaserBeamCannon", 0f, y, -0.02f);
+		laserGO.AddComponent<AudioSource>();
+		HueBot_LaserBeam beam = laserGO.AddComponent<HueBot_LaserBeam>();
+		beam.damage = 20f;
+		beam.damageType = Global.eDamageType.ENERGY_SHOT;
+		return laserGO;
 	}
 
 	static LaserBeamForBots LaserBeam(GameObject parent) {
@@ -400,7 +444,8 @@ public static class Bosses {
 
 	// ---- TestRoom_2 (build index 30): a closed room (floor rows 0-3, top at y 1.4; walls x 0-1 and 46-47; ceiling
 	// rows 22-23) with the arena of Bosses.Arena; the character starts at (2.4, 1.75). HueBot's arena: HueBot
-	// (HBMAPA06) at x 9 facing left, which wakes when the character comes within 4. ----
+	// (HBMAPA06) at x 9 facing left, which wakes when the character comes within 4; HueBotBroken's: the broken
+	// HueBot there (HueBot_Broken: it only stands and fires its bursts). ----
 	public const float StartX = 2.4f, StartY = 1.75f, FloorTop = 1.4f;
 
 	[SceneBuilder(Scene)]
@@ -409,6 +454,10 @@ public static class Bosses {
 			case "HueBot":
 				Room<Map_Testroom>();
 				HueBot(null, "HueBot", 9f, FloorTop + 1.1f, global::HueBot.eHueSequence.HBMAPA06_NORMAL, global::HueBot.eDirectionHuebot.LEFT, 1);
+				break;
+			case "HueBotBroken":
+				Room<Map_Testroom>();
+				HueBot(null, "HueBot", 9f, FloorTop + 1.1f, global::HueBot.eHueSequence.BROKEN, global::HueBot.eDirectionHuebot.LEFT, 1);
 				break;
 			case "FusionBot": FusionBotRoom(); break;
 			case "Scolopendra": ScolopendraRoom(); break;
