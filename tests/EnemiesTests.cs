@@ -17,12 +17,18 @@ public class EnemiesTests : GameTest {
 		return Shot(e.transform.position, damage, by, type);
 	}
 
+	// The room's own enemies (host/Enemies.cs): their zone's generators wait while the player is in another zone; the
+	// door takes him there, and its Skully comes out.
 	[Fact]
-	public void GeneratorSpawnsASkullyThatChasesAndHurtsThePlayerAndDiesToHisGunDroppingGems() {
+	public void TheRoomsGeneratorSpawnsASkullyThatChasesAndHurtsThePlayerAndDiesToHisGunDroppingGems() {
 		BootRoom();
 		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
-		Enemies.PlaceGenerator("Skully", StartX + 3.5f, FloorY);
-		Assert.True(GameHost.RunUntil(() => All<EnemySkully>().Length == 1, 1f));
+		GameHost.Run(1f);
+		Assert.Empty(All<Enemy>());
+		WalkTo(Enemies.TestRoomDoorA);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => All<EnemySkully>().Length == 1, 3f));
+		Assert.Equal(Enemies.TestRoomDoorB, X, 1);
 		EnemySkully skully = All<EnemySkully>()[0];
 		float spawnX = skully.transform.position.x, hp = Status.hp;
 
@@ -152,6 +158,30 @@ public class EnemiesTests : GameTest {
 		Assert.True(GameHost.RunUntil(() => skully == null, 0.2f));
 		Assert.Equal(25, All<Gem>().Sum(g => g.itemInfo.intValue));
 		Assert.Equal(1, AchievementsManager.instance.achievements[(int)AchievementsManager.eAchievementID.EXTERMINATOR].count);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 14 (host/EnemiesAC.cs): the heavy drone's death starts the MultiACTankGenerator (its ObjectActivator), which
+	// sends a tank from each of its spawn points in turn, the first heading left and the second right, then no more
+	// (a fixed number), though they die.
+	[Fact]
+	public void TheHeavyDronesDeathSendsOneTankFromEachPointOfTheMultiGenerator() {
+		BootRoom("Map 14");
+		MultiACTankGenerator multi = Find<MultiACTankGenerator>();
+		GameHost.Run(1f);
+		Assert.DoesNotContain(All<EnemyACTank>(), t => t.generator == multi.gameObject);
+		EnemyACHeavyDrone drone = Find<EnemyACHeavyDrone>();
+		ShotAt(drone, 100f, Global.eDamageType.BALLISTIC_SHOT);
+		Assert.True(GameHost.RunUntil(() => drone == null, 0.5f));
+
+		Assert.True(GameHost.RunUntil(() => All<EnemyACTank>().Count(t => t.generator == multi.gameObject) == 2, 3f));
+		EnemyACTank[] tanks = All<EnemyACTank>().Where(t => t.generator == multi.gameObject).OrderBy(t => t.transform.position.x).ToArray();
+		Assert.Equal(multi.spawnPoints[0].position.x, tanks[0].transform.position.x, 0);
+		Assert.Equal(Global.eDirection.LEFT, tanks[0].movementMods.startDirection);
+		Assert.Equal(Global.eDirection.RIGHT, tanks[1].movementMods.startDirection);
+		foreach (EnemyACTank t in tanks) ShotAt(t, 100f, Global.eDamageType.BALLISTIC_SHOT);
+		GameHost.Run(3f);
+		Assert.DoesNotContain(All<EnemyACTank>(), t => t.generator == multi.gameObject);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
