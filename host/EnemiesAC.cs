@@ -32,7 +32,7 @@ public static partial class Enemies {
 	}
 
 	// ---- The heavy drone: marks the character it sees, charges for a second, then fires an instant shot at the
-	// mark that bursts into a ring of energy balls; its death starts the tanks' MultiACTankGenerator ----
+	// mark that bursts into a ring of energy balls ----
 	public static GameObject ACHeavyDrone() {
 		return Build.Asset("AC_HeavyDrone", go => {
 			EnemyACHeavyDrone e = Base<EnemyACHeavyDrone>(go, 60f, 12f, 80, 0f, 0.5f);
@@ -193,12 +193,13 @@ public static partial class Enemies {
 	// ---- Map 14 (build index 21): Astromonkey's skies, where the Adventure Capers enemies fight ----
 	// Tiles 110 x 30: floor rows 0-3 (its top at y 1.4; a standing character's centre at y 1.75), walls x 0-1 and
 	// 108-109, ceiling rows 28-29. West to east: the start (x 2.4); the creepy bot walking about x 8 (its
-	// AINavMeshBot keeps the AINavMesh2D path from it to the start); the drones' generator (x 12, flying at y 4.5),
-	// the supply drones' (x 16, y 5.5); the heavy drone (x 21, y 5); the tanks' generator (x 25); the containers'
-	// generator, a new one every 5 s along the path (27, 7) - (33, 7.5) - (39, 7); the MultiACTankGenerator (x 36),
-	// which the heavy drone's death starts: a tank from each of its points (x 33 and 40).
-	public const float Map14Start = 2.4f, Map14CreepyBot = 8f, Map14Drones = 12f, Map14SupplyDrones = 16f, Map14HeavyDrone = 21f,
-		Map14Tanks = 25f, Map14Containers = 27f, Map14MultiTanks = 36f;
+	// AINavMeshBot keeps the AINavMesh2D path from it to the start); the drones' generator (x 11, flying at y 4.5),
+	// the supply drones' (x 14, y 5.5); the containers' generator, a new one every 5 s along the path (16, 7) -
+	// (22, 7.5) - (28, 7); the heavy drone (x 19, y 5); the tanks' generator (x 23); the MultiACTankGenerator (x 31),
+	// which sends a tank from each of its points (x 28 and 34) when the map starts. All but the last start when the
+	// camera is near (GeneratorsManager): at the start, all of them.
+	public const float Map14Start = 2.4f, Map14CreepyBot = 8f, Map14Drones = 11f, Map14SupplyDrones = 14f, Map14Containers = 16f,
+		Map14HeavyDrone = 19f, Map14Tanks = 23f, Map14MultiTanks = 31f;
 
 	[SceneBuilder("Map 14")]
 	static void Map14() {
@@ -221,8 +222,7 @@ public static partial class Enemies {
 		supply.movementType = Enemy.eMovementType.SIN_HORIZONTAL;
 		supply.movementModifiers = new EnemyACSupplyDrone.ACSupplyDroneMovementModifiers { speed = new Vector2(0.6f, 0.4f), rotationSpeed = 2f, maxDistance = 2f };
 
-		GameObject heavy = m.Place(ACHeavyDrone(), Map14HeavyDrone, 5f);
-		m.Persistent(heavy);
+		m.Persistent(m.Place(ACHeavyDrone(), Map14HeavyDrone, 5f));
 
 		Generator_ACTank tanks = MapGenerator<Generator_ACTank>(m, ACTank(), Map14Tanks, floor + 0.3f, 0, 1, true, 5f);
 		tanks.movementType = Enemy.eMovementType.RANDOM;
@@ -235,7 +235,7 @@ public static partial class Enemies {
 		containers.showEnteringAnim = true;
 		containers.creditValue = 40;
 		PathNode start = null, last = null;
-		foreach (Vector2 p in new[] { new Vector2(Map14Containers, 7f), new Vector2(33f, 7.5f), new Vector2(39f, 7f) }) {
+		foreach (Vector2 p in new[] { new Vector2(Map14Containers, 7f), new Vector2(22f, 7.5f), new Vector2(28f, 7f) }) {
 			PathNode node = m.Object("ContainersPath", p.x, p.y).AddComponent<PathNode>();
 			if (last != null) { last.next = node; node.previous = last; } else start = node;
 			last = node;
@@ -244,16 +244,14 @@ public static partial class Enemies {
 
 		MultiACTankGenerator multi = m.Object("MultiACTankGenerator", Map14MultiTanks, floor + 0.3f).AddComponent<MultiACTankGenerator>();
 		multi.objPrefab = ACTank();
-		multi.spawnPoints = new[] { m.Object("SpawnPoint0", 33f, floor + 0.3f).transform, m.Object("SpawnPoint1", 40f, floor + 0.3f).transform };
+		multi.spawnPoints = new[] { m.Object("SpawnPoint0", 28f, floor + 0.3f).transform, m.Object("SpawnPoint1", 34f, floor + 0.3f).transform };
 		multi.numberOfObjects = 2;
 		multi.startDelay = 0.5f;
 		multi.spawnRate = 1f;
 		multi.generatorMode = MultiGenerator.eGeneratorMode.FIXED_NUMBER;
 		multi.movementType = Enemy.eMovementType.RANDOM;
 		multi.movementModifiers = TankMods();
-		ObjectActivator onDeath = heavy.AddComponent<ObjectActivator>();
-		onDeath.objects = new[] { multi.gameObject };
-		onDeath.action = Global.eItemState.ON;
+		multi.activateOnStart = true;
 		Maps.AddParts("Map 14", m);
 	}
 }

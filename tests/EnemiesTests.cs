@@ -161,19 +161,12 @@ public class EnemiesTests : GameTest {
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Map 14 (host/EnemiesAC.cs): the heavy drone's death starts the MultiACTankGenerator (its ObjectActivator), which
-	// sends a tank from each of its spawn points in turn, the first heading left and the second right, then no more
-	// (a fixed number), though they die.
+	// Map 14 (host/EnemiesAC.cs): its MultiACTankGenerator sends a tank from each of its spawn points in turn, the
+	// first heading left and the second right, then no more (a fixed number), though they die.
 	[Fact]
-	public void TheHeavyDronesDeathSendsOneTankFromEachPointOfTheMultiGenerator() {
+	public void TheMultiGeneratorSendsOneTankFromEachOfItsPointsThenNoMore() {
 		BootRoom("Map 14");
 		MultiACTankGenerator multi = Find<MultiACTankGenerator>();
-		GameHost.Run(1f);
-		Assert.DoesNotContain(All<EnemyACTank>(), t => t.generator == multi.gameObject);
-		EnemyACHeavyDrone drone = Find<EnemyACHeavyDrone>();
-		ShotAt(drone, 100f, Global.eDamageType.BALLISTIC_SHOT);
-		Assert.True(GameHost.RunUntil(() => drone == null, 0.5f));
-
 		Assert.True(GameHost.RunUntil(() => All<EnemyACTank>().Count(t => t.generator == multi.gameObject) == 2, 3f));
 		EnemyACTank[] tanks = All<EnemyACTank>().Where(t => t.generator == multi.gameObject).OrderBy(t => t.transform.position.x).ToArray();
 		Assert.Equal(multi.spawnPoints[0].position.x, tanks[0].transform.position.x, 0);
