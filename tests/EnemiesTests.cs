@@ -1,7 +1,8 @@
 // Job 11: enemies. Booted at "TestRoom_1" (the maps' bare room: the character stands on the floor at
 // Maps.TestRoomStartX, free floor ahead of him up to the water; an acid pool behind him, lava farther on), with a
-// generator or an enemy of host/Enemies.cs placed in the running map. The enemies are hit the game's ways: the
-// character's M-Gun (FIRE1), an explosion (ExplosionCaster) and plain shots (BaseShot) that fly into them.
+// generator or an enemy of host/Enemies.cs placed in the running map, or the room's own (its enemies' zone), or
+// at "Map 14" (host/EnemiesAC.cs). The enemies are hit the game's ways: the character's M-Gun (FIRE1), an explosion
+// (ExplosionCaster) and plain shots (BaseShot) that fly into them.
 using System.Linq;
 using UnityEngine;
 using Xunit;
