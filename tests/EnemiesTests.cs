@@ -1,7 +1,8 @@
 // Job 11: enemies. Booted at "TestRoom_1" (the maps' bare room: the character stands on the floor at
 // Maps.TestRoomStartX, free floor ahead of him up to the water; an acid pool behind him, lava farther on), with a
-// generator or an enemy of host/Enemies.cs placed in the running map. The enemies are hit the game's ways: the
-// character's M-Gun (FIRE1), an explosion (ExplosionCaster) and plain shots (BaseShot) that fly into them.
+// generator or an enemy of host/Enemies.cs placed in the running map, or the room's own (its enemies' zone), or
+// at "Map 14" (host/EnemiesAC.cs). The enemies are hit the game's ways: the character's M-Gun (FIRE1), an explosion
+// (ExplosionCaster) and plain shots (BaseShot) that fly into them.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,12 +18,18 @@ public class EnemiesTests : GameTest {
 		return Shot(e.transform.position, damage, by, type);
 	}
 
+	// The room's own enemies (host/Enemies.cs): their zone's generators wait while the player is in another zone; the
+	// door takes him there, and its Skully comes out.
 	[Fact]
-	public void GeneratorSpawnsASkullyThatChasesAndHurtsThePlayerAndDiesToHisGunDroppingGems() {
+	public void TheRoomsGeneratorSpawnsASkullyThatChasesAndHurtsThePlayerAndDiesToHisGunDroppingGems() {
 		BootRoom();
 		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
-		Enemies.PlaceGenerator("Skully", StartX + 3.5f, FloorY);
-		Assert.True(GameHost.RunUntil(() => All<EnemySkully>().Length == 1, 1f));
+		GameHost.Run(1f);
+		Assert.Empty(All<Enemy>());
+		WalkTo(Enemies.TestRoomDoorA);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => All<EnemySkully>().Length == 1, 3f));
+		Assert.Equal(Enemies.TestRoomDoorB, X, 1);
 		EnemySkully skully = All<EnemySkully>()[0];
 		float spawnX = skully.transform.position.x, hp = Status.hp;
 
@@ -152,6 +159,23 @@ public class EnemiesTests : GameTest {
 		Assert.True(GameHost.RunUntil(() => skully == null, 0.2f));
 		Assert.Equal(25, All<Gem>().Sum(g => g.itemInfo.intValue));
 		Assert.Equal(1, AchievementsManager.instance.achievements[(int)AchievementsManager.eAchievementID.EXTERMINATOR].count);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 14 (host/EnemiesAC.cs): its MultiACTankGenerator sends a tank from each of its spawn points in turn, the
+	// first heading left and the second right, then no more (a fixed number), though they die.
+	[Fact]
+	public void TheMultiGeneratorSendsOneTankFromEachOfItsPointsThenNoMore() {
+		BootRoom("Map 14");
+		MultiACTankGenerator multi = Find<MultiACTankGenerator>();
+		Assert.True(GameHost.RunUntil(() => All<EnemyACTank>().Count(t => t.generator == multi.gameObject) == 2, 3f));
+		EnemyACTank[] tanks = All<EnemyACTank>().Where(t => t.generator == multi.gameObject).OrderBy(t => t.transform.position.x).ToArray();
+		Assert.Equal(multi.spawnPoints[0].position.x, tanks[0].transform.position.x, 0);
+		Assert.Equal(Global.eDirection.LEFT, tanks[0].movementMods.startDirection);
+		Assert.Equal(Global.eDirection.RIGHT, tanks[1].movementMods.startDirection);
+		foreach (EnemyACTank t in tanks) ShotAt(t, 100f, Global.eDamageType.BALLISTIC_SHOT);
+		GameHost.Run(3f);
+		Assert.DoesNotContain(All<EnemyACTank>(), t => t.generator == multi.gameObject);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
