@@ -114,9 +114,7 @@ public class WeaponsTests : GameTest {
 	}
 
 	BaseShot EnemyShotAtThePlayer() {
-		BaseShot shot = UnityEngine.Object.Instantiate(Enemies.EnemyShot(), Char.transform.position + new Vector3(1.5f, 0.1f, 0f), Quaternion.identity, SceneContainer.instance.transform).GetComponent<BaseShot>();
-		shot.damage = 7f;
-		shot.playerId = Global.ePlayerId.ENEMY;
+		BaseShot shot = Shot(Char.transform.position + new Vector3(1.5f, 0.1f, 0f), 7f, Global.ePlayerId.ENEMY, Global.eDamageType.ENERGY_SHOT, 0f);
 		shot.velocity = new Vector2(-4f, 0f);
 		return shot;
 	}
