@@ -632,7 +632,7 @@ public static class Bosses {
 			d.headRenderer = d.headSpr.GetComponent<Renderer>();
 			d.firePoint = go.transform.Find("FirePoint");
 			d.shotPrefab = Shot("Dragon_Fireball", Global.eDamageType.FIRE);
-			d.flamerPrefab = Shot("Dragon_Flame", Global.eDamageType.FIRE);
+			d.flamerPrefab = Enemies2.DragonFlame();
 			d.shootEnabled = true;
 			d.shootRate = 3f;
 			d.shootBurstTime = 2f;
@@ -868,7 +868,7 @@ public static class Bosses {
 		d.headRenderer = d.headSpr.GetComponent<Renderer>();
 		d.firePoint = go.transform.Find("FirePoint");
 		d.shotPrefab = Shot("Dragon_Fireball", Global.eDamageType.FIRE);
-		d.flamerPrefab = Shot("Dragon_Flame", Global.eDamageType.FIRE);
+		d.flamerPrefab = Enemies2.DragonFlame();
 		d.shootEnabled = true;
 		d.shootRate = 3f;
 		d.shootBurstTime = 2.5f;

@@ -68,7 +68,7 @@ public static class Enemies {
 
 	// The checkers that walkers read: the ground under the feet and obstacles at the sides (sets of areas: Skully
 	// asks set 1 while it jumps). Walkers and flyers also read the fluid they are in (FluidChecker).
-	static void WalkerCheckers(Enemy e, float half, int sets) {
+	internal static void WalkerCheckers(Enemy e, float half, int sets) {
 		GroundChecker g = e.gameObject.AddComponent<GroundChecker>();
 		g.checkerOffset = new Vector2(0f, -half);
 		g.checkerSize = new Vector2(half * 1.5f, 0.06f);
@@ -90,7 +90,7 @@ public static class Enemies {
 		e.myObstacleChecker = o;
 	}
 
-	static void FluidChecker(Enemy e) {
+	internal static void FluidChecker(Enemy e) {
 		FluidCheckerObject f = e.gameObject.AddComponent<FluidCheckerObject>();
 		f.myRigidbody = e.myRigidbody;
 		f.fluidDragScale = f.fluidGravityScale = 1f;
@@ -228,7 +228,7 @@ public static class Enemies {
 		});
 	}
 
-	static Rigidbody2D Shot(GameObject s, float gravity) {
+	internal static Rigidbody2D Shot(GameObject s, float gravity) {
 		Build.SpriteOn(s, s.name);
 		Rigidbody2D rb = s.AddComponent<Rigidbody2D>();
 		rb.gravityScale = gravity;
@@ -238,7 +238,7 @@ public static class Enemies {
 		return rb;
 	}
 
-	static void WireShot(BaseShot shot, Global.eDamageType type) {
+	internal static void WireShot(BaseShot shot, Global.eDamageType type) {
 		shot.myRigidbody = shot.GetComponent<Rigidbody2D>();
 		shot.myCollider = shot.GetComponent<Collider2D>();
 		shot.damageType = type;

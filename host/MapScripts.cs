@@ -146,9 +146,9 @@ public static class MapScripts {
 	// ---- Map 12 (build index 19, Map_12): Savage Tribe. Tiles 265 x 60, floor rows 0-43 (its top at y 17.4, a
 	// standing character's centre at 17.75), walls x 150-151 (x 60-60.6) and 262-264. The start at x 82, a save point
 	// at x 83.5. East: the worm's hall -- WORM_FIGHT_START at x 86, the worm at x 89.8 (woken by wormActivator; in the
-	// M-Gun's reach from the trigger), an egg (x 92.5, y 20.4) and a jelly squid (x 94, y 19.6) up in the area that
-	// Map_12 clears (x 88-100, y 17-24), out of the line of fire, and the wall at x 100.6 that wormDoorWallOpener
-	// breaks. West: Astromonkey's arena (monkeyContainer) -- ASTROMONKEY_FICHT_START at x 77.5, the
+	// M-Gun's reach from the trigger), an egg (x 92.5, y 20.4) and a jelly squid's generator (x 94, y 19.6, in the water
+	// tank of host/Enemies2.cs) up in the area that Map_12 clears (x 88-100, y 17-24), out of the line of fire, and the
+	// wall at x 100.6 that wormDoorWallOpener breaks. West: Astromonkey's arena (monkeyContainer) -- ASTROMONKEY_FICHT_START at x 77.5, the
 	// door at x 79.4 (open; monkeyDoorsActivator closes it for the fight and opens it after), ground spikes (x 70),
 	// energy blocks, the wall at x 61.4 that the ship breaks in through, the ship (x 68, y 20.5; hidden until then),
 	// the detonator along the floor, and the AI node where Astromonkey lands and escapes (ASTROMONKEY_ESCAPED). ----
@@ -171,7 +171,6 @@ public static class MapScripts {
 		sc.wormActivator = Activator(m, "WormActivator", Global.eItemState.ON, worm.gameObject);
 		GameObject egg = Egg(m, Map12Egg, Map12FloorTop + 3f);
 		sc.wormEggsBreaker = Activator(m, "WormEggsBreaker", Global.eItemState.DESTROYED, egg);
-		m.Place(JellySquid(), Map12Squid, Map12FloorTop + 2.2f);
 		WallBreaker wormWall = Wall(m, "WormWall", Map12WormWall, Map12FloorTop, 2.8f);
 		sc.wormDoorWallOpener = Activator(m, "WormDoorWallOpener", Global.eItemState.OPEN, wormWall.gameObject);
 
@@ -424,11 +423,14 @@ public static class MapScripts {
 		return w;
 	}
 
-	// A jelly squid (the worm's brood): without water about it, it hangs where it is.
-	static GameObject JellySquid() {
+	// A jelly squid (the worm's brood): in the water it swims by strokes about where it was let out (at the character
+	// near it); out of the water it falls and dies after a while.
+	internal static GameObject JellySquid() {
 		return Build.Asset("JellySquid", go => {
 			EnemyJellySquid s = Enemies.Base<EnemyJellySquid>(go, 10f, 5f, 20, 0f, 0.4f);
-			s.movementMods = new EnemyJellySquid.JellySquidMovementModifiers { moveForce = 0f, impulseForce = 0f, impulseTime = 1f, maxDistance = 1f, lifeTimeOnAir = 0f };
+			s.movementMods = new EnemyJellySquid.JellySquidMovementModifiers { moveForce = 1f, impulseForce = 1.2f, impulseTime = 1.2f, maxDistance = 2f, lifeTimeOnAir = 3f };
+			s.myRigidbody.drag = 2f;
+			Enemies.FluidChecker(s);
 		});
 	}
 
@@ -573,7 +575,11 @@ public static class MapScripts {
 	// A dark zone (as the eyetopus' bubbles leave them): the character walking in darkens the screen (the game
 	// camera's fader fades in and out over 4 s); it lasts `lifeTime`, its light circle grows and lights up.
 	static PersistentDarkZone DarkZone(MapScene m, float x, float y, float lifeTime) {
-		GameObject go = m.Object("DarkZone", x, y, -0.1f);
+		return DarkZone(m.Object("DarkZone", x, y, -0.1f), lifeTime);
+	}
+
+	// The same on an object of its own (the eyetopus' bubble leaves one: host/Enemies2.cs).
+	internal static PersistentDarkZone DarkZone(GameObject go, float lifeTime) {
 		CircleCollider2D col = go.AddComponent<CircleCollider2D>();
 		col.isTrigger = true;
 		col.radius = 0.6f;
@@ -596,7 +602,11 @@ public static class MapScripts {
 
 	// Fire on the ground (as a fireball leaves it): it burns whoever stands in it for `lifeTime`, then goes out.
 	static PersistentFire Fire(MapScene m, float x, float y, float lifeTime) {
-		GameObject go = m.Object("PersistentFire", x, y, -0.1f);
+		return Fire(m.Object("PersistentFire", x, y, -0.1f), lifeTime);
+	}
+
+	// The same on an object of its own (the turrets' fireball leaves one: host/Enemies2.cs).
+	internal static PersistentFire Fire(GameObject go, float lifeTime) {
 		CircleCollider2D col = go.AddComponent<CircleCollider2D>();
 		col.isTrigger = true;
 		col.radius = 0.3f;

@@ -1,0 +1,591 @@
+// The enemies (job 11), second part: the prefabs of the other enemy kinds, built like host/Enemies.cs's on the game's
+// own components with the fields and children that their scripts read (turrets, eyetopus, polyp, floaters, spinner,
+// rail gun, spores, driller, thorny bush, water worm, lava bombs, rock balls, spears, the dragons' flamer ball), their
+// shots, their generators, and the maps that hold them -- each added to a map by a [MapPart] below, where the map's
+// own tests do not walk:
+//   Map 02  the east half: a floater's generator high over the way to Map 03.
+//   Map 03  the lower room's east end: a rhino frog's generator.
+//   Map 06  east of HueBot's hall (x 28.6-43.6): a lava pool with its lava bombs, a skully's generator, a fire spore,
+//           a gems driller, rock balls falling from the ceiling, a spinner's generator between two bumpers, a rail gun
+//           on its rail over them.
+//   Map 12  the worm's hall: a water tank (x 90.8-99.6) with the jelly squids' generator, an eyetopus, a polyp and a
+//           water worm; the worm's slime (gone with the worm); past the worm's wall, thorny bushes and a wasp nest.
+//   Map 19  the sky temple behind the big door (x 0.6-15): two 8-way turrets and their synchronizer, spears, a
+//           surveillance turret, a directional turret on the ceiling, a skully floater and a blue floater.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Enemies2 {
+	static int Layer(string name) { return Math.Max(0, LayerMask.NameToLayer(name)); }
+
+	// The enemy prefabs by name, and their builders.
+	static readonly Dictionary<string, Action<GameObject>> builders = new Dictionary<string, Action<GameObject>> {
+		{ "Eyetopus", Eyetopus }, { "EyetopusBubble", EyetopusBubble }, { "FireSpore", FireSpore }, { "GemsDriller", GemsDriller },
+		{ "Polyp", Polyp }, { "PolypBubble", PolypBubble }, { "RailGun", RailGun }, { "SkullyFloater", SkullyFloater },
+		{ "SkullyFloaterEgg", SkullyFloaterEgg }, { "SkullyFloaterMini", SkullyFloaterMini }, { "Spinner", Spinner },
+		{ "SurvDirTurret", SurvDirTurret }, { "ThornyBush", ThornyBush }, { "FloaterBlue", FloaterBlue }, { "WormMini", WormMini },
+		{ "LavaBomb", LavaBomb }
+	};
+
+	// The prefab (an asset) of an enemy by name (the keys above).
+	public static GameObject Prefab(string name) {
+		return Build.Asset(name, builders[name]);
+	}
+
+	// An enemy with a round body (the bubbles: their scripts look for a CircleCollider2D).
+	static T Round<T>(GameObject go, float hp, float contactDamage, int credit, float gravity, float radius) where T : Enemy {
+		T e = Enemies.Base<T>(go, hp, contactDamage, credit, gravity, radius * 2f);
+		UnityEngine.Object.DestroyImmediate(go.GetComponent<BoxCollider2D>());
+		go.AddComponent<CircleCollider2D>().radius = radius;
+		return e;
+	}
+
+	// The HP bar over an enemy's head (HPDisplay, a child of the enemy, with the "HP_Bar" and "HP_Bg" that it looks up).
+	static HPDisplay HPBar(GameObject enemy, float y) {
+		GameObject go = Build.Child(enemy, "HPDisplay", 0f, y, -0.05f);
+		Build.Sprite(go, "HP_Bg", "HP_Bg");
+		Build.Sprite(go, "HP_Bar", "HP_Bar", 0f, 0f, -0.01f);
+		HPDisplay d = go.AddComponent<HPDisplay>();
+		d.displayTime = 1.5f;
+		return d;
+	}
+
+	// ---- Eyetopus: a water eye that drifts about at random and, with the character near, swims at him shooting
+	// bubbles; out of the water it sinks and keeps to the ground ----
+	static void Eyetopus(GameObject go) {
+		EnemyEyetopus e = Enemies.Base<EnemyEyetopus>(go, 30f, 8f, 35, 0f, 0.5f);
+		e.currentState = Enemy.eState.ACTIVE;
+		e.movementType = Enemy.eMovementType.RANDOM;
+		e.movementMods = new EnemyEyetopus.EyetopusMovementModifiers { randomMoveSpeed = 0.5f, chaseMoveSpeed = 1f, maxDistance = 2f, maxChaseDistance = 4f };
+		e.myRigidbody.drag = 1f;
+		Build.Sprite(Build.Child(go, "Eye", 0f, 0f, -0.01f), "EyeBody", "Eyetopus_Eye");
+		e.shotPrefab = Prefab("EyetopusBubble");
+		e.fireRate = 2f;
+		Enemies.WalkerCheckers(e, 0.25f, 1);
+		Enemies.FluidChecker(e);
+		e.myFluidChecker.autoApplyProperties = false;   // it sets its gravity itself
+	}
+
+	// Its bubble: grows, drifts at its start velocity; out of the water, or touching the character, it bursts into a
+	// dark zone.
+	static void EyetopusBubble(GameObject go) {
+		EnemyEyetopusBubble b = Round<EnemyEyetopusBubble>(go, 5f, 0f, 0, 0f, 0.15f);
+		b.myAnimation = Build.Animation(go, ("EyetopusBubble_idle", 1f));
+		b.maxLifeTime = 4f;
+		b.darkZonePrefab = Build.Asset("DarkZone", d => MapScripts.DarkZone(d, 6f));
+		b.lootProbabilities = new Enemy.LootProbabilites();
+		Enemies.FluidChecker(b);
+		b.myFluidChecker.autoApplyProperties = false;
+	}
+
+	// ---- Fire spore: it grows out of the ground, flashes, spits fire in a spread and withers; it grows again after a
+	// while (shot down, it only withers sooner) ----
+	static void FireSpore(GameObject go) {
+		EnemyFireSpore e = Enemies.Base<EnemyFireSpore>(go, 15f, 10f, 0, 0f, 0.4f, false);
+		e.myCollider = go.GetComponent<Collider2D>();
+		e.shotPrefab = FireSporeShot();
+		e.bullets = 5;
+		e.shotVelMin = 2f;
+		e.shotVelMax = 3.5f;
+		e.shotSpreadAngle = 80f;
+		e.growTime = 1.5f;
+		e.shotWarmingTime = 1f;
+		e.respawnTime = 3f;
+		e.growingCurve = new AnimationCurve(new Keyframe(0f, 0.2f), new Keyframe(1f, 1f));
+		e.myHPBar = HPBar(go, 0.45f);
+		e.firePointTrf = Build.Child(go, "FirePoint", 0f, 0.25f).transform;
+		e.spawnFX = FXManager.eFXType.SPAWN_STARS_RED;
+		e.deathFX = FXManager.eFXType.FIRE_BURST_SMALL;
+	}
+
+	// ---- Gems driller: a drilling machine stuck in the rock; broken, it blows up (blue blasts that hurt whoever is
+	// near) and leaves its gems ----
+	static void GemsDriller(GameObject go) {
+		EnemyGemsDriller e = Enemies.Base<EnemyGemsDriller>(go, 60f, 10f, 80, 0f, 0.6f, false);
+		e.currentState = Enemy.eState.ACTIVE;
+		e.currentStatus.meleeDamage = 10f;
+		Build.Sprite(go, "Drill", "GemsDriller_Drill", 0.4f, 0f, -0.01f);
+	}
+
+	// ---- Polyp: sits on the ground and breathes out bubbles by turns from its three holes; the bubbles float off
+	// waving and burst (green blasts that hurt the character) when their life is over or on touching him ----
+	static void Polyp(GameObject go) {
+		EnemyPolyp e = Enemies.Base<EnemyPolyp>(go, 25f, 8f, 30, 0f, 0.5f, false);
+		e.currentState = Enemy.eState.ACTIVE;
+		e.shotPrefab = Prefab("PolypBubble");
+		e.shootRate = 2f;
+		e.shotDirection = Global.eDirection.UP;
+		e.bubbleLifeTime = 2.5f;
+		e.minStartVelocity = 0.2f;
+		e.maxStartVelocity = 0.5f;
+		Build.Child(go, "LeftHole", -0.2f, 0.25f);
+		Build.Child(go, "CenterHole", 0f, 0.3f);
+		Build.Child(go, "RightHole", 0.2f, 0.25f);
+	}
+
+	static void PolypBubble(GameObject go) {
+		EnemyPolypBubble b = Round<EnemyPolypBubble>(go, 5f, 0f, 0, 0f, 0.12f);
+		b.myAnimation = Build.Animation(go, ("PolypBubble_idle", 1f));
+		b.currentStatus.shootDamage = 8f;
+		b.lootProbabilities = new Enemy.LootProbabilites();
+		b.myRigidbody.drag = 1f;
+	}
+
+	// ---- Rail gun: runs along its rail tiles (layer 4) and fires where its cannon looks ----
+	static void RailGun(GameObject go) {
+		EnemyRailGun e = Enemies.Base<EnemyRailGun>(go, 40f, 8f, 40, 0f, 0.4f, false);
+		e.moveDirection = Global.eDirection.RIGHT;
+		e.lookDirection = Global.eDirection.DOWN;
+		e.speed = 1f;
+		e.shootRate = 1.5f;
+		e.shotSpeed = 3f;
+		e.currentStatus.shootDamage = 6f;
+		e.shotPrefab = Enemies.EnemyShot();
+		tk2dSprite cannon = Build.Sprite(go, "Cannon", "RailGun_Cannon", 0f, 0f, -0.01f);
+		e.cannonTrf = cannon.transform;
+		e.cannonRenderer = cannon.GetComponent<Renderer>();
+		e.firePoint = Build.Child(cannon.gameObject, "FirePoint", 0.3f, 0f).transform;
+	}
+
+	// ---- Skully floater: flies waving to and fro, throws fire at the character in sight and lays eggs near him that
+	// hatch mini skullies (two alive at most); the minis dart about and at him ----
+	static void SkullyFloater(GameObject go) {
+		EnemySkullyFloater e = Enemies.Base<EnemySkullyFloater>(go, 35f, 10f, 45, 0f, 0.45f);
+		e.movementType = Enemy.eMovementType.SIN_HORIZONTAL;
+		e.movementMods = new EnemySkullyFloater.SkullyFloaterMovementModifiers { speed = new Vector2(1f, 0.6f), rotationSpeed = 3f, maxDistance = 3f };
+		e.attackPrefab = Prefab("SkullyFloaterEgg");
+		e.attackEnabled = true;
+		e.attackRate = 4f;
+		e.maxChildren = 2;
+		e.shotPrefab = Enemies.EnemyShot();
+		e.shootEnabled = true;
+		e.shootRate = 2.5f;
+		Build.Particles(Build.Child(go, "ChargeParticles"), 0.5f, true, false);
+		Build.Particles(Build.Child(go, "TrailParticles"), 1f, true, false);
+	}
+
+	static void SkullyFloaterEgg(GameObject go) {
+		EnemySkullyFloaterEgg e = Enemies.Base<EnemySkullyFloaterEgg>(go, 10f, 0f, 0, 1f, 0.3f);
+		e.currentState = Enemy.eState.ACTIVE;
+		e.maxLifeTime = 2f;
+		e.content = Prefab("SkullyFloaterMini");
+		e.flashColor = Color.red;
+	}
+
+	static void SkullyFloaterMini(GameObject go) {
+		EnemySkullyFloaterMini e = Enemies.Base<EnemySkullyFloaterMini>(go, 8f, 6f, 10, 0f, 0.25f);
+		e.movementType = Enemy.eMovementType.RANDOM;
+		e.movementMods = new EnemySkullyFloaterMini.SkullyFloaterMiniMovementModifiers {
+			moveForce = 2f, waitTime = 1f, lowSpeedThreshold = 0.2f, maxDistance = 2f, maxChaseDistance = 4f
+		};
+		e.myRigidbody.drag = 2f;
+		Build.Particles(Build.Child(go, "TrailParticles"), 1f, true, false);
+	}
+
+	// ---- Spinner: rolls along the ground, back and forth between the obstacles it meets ----
+	static void Spinner(GameObject go) {
+		EnemySpinner e = Enemies.Base<EnemySpinner>(go, 25f, 10f, 25, 1f, 0.4f);
+		e.movementMods = new EnemySpinner.SpinnerMovementModifiers { speed = 1.5f };
+		e.crossTrf = Build.Sprite(go, "Cross", "Spinner_Cross", 0f, 0f, -0.01f).transform;
+		Enemies.WalkerCheckers(e, 0.2f, 1);
+	}
+
+	// ---- Directional turret: asleep until the character walks in its area (the floor strip under it: `area`, in
+	// its own space), then turns its cannon after him and fires bursts ----
+	static void SurvDirTurret(GameObject go) {
+		EnemySurvDirTurret e = Enemies.Base<EnemySurvDirTurret>(go, 40f, 0f, 40, 0f, 0.4f, false);
+		e.currentState = Enemy.eState.ACTIVE;
+		e.autoUpdateTargetCharacter = false;
+		e.currentStatus.shootDamage = 6f;
+		e.turretMods = new EnemySurvDirTurret.SurvDirTurretModifiers { fireRate = 0.25f, shotsPerBurst = 3, burstPauseTime = 1f, shotSpeed = 3f, rotationSpeed = 4f };
+		e.shotPrefab = Build.Asset("SurvDirTurretShot", s => {
+			Enemies.Shot(s, 0f);
+			SurvDirTurretShot shot = s.AddComponent<SurvDirTurretShot>();
+			Enemies.WireShot(shot, Global.eDamageType.ENERGY_SHOT);
+			shot.impactFX = FXManager.eFXType.SHOT_SPARK_RED_STAR;
+		});
+		GameObject cannon = Build.Sprite(go, "Cannon", "SurvDirTurret_Cannon", 0f, 0f, -0.01f).gameObject;
+		cannon.transform.eulerAngles = new Vector3(0f, 0f, 270f);
+		Build.Child(cannon, "FirePoint", 0.3f, 0f);
+		Build.Sprite(cannon, "ShotFire", "SurvDirTurret_ShotFire", 0.35f, 0f, -0.01f);
+		go.AddComponent<AreaDetector>();
+	}
+
+	// The area of a directional turret placed at (x, y): a trigger strip of `width` on the floor whose top is at
+	// floorTop (where the character's feet are, under his shots).
+	static void TurretArea(GameObject turret, float floorTop, float width) {
+		BoxCollider2D area = turret.AddComponent<BoxCollider2D>();
+		area.isTrigger = true;
+		area.size = new Vector2(width, 0.2f);
+		area.offset = new Vector2(0f, floorTop + 0.05f - turret.transform.position.y);
+	}
+
+	// ---- Thorny bush: it stands and pricks whoever touches it, its thorns flashing; killed, it burns down ----
+	static void ThornyBush(GameObject go) {
+		EnemyThornyBush e = Enemies.Base<EnemyThornyBush>(go, 30f, 10f, 0, 0f, 0.6f, false);
+		e.currentState = Enemy.eState.ACTIVE;
+		e.objectSize = Global.eSize.MEDIUM;
+		e.totalBurnTime = 1.5f;
+		e.burnSoundVolume = 0.6f;
+		e.myAudioSource.clip = Build.Clip("ThornyBush_Burn", 1.5f);
+		e.bodyFlashSpr = Build.Sprite(go, "Flash", "ThornyBush_Flash", 0f, 0f, -0.01f);
+		e.toxicParticles = Build.Particles(Build.Child(go, "ToxicParticles"), 1f, true, true);
+		e.flameParticles = Build.Particles(Build.Child(go, "FlameParticles"), 1f, true, false);
+		e.thornFlashCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f), new Keyframe(2f, 0f));
+	}
+
+	// ---- Blue floater: flies waving to and fro and shoots at the character in sight; near him, it charges and
+	// darts at him in an electric shock ----
+	static void FloaterBlue(GameObject go) {
+		EnemyFloater e = Enemies.Base<EnemyFloater>(go, 25f, 8f, 25, 0f, 0.35f);
+		e.enemySubclass = EnemyFloater.eFloaterSubclass.BLUE;
+		e.movementType = Enemy.eMovementType.SIN_HORIZONTAL;
+		e.movementMods = new EnemyFloater.FloaterMovementModifiers { speed = new Vector2(1f, 0.5f), rotationSpeed = 3f, freeMoveSpeed = 1.2f, maxDistance = 2f, maxChaseDistance = 4f };
+		e.myRigidbody.mass = 8f;
+		e.myRigidbody.drag = 4f;
+		e.attackEnabled = true;
+		e.attackRate = 4f;
+		e.attackPrefab = Build.Asset("FloaterShock", s => {
+			CircleCollider2D col = s.AddComponent<CircleCollider2D>();
+			col.radius = 0.35f;
+			col.isTrigger = true;
+			Build.SpriteOn(s, "FloaterShock");
+			FloaterShock shock = s.AddComponent<FloaterShock>();
+			shock.myCollider = col;
+			shock.damageType = Global.eDamageType.ELECTRIC;
+		});
+		e.shotPrefab = Build.Asset("FloaterShot", s => {
+			Enemies.Shot(s, 0f);
+			FloaterShot shot = s.AddComponent<FloaterShot>();
+			Enemies.WireShot(shot, Global.eDamageType.ENERGY_SHOT);
+			shot.impactFX = FXManager.eFXType.SHOT_SPARK_BLUE_STAR;
+		});
+		e.shootEnabled = true;
+		e.shootRate = 2f;
+		Build.Particles(Build.Child(go, "TrailParticles"), 1f, true, false);
+		Build.Particles(Build.Child(go, "ChargeParticles"), 1f, true, false);
+		Enemies.FluidChecker(e);
+	}
+
+	// ---- Water worm: it waits in the ground and, with the character in its reach, comes out and drags him in;
+	// beaten, it blows up for a second ----
+	static void WormMini(GameObject go) {
+		go.tag = "Enemy";
+		go.layer = Layer("Enemies");
+		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
+		rb.isKinematic = true;
+		HitInterface hit = Build.Hit(go);
+		Build.Animation(go, ("WaterWorm_idle_movement", 1f), ("WaterWorm_attack_movement", 1f));
+		GameObject bodyGO = Build.Child(go, "Body", 0f, 0.5f);
+		tk2dSprite body = Build.SpriteOn(bodyGO, "WormMini");
+		tk2dSpriteAnimator ani = Tk2dAssets.AddAnimator(bodyGO, Tk2dAssets.Clip("Worm_stand", 8f, 4, true),
+			Tk2dAssets.Clip("Worm_attack", 8f, 4, true), Tk2dAssets.Clip("Worm_dying", 8f, 4, true));
+		Build.Child(go, "DeathFXPos", 0f, 0.6f);
+		Build.Particles(Build.Child(go, "DragParticles", 0f, 0.1f), 1f, true, false);
+		GameObject drag = MapScripts.Trigger(go, "DragPoint", 0f, 0.5f, 2.4f, 1.2f);
+		drag.AddComponent<DragPoint>().dragForce = 3f;
+		Worm_Mini w = go.AddComponent<Worm_Mini>();
+		w.idleCollider = WormCollider(go, "IdleCollider", 0.5f, new Vector2(0.4f, 1f));
+		w.attackCollider = WormCollider(go, "AttackCollider", 0.7f, new Vector2(0.5f, 1.4f));
+		w.attackCollider.enabled = false;
+		w.currentState = Enemy.eState.ACTIVE;
+		w.myRenderer = bodyGO.GetComponent<Renderer>();
+		w.myRigidbody = rb;
+		w.myAudioSource = go.AddComponent<AudioSource>();
+		w.myHitInterface = hit;
+		w.bodySpr = body;
+		w.bodyAni = ani;
+		w.autoUpdateTargetCharacter = true;
+		w.displayName = "WATER WORM";
+		w.deathFX = FXManager.eFXType.BUBBLES_BURST_RED;
+		w.currentStatus = new Enemy.StatusData {
+			health = 30f, healthMax = 30f, contactDamage = 6f, meleeDamage = 6f, shootDamage = 6f, creditPoints = 60, powerOrbPoints = 5, minesQuantity = 1, expPoints = 30f
+		};
+		w.lootProbabilities = new Enemy.LootProbabilites { hp = 20, mines = 10 };
+		w.waitTime = 1.5f;
+		w.attackTime = 1.5f;
+		w.soundHit = Build.Clip("WormMini_Hit", 0.2f);
+		w.soundDeath = Build.Clip("WormMini_Death", 1f);
+		w.soundAttack = Build.Clip("WormMini_Attack", 0.5f);
+	}
+
+	static Collider2D WormCollider(GameObject worm, string name, float y, Vector2 size) {
+		GameObject go = Build.Child(worm, name, 0f, y);
+		go.tag = "Enemy";
+		go.layer = Layer("Enemies");
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.size = size;
+		return box;
+	}
+
+	// ---- Lava bomb: shot up out of the lava by its generator; it bursts back in the lava, on the ground or on the
+	// character (whom it burns) ----
+	static void LavaBomb(GameObject go) {
+		EnemyLavaBomb e = Round<EnemyLavaBomb>(go, 5f, 8f, 2, 1f, 0.15f);
+		go.GetComponent<Collider2D>().isTrigger = true;
+		e.currentState = Enemy.eState.ACTIVE;
+		e.maxLifeTime = 4f;
+		e.deathFX = FXManager.eFXType.FIRE_BURST_SMALL;
+		e.lootProbabilities = new Enemy.LootProbabilites();
+		Enemies.FluidChecker(e);
+		e.myFluidChecker.autoApplyProperties = false;
+	}
+
+	// ---- Shots ----
+	// The turrets' fireball: it spins as it flies and leaves fire where it hits the ground or a wall.
+	static GameObject TurretFireball() {
+		return Build.Asset("TurretFireball", s => {
+			Rigidbody2D rb = Enemies.Shot(s, 0f);
+			s.tag = "Shot";
+			s.layer = Layer("CommonShot");
+			TurretFireball f = s.AddComponent<TurretFireball>();
+			Enemies.WireShot(f, Global.eDamageType.FIRE);
+			f.mySpr = Build.Sprite(s, "Sprite", "TurretFireball");
+			f.mySprTrf = f.mySpr.transform;
+			f.particles = Build.Particles(Build.Child(s, "Particles"), 1f, true);
+			f.persistentFireObject = Build.Asset("PersistentFire", p => MapScripts.Fire(p, 3f));
+			f.impactFX = FXManager.eFXType.FIRE_BURST_SMALL;
+			rb.isKinematic = false;
+		});
+	}
+
+	// The fire spore's spit: falls in an arc.
+	static GameObject FireSporeShot() {
+		return Build.Asset("FireSporeShot", s => {
+			Enemies.Shot(s, 0.5f);
+			s.tag = "Shot";
+			BaseShot shot = s.AddComponent<BaseShot>();
+			Enemies.WireShot(shot, Global.eDamageType.FIRE);
+			shot.impactFX = FXManager.eFXType.FIRE_BURST_SMALL;
+		});
+	}
+
+	// The dragons' flamer (host/Bosses.cs): a fire ball that grows as it flies and fades out at the end of its life,
+	// burning what it passes through.
+	public static GameObject DragonFlame() {
+		return Build.Asset("Dragon_Flame", s => {
+			Enemies.Shot(s, 0f);
+			s.tag = "Shot";
+			s.layer = Layer("CommonShot");
+			DragonFlamerFireBall f = s.AddComponent<DragonFlamerFireBall>();
+			Enemies.WireShot(f, Global.eDamageType.FIRE);
+			f.mySpr = Build.Sprite(s, "Sprite", "Dragon_Flame");
+			f.mySprTrf = f.mySpr.transform;
+			f.particles = Build.Particles(Build.Child(s, "Particles"), 1f, true);
+			f.maxBallScale = 1f;
+			f.lifeTime = 1.2f;
+			f.impactFX = FXManager.eFXType.FIRE_BURST_SMALL;
+		});
+	}
+
+	// ---- Fixtures: the 8-way turret, spears, rock balls ----
+	// An 8-way turret: a vortex that fires fireballs by its sequence, straight (0 s) then diagonally (1 s), in bursts
+	// of two, with a pause between sequences. It cannot be hurt.
+	static Enemy8WayTurret EightWayTurret(MapScene m, float x, float y) {
+		GameObject go = m.Object("8WayTurret", x, y);
+		Build.SpriteOn(go, "8WayTurret");
+		Build.Sprite(go, "Vortex", "8WayTurret_Vortex", 0f, 0f, -0.01f);
+		Enemy8WayTurret t = go.AddComponent<Enemy8WayTurret>();
+		t.shotPrefab = TurretFireball();
+		t.shotSound = Build.Clip("8WayTurret_Shot", 0.3f);
+		t.shootRate = 4f;
+		t.shotSpeed = 2f;
+		t.shotRange = 4.5f;
+		t.damage = 8f;
+		t.firstStartDelay = 1f;
+		t.sequenceCooldown = 2f;
+		List<Enemy8WayTurret.TurretSequenceBurst> bursts = new List<Enemy8WayTurret.TurretSequenceBurst>();
+		Global.eDirection[] straight = { Global.eDirection.UP, Global.eDirection.RIGHT, Global.eDirection.DOWN, Global.eDirection.LEFT };
+		Global.eDirection[] diagonal = { Global.eDirection.UP_RIGHT, Global.eDirection.DOWN_RIGHT, Global.eDirection.DOWN_LEFT, Global.eDirection.UP_LEFT };
+		foreach (Global.eDirection d in straight) bursts.Add(new Enemy8WayTurret.TurretSequenceBurst { time = 0f, direction = d, shotsCount = 2 });
+		foreach (Global.eDirection d in diagonal) bursts.Add(new Enemy8WayTurret.TurretSequenceBurst { time = 1f, direction = d, shotsCount = 2 });
+		t.sequenceBursts = bursts.ToArray();
+		return t;
+	}
+
+	// Spears in the floor at x (its top at floorTop): the character stepping on them makes them shoot up and hurt
+	// him for a second, then they go back in and wait.
+	static Spears Spears(MapScene m, float x, float floorTop) {
+		GameObject go = m.Object("Spears", x, floorTop);
+		BoxCollider2D detect = go.AddComponent<BoxCollider2D>();
+		detect.isTrigger = true;
+		detect.size = new Vector2(1.2f, 0.6f);
+		detect.offset = new Vector2(0f, 0.3f);
+		Build.Animation(go, ("SpearsOut", 0.5f), ("SpearsIn", 0.5f));
+		GameObject body = Build.Child(go, "Body", 0f, 0.3f);
+		Build.SpriteOn(body, "Spears");
+		PolygonCollider2D spikes = body.AddComponent<PolygonCollider2D>();
+		spikes.isTrigger = true;
+		spikes.points = new[] { new Vector2(-0.5f, -0.3f), new Vector2(0.5f, -0.3f), new Vector2(0.5f, 0.3f), new Vector2(-0.5f, 0.3f) };
+		ContactDamage cd = body.AddComponent<ContactDamage>();
+		cd.damage = 12f;
+		cd.damagePlayer = true;
+		Spears s = go.AddComponent<Spears>();
+		s.deploySound = Build.Clip("Spears_Deploy", 0.4f);
+		s.launchCooldown = 2f;
+		s.outspreadWait = 1f;
+		return s;
+	}
+
+	// A rock ball: a heavy ball that rolls, falls, sinks in fluids; the character can carry it.
+	static GameObject RockBall() {
+		return Build.Asset("RockBall", go => {
+			go.tag = "PortableItem";
+			go.layer = Layer("MapObjects");
+			Build.SpriteOn(go, "RockBall");
+			Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
+			rb.mass = 3f;
+			CircleCollider2D col = go.AddComponent<CircleCollider2D>();
+			col.radius = 0.3f;
+			Items.InteractTrigger(go, "PortableItem", 0.4f);
+			go.AddComponent<PortableObject>().normalCollider = col;
+			FluidCheckerObject fluid = go.AddComponent<FluidCheckerObject>();
+			fluid.myRigidbody = rb;
+			fluid.fluidDragScale = fluid.fluidGravityScale = 1f;
+			fluid.autoApplyProperties = true;
+			RockBall r = go.AddComponent<RockBall>();
+			r.damage = 10f;
+			r.soundHit1 = Build.Clip("RockBall_Hit1", 0.3f);
+			r.soundHit2 = Build.Clip("RockBall_Hit2", 0.3f);
+			r.myRigidbody = rb;
+			r.myRenderer = go.GetComponent<Renderer>();
+			r.myAudio = MediaAssets.Loop(go.AddComponent<AudioSource>());
+			r.myAudio.clip = Build.Clip("RockBall_Rumble", 1f);
+			r.myFluidChecker = fluid;
+		});
+	}
+
+	// ---- Generators ----
+	// A generator of its kind T for `prefab` at (x, y): `count` enemies a wave, the next wave respawnTime after the
+	// last of them died.
+	static T Gen<T>(MapScene m, GameObject prefab, float x, float y, int count = 1, float respawnTime = 4f) where T : Generator {
+		T g = Build.Child(m.generators.gameObject, "Generator_" + prefab.name, x, y).AddComponent<T>();
+		g.objPrefab = prefab;
+		g.numberOfObjects = count;
+		g.isWave = true;
+		g.respawnTime = respawnTime;
+		m.AddGenerator(g);
+		return g;
+	}
+
+	// A generator of host/Enemies.cs's kinds (Enemies.NewGenerator), held by the map.
+	static Generator Gen(MapScene m, string enemy, float x, float y, int count = 1, float respawnTime = 4f) {
+		Generator g = Enemies.NewGenerator(enemy, x, y, 0, count, true, respawnTime);
+		g.transform.parent = m.generators.transform;
+		m.AddGenerator(g);
+		return g;
+	}
+
+	// An enemy of the kinds above placed in a map being built, at (x, y) (where it wakes: the water worm keeps the
+	// place of its death FX from its Awake).
+	static T Put<T>(MapScene m, string name, float x, float y) where T : Enemy {
+		GameObject go = UnityEngine.Object.Instantiate(Prefab(name), new Vector3(x, y, 0f), Quaternion.identity, m.container.transform);
+		go.name = name;
+		return go.GetComponent<T>();
+	}
+
+	// ---- The maps ----
+	// Map 02 (Junk Valley): a floater's generator high over the east half, on the way to Map 03.
+	[MapPart("Map 02")]
+	static void Map02(MapScene m) {
+		Gen(m, "Floater", 18f, 5.6f, 1, 8f);
+	}
+
+	// Map 03 (Monkey Cage): a rhino frog's generator at the lower room's east end, past door C; the frog keeps to it.
+	[MapPart("Map 03")]
+	static void Map03(MapScene m) {
+		Generator_RhinoFrog g = (Generator_RhinoFrog)Gen(m, "RhinoFrog", 14.4f, World.Ground);
+		g.movementModifiers = new EnemyRhinoFrog.RhinoFrogMovementModifiers { speed = 1.2f, jumpForce = 3f, maxDistance = 0.6f };
+	}
+
+	// Map 06 (Gravonite Caverns), east of HueBot's hall: x 28.6-30.2 a lava pool whose generator shoots lava bombs,
+	// 31.6 a skully's generator, 33.4 a fire spore, 35.2 a gems driller, 37 rock balls falling from the ceiling (a
+	// burst of three when the map starts), 38.4 and 43.2 two bumpers with a spinner's generator between them and a
+	// rail gun running over them (a rail at y 4.8).
+	public const float Map06LavaX = 29.4f, Map06SkullyX = 31.6f, Map06SporeX = 33.4f, Map06DrillerX = 35.2f, Map06RocksX = 37f,
+		Map06SpinnerX = 40.8f, Map06RailY = 4.8f;
+
+	[MapPart("Map 06")]
+	static void Map06(MapScene m) {
+		m.Pool(72, 75, 1, 3, TileMapManager.eFluidType.LAVA);
+		Generator_LavaBomb lava = m.Object("Generator_LavaBomb", Map06LavaX, 0.7f).AddComponent<Generator_LavaBomb>();
+		lava.objPrefab = Prefab("LavaBomb");
+		lava.width = 0.8f;
+		lava.constantRate = 0.6f;
+		lava.duration = 5f;
+		lava.bursts = new Generator_Objects.GeneratorBurst[0];
+		lava.startForce = new Vector2(0f, 6.5f);
+
+		Gen(m, "Skully", Map06SkullyX, World.Ground, 1, 6f);
+		Put<EnemyFireSpore>(m, "FireSpore", Map06SporeX, 1.6f);
+		Put<EnemyGemsDriller>(m, "GemsDriller", Map06DrillerX, 1.7f);
+
+		Generator_Objects rocks = m.Object("Generator_RockBall", Map06RocksX, 9f).AddComponent<Generator_Objects>();
+		rocks.objPrefab = RockBall();
+		rocks.width = 1f;
+		rocks.duration = 4f;
+		rocks.looping = false;
+		rocks.bursts = new[] { new Generator_Objects.GeneratorBurst { time = 0.5f, objects = 3f, rate = 1f } };
+
+		m.Block(96, 4, 96, 4).Block(108, 4, 108, 4);
+		Generator_Spinner spinner = Gen<Generator_Spinner>(m, Prefab("Spinner"), Map06SpinnerX, 1.6f);
+		spinner.movementModifiers = new EnemySpinner.SpinnerMovementModifiers { speed = 1.5f };
+		int row = (int)Math.Round(Map06RailY / Maps.TILE);
+		m.Tiles(4, 97, row, 107, row, 212).Tiles(4, 97, row, 97, row, 208).Tiles(4, 108, row, 108, row, 209);
+		Put<EnemyRailGun>(m, "RailGun", Map06SpinnerX, Map06RailY);
+	}
+
+	// Map 12 (Savage Tribe), the worm's hall: a water tank (walls x 90.8 and 99.6, water y 17.4-21.8) with the jelly
+	// squids' generator (x 94, y 19.6), an eyetopus, a polyp on its floor and a water worm in its east corner; the
+	// worm's slime (x 100.1), which the worm's death clears with the eggs; past the worm's wall, two thorny bushes
+	// and a wasp nest up over them.
+	public const float Map12TankWest = 90.8f, Map12TankEast = 99.6f, Map12WaterTop = 21.8f, Map12Eyetopus = 97f, Map12Polyp = 95.6f,
+		Map12WormMini = 98.4f, Map12Slime = 100.1f;
+
+	[MapPart("Map 12")]
+	static void Map12(MapScene m) {
+		const float floor = MapScripts.Map12FloorTop;
+		m.Block(227, 44, 227, 54, Maps.TILE_ROCK).Block(249, 44, 249, 54, Maps.TILE_ROCK).Fluid(228, 44, 248, 54, TileMapManager.eFluidType.WATER);
+		Generator_JellySquid squids = Gen<Generator_JellySquid>(m, MapScripts.JellySquid(), MapScripts.Map12Squid, floor + 2.2f, 1, 6f);
+		squids.movementModifiers = new EnemyJellySquid.JellySquidMovementModifiers { moveForce = 1f, impulseForce = 1.2f, impulseTime = 1.2f, maxDistance = 2f, lifeTimeOnAir = 3f };
+		Put<EnemyEyetopus>(m, "Eyetopus", Map12Eyetopus, floor + 2.4f);
+		Put<EnemyPolyp>(m, "Polyp", Map12Polyp, floor + 0.25f);
+		Put<Worm_Mini>(m, "WormMini", Map12WormMini, floor);
+
+		GameObject slime = m.Object("WormSlime", Map12Slime, floor + 0.3f);
+		slime.layer = Layer("MapObjects");
+		Build.SpriteOn(slime, "WormSlime");
+		slime.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
+		m.Persistent(slime);
+		slime.AddComponent<WormSlime>().deathFX = FXManager.eFXType.BUBBLES_BURST_GREEN;
+		Map_12 sc = (Map_12)m.control;
+		List<GameObject> broken = new List<GameObject>(sc.wormEggsBreaker.objects) { slime };
+		sc.wormEggsBreaker.objects = broken.ToArray();
+
+		Put<EnemyThornyBush>(m, "ThornyBush", 101.8f, floor + 0.3f);
+		Put<EnemyThornyBush>(m, "ThornyBush", 103.6f, floor + 0.3f);
+		Gen(m, "WaspNest", 102.8f, floor + 4f);
+	}
+
+	// Map 19 (the sky temple, behind its big door: x 0.6-15, floor top 1.4, ceiling at 7): a surveillance turret's
+	// generator on the west wall, two 8-way turrets (x 4 and 10.4) started together by their synchronizer, spears in
+	// the floor at x 7.2, a directional turret on the ceiling over the east part (its area x 9-14.6), a skully
+	// floater and a blue floater's generator.
+	[MapPart("Map 19")]
+	static void Map19(MapScene m) {
+		const float floor = 1.4f;
+		Gen(m, "SurvTurret", 1f, 1.6f, 1, 10f);
+		Enemy8WayTurret[] turrets = { EightWayTurret(m, 4f, 4.6f), EightWayTurret(m, 10.4f, 4.6f) };
+		Enemy8WayTurretSynchronizer sync = m.Object("8WayTurretSynchronizer", 7.2f, 4.6f).AddComponent<Enemy8WayTurretSynchronizer>();
+		sync.startDelay = 0.5f;
+		sync.turrets = turrets;
+		Spears(m, 7.2f, floor);
+		TurretArea(Put<EnemySurvDirTurret>(m, "SurvDirTurret", 11.8f, 6.8f).gameObject, floor, 5.6f);
+		Put<EnemySkullyFloater>(m, "SkullyFloater", 6f, 5.8f);
+		Generator_Floater blue = Gen<Generator_Floater>(m, Prefab("FloaterBlue"), 12.4f, 3.2f, 1, 8f);
+		EnemyFloater p = Prefab("FloaterBlue").GetComponent<EnemyFloater>();
+		blue.movementType = p.movementType;
+		blue.movementModifiers = p.movementMods;
+	}
+}
