@@ -212,13 +212,13 @@ public static class Enemies2 {
 		go.AddComponent<AreaDetector>();
 	}
 
-	// The area of a directional turret placed at (x, y): a trigger strip of `width` on the floor whose top is at
-	// floorTop (where the character's feet are, under his shots).
+	// The area of a directional turret placed at (x, y): a trigger strip of `width` at the floor's top, floorTop (where
+	// the character's feet are, under his shots: a shot that flew into the area would hit the turret).
 	static void TurretArea(GameObject turret, float floorTop, float width) {
 		BoxCollider2D area = turret.AddComponent<BoxCollider2D>();
 		area.isTrigger = true;
-		area.size = new Vector2(width, 0.2f);
-		area.offset = new Vector2(0f, floorTop + 0.05f - turret.transform.position.y);
+		area.size = new Vector2(width, 0.12f);
+		area.offset = new Vector2(0f, floorTop + 0.02f - turret.transform.position.y);
 	}
 
 	// ---- Thorny bush: it stands and pricks whoever touches it, its thorns flashing; killed, it burns down ----
@@ -523,7 +523,7 @@ public static class Enemies2 {
 
 		Generator_Objects rocks = m.Object("Generator_RockBall", Map06RocksX, 9f).AddComponent<Generator_Objects>();
 		rocks.objPrefab = RockBall();
-		rocks.width = 1f;
+		rocks.width = 2f;
 		rocks.duration = 4f;
 		rocks.looping = false;
 		rocks.bursts = new[] { new Generator_Objects.GeneratorBurst { time = 0.5f, objects = 3f, rate = 1f } };

@@ -1,7 +1,9 @@
 // Job 11: enemies. Booted at "TestRoom_1" (the maps' bare room: the character stands on the floor at
 // Maps.TestRoomStartX, free floor ahead of him up to the water; an acid pool behind him, lava farther on), with a
-// generator or an enemy of host/Enemies.cs placed in the running map. The enemies are hit the game's ways: the
+// generator or an enemy of host/Enemies.cs placed in the running map; or at a map that holds the enemies of
+// host/Enemies2.cs. The enemies are hit the game's ways: the
 // character's M-Gun (FIRE1), an explosion (ExplosionCaster) and plain shots (BaseShot) that fly into them.
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -169,6 +171,53 @@ public class EnemiesTests : GameTest {
 		Enemy toPlayer = Enemies.Place("SurvTurret", StartX + 3.2f, 1.6f);
 		toPlayer.transform.localScale = new Vector3(-1f, 1f, 1f);
 		Assert.True(GameHost.RunUntil(() => Status.hp < hp, 3f));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 12's jelly squids come from the generator in the worm's water tank. In the water a squid swims by strokes
+	// (no gravity); out of it, it falls and drowns after its time on air, without loot, which tells its generator:
+	// the next squid comes respawnTime later.
+	[Fact]
+	public void JellySquidSwimsInItsWaterAndDrownsOutOfItThenItsGeneratorSendsTheNext() {
+		BootRoom("Map 12");
+		Generator_JellySquid gen = Find<Generator_JellySquid>();
+		Func<EnemyJellySquid> squidOf = () => All<EnemyJellySquid>().FirstOrDefault(s => s.generator == gen.gameObject);
+		EnemyJellySquid squid = null;
+		Assert.True(GameHost.RunUntil(() => (squid = squidOf()) != null, 2f));
+		float swum = 0f;
+		Vector3 last = squid.transform.position;
+		for (int i = 0; i < 180; i++) {
+			EngineLoop.Step(1);
+			swum += Vector3.Distance(last, squid.transform.position);
+			last = squid.transform.position;
+		}
+		Assert.True(swum > 0.5f, "swum " + swum);
+		Assert.Equal(0f, squid.myRigidbody.gravityScale);
+		Assert.Equal(TileMapManager.eFluidType.WATER, squid.myFluidChecker.fluidType);
+
+		squid.transform.position = new Vector3(Enemies2.Map12TankWest - 3f, MapScripts.Map12FloorTop + 1.5f, 0f);
+		GameHost.Run(1f);
+		Assert.Equal(1f, squid.myRigidbody.gravityScale);
+		Assert.True(squid.transform.position.y < MapScripts.Map12FloorTop + 0.5f);
+		Assert.True(GameHost.RunUntil(() => squid == null, 2.5f));
+		Assert.Empty(All<Gem>());
+		Assert.True(GameHost.RunUntil(() => squidOf() != null, gen.respawnTime + 1f));
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// Map 19's 8-way turrets fire their sequence from one point: fireballs straight, then diagonally, in bursts of
+	// two (they fly through each other), and leave fire where they hit the temple's floor and ceiling.
+	[Fact]
+	public void EightWayTurretsFireTheirSequenceAndTheirFireballsLeaveFire() {
+		BootRoom("Map 19");
+		Vector3 at = Find<Enemy8WayTurret>().transform.position;
+		Func<Vector3, bool> straight = p => Mathf.Abs(p.x - at.x) < 0.05f || Mathf.Abs(p.y - at.y) < 0.05f;
+		Func<TurretFireball[]> flying = () => All<TurretFireball>().Where(b => Vector3.Distance(b.transform.position, at) > 1f && Vector3.Distance(b.transform.position, at) < 2f).ToArray();
+		Assert.True(GameHost.RunUntil(() => flying().Length == 4, 3f));
+		Assert.All(flying(), b => Assert.True(straight(b.transform.position)));
+		Assert.True(GameHost.RunUntil(() => flying().Length == 4 && !flying().Any(b => straight(b.transform.position)), 2f));
+		Assert.True(GameHost.RunUntil(() => All<PersistentFire>().Length > 0, 3f));
+		Assert.All(All<PersistentFire>(), f => Assert.True(Vector3.Distance(f.transform.position, at) > 1f));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 }
