@@ -5,9 +5,9 @@
 // own tests do not walk:
 //   Map 02  the east half: a floater's generator high over the way to Map 03.
 //   Map 03  the lower room's east end: a rhino frog's generator.
-//   Map 06  east of HueBot's hall (x 28.6-43.6): a lava pool with its lava bombs, a skully's generator, a fire spore,
-//           a gems driller, rock balls falling from the ceiling, a spinner's generator between two bumpers, a rail gun
-//           on its rail over them.
+//   Map 06  an upper gallery over the start (x 7.6-17.4, y 7.8; the jetpack's way): a lava pool with its lava bombs, a
+//           skully's generator, a fire spore, a gems driller, rock balls falling from the map's top, a spinner's
+//           generator between two bumpers, a rail gun on its rail over them.
 //   Map 12  the worm's hall: a water tank (x 90.8-99.6) with the jelly squids' generator, an eyetopus, a polyp and a
 //           water worm; the worm's slime (gone with the worm); past the worm's wall, thorny bushes and a wasp nest.
 //   Map 19  the sky temple behind the big door (x 0.6-15): two 8-way turrets and their synchronizer, spears, a
@@ -499,17 +499,21 @@ public static class Enemies2 {
 		g.movementModifiers = new EnemyRhinoFrog.RhinoFrogMovementModifiers { speed = 1.2f, jumpForce = 3f, maxDistance = 0.6f };
 	}
 
-	// Map 06 (Gravonite Caverns), east of HueBot's hall: x 28.6-30.2 a lava pool whose generator shoots lava bombs,
-	// 31.6 a skully's generator, 33.4 a fire spore, 35.2 a gems driller, 37 rock balls falling from the ceiling (a
-	// burst of three when the map starts), 38.4 and 43.2 two bumpers with a spinner's generator between them and a
-	// rail gun running over them (a rail at y 4.8).
-	public const float Map06LavaX = 29.4f, Map06SkullyX = 31.6f, Map06SporeX = 33.4f, Map06DrillerX = 35.2f, Map06RocksX = 37f,
-		Map06SpinnerX = 40.8f, Map06RailY = 4.8f;
+	// Map 06 (Gravonite Caverns): an upper gallery over the start, reached with the jetpack from x 17.6-18.6 (tiles
+	// 19-43, rows 17-19: x 7.6-17.4, its floor's top at y 7.8, far enough over the map's floor for its enemies not to
+	// see the character there; a rim at its east end, x 17-17.4, up to y 9). West to east: a lava pool (x 7.8-9)
+	// whose generator shoots lava bombs, a fire spore (x 9.8), a gems driller (11), a skully's generator (12.4; the
+	// skully walks about between the driller and the bumper), rock balls falling from the map's top (13.4: a burst of
+	// three when the map starts), a bumper (x 14.4) and the rim with a spinner's generator between them and a rail
+	// gun running over them (its rail at y 9.2).
+	const float Map06GalleryTop = 7.8f, Map06LavaX = 8.4f, Map06SporeX = 9.8f, Map06DrillerX = 11f, Map06SkullyX = 12.4f,
+		Map06RocksX = 13.4f, Map06SpinnerX = 15.6f, Map06RailY = 9.2f;
 
 	[MapPart("Map 06")]
 	static void Map06(MapScene m) {
-		m.Pool(72, 75, 1, 3, TileMapManager.eFluidType.LAVA);
-		Generator_LavaBomb lava = m.Object("Generator_LavaBomb", Map06LavaX, 0.7f).AddComponent<Generator_LavaBomb>();
+		const float top = Map06GalleryTop;
+		m.Block(19, 17, 43, 19, Maps.TILE_ROCK).Pool(20, 22, 18, 19, TileMapManager.eFluidType.LAVA).Block(43, 20, 43, 22).Block(36, 20, 36, 20);
+		Generator_LavaBomb lava = m.Object("Generator_LavaBomb", Map06LavaX, top - 0.6f).AddComponent<Generator_LavaBomb>();
 		lava.objPrefab = Prefab("LavaBomb");
 		lava.width = 0.8f;
 		lava.constantRate = 0.6f;
@@ -517,22 +521,21 @@ public static class Enemies2 {
 		lava.bursts = new Generator_Objects.GeneratorBurst[0];
 		lava.startForce = new Vector2(0f, 6.5f);
 
-		Gen(m, "Skully", Map06SkullyX, World.Ground, 1, 6f);
-		Put<EnemyFireSpore>(m, "FireSpore", Map06SporeX, 1.6f);
-		Put<EnemyGemsDriller>(m, "GemsDriller", Map06DrillerX, 1.7f);
+		Gen(m, "Skully", Map06SkullyX, top + 0.35f, 1, 6f);
+		Put<EnemyFireSpore>(m, "FireSpore", Map06SporeX, top + 0.2f);
+		Put<EnemyGemsDriller>(m, "GemsDriller", Map06DrillerX, top + 0.3f);
 
-		Generator_Objects rocks = m.Object("Generator_RockBall", Map06RocksX, 9f).AddComponent<Generator_Objects>();
+		Generator_Objects rocks = m.Object("Generator_RockBall", Map06RocksX, 9.6f).AddComponent<Generator_Objects>();
 		rocks.objPrefab = RockBall();
-		rocks.width = 2f;
+		rocks.width = 0.8f;
 		rocks.duration = 4f;
 		rocks.looping = false;
 		rocks.bursts = new[] { new Generator_Objects.GeneratorBurst { time = 0.5f, objects = 3f, rate = 1f } };
 
-		m.Block(96, 4, 96, 4).Block(108, 4, 108, 4);
-		Generator_Spinner spinner = Gen<Generator_Spinner>(m, Prefab("Spinner"), Map06SpinnerX, 1.6f);
+		Generator_Spinner spinner = Gen<Generator_Spinner>(m, Prefab("Spinner"), Map06SpinnerX, top + 0.2f);
 		spinner.movementModifiers = new EnemySpinner.SpinnerMovementModifiers { speed = 1.5f };
 		int row = (int)Math.Round(Map06RailY / Maps.TILE);
-		m.Tiles(4, 97, row, 107, row, 212).Tiles(4, 97, row, 97, row, 208).Tiles(4, 108, row, 108, row, 209);
+		m.Tiles(4, 37, row, 41, row, 212).Tiles(4, 36, row, 36, row, 208).Tiles(4, 42, row, 42, row, 209);
 		Put<EnemyRailGun>(m, "RailGun", Map06SpinnerX, Map06RailY);
 	}
 
@@ -540,7 +543,8 @@ public static class Enemies2 {
 	// squids' generator (x 94, y 19.6), an eyetopus, a polyp on its floor and a water worm in its east corner; the
 	// worm's slime (x 100.1), which the worm's death clears with the eggs; past the worm's wall, two thorny bushes
 	// and a wasp nest up over them.
-	public const float Map12TankWest = 90.8f, Map12TankEast = 99.6f, Map12WaterTop = 21.8f, Map12Eyetopus = 97f, Map12Polyp = 95.6f,
+	public const float Map12TankWest = 90.8f;
+	const float Map12Eyetopus = 97f, Map12Polyp = 95.6f,
 		Map12WormMini = 98.4f, Map12Slime = 100.1f;
 
 	[MapPart("Map 12")]
