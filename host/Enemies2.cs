@@ -271,52 +271,30 @@ public static class Enemies2 {
 	// ---- Water worm: it waits in the ground and, with the character in its reach, comes out and drags him in;
 	// beaten, it blows up for a second ----
 	static void WormMini(GameObject go) {
-		go.tag = "Enemy";
-		go.layer = Layer("Enemies");
-		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
-		rb.isKinematic = true;
-		HitInterface hit = Build.Hit(go);
-		Build.Animation(go, ("WaterWorm_idle_movement", 1f), ("WaterWorm_attack_movement", 1f));
-		GameObject bodyGO = Build.Child(go, "Body", 0f, 0.5f);
-		tk2dSprite body = Build.SpriteOn(bodyGO, "WormMini");
-		tk2dSpriteAnimator ani = Tk2dAssets.AddAnimator(bodyGO, Tk2dAssets.Clip("Worm_stand", 8f, 4, true),
-			Tk2dAssets.Clip("Worm_attack", 8f, 4, true), Tk2dAssets.Clip("Worm_dying", 8f, 4, true));
-		Build.Child(go, "DeathFXPos", 0f, 0.6f);
-		Build.Particles(Build.Child(go, "DragParticles", 0f, 0.1f), 1f, true, false);
-		GameObject drag = MapScripts.Trigger(go, "DragPoint", 0f, 0.5f, 2.4f, 1.2f);
-		drag.AddComponent<DragPoint>().dragForce = 3f;
-		Worm_Mini w = go.AddComponent<Worm_Mini>();
-		w.idleCollider = WormCollider(go, "IdleCollider", 0.5f, new Vector2(0.4f, 1f));
-		w.attackCollider = WormCollider(go, "AttackCollider", 0.7f, new Vector2(0.5f, 1.4f));
-		w.attackCollider.enabled = false;
+		Worm_Mini w = Enemies.Base<Worm_Mini>(go, 30f, 6f, 60, 0f, 0.4f);
 		w.currentState = Enemy.eState.ACTIVE;
-		w.myRenderer = bodyGO.GetComponent<Renderer>();
-		w.myRigidbody = rb;
-		w.myAudioSource = go.AddComponent<AudioSource>();
-		w.myHitInterface = hit;
-		w.bodySpr = body;
-		w.bodyAni = ani;
-		w.autoUpdateTargetCharacter = true;
+		w.myRigidbody.isKinematic = true;
 		w.displayName = "WATER WORM";
 		w.deathFX = FXManager.eFXType.BUBBLES_BURST_RED;
-		w.currentStatus = new Enemy.StatusData {
-			health = 30f, healthMax = 30f, contactDamage = 6f, meleeDamage = 6f, shootDamage = 6f, creditPoints = 60, powerOrbPoints = 5, minesQuantity = 1, expPoints = 30f
-		};
-		w.lootProbabilities = new Enemy.LootProbabilites { hp = 20, mines = 10 };
+		w.bodySpr.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+		w.bodyAni.library = Tk2dAssets.Library(Tk2dAssets.Clip("Worm_stand", 8f, 4, true), Tk2dAssets.Clip("Worm_attack", 8f, 4, true),
+			Tk2dAssets.Clip("Worm_dying", 8f, 4, true));
+		Build.Animation(go, ("WaterWorm_idle_movement", 1f), ("WaterWorm_attack_movement", 1f));
+		Build.Child(go, "DeathFXPos", 0f, 0.6f);
+		Build.Particles(Build.Child(go, "DragParticles", 0f, 0.1f), 1f, true, false);
+		MapScripts.Trigger(go, "DragPoint", 0f, 2.2f, 2.4f, 4.4f).AddComponent<DragPoint>().dragForce = 3f;   // its water's depth
+		BoxCollider2D idle = go.GetComponent<BoxCollider2D>();
+		idle.size = new Vector2(0.4f, 1f);
+		idle.offset = new Vector2(0f, 0.5f);
+		w.idleCollider = idle;
+		GameObject attack = Build.Child(go, "AttackCollider", 0f, 0.7f);
+		attack.tag = "Enemy";
+		attack.layer = Layer("Enemies");
+		w.attackCollider = attack.AddComponent<BoxCollider2D>();
+		((BoxCollider2D)w.attackCollider).size = new Vector2(0.5f, 1.4f);
+		w.attackCollider.enabled = false;
 		w.waitTime = 1.5f;
 		w.attackTime = 1.5f;
-		w.soundHit = Build.Clip("WormMini_Hit", 0.2f);
-		w.soundDeath = Build.Clip("WormMini_Death", 1f);
-		w.soundAttack = Build.Clip("WormMini_Attack", 0.5f);
-	}
-
-	static Collider2D WormCollider(GameObject worm, string name, float y, Vector2 size) {
-		GameObject go = Build.Child(worm, name, 0f, y);
-		go.tag = "Enemy";
-		go.layer = Layer("Enemies");
-		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.size = size;
-		return box;
 	}
 
 	// ---- Lava bomb: shot up out of the lava by its generator; it bursts back in the lava, on the ground or on the
@@ -333,20 +311,26 @@ public static class Enemies2 {
 	}
 
 	// ---- Shots ----
+	// An enemy's fire ball on "CommonShot" (tagged "Shot", as the bosses' shots): its sprite child, which it spins,
+	// and its particles.
+	static (T shot, tk2dSprite sprite, ParticleSystem particles) FireBall<T>(GameObject s, string sprite) where T : BaseShot {
+		Enemies.Shot(s, 0f);
+		s.tag = "Shot";
+		s.layer = Layer("CommonShot");
+		T shot = s.AddComponent<T>();
+		Enemies.WireShot(shot, Global.eDamageType.FIRE);
+		shot.impactFX = FXManager.eFXType.FIRE_BURST_SMALL;
+		return (shot, Build.Sprite(s, "Sprite", sprite), Build.Particles(Build.Child(s, "Particles"), 1f, true));
+	}
+
 	// The turrets' fireball: it spins as it flies and leaves fire where it hits the ground or a wall.
 	static GameObject TurretFireball() {
 		return Build.Asset("TurretFireball", s => {
-			Rigidbody2D rb = Enemies.Shot(s, 0f);
-			s.tag = "Shot";
-			s.layer = Layer("CommonShot");
-			TurretFireball f = s.AddComponent<TurretFireball>();
-			Enemies.WireShot(f, Global.eDamageType.FIRE);
-			f.mySpr = Build.Sprite(s, "Sprite", "TurretFireball");
-			f.mySprTrf = f.mySpr.transform;
-			f.particles = Build.Particles(Build.Child(s, "Particles"), 1f, true);
+			var (f, spr, particles) = FireBall<TurretFireball>(s, "TurretFireball");
+			f.mySpr = spr;
+			f.mySprTrf = spr.transform;
+			f.particles = particles;
 			f.persistentFireObject = Build.Asset("PersistentFire", p => MapScripts.Fire(p, 3f));
-			f.impactFX = FXManager.eFXType.FIRE_BURST_SMALL;
-			rb.isKinematic = false;
 		});
 	}
 
@@ -365,17 +349,12 @@ public static class Enemies2 {
 	// burning what it passes through.
 	public static GameObject DragonFlame() {
 		return Build.Asset("Dragon_Flame", s => {
-			Enemies.Shot(s, 0f);
-			s.tag = "Shot";
-			s.layer = Layer("CommonShot");
-			DragonFlamerFireBall f = s.AddComponent<DragonFlamerFireBall>();
-			Enemies.WireShot(f, Global.eDamageType.FIRE);
-			f.mySpr = Build.Sprite(s, "Sprite", "Dragon_Flame");
-			f.mySprTrf = f.mySpr.transform;
-			f.particles = Build.Particles(Build.Child(s, "Particles"), 1f, true);
+			var (f, spr, particles) = FireBall<DragonFlamerFireBall>(s, "Dragon_Flame");
+			f.mySpr = spr;
+			f.mySprTrf = spr.transform;
+			f.particles = particles;
 			f.maxBallScale = 1f;
 			f.lifeTime = 1.2f;
-			f.impactFX = FXManager.eFXType.FIRE_BURST_SMALL;
 		});
 	}
 
