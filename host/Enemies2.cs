@@ -5,6 +5,8 @@
 // own tests do not walk:
 //   Map 02  the east half: a floater's generator high over the way to Map 03.
 //   Map 03  the lower room's east end: a rhino frog's generator.
+//   Map 04  a wasp nest high on the east wall.
+//   Map 05  a surveillance turret on the west wall over the pass.
 //   Map 06  an upper gallery over the start (x 7.6-17.4, y 7.8; the jetpack's way): a lava pool with its lava bombs, a
 //           skully's generator, a fire spore, a gems driller, rock balls falling from the map's top, a spinner's
 //           generator between two bumpers, a rail gun on its rail over them.
@@ -476,6 +478,20 @@ public static class Enemies2 {
 	static void Map03(MapScene m) {
 		Generator_RhinoFrog g = (Generator_RhinoFrog)Gen(m, "RhinoFrog", 14.4f, World.Ground);
 		g.movementModifiers = new EnemyRhinoFrog.RhinoFrogMovementModifiers { speed = 1.2f, jumpForce = 3f, maxDistance = 0.6f };
+	}
+
+	// Map 04 (Deep Caves): a wasp nest's generator high on the east wall, out of the floor's reach (its wasps keep
+	// above it until the character flies up to them).
+	[MapPart("Map 04")]
+	static void Map04(MapScene m) {
+		Gen(m, "WaspNest", 14.6f, 6.4f, 1, 10f);
+	}
+
+	// Map 05 (Rocky Pass): a surveillance turret's generator on the west wall, its laser over the pass at y 6.3 (it
+	// fires at the character flying across).
+	[MapPart("Map 05")]
+	static void Map05(MapScene m) {
+		Gen(m, "SurvTurret", 1f, 6f, 1, 10f);
 	}
 
 	// Map 06 (Gravonite Caverns): an upper gallery over the start, reached with the jetpack from x 17.6-18.6 (tiles
