@@ -31,7 +31,7 @@ public static class Enemies2 {
 	};
 
 	// The prefab (an asset) of an enemy by name (the keys above).
-	public static GameObject Prefab(string name) {
+	static GameObject Prefab(string name) {
 		return Build.Asset(name, builders[name]);
 	}
 
@@ -193,8 +193,8 @@ public static class Enemies2 {
 		Enemies.WalkerCheckers(e, 0.2f, 1);
 	}
 
-	// ---- Directional turret: asleep until the character walks in its area (the floor strip under it: `area`, in
-	// its own space), then turns its cannon after him and fires bursts ----
+	// ---- Directional turret: asleep until the character walks in its area (a floor strip under it: TurretArea),
+	// then turns its cannon after him and fires bursts ----
 	static void SurvDirTurret(GameObject go) {
 		EnemySurvDirTurret e = Enemies.Base<EnemySurvDirTurret>(go, 40f, 0f, 40, 0f, 0.4f, false);
 		e.currentState = Enemy.eState.ACTIVE;
@@ -289,12 +289,12 @@ public static class Enemies2 {
 		idle.size = new Vector2(0.4f, 1f);
 		idle.offset = new Vector2(0f, 0.5f);
 		w.idleCollider = idle;
-		GameObject attack = Build.Child(go, "AttackCollider", 0f, 0.7f);
-		attack.tag = "Enemy";
-		attack.layer = Layer("Enemies");
-		w.attackCollider = attack.AddComponent<BoxCollider2D>();
-		((BoxCollider2D)w.attackCollider).size = new Vector2(0.5f, 1.4f);
-		w.attackCollider.enabled = false;
+		BoxCollider2D attack = Build.Child(go, "AttackCollider", 0f, 0.7f).AddComponent<BoxCollider2D>();
+		attack.gameObject.tag = "Enemy";
+		attack.gameObject.layer = Layer("Enemies");
+		attack.size = new Vector2(0.5f, 1.4f);
+		attack.enabled = false;
+		w.attackCollider = attack;
 		w.waitTime = 1.5f;
 		w.attackTime = 1.5f;
 	}
