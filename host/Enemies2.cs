@@ -4,7 +4,6 @@
 // shots, their generators, and the maps that hold them -- each added to a map by a [MapPart] below, where the map's
 // own tests do not walk:
 //   Map 02  the east half: a floater's generator high over the way to Map 03.
-//   Map 03  the lower room's east end: a rhino frog's generator.
 //   Map 04  a wasp nest high on the east wall.
 //   Map 05  a surveillance turret on the west wall over the pass.
 //   Map 06  an upper gallery over the start (x 7.6-17.4, y 7.8; the jetpack's way): a lava pool with its lava bombs, a
@@ -461,13 +460,6 @@ public static class Enemies2 {
 	[MapPart("Map 02")]
 	static void Map02(MapScene m) {
 		Gen(m, "Floater", 18f, 5.6f, 1, 8f);
-	}
-
-	// Map 03 (Monkey Cage): a rhino frog's generator at the lower room's east end, past door C; the frog keeps to it.
-	[MapPart("Map 03")]
-	static void Map03(MapScene m) {
-		Generator_RhinoFrog g = (Generator_RhinoFrog)Gen(m, "RhinoFrog", 14.4f, World.Ground);
-		g.movementModifiers = new EnemyRhinoFrog.RhinoFrogMovementModifiers { speed = 1.2f, jumpForce = 3f, maxDistance = 0.6f };
 	}
 
 	// Map 04 (Deep Caves): a wasp nest's generator high on the east wall, out of the floor's reach (its wasps keep
