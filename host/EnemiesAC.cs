@@ -196,10 +196,11 @@ public static partial class Enemies {
 	// AINavMeshBot keeps the AINavMesh2D path from it to the start); the drones' generator (x 11, flying at y 4.5),
 	// the supply drones' (x 14, y 5.5); the containers' generator, a new one every 5 s along the path (16, 7) -
 	// (22, 7.5) - (28, 7); the heavy drone (x 19, y 5); the tanks' generator (x 23); the MultiACTankGenerator (x 31),
-	// which sends a tank from each of its points (x 28 and 34) when the map starts. All but the last start when the
-	// camera is near (GeneratorsManager): at the start, all of them.
+	// which sends a tank from each of its points (x 28 and 34) when the map starts; a plain MultiGenerator (x 39) that
+	// the heavy drone's death starts (its ObjectActivator): a creepy bot from each of its points (x 37 and 41). The
+	// GeneratorsManager's generators start when the camera is near: at the start, all of them.
 	public const float Map14Start = 2.4f, Map14CreepyBot = 8f, Map14Drones = 11f, Map14SupplyDrones = 14f, Map14Containers = 16f,
-		Map14HeavyDrone = 19f, Map14Tanks = 23f, Map14MultiTanks = 31f;
+		Map14HeavyDrone = 19f, Map14Tanks = 23f, Map14MultiTanks = 31f, Map14MultiBots = 39f;
 
 	[SceneBuilder("Map 14")]
 	static void Map14() {
@@ -222,7 +223,8 @@ public static partial class Enemies {
 		supply.movementType = Enemy.eMovementType.SIN_HORIZONTAL;
 		supply.movementModifiers = new EnemyACSupplyDrone.ACSupplyDroneMovementModifiers { speed = new Vector2(0.6f, 0.4f), rotationSpeed = 2f, maxDistance = 2f };
 
-		m.Persistent(m.Place(ACHeavyDrone(), Map14HeavyDrone, 5f));
+		GameObject heavy = m.Place(ACHeavyDrone(), Map14HeavyDrone, 5f);
+		m.Persistent(heavy);
 
 		Generator_ACTank tanks = MapGenerator<Generator_ACTank>(m, ACTank(), Map14Tanks, floor + 0.3f, 0, 1, true, 5f);
 		tanks.movementType = Enemy.eMovementType.RANDOM;
@@ -252,6 +254,17 @@ public static partial class Enemies {
 		multi.movementType = Enemy.eMovementType.RANDOM;
 		multi.movementModifiers = TankMods();
 		multi.activateOnStart = true;
+
+		MultiGenerator bots = m.Object("MultiGenerator", Map14MultiBots, floor + 0.25f).AddComponent<MultiGenerator>();
+		bots.objPrefab = ACCreepyBot();
+		bots.spawnPoints = new[] { m.Object("SpawnPoint0", Map14MultiBots - 2f, floor + 0.25f).transform, m.Object("SpawnPoint1", Map14MultiBots + 2f, floor + 0.25f).transform };
+		bots.numberOfObjects = 2;
+		bots.startDelay = 0.5f;
+		bots.spawnRate = 1f;
+		bots.generatorMode = MultiGenerator.eGeneratorMode.FIXED_NUMBER;
+		ObjectActivator starter = heavy.AddComponent<ObjectActivator>();
+		starter.objects = new[] { bots.gameObject };
+		starter.action = Global.eItemState.ON;
 		Maps.AddParts("Map 14", m);
 	}
 }
