@@ -18,8 +18,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public static class Enemies2 {
-	static int Layer(string name) { return Math.Max(0, LayerMask.NameToLayer(name)); }
-
 	// The enemy prefabs by name, and their builders.
 	static readonly Dictionary<string, Action<GameObject>> builders = new Dictionary<string, Action<GameObject>> {
 		{ "Eyetopus", Eyetopus }, { "EyetopusBubble", EyetopusBubble }, { "FireSpore", FireSpore }, { "GemsDriller", GemsDriller },
@@ -280,7 +278,7 @@ public static class Enemies2 {
 		w.idleCollider = idle;
 		BoxCollider2D attack = Build.Child(go, "AttackCollider", 0f, 0.7f).AddComponent<BoxCollider2D>();
 		attack.gameObject.tag = "Enemy";
-		attack.gameObject.layer = Layer("Enemies");
+		attack.gameObject.layer = Build.Layer("Enemies");
 		attack.size = new Vector2(0.5f, 1.4f);
 		attack.enabled = false;
 		w.attackCollider = attack;
@@ -307,7 +305,7 @@ public static class Enemies2 {
 	static (T shot, tk2dSprite sprite, ParticleSystem particles) FireBall<T>(GameObject s, string sprite) where T : BaseShot {
 		Enemies.Shot(s, 0f);
 		s.tag = "Shot";
-		s.layer = Layer("CommonShot");
+		s.layer = Build.Layer("CommonShot");
 		T shot = s.AddComponent<T>();
 		Enemies.WireShot(shot, Global.eDamageType.FIRE);
 		shot.impactFX = FXManager.eFXType.FIRE_BURST_SMALL;
@@ -402,7 +400,7 @@ public static class Enemies2 {
 	static GameObject RockBall() {
 		return Build.Asset("RockBall", go => {
 			go.tag = "PortableItem";
-			go.layer = Layer("MapObjects");
+			go.layer = Build.Layer("MapObjects");
 			Build.SpriteOn(go, "RockBall");
 			Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 			rb.mass = 3f;
@@ -427,24 +425,14 @@ public static class Enemies2 {
 	}
 
 	// ---- Generators ----
-	// A generator of its kind T for `prefab` at (x, y): `count` enemies a wave, the next wave respawnTime after the
-	// last of them died.
+	// A generator that the map holds (Enemies.MapGenerator, zone 0): of its kind T for `prefab`, or of host/Enemies.cs's
+	// kind `enemy`, at (x, y): `count` enemies a wave, the next wave respawnTime after the last of them died.
 	static T Gen<T>(MapScene m, GameObject prefab, float x, float y, int count = 1, float respawnTime = 4f) where T : Generator {
-		T g = Build.Child(m.generators.gameObject, "Generator_" + prefab.name, x, y).AddComponent<T>();
-		g.objPrefab = prefab;
-		g.numberOfObjects = count;
-		g.isWave = true;
-		g.respawnTime = respawnTime;
-		m.AddGenerator(g);
-		return g;
+		return Enemies.MapGenerator<T>(m, prefab, x, y, 0, count, true, respawnTime);
 	}
 
-	// A generator of host/Enemies.cs's kinds (Enemies.NewGenerator), held by the map.
 	static Generator Gen(MapScene m, string enemy, float x, float y, int count = 1, float respawnTime = 4f) {
-		Generator g = Enemies.NewGenerator(enemy, x, y, 0, count, true, respawnTime);
-		g.transform.parent = m.generators.transform;
-		m.AddGenerator(g);
-		return g;
+		return Enemies.MapGenerator(m, enemy, x, y, 0, count, true, respawnTime);
 	}
 
 	// An enemy of the kinds above placed in a map being built, at (x, y) (where it wakes: the water worm keeps the
@@ -535,7 +523,7 @@ public static class Enemies2 {
 		Put<Worm_Mini>(m, "WormMini", Map12WormMini, floor);
 
 		GameObject slime = m.Object("WormSlime", Map12Slime, floor + 0.3f);
-		slime.layer = Layer("MapObjects");
+		slime.layer = Build.Layer("MapObjects");
 		Build.SpriteOn(slime, "WormSlime");
 		slime.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
 		m.Persistent(slime);
