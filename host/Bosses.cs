@@ -15,8 +15,6 @@ public static class Bosses {
 	public static string Arena = Environment.GetEnvironmentVariable("BOSS_ARENA") ?? "HueBot";
 
 	// ---- Shared parts ----
-	static int Layer(string name) { return Math.Max(0, LayerMask.NameToLayer(name)); }
-
 	// A polygon's points: a box of w x h centred at (cx, cy).
 	static Vector2[] Box(float w, float h, float cx = 0f, float cy = 0f) {
 		return new[] { new Vector2(cx - w / 2, cy - h / 2), new Vector2(cx + w / 2, cy - h / 2), new Vector2(cx + w / 2, cy + h / 2), new Vector2(cx - w / 2, cy + h / 2) };
@@ -38,7 +36,7 @@ public static class Bosses {
 	static GameObject Shot(string name, Global.eDamageType type = Global.eDamageType.ENERGY_SHOT) {
 		return Build.Asset(name, go => {
 			go.tag = "Shot";
-			go.layer = Layer("CommonShot");
+			go.layer = Build.Layer("CommonShot");
 			Build.SpriteOn(go, name);
 			Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 			rb.gravityScale = 0f;
@@ -77,7 +75,7 @@ public static class Bosses {
 	static void EnemyParts(Enemy e, tk2dSprite body, float hp, string displayName, bool kinematic = true) {
 		GameObject go = e.gameObject;
 		go.tag = "Enemy";
-		go.layer = Layer("Enemies");
+		go.layer = Build.Layer("Enemies");
 		e.bodySpr = body;
 		e.myRenderer = body.GetComponent<Renderer>();
 		if (e.myRigidbody == null) e.myRigidbody = go.GetComponent<Rigidbody2D>() ?? go.AddComponent<Rigidbody2D>();
@@ -131,7 +129,7 @@ public static class Bosses {
 		GameObject bodyGO = Build.Child(go, "Body");
 		tk2dSprite body = Build.SpriteOn(bodyGO, sprite);
 		bodyGO.tag = "Enemy";
-		bodyGO.layer = Layer("Enemies");
+		bodyGO.layer = Build.Layer("Enemies");
 		bodyGO.AddComponent<PolygonCollider2D>().points = shape;
 		return body;
 	}
@@ -335,7 +333,7 @@ public static class Bosses {
 		Build.Sprite(cannon, "Hand", "FusionBot_Hand", 0.3f, 0f);
 		cannon.transform.eulerAngles = new Vector3(0f, 0f, 270f);
 		cannon.tag = "Enemy";
-		cannon.layer = Layer("Enemies");
+		cannon.layer = Build.Layer("Enemies");
 		cannon.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.4f);
 		MediaAssets.AddState(cannon.AddComponent<Animator>(), "FusionBotCannon_Shot", 0.3f, (0.1f, "eventShoot"), (0.25f, "eventChangeShootSequence"));
 		FusionBot_Cannon c = cannon.AddComponent<FusionBot_Cannon>();
@@ -387,7 +385,7 @@ public static class Bosses {
 	static GameObject GenkiBall() {
 		return Build.Asset("GenkiBall", go => {
 			go.tag = "Shot";
-			go.layer = Layer("CommonShot");
+			go.layer = Build.Layer("CommonShot");
 			GameObject spr = Build.Sprite(go, "Sprite", "GenkiBall").gameObject;
 			Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 			rb.gravityScale = 0f;
@@ -567,7 +565,7 @@ public static class Bosses {
 	static GameObject BodyPart(string name) {
 		return Build.Asset(name, go => {
 			go.tag = "Enemy";
-			go.layer = Layer("Enemies");
+			go.layer = Build.Layer("Enemies");
 			CircleCollider2D col = go.AddComponent<CircleCollider2D>();
 			col.radius = 0.35f;
 			col.isTrigger = true;
@@ -586,7 +584,7 @@ public static class Bosses {
 	static GameObject Bubble() {
 		return Build.Asset("Scolopendra_bubble", go => {
 			go.tag = "Enemy";
-			go.layer = Layer("Enemies");
+			go.layer = Build.Layer("Enemies");
 			CircleCollider2D col = go.AddComponent<CircleCollider2D>();
 			col.radius = 0.2f;
 			col.isTrigger = true;
@@ -622,7 +620,7 @@ public static class Bosses {
 	static SimpleSwitch Switch(MapScene m, float x, params GameObject[] linked) {
 		GameObject go = m.Object("BossSwitch", x, FloorTop + 0.4f);
 		go.tag = "SimpleSwitch";
-		go.layer = Layer("InteractItems");
+		go.layer = Build.Layer("InteractItems");
 		Build.SpriteOn(go, "SimpleSwitch");
 		go.AddComponent<BoxCollider2D>().isTrigger = true;
 		Build.Animation(go, ("SimpleSwitch_on", 0.3f), ("SimpleSwitch_off", 0.3f));
@@ -789,7 +787,7 @@ public static class Bosses {
 	static GameObject ArkaBall() {
 		return Build.Asset("ArkaBall", go => {
 			go.tag = "Shot";
-			go.layer = Layer("Enemies2");
+			go.layer = Build.Layer("Enemies2");
 			CircleCollider2D col = go.AddComponent<CircleCollider2D>();
 			col.radius = 0.2f;
 			col.sharedMaterial = new PhysicsMaterial2D("ArkaBall") { bounciness = 1f, friction = 0f };

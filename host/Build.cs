@@ -22,6 +22,9 @@ public static class Build {
 		return Child(null, name, x, y, z);
 	}
 
+	// The layer of that name (0, Default, for a name the project's layer table doesn't hold).
+	public static int Layer(string name) { return Math.Max(0, LayerMask.NameToLayer(name)); }
+
 	// A component of a type known at run time.
 	public static Component AddComponent(GameObject go, Type type) {
 		return (Component)addComponent.MakeGenericMethod(type).Invoke(go, null);

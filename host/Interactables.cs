@@ -1,5 +1,5 @@
-// The doors, switches, dispenser and map pieces of issue 17, built into the maps where they belong (the maps' own
-// builders are in host/World.cs, host/MapScripts.cs and host/MapScripts2.cs; the parts below add to them):
+// The doors, switches, dispenser and other map pieces of jobs 13 and 16, built into the maps where they belong (the
+// maps' own builders are in host/World.cs, host/MapScripts.cs and host/MapScripts2.cs; the parts below add to them):
 //   Map 02  the bat signal over the east half's floor (x 18): once BAT_WILLY and GRAVOS_HERO are done, its switch
 //           turns Willy into Bat-Willy (ON) and back (OFF);
 //   Map 03  east of door C: a lever (x 13) that opens a laser door (x 14), a bunch of gems behind it (x 14.6);
@@ -17,8 +17,6 @@ public static class Interactables {
 	public const float Map02BatSignal = 18f, Map03Lever = 13f, Map03LaserDoor = 14f, Map03GemsBunch = 14.6f, Map18PacmanGems = 99f,
 		Map18CellLever = 103.4f, Map18CellDoor = 104.4f, Map18CellExit = 87.4f, Map18Prisoner = 85.8f, Map18Dispenser = 109.4f;
 	public static readonly float[] Map15Plants = { 84.6f, 85.2f };
-
-	static int Layer(string name) { return LayerMask.NameToLayer(name); }
 
 	[MapPart("Map 02")]
 	static void Map02(MapScene m) {
@@ -70,7 +68,7 @@ public static class Interactables {
 	public static T Door<T>(MapScene m, string name, float x, float y, Global.eItemState state, Vector2 open) where T : Door {
 		GameObject go = m.Object(name, x, y);
 		go.tag = "Door";
-		go.layer = Layer("InteractItems");
+		go.layer = Build.Layer("InteractItems");
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;
 		box.size = new Vector2(0.6f, 0.8f);
@@ -99,7 +97,7 @@ public static class Interactables {
 		GameObject go = m.Object(name, x, bottom + height * 0.5f);
 		m.Persistent(go, false);
 		GameObject laser = Build.Child(go, "LaserAndAura");
-		laser.layer = Layer("MapObjects");
+		laser.layer = Build.Layer("MapObjects");
 		Build.SpriteOn(laser, "Laser");
 		laser.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, height);
 		ContactDamage burn = laser.AddComponent<ContactDamage>();
@@ -127,7 +125,7 @@ public static class Interactables {
 		logo.SetActive(false);
 		GameObject sw = m.Object("BatSignalSwitch", x, y);
 		sw.tag = "SimpleSwitch";
-		sw.layer = Layer("InteractItems");
+		sw.layer = Build.Layer("InteractItems");
 		Build.SpriteOn(sw, "SimpleSwitch");
 		BoxCollider2D box = sw.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;

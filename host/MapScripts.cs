@@ -9,8 +9,6 @@
 using UnityEngine;
 
 public static class MapScripts {
-	static int Layer(string name) { return System.Math.Max(0, LayerMask.NameToLayer(name)); }
-
 	// ---- Map 04 (build index 11, Map_04): Deep Caves. Tiles 40 x 20, floor rows 0-3 (a standing character's
 	// centre at y 1.75), walls x 0-1 and 38-39. The west transit to Map 05 stays closed (MapTransit_Checker) while the
 	// map holds quest items: walking into it, Map_04 says "recycle all the items"; the junk at x 9.8 is pushed east into
@@ -285,7 +283,7 @@ public static class MapScripts {
 	static T NpcAt<T>(GameObject parent, string name, float x, Npc.eNPCBehaviour behaviour, float y = World.Ground) where T : Npc {
 		GameObject go = Build.Child(parent, name, x, y);
 		go.tag = "NPC";
-		go.layer = Layer("NPCs");
+		go.layer = Build.Layer("NPCs");
 		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 		rb.isKinematic = true;
 		rb.gravityScale = 0f;
@@ -315,7 +313,7 @@ public static class MapScripts {
 	internal static SideDoor SideDoor(MapScene m, string name, float x, float bottom, float height, Global.eItemState state, GameObject parent = null) {
 		GameObject go = Build.Child(parent ?? m.container.gameObject, name);
 		go.transform.position = new Vector3(x, bottom + height * 0.5f, 0f);
-		go.layer = Layer("MapObjects");
+		go.layer = Build.Layer("MapObjects");
 		Build.SpriteOn(go, "SideDoor");
 		go.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, height);
 		Build.Child(go, "OpenPosition", 0f, height);
@@ -343,7 +341,7 @@ public static class MapScripts {
 	internal static Lever Lever(MapScene m, string name, string sprite, float x, float y, params GameObject[] linked) {
 		GameObject go = m.Object(name, x, y);
 		go.tag = "Lever";
-		go.layer = Layer("InteractItems");
+		go.layer = Build.Layer("InteractItems");
 		Build.SpriteOn(go, sprite);
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;
@@ -361,7 +359,7 @@ public static class MapScripts {
 		GameObject go = m.Object(name, x, bottom);
 		for (int i = 0; i < 2; i++) {
 			GameObject piece = Build.Child(go, "Piece" + i, 0f, height * (0.25f + 0.5f * i));
-			piece.layer = Layer("MapObjects");
+			piece.layer = Build.Layer("MapObjects");
 			Build.SpriteOn(piece, name);
 			piece.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, height * 0.5f);
 		}
@@ -376,7 +374,7 @@ public static class MapScripts {
 	static Worm Worm(MapScene m, float x, float floorTop) {
 		GameObject go = m.Object("Worm", x, floorTop);
 		go.tag = "Enemy";
-		go.layer = Layer("Enemies");
+		go.layer = Build.Layer("Enemies");
 		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 		rb.isKinematic = true;
 		HitInterface hit = Build.Hit(go);
@@ -396,7 +394,7 @@ public static class MapScripts {
 		attack.enabled = false;
 		foreach (Collider2D col in new Collider2D[] { idle, attack }) {
 			col.gameObject.tag = "Enemy";
-			col.gameObject.layer = Layer("Enemies");
+			col.gameObject.layer = Build.Layer("Enemies");
 		}
 		PersistentState ps = m.Persistent(go);
 		Build.Quest(go, QuestsManager.eQuestID.MAP12_DEFEAT_WORM, "WORM_DEFEATED");
@@ -443,7 +441,7 @@ public static class MapScripts {
 	static GameObject Egg(MapScene m, float x, float y) {
 		GameObject go = m.Object("Egg", x, y);
 		go.tag = "Enemy";
-		go.layer = Layer("Enemies");
+		go.layer = Build.Layer("Enemies");
 		go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.7f);
 		HitInterface hit = Build.Hit(go);
 		m.Persistent(go, false);
@@ -480,7 +478,7 @@ public static class MapScripts {
 		GameObject go = Build.Child(parent, "EnergyBlocks");
 		foreach (float x in xs) {
 			GameObject b = Build.Child(go, "EnergyBlock", x, y);
-			b.layer = Layer("MapObjects");
+			b.layer = Build.Layer("MapObjects");
 			b.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.4f);
 			HitInterface hit = Build.Hit(b);
 			EnergyBlock block = b.AddComponent<EnergyBlock>();
