@@ -2,7 +2,7 @@
 // components with the fields and children that their scripts read: pick-ups (gem, key, golden idol, weapon and
 // gear coupons), the alien chest with its content, breakables (vase, rock, wood), a moveable box (pushed by walking
 // into it), a quest item (trash: a portable object, picked up with ACTION, thrown with FIRE into the recycler) and
-// the recycler; and the pieces of issue 17's maps: a gems bunch, Pac-Man gems, a gems vein, a breakable plant, the
+// the recycler; and the other maps' pieces: a gems bunch, Pac-Man gems, a gems vein, a breakable plant, the
 // legendary sword with the broom's coupon, the disrupter mine of the express dispenser. Each is a prefab registered
 // as "Item_<name>" (so a map's builder can also put one with MapScene.Place("Item_Gem", x, y)).
 //

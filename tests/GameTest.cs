@@ -160,6 +160,14 @@ public abstract class GameTest : IDisposable {
 		GameHost.Run(0.5f);
 	}
 
+	// The map loaded again (the game's LoadMapByIndex): waits for `old`, an object of the map left, to be gone and the
+	// character to stand in the new one.
+	protected static void ReloadMap(string map, UnityEngine.Object old) {
+		GameState.instance.LoadMapByIndex(Array.IndexOf(GameHost.SceneNames, map));
+		Assert.True(GameHost.RunUntil(() => old == null && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
+		GameHost.Run(0.2f);
+	}
+
 	// The game saves (the game, the achievements) on threads of its own: waits, in real time, for them to end.
 	protected static bool WaitForSaves() {
 		GameDataSaver saver = UnityEngine.Object.FindObjectOfType<GameDataSaver>();

@@ -1,9 +1,9 @@
 // Job 13, items and breakables: in TestRoom_1 the character walks into pick-ups (a gem, a coupon, a golden idol, a
 // key, a chest's content), a weapon's shots break a vase and a wooden post that drop gems, walking pushes a box;
 // then the rules they rest on: what a map remembers of its pieces on the next visit, and junk carried (ACTION) and
-// thrown (FIRE) into the recycler. The pieces come from host/Items.cs, placed beside the character; issue 17's pieces
-// are played where host/Interactables.cs builds them (Map 15's plants, Map 18's gems and dispenser, Map 02's signal).
-using System;
+// thrown (FIRE) into the recycler. The pieces come from host/Items.cs, placed beside the character; the other maps'
+// pieces are played where host/Interactables.cs builds them (Map 15's plants, Map 18's gems and dispenser, Map 02's
+// signal).
 using UnityEngine;
 using Xunit;
 
@@ -74,8 +74,7 @@ public class ItemsTests : GameTest {
 		Assert.True(HoldUntil("RIGHT", () => ChestContent(chest).activeInHierarchy));
 		Assert.True(GameHost.RunUntil(() => All<Gem>().Length > 0, 1f));      // its extra gems
 
-		GameState.instance.LoadMapByIndex(Array.IndexOf(GameHost.SceneNames, "TestRoom_1"));
-		Assert.True(GameHost.RunUntil(() => chest == null && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
+		ReloadMap("TestRoom_1", chest);
 		GameObject gem = Items.Place("Gem", StartX + 0.8f, Ground, 101), rock = Items.Place("Rock", StartX + 1.8f, 1.6f, 102), other = Items.Place("Gem", StartX - 0.5f, Ground);
 		chest = Items.Place("AlienChest", StartX + 2.2f, 2.7f, 103);
 		GameHost.Run(0.1f);
@@ -139,9 +138,7 @@ public class ItemsTests : GameTest {
 		Assert.True(GameHost.RunUntil(() => All<Gem>().Length == 2, 1f));
 
 		LevelManager map = GameState.instance.levelManager;
-		GameState.instance.LoadMapByIndex(Array.IndexOf(GameHost.SceneNames, "Map 15"));
-		Assert.True(GameHost.RunUntil(() => map == null && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
-		GameHost.Run(0.2f);
+		ReloadMap("Map 15", map);
 		Assert.Empty(All<BreakablePlant>());
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
@@ -183,8 +180,7 @@ public class ItemsTests : GameTest {
 		Assert.False(signal.GetComponent<Collider2D>().enabled);
 		AchievementsManager.instance.NotifyAchievement(AchievementsManager.eAchievementID.BAT_WILLY);
 		AchievementsManager.instance.NotifyAchievement(AchievementsManager.eAchievementID.GRAVOS_HERO);
-		GameState.instance.LoadMapByIndex(Array.IndexOf(GameHost.SceneNames, "Map 02"));
-		Assert.True(GameHost.RunUntil(() => Find<SimpleSwitch>() != null && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
+		ReloadMap("Map 02", signal);
 		Assert.True(HoldUntil("RIGHT", () => X > World.Map02DoorA, 5f));
 		GameHost.Press("ACTION");
 		Assert.True(GameHost.RunUntil(() => X > World.Map02DoorB - 0.1f && Char.currentState == Character.eCharacterState.ACTIVE, 3f));

@@ -57,7 +57,7 @@ public abstract class WorldTest : GameTest {
 	}
 }
 
-// Job 16: doors, map transits and teleports between Map 02 and Map 03 (host/World.cs); issue 17's laser door (Map 03)
+// Job 16: doors, map transits and teleports between Map 02 and Map 03 (host/World.cs); the laser door (Map 03)
 // and cell door (Map 18) where host/Interactables.cs builds them.
 public class TravelTests : WorldTest {
 	[Fact]
@@ -119,9 +119,7 @@ public class TravelTests : WorldTest {
 		WalkTo(Interactables.Map03GemsBunch);
 		Assert.Equal(250, Status.credit);
 
-		GameState.instance.LoadMapByIndex(System.Array.IndexOf(GameHost.SceneNames, "Map 03"));
-		Assert.True(GameHost.RunUntil(() => laser == null && Char.currentState == Character.eCharacterState.ACTIVE, 3f));
-		GameHost.Run(0.2f);
+		ReloadMap("Map 03", laser);
 		Assert.Equal(Global.eItemState.OPEN, Object.FindObjectOfType<SideDoor_Laser>().currentState);
 		Assert.Null(Object.FindObjectOfType<GemsBunch>());
 		Assert.Equal(0, EngineLoop.ErrorCount);
