@@ -213,7 +213,7 @@ public static class Bosses {
 
 	// The parts that a HueBot's sequences call for: the bomb cannon of maps 11 and 15 (their hard BOMB_ATTACK: a
 	// burst of mines out of the raised cannon), the laser beam cannon of map 18 (its hard BEAM_ATTACK: a beam swept
-	// from low ahead up over the bot, burning where it touches), the broken HueBot's smoke.
+	// from low ahead up over the bot, burning where it touches), the broken HueBot's smoke (and no hard mode).
 	static void HueBotParts(HueBot bot, GameObject go, HueBot.eHueSequence sequence) {
 		switch (sequence) {
 			case global::HueBot.eHueSequence.HBMAPA11_NORMAL: case global::HueBot.eHueSequence.HBMAPA11_HARD:
@@ -221,7 +221,7 @@ public static class Bosses {
 				HueBot_BombCannon bombs = Build.Child(go, "BombCannon", 0f, 0.3f).AddComponent<HueBot_BombCannon>();
 				bombs.hueBot = bot;
 				bombs.bombGo = Mine();
-				bombs.bombRange = 10f;
+				bombs.bombRange = bot.bomb.range;   // a mine's blast, as HueBot's own
 				bombs.initAngle = 60f;
 				bombs.finiAngle = 120f;
 				bombs.initSpeed = 2f;
@@ -243,6 +243,7 @@ public static class Bosses {
 				break;
 			}
 			case global::HueBot.eHueSequence.BROKEN:
+				bot.canActiveHardMode = false;   // it keeps its own sequence to its death
 				((HueBot_Broken)bot).smookes = new[] { Particles(go, "Smoke0", 1f, true, true), Particles(go, "Smoke1", 1f, true, true) };
 				break;
 		}

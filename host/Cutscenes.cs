@@ -138,13 +138,13 @@ public static class Cutscenes {
 		sc.translators = new Translator[] { Build.Translator(sc.gameObject, texts) };
 	}
 
-	// ---- Pick-ups that carry an Achievement, put into a running map by a test (as Items.Place does): the
-	// Bat-Willy suit coupon (BAT_WILLY) and a shop coupon with the Achievement that every shop coupon of the maps
-	// carries (COUPON_HUNTER, one of 16) ----
+	// ---- Pick-ups that carry an Achievement: the Bat-Willy suit coupon (BAT_WILLY; Map 02 holds one) and a shop
+	// coupon with the Achievement that every shop coupon of the maps carries (COUPON_HUNTER, one of 16), which a test
+	// puts into a running map (as Items.Place does) ----
 	public const string BatSuitCoupon = "BatSuit_Coupon", HunterCoupon = "ShopCoupon_Pulse";
 
-	// A copy of the pick-up `name` in the running map's SceneContainer at (x, y).
-	public static GameObject PlacePickUp(string name, float x, float y) {
+	// The pick-up `name`'s prefab.
+	public static GameObject PickUp(string name) {
 		Action<GameObject> build;
 		if (name == BatSuitCoupon)
 			build = go => Coupon<BatSuit_Coupon>(go, AchievementsManager.eAchievementID.BAT_WILLY, BaseItem.eItemType.NONE, "BAT-WILLY SUIT");
@@ -152,15 +152,22 @@ public static class Cutscenes {
 			build = go => Coupon<ShopCoupon>(go, AchievementsManager.eAchievementID.COUPON_HUNTER, BaseItem.eItemType.WEAPON_COUPON, "PULSE")
 				.itemInfo.weaponType = BaseWeapon.eWeaponType.PULSE;
 		else throw new ArgumentException("No pick-up '" + name + "'");
-		GameObject placed = UnityEngine.Object.Instantiate(Build.Asset(name, build), new Vector3(x, y, -0.05f), Quaternion.identity, SceneContainer.instance.transform);
+		return Build.Asset(name, build);
+	}
+
+	// A copy of the pick-up `name` in the running map's SceneContainer at (x, y).
+	public static GameObject PlacePickUp(string name, float x, float y) {
+		GameObject placed = UnityEngine.Object.Instantiate(PickUp(name), new Vector3(x, y, -0.05f), Quaternion.identity, SceneContainer.instance.transform);
 		placed.name = name;
 		return placed;
 	}
 
 	// A coupon: its sprite and label, a trigger box, the collect animation, and the Achievement it sends when
-	// picked. T is ShopCoupon or BatSuit_Coupon (the same fields, not shared).
+	// picked; where a map holds it, it is gone once picked (its PersistentState). T is ShopCoupon or BatSuit_Coupon
+	// (the same fields, not shared).
 	static T Coupon<T>(GameObject go, AchievementsManager.eAchievementID id, BaseItem.eItemType type, string label) where T : BaseItem {
 		go.layer = LayerMask.NameToLayer("InteractItems");
+		go.AddComponent<PersistentState>().autodestroyByState = true;
 		tk2dSprite spr = Build.SpriteOn(go, go.name);
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;
@@ -172,6 +179,7 @@ public static class Cutscenes {
 		item.myRenderer = go.GetComponent<Renderer>();
 		item.collectSound = Build.Clip(go.name + "_Collect");
 		item.hoverAnimActive = true;
+		item.persistentStateEnabled = true;
 		item.itemInfo = new BaseItem.ItemInfo { itemType = type, weaponType = BaseWeapon.eWeaponType.NONE, gearType = BaseGear.eGearType.NONE };
 		Animation anim = Build.Animation(go, ("Coupon_Collect", 1.5f));
 		tk2dTextMesh text = Build.Text(go, "Text", label, 0f, -0.3f);

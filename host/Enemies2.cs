@@ -271,7 +271,9 @@ public static class Enemies2 {
 		Build.Animation(go, ("WaterWorm_idle_movement", 1f), ("WaterWorm_attack_movement", 1f));
 		Build.Child(go, "DeathFXPos", 0f, 0.6f);
 		Build.Particles(Build.Child(go, "DragParticles", 0f, 0.1f), 1f, true, false);
-		MapScripts.Trigger(go, "DragPoint", 0f, 2.2f, 2.4f, 4.4f).AddComponent<DragPoint>().dragForce = 3f;   // its water's depth
+		GameObject drag = MapScripts.Trigger(go, "DragPoint", 0f, 2.2f, 2.4f, 4.4f);   // its water's depth
+		drag.layer = Build.Layer("Ignore Raycast");   // a sensor: shots pass it
+		drag.AddComponent<DragPoint>().dragForce = 3f;
 		BoxCollider2D idle = go.GetComponent<BoxCollider2D>();
 		idle.size = new Vector2(0.4f, 1f);
 		idle.offset = new Vector2(0f, 0.5f);

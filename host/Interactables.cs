@@ -1,9 +1,9 @@
 // The doors, switches, dispenser and other map pieces of jobs 13 and 16, built into the maps where they belong (the
 // maps' own builders are in host/World.cs, host/MapScripts.cs and host/MapScripts2.cs; the parts below add to them):
 //   Map 02  the bat signal over the east half's floor (x 18): once BAT_WILLY and GRAVOS_HERO are done, its switch
-//           turns Willy into Bat-Willy (ON) and back (OFF);
+//           turns Willy into Bat-Willy (ON) and back (OFF); the Bat-Willy suit coupon (BAT_WILLY) before door A (x 9.6);
 //   Map 03  east of door C: a lever (x 13) that opens a laser door (x 14), a bunch of gems behind it (x 14.6);
-//   Map 15  two breakable plants of the flora behind the start (x 84.6, 85.2);
+//   Map 15  two breakable plants of the flora past the start, before the help kid (x 86.8, 87.3);
 //   Map 16  the sword chamber's temple doors (MapScripts2.Map16 calls TempleDoors);
 //   Map 18  between the key and HueBot's trigger: a row of Pac-Man gems (x 99-102), a cell door (x 104.4) and the
 //           lever that opens it (x 103.4), an express dispenser of disrupter mines (x 109.4); the cell lies west of
@@ -14,13 +14,14 @@
 using UnityEngine;
 
 public static class Interactables {
-	public const float Map02BatSignal = 18f, Map03Lever = 13f, Map03LaserDoor = 14f, Map03GemsBunch = 14.6f, Map18PacmanGems = 99f,
+	public const float Map02BatSignal = 18f, Map02BatSuit = 9.6f, Map03Lever = 13f, Map03LaserDoor = 14f, Map03GemsBunch = 14.6f, Map18PacmanGems = 99f,
 		Map18CellLever = 103.4f, Map18CellDoor = 104.4f, Map18CellExit = 87.4f, Map18Prisoner = 85.8f, Map18Dispenser = 109.4f;
-	public static readonly float[] Map15Plants = { 84.6f, 85.2f };
+	public static readonly float[] Map15Plants = { 86.8f, 87.3f };
 
 	[MapPart("Map 02")]
 	static void Map02(MapScene m) {
 		BatSignal(m, Map02BatSignal, World.Ground);
+		m.Persistent(m.Place(Cutscenes.PickUp(Cutscenes.BatSuitCoupon), Map02BatSuit, World.Ground));
 	}
 
 	[MapPart("Map 03")]

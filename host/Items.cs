@@ -233,6 +233,7 @@ public static class Items {
 	// now and then (myAnim).
 	[PrefabBuilder("Item_BreakablePlant")]
 	static void BreakablePlant(GameObject go) {
+		go.tag = "Enemy";   // what the broom's blow looks for
 		go.layer = LayerMask.NameToLayer("MapObjects");
 		Build.SpriteOn(go, "Plant_RedBalls");
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();

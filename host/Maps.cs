@@ -159,8 +159,8 @@ public static class Maps {
 	// SceneContainer's clip, 6 s) the ship comes down to (6.6, 10.3) with "WillyStartPoint" inside it, which then
 	// jumps out to (8.2, 10.15). The tutorial (MAP01_COMPLETE_TUTORIAL), east of the landing: two pieces of junk
 	// (x 15, 15.8) to push into the recycler (x 16.8), an M-Gun coupon (x 19), the shop machine (x 20.6) to equip
-	// it at, a save point (x 22.2); the transit stays closed (MapTransit_Checker) until the junk is recycled, and
-	// walking into it while closed, Map_01 says what is left to do.
+	// it at, a save point (x 22.2); the transit stays closed until the tutorial quest is complete (Map_01 opens it),
+	// and walking into it while closed, Map_01 says what is left to do.
 	public const float Map01LandingSeconds = 6f, Map01Ground = 10.15f, Map01Recycler = 16.8f, Map01Coupon = 19f, Map01Shop = 20.6f,
 		Map01SavePoint = 22.2f;
 	public static readonly float[] Map01Junk = { 15f, 15.8f };
@@ -212,7 +212,6 @@ public static class Maps {
 		MapTransitPoint tp = World.TransitPoint(c, Map01TransitID, "Map 02", World.Map02WestTransitID, 27.4f, Map01Ground, -1.2f);
 		tp.currentState = Global.eItemState.CLOSED;
 		m.Persistent(tp.gameObject, false);
-		tp.gameObject.AddComponent<MapTransit_Checker>().myTransitPoint = tp;
 		foreach (float x in Map01Junk)
 			Build.Quest(m.Persistent(m.Place(Items.Prefab("Trash"), x, 10f)).gameObject, QuestsManager.eQuestID.MAP01_COMPLETE_TUTORIAL, "TRASH_ITEM");
 		m.Place(Items.Prefab("Recycler"), Map01Recycler, 10.2f);

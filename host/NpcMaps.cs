@@ -19,14 +19,14 @@ public static class NpcMaps {
 	// Tiles 106 x 20, floor rows 0-3. The village (walls tiles 0-1 and 74-75), west to east: the mine's door (closed
 	// until MAP08_MINE_DOOR_OPEN) and its keeper, the start, Manuel by his workshop (its zone raises
 	// MAP08_FOUND_WORKSHOP), the shop's owner and machine (its zone raises MAP08_FOUND_SHOP), the weapons advisor,
-	// the idols advisor with the first golden idol's chest, a villager (NpcWithQuest), the radioactive barrel (junk:
-	// an ExploQuestItem with its QuestItemAura) and a recycler, the teleport room's keeper and door (closed until
-	// MAP08_OPEN_TELEPORT_ROOM), the temple zone's keeper, the transit to Map 09. The radar's arrow (QuestAdvisorMark)
-	// stands over the next quest's place. The teleport room (tiles 76-90): its door out, the zone that raises
+	// the idols advisor and the first golden idol's chest (past his talk spot's reach: it opens within 1), a villager
+	// (NpcWithQuest), the radioactive barrel (junk: an ExploQuestItem with its QuestItemAura) and a recycler, the
+	// teleport room's keeper and door (closed until MAP08_OPEN_TELEPORT_ROOM), the temple zone's keeper, the transit to
+	// Map 09. The radar's arrow (QuestAdvisorMark) stands over the next quest's place. The teleport room (tiles 76-90): its door out, the zone that raises
 	// MAP08_FOUND_TELEPORT_ROOM (Map 02's and Map 05's teleports open), the teleport to Map 11. The mine (tiles 91-105):
 	// its door out, the transit to Map 15.
 	public const float Map08MineDoor = 1.8f, Map08MineKeeper = 3f, Map08Start = 4.4f, Map08Manuel = 5.8f, Map08Workshop = 7f,
-		Map08ShopOwner = 8.6f, Map08Shop = 9.8f, Map08WeaponsAdvisor = 11.2f, Map08IdolsAdvisor = 12.6f, Map08IdolChest = 13.8f,
+		Map08ShopOwner = 8.6f, Map08Shop = 9.8f, Map08WeaponsAdvisor = 11.2f, Map08IdolsAdvisor = 12.6f, Map08IdolChest = 14.6f,
 		Map08Villager = 15.2f, Map08Barrel = 16.8f, Map08Recycler = 18.2f, Map08TPKeeper = 19.8f, Map08TPDoor = 21f,
 		Map08TempleKeeper = 22.6f, Map08Transit = 29f, Map08TransitEnter = 27.8f,
 		Map08TPRoomDoor = 31.6f, Map08TPRoomZone = 32.8f, Map08Teleport = 34.2f, Map08MineInDoor = 37.6f, Map08MineTransit = 41f,

@@ -312,6 +312,7 @@ public static class World {
 	// (enterX: the enter point's offset, towards the inside of the map, clear of the trigger).
 	public static MapTransitPoint TransitPoint(GameObject parent, int id, string toMap, int toId, float x, float y, float enterX) {
 		GameObject go = Build.Child(parent, "MapTransitPoint" + id, x, y);
+		go.layer = LayerMask.NameToLayer("Ignore Raycast");   // a sensor that only looks for the character: shots pass it
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(0.5f, 2f);
 		box.isTrigger = true;

@@ -107,7 +107,7 @@ public class BossesTests : GameTest {
 	}
 
 	// Below half health HueBot turns hard at its next move: CHANGE_DIFFICULTY, the hard sequence (currentSequence
-	// + 1), its hard-mode armour shown and its cannon's animator twice as fast.
+	// + 1), its hard-mode armour shown and its cannon's animator twice as fast. Not the broken HueBot.
 	[Fact]
 	public void HueBotTurnsHardBelowHalfHealth() {
 		Arena("HueBot");
@@ -125,6 +125,17 @@ public class BossesTests : GameTest {
 		Assert.Equal(HueBot.eHueSequence.HBMAPA06_HARD, bot.currentSequence);
 		Assert.True(bot.GameObjectsHardMode[0].activeSelf);
 		Assert.Equal(2f, bot.cannon.GetComponent<Animator>().speed);
+
+		// The broken HueBot has no hard mode: below half health it goes on with its own bursts.
+		Arena("HueBotBroken");
+		bot = UnityEngine.Object.FindObjectOfType<HueBot>();
+		Assert.True(HoldUntil("RIGHT", () => bot.currentState == Enemy.eState.ACTIVE, 5f));
+		Walk("LEFT", 0.5f);
+		GameHost.Press("RIGHT", 0.05f);
+		Assert.True(FightFacing(bot, () => bot.currentStatus.health <= bot.currentStatus.healthMax * 0.4f, 20f));
+		Assert.True(GameHost.RunUntil(() => bot.getCurrentBehaviour() == HueBot.eHueBotBehaviour.WAITING_BURST_SEQUENCE, 5f));
+		Assert.True(GameHost.RunUntil(() => bot.getCurrentBehaviour() == HueBot.eHueBotBehaviour.ATTACK, 5f));
+		Assert.Equal(HueBot.eHueSequence.BROKEN, bot.currentSequence);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 

@@ -130,7 +130,7 @@ public class ItemsTests : GameTest {
 	// map's next visit.
 	[Fact]
 	public void PlantsOfTheFloraBreakUnderShotsForGemsAndLawnMowerAndStayBroken() {
-		BootRoom("Map 15", "LEFT");
+		BootRoom("Map 15", "RIGHT");
 		GiveWeapon(BaseWeapon.eWeaponType.MGUN);
 		Assert.Equal(2, All<BreakablePlant>().Length);
 		Assert.True(HoldUntil("FIRE1", () => All<BreakablePlant>().Length == 0));
@@ -171,16 +171,18 @@ public class ItemsTests : GameTest {
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Map 02's bat signal: its switch takes no ACTION until BAT_WILLY and GRAVOS_HERO are done; then (the map loaded
-	// again) it turns the character into Bat-Willy, and, once the logo has shown, back into Willy.
+	// Map 02's bat signal: its switch takes no ACTION until BAT_WILLY (the suit coupon on the way to door A) and
+	// GRAVOS_HERO are done; then (the map loaded again) it turns the character into Bat-Willy, and, once the logo has
+	// shown, back into Willy.
 	[Fact]
 	public void TheBatSignalSwitchesToBatWillyAndBackOnceTheCharacterChangeIsUnlocked() {
 		BootRoom("Map 02");
 		SimpleSwitch signal = Find<SimpleSwitch>();
 		Assert.False(signal.GetComponent<Collider2D>().enabled);
-		AchievementsManager.instance.NotifyAchievement(AchievementsManager.eAchievementID.BAT_WILLY);
 		AchievementsManager.instance.NotifyAchievement(AchievementsManager.eAchievementID.GRAVOS_HERO);
+		Assert.True(HoldUntil("RIGHT", () => AchievementsManager.instance.IsAchievementCompleted(AchievementsManager.eAchievementID.BAT_WILLY), 5f));
 		ReloadMap("Map 02", signal);
+		Assert.Null(Find<BatSuit_Coupon>());
 		Assert.True(HoldUntil("RIGHT", () => X > World.Map02DoorA, 5f));
 		GameHost.Press("ACTION");
 		Assert.True(GameHost.RunUntil(() => X > World.Map02DoorB - 0.1f && Char.currentState == Character.eCharacterState.ACTIVE, 3f));

@@ -62,10 +62,11 @@ public class MapScriptsTests : WorldTest {
 	static string ShownBackgroundName() { return ShownBackground().GetComponent<tk2dSprite>().CurrentSpriteName; }
 
 	// Map 01's tutorial (MAP01_COMPLETE_TUTORIAL): after the landing, the two pieces of junk pushed into the recycler
-	// each get Willy's line and pay; the transit stays closed until the last is in, then MapTransit_Checker opens it.
-	// The M-Gun coupon on the way, the weapon equipped at the shop machine and the game saved complete the quest.
+	// each get Willy's line and pay. The transit stays closed: walking into it, Willy says what is left (equip a weapon,
+	// then save). The M-Gun coupon on the way, the weapon equipped at the shop machine and the game saved complete the
+	// quest, and Map_01 opens the transit.
 	[Fact]
-	public void Map01TutorialJunkOpensTheTransitThenTheWeaponAndTheSaveCompleteTheQuest() {
+	public void Map01TutorialJunkTheWeaponAndTheSaveCompleteTheQuestThatOpensTheTransit() {
 		Boot("Map 01");
 		Assert.True(GameHost.RunUntil(() => GameHost.Player != null && Char != null && Window.gameObject.activeSelf, Maps.Map01LandingSeconds + 2f));
 		Assert.Contains("pick up the junk", Talk());
@@ -77,10 +78,12 @@ public class MapScriptsTests : WorldTest {
 		Assert.Contains("I can recycle this", Talk());
 		Assert.True(Status.credit > credit);
 		GameHost.Run(3.5f);
-		Assert.Equal(Global.eItemState.CLOSED, transit.currentState);   // one piece left
 		Assert.True(HoldUntil("RIGHT", () => Talking, 8f));
 		Assert.Contains("all the junk here", Talk());
-		Assert.True(GameHost.RunUntil(() => transit.currentState == Global.eItemState.OPEN, 4f));
+		GameHost.Run(4f);
+		Assert.Equal(Global.eItemState.CLOSED, transit.currentState);
+		Assert.True(HoldUntil("RIGHT", () => Talking, 8f));   // into the closed transit
+		Assert.Contains("equip a weapon", Talk());
 
 		WalkTo(Maps.Map01Shop);
 		Assert.True(Char.weaponsManager.wmStatus.IsWeaponAvailable(BaseWeapon.eWeaponType.MGUN));
@@ -88,10 +91,13 @@ public class MapScriptsTests : WorldTest {
 		Assert.True(GameHost.RunUntil(() => ShopManager.instance.isVisible, 2f));
 		Go("LEFT", "LEFT", "ACCEPT", "ACCEPT", "CANCEL");   // the M-Gun's equip button, slot 0, out
 		Assert.True(GameHost.RunUntil(() => Char.currentState == Character.eCharacterState.ACTIVE, 2f));
-		Assert.False(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP01_COMPLETE_TUTORIAL));
+		Assert.True(HoldUntil("RIGHT", () => Talking, 8f));
+		Assert.Contains("save my game", Talk());
+		Assert.Equal(Global.eItemState.CLOSED, transit.currentState);
 		WalkTo(Maps.Map01SavePoint);
 		SaveAt(Maps.Map01SavePointID);
 		Assert.True(QuestsManager.instance.IsQuestCompleted(QuestsManager.eQuestID.MAP01_COMPLETE_TUTORIAL));
+		Assert.Equal(Global.eItemState.OPEN, transit.currentState);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 

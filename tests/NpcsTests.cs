@@ -127,7 +127,7 @@ public class NpcsTests : WorldTest {
 	}
 
 	// Map 08: Manuel welcomes; the workshop found, he asks for Gladys' parts and the radar's mark goes to the way to the
-	// lake; the first idol's chest moves the idols advisor's hint on. With the Scuba-Go asked for (at the lake) and the
+	// lake; the idols advisor gives his first hint whole, and the first idol's chest moves it on. With the Scuba-Go asked for (at the lake) and the
 	// six parts, Manuel asks for the legendary weapon, and the mine's and the teleport room's keepers open their doors
 	// at the end of their talk; the teleport room found opens the world's teleports.
 	[Fact]
@@ -138,6 +138,11 @@ public class NpcsTests : WorldTest {
 		Assert.True(HoldUntil("RIGHT", () => Quests.IsEventCompleted(QuestsManager.eEventID.MAP08_FOUND_WORKSHOP), 3f));
 		Assert.Equal("map008_Manuel_GladysParts", Line("NPC_Manuel"));
 		Assert.Equal(NpcMaps.Map08TransitEnter, Mark, 1);
+		WalkTo(NpcMaps.Map08IdolsAdvisor + 0.3f);   // the far end of his talk spot
+		GameHost.Press("ACTION");
+		Assert.Equal("The first golden idol hides in a chest here in the village.", Paragraph());
+		GameHost.Press("ACCEPT");
+		Assert.False(Quests.IsEventCompleted(QuestsManager.eEventID.FOUND_IDOL_1));
 		Assert.Equal("The teleport room is for villagers only.", Talk("NPC_TPDoorKeeper"));
 		Assert.True(Quests.IsEventCompleted(QuestsManager.eEventID.FOUND_IDOL_1));
 		Assert.Equal("map008_IdolsAdvisor_Idol2", Line("NPC_IdolsAdvisor"));

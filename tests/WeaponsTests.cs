@@ -60,7 +60,8 @@ public class WeaponsTests : GameTest {
 	}
 
 	// TestRoom_1's weapons shelf, from the start: up with the jetpack, along the shelf over a coupon of each weapon, to
-	// the shop machine, whose last weapon slot (the Tracker's, last of eWeaponType) equips it; it hits the target.
+	// the shop machine, whose last weapon slot (the Tracker's, last of eWeaponType) equips it; fired from beside the
+	// machine, it hits the target.
 	[Fact]
 	public void TheTestRoomShelfGivesEveryWeaponAndItsShopEquipsTheLast() {
 		BootRoom(facing: "RIGHT");
@@ -82,7 +83,8 @@ public class WeaponsTests : GameTest {
 		GameHost.Press("CANCEL");
 		Assert.True(GameHost.RunUntil(() => Char.currentState == Character.eCharacterState.ACTIVE, 2f));
 		BreakableObject target = Array.Find(All<BreakableObject>(), b => b.tag == "Enemy");
-		Assert.True(HoldUntil("RIGHT", () => X > Arms.ShelfTargetX - 0.5f, 2f));
+		Assert.True(HoldUntil("LEFT", () => X < Arms.ShelfShopX - 0.4f, 2f));
+		GameHost.Press("RIGHT", 0.05f);   // the shots cross the machine
 		Assert.Contains(Fire("FIRE1", 0.3f, 1f), s => s is Tracker);
 		Assert.True(target.health < 1000f);
 		Assert.Equal(0, EngineLoop.ErrorCount);
