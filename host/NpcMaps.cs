@@ -139,19 +139,20 @@ public static class NpcMaps {
 		Maps.AddParts("Map 09", m);
 	}
 
-	// ---- Map 11 (build index 18): the caged friends ----
+	// ---- Map 11 (build index 18): the caged friends and their keeper ----
 	// Tiles 60 x 20, floor rows 0-3, walls tiles 0-1 and 58-59. West to east: the teleport to Map 08's teleport room,
-	// the start, the child who asks for help (NPC_RescueChild), the cage's lock (a lever) and door, the cage (a roof
-	// over tiles 25-37, its back wall tiles 36-37) with the rescue zone (quest MAP11_RESCUE_GRAVONITES) and two
-	// gravonites.
-	public const float Map11Teleport = 2.4f, Map11Start = 3.6f, Map11Child = 5.6f, Map11Lock = 8.6f, Map11CageDoor = 9.8f,
-		Map11RescueZone = 10.8f;
-	public const int Map11TeleportID = 111;
+	// the start, the child who asks for help (NPC_RescueChild), HueBot (x 12, facing west, HBMAPA11: Map_11 starts no
+	// fight, so it wakes when the character comes within 4 of it, past the child, and rolls over x 9.5-12; its
+	// death opens the cage by its ObjectActivator), the cage's door, the cage (a roof over tiles 40-52, its back wall
+	// tiles 51-52) with the rescue zone (quest MAP11_RESCUE_GRAVONITES) and two gravonites.
+	public const float Map11Teleport = 2.4f, Map11Start = 3.6f, Map11Child = 5.6f, Map11HueBot = 12f, Map11CageDoor = 15.8f,
+		Map11RescueZone = 16.8f;
+	public const int Map11TeleportID = 111, Map11HueBotID = 100;
 
 	[SceneBuilder("Map 11")]
 	static void Map11() {
 		MapScene m = Maps.Base<Map_11>(11, "MAP_NAME_11", 60, 20, Map11Start, Ground, SoundManager.eMusicID.DEFAULT, BGManager.eBGType.NIGHT_SKY_3);
-		m.Floor(0, 3).Wall(0, 1).Wall(58, 59).Block(25, 10, 37, 11).Block(36, 4, 37, 9);
+		m.Floor(0, 3).Wall(0, 1).Wall(58, 59).Block(40, 10, 52, 11).Block(51, 4, 52, 9);
 		GameObject c = m.container.gameObject;
 		World.Teleport(c, Map11TeleportID, "Map 08", Map08TeleportID, Global.eItemState.OPEN, Map11Teleport, Ground);
 
@@ -160,7 +161,8 @@ public static class NpcMaps {
 		child.xmlRescueChild_part2 = Text("map011_RescueChild_part2");
 
 		SideDoor cage = MapScripts.SideDoor(m, "CageDoor", Map11CageDoor, FloorTop, 2.4f, Global.eItemState.CLOSED);
-		MapScripts.Lever(m, "CageLock", "KeyHole", Map11Lock, Ground, cage.gameObject);
+		HueBot bot = Bosses.HueBot(c, "HueBot", Map11HueBot, FloorTop + 1.1f, HueBot.eHueSequence.HBMAPA11_NORMAL, HueBot.eDirectionHuebot.LEFT, Map11HueBotID);
+		bot.gameObject.AddComponent<ObjectActivator>().objects = new[] { cage.gameObject };
 		GameObject zone = MapScripts2.Box(c, "RescueZone", Map11RescueZone, Ground, new Vector2(0.6f, 2f));
 		m.Persistent(zone);
 		SimpleQuestNotifier qn = zone.AddComponent<SimpleQuestNotifier>();

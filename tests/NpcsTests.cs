@@ -194,16 +194,18 @@ public class NpcsTests : WorldTest {
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Map 11: the child asks for help; the cage's lock opens the cage, the rescue zone completes the quest, and the
-	// child's line turns to thanks.
+	// Map 11: the child asks for help; walking on wakes HueBot (HBMAPA11), whose death opens the cage, the rescue zone
+	// completes the quest, and the child's line turns to thanks.
 	[Fact]
 	public void Map11_TheChildThanksOnceItsFriendsAreRescued() {
 		BootMap("Map 11");
 		Assert.Equal("My friends are locked in that cage! Please, save them!", Talk("NPC_RescueChild"));
-		WalkTo(NpcMaps.Map11Lock);
-		GameHost.Press("ACTION");
-		Assert.True(GameHost.RunUntil(() => GameObject.Find("CageDoor").GetComponent<SideDoor>().currentState == Global.eItemState.OPEN, 4f));
-		Assert.True(HoldUntil("RIGHT", () => Quests.IsQuestCompleted(QuestsManager.eQuestID.MAP11_RESCUE_GRAVONITES), 3f));
+		HueBot bot = Find<HueBot>();
+		Assert.Equal(HueBot.eHueSequence.HBMAPA11_NORMAL, bot.currentSequence);
+		Assert.True(HoldUntil("RIGHT", () => bot.currentState == Enemy.eState.ACTIVE, 5f));
+		Assert.True(Kill(bot, 10f));
+		Assert.True(GameHost.RunUntil(() => bot == null && GameObject.Find("CageDoor").GetComponent<SideDoor>().currentState == Global.eItemState.OPEN, 10f));
+		Assert.True(HoldUntil("RIGHT", () => Quests.IsQuestCompleted(QuestsManager.eQuestID.MAP11_RESCUE_GRAVONITES), 8f));
 		Assert.Equal("My friends are free! Thank you, Willy!", Talk("NPC_RescueChild"));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
