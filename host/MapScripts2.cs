@@ -101,12 +101,12 @@ public static class MapScripts2 {
 		Map_16 sc = (Map_16)m.control;
 		GameObject c = m.container.gameObject;
 
-		NPC_LegTemple_Keeper_1 k1 = Talker<NPC_LegTemple_Keeper_1>(m, "NPC_LTKeeper_1", M16 + 4f, Map16Ground, "07_WTF", "map016_LTKeeper1_Closed");
+		NPC_LegTemple_Keeper_1 k1 = Talker<NPC_LegTemple_Keeper_1>(m, "NPC_LTKeeper_1", M16 + 4f, Map16Ground, "map016_LTKeeper1_Closed", "map016_LTKeeper1_Closed");
 		k1.xmlLTKeeper_Closed = Said(k1);
-		k1.xmlLTKeeper_Open = Xml("Dlg_BackToVillage", "map016_LTKeeper1_Open");
-		NPC_LegTemple_Keeper_2 k2 = Talker<NPC_LegTemple_Keeper_2>(m, "NPC_LTKeeper_2", M16 + 5.2f, Map16Ground, "07_WTF", "map016_LTKeeper2_Closed");
+		k1.xmlLTKeeper_Open = Xml("map016_LTKeeper1_Open", "map016_LTKeeper1_Open");
+		NPC_LegTemple_Keeper_2 k2 = Talker<NPC_LegTemple_Keeper_2>(m, "NPC_LTKeeper_2", M16 + 5.2f, Map16Ground, "map016_LTKeeper2_Closed", "map016_LTKeeper2_Closed");
 		k2.xmlLTKeeper_Closed = Said(k2);
-		k2.xmlLTKeeper_Open = Xml("Dlg_BackToVillage", "map016_LTKeeper2_Open");
+		k2.xmlLTKeeper_Open = Xml("map016_LTKeeper2_Open", "map016_LTKeeper2_Open");
 
 		// Scolopendra's hall: its paths, its shot area, the trigger of its fight; beaten, it completes the quest
 		// MAP16_DEFEAT_SCOLOPENDRA (its QuestNotifier), and Map_16 makes the key appear.
@@ -199,7 +199,7 @@ public static class MapScripts2 {
 		GameObject c = m.container.gameObject;
 		NPC_BigDoor_Keeper keeper = Talker<NPC_BigDoor_Keeper>(m, "NPC_BigDoor_Keeper", Map19Keeper, Ground, "map019_BigDoorKeeper_Closed", "map019_BigDoorKeeper_Closed");
 		keeper.xmlBigDoorKeeper_Closed = Said(keeper);
-		keeper.xmlBigDoorKeeper_Open = Xml("01_KeyAdvisor_part1", "map019_BigDoorKeeper_Open");
+		keeper.xmlBigDoorKeeper_Open = Xml("map019_BigDoorKeeper_Open", "map019_BigDoorKeeper_Open");
 		SideDoor door = MapScripts.SideDoor(m, "BigDoor", Map19BigDoor, FloorTop, 6.4f, Global.eItemState.CLOSED);
 		sc.keyHole = MapScripts.Lever(m, "KeyHole", "KeyHole", Map19KeyHole, Ground, door.gameObject);
 		World.TransitPoint(c, Map19TransitID, "Map 18", Map18TransitID, Map19Transit, Ground, Map19TransitEnter - Map19Transit);
