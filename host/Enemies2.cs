@@ -6,8 +6,8 @@
 //   Map 02  the east half: a floater's generator high over the way to Map 03.
 //   Map 04  a wasp nest high on the east wall.
 //   Map 05  a surveillance turret on the west wall over the pass.
-//   Map 06  an upper gallery over the start (x 7.6-17.4, y 7.8; the jetpack's way): a lava pool with its lava bombs, a
-//           skully's generator, a fire spore, a gems driller, rock balls falling from the map's top, a spinner's
+//   Map 06  an upper gallery over the start (x 40.8-50.6, y 17.4; the jetpack's way): a lava pool with its lava bombs,
+//           a skully's generator, a fire spore, a gems driller, rock balls falling from the map's top, a spinner's
 //           generator between two bumpers, a rail gun on its rail over them.
 //   Map 12  the worm's hall: a water tank (x 90.8-99.6) with the jelly squids' generator, an eyetopus, a polyp and a
 //           water worm; the worm's slime (gone with the worm); past the worm's wall, thorny bushes and a wasp nest.
@@ -464,20 +464,20 @@ public static class Enemies2 {
 		Gen(m, "SurvTurret", 1f, 6f, 1, 10f);
 	}
 
-	// Map 06 (Gravonite Caverns): an upper gallery over the start, reached with the jetpack from x 17.6-18.6 (tiles
-	// 19-43, rows 17-19: x 7.6-17.4, its floor's top at y 7.8, far enough over the map's floor for its enemies not to
-	// see the character there; a rim at its east end, x 17-17.4, up to y 9). West to east: a lava pool (x 7.8-9)
-	// whose generator shoots lava bombs, a fire spore (x 9.8), a gems driller (11), a skully's generator (12.4; the
-	// skully walks about between the driller and the bumper), rock balls falling from the map's top (13.4: a burst of
-	// three when the map starts), a bumper (x 14.4) and the rim with a spinner's generator between them and a rail
-	// gun running over them (its rail at y 9.2).
-	const float Map06GalleryTop = 7.8f, Map06LavaX = 8.4f, Map06SporeX = 9.8f, Map06DrillerX = 11f, Map06SkullyX = 12.4f,
-		Map06RocksX = 13.4f, Map06SpinnerX = 15.6f, Map06RailY = 9.2f;
+	// Map 06 (Gravonite Caverns): an upper gallery over the start, reached with the jetpack from x 50.8-51.8 (tiles
+	// 102-126, rows 41-43: x 40.8-50.6, its floor's top at y 17.4, far enough over the map's floor for its enemies not
+	// to see the character there; a rim at its east end, x 50.2-50.6, up to y 18.6). West to east: a lava pool
+	// (x 41-42.2) whose generator shoots lava bombs, a fire spore (x 43), a gems driller (44.2), a skully's generator
+	// (45.6; the skully walks about between the driller and the bumper), rock balls falling from the map's top (46.6:
+	// a burst of three when the map starts), a bumper (x 47.6) and the rim with a spinner's generator between them
+	// and a rail gun running over them (its rail at y 18.8).
+	const float Map06GalleryTop = 17.4f, Map06LavaX = 41.6f, Map06SporeX = 43f, Map06DrillerX = 44.2f, Map06SkullyX = 45.6f,
+		Map06RocksX = 46.6f, Map06SpinnerX = 48.8f, Map06RailY = 18.8f;
 
 	[MapPart("Map 06")]
 	static void Map06(MapScene m) {
 		const float top = Map06GalleryTop;
-		m.Block(19, 17, 43, 19, Maps.TILE_ROCK).Pool(20, 22, 18, 19, TileMapManager.eFluidType.LAVA).Block(43, 20, 43, 22).Block(36, 20, 36, 20);
+		m.Block(102, 41, 126, 43, Maps.TILE_ROCK).Pool(103, 105, 42, 43, TileMapManager.eFluidType.LAVA).Block(126, 44, 126, 46).Block(119, 44, 119, 44);
 		Generator_LavaBomb lava = m.Object("Generator_LavaBomb", Map06LavaX, top - 0.6f).AddComponent<Generator_LavaBomb>();
 		lava.objPrefab = Prefab("LavaBomb");
 		lava.width = 0.8f;
@@ -490,7 +490,7 @@ public static class Enemies2 {
 		Put<EnemyFireSpore>(m, "FireSpore", Map06SporeX, top + 0.2f);
 		Put<EnemyGemsDriller>(m, "GemsDriller", Map06DrillerX, top + 0.3f);
 
-		Generator_Objects rocks = m.Object("Generator_RockBall", Map06RocksX, 9.6f).AddComponent<Generator_Objects>();
+		Generator_Objects rocks = m.Object("Generator_RockBall", Map06RocksX, 19.2f).AddComponent<Generator_Objects>();
 		rocks.objPrefab = RockBall();
 		rocks.width = 0.8f;
 		rocks.duration = 4f;
@@ -500,7 +500,7 @@ public static class Enemies2 {
 		Generator_Spinner spinner = Gen<Generator_Spinner>(m, Prefab("Spinner"), Map06SpinnerX, top + 0.2f);
 		spinner.movementModifiers = new EnemySpinner.SpinnerMovementModifiers { speed = 1.5f };
 		int row = (int)Math.Round(Map06RailY / Maps.TILE);
-		m.Tiles(4, 37, row, 41, row, 212).Tiles(4, 36, row, 36, row, 208).Tiles(4, 42, row, 42, row, 209);
+		m.Tiles(4, 120, row, 124, row, 212).Tiles(4, 119, row, 119, row, 208).Tiles(4, 125, row, 125, row, 209);
 		Put<EnemyRailGun>(m, "RailGun", Map06SpinnerX, Map06RailY);
 	}
 

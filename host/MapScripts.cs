@@ -84,65 +84,68 @@ public static class MapScripts {
 		Maps.AddParts("Map 05", m);
 	}
 
-	// ---- Map 06 (build index 13, Map_06): Gravonite Caverns. Tiles 120 x 25, floor rows 0-3, walls x 0-1 and
-	// 118-119. The dungeon in the west (x 0.6-6.8 under a ceiling at y 4.6): the big gravonite (x 1.4), three locked
-	// gravonites (x 5.0, 3.8, 2.6; walking up to each frees it: FREE_GRAVONITES_COUNT) and the free ones (shown when
-	// all three are out, with the quest's notifier at x 2.6 and a gravonite whose AI node ends GRAVONITES_FREE).
-	// The dungeon door (a SideDoor at x 7, rising 3.2 into the ceiling) opens with the lever at x 8.2; a save point at
-	// x 9.6, the start at x 11; the trigger of START_GRAVONITES_RESCUE_QUEST at x 13 with Manuel (x 15) on his AI node
-	// (he asks, opens the dungeon -- OPEN_GRAVONITES_RESCUE_DUNGEON -- and ends the sequence); the trigger of
-	// HUEBOT_FIGHT_START, a plate on each side of HueBot (x 26) at x 20 and 32 (the character steps on one 6 from
-	// HueBot, out of its reach, whether it comes from the start or from Map 05); the transit to Map 05 at x 46.6. ----
-	public const float Map06Start = 11f, Map06DoorX = 7f, Map06DoorHeight = 3.2f, Map06Lever = 8.2f, Map06SavePoint = 9.6f,
-		Map06RescueTrigger = 13f, Map06Manuel = 15f, Map06HueBotTriggerOffset = 6f, Map06HueBot = 26f, Map06Transit = 46.6f, Map06BigGravonite = 1.4f;
-	public static readonly float[] Map06Locked = { 5f, 3.8f, 2.6f };
+	// ---- Map 06 (build index 13, Map_06): Gravonite Caverns. Tiles 258 x 49, laid out where Map_06 sends the camera
+	// (the rescue to (44.2, 12.8), HueBot's fight to (81, 12.6)): floor rows 0-27 (its top at y 11.0, a standing
+	// character's centre at 11.35), walls tiles 83-84 and 256-257 (x 33.2-33.6, 102.4-102.8). The dungeon in the west
+	// (x 33.8-40 under a ceiling at y 14.2): the big gravonite (x 34.6), three locked gravonites (x 38.2, 37, 35.8;
+	// walking up to each frees it: FREE_GRAVONITES_COUNT) and the free ones (shown when all three are out, with the
+	// quest's notifier at x 35.8 and a gravonite whose AI node ends GRAVONITES_FREE). The dungeon door (a SideDoor at
+	// x 40.2, rising 3.2 into the ceiling) opens with the lever at x 41.4; a save point at x 42.8, the start at x 44.2;
+	// the trigger of START_GRAVONITES_RESCUE_QUEST at x 46.2 with Manuel (x 48.2) on his AI node (he asks, opens the
+	// dungeon -- OPEN_GRAVONITES_RESCUE_DUNGEON -- and ends the sequence); the trigger of HUEBOT_FIGHT_START, a plate
+	// on each side of HueBot (x 81) at x 76 and 86 (the character steps on one 5 from HueBot, out of its reach,
+	// whether it comes from the start or from Map 05); the transit to Map 05 at x 101.8. ----
+	public const float Map06FloorTop = 11f, Map06Ground = 11.35f, Map06Start = 44.2f, Map06DoorX = 40.2f, Map06DoorHeight = 3.2f,
+		Map06Lever = 41.4f, Map06SavePoint = 42.8f, Map06RescueTrigger = 46.2f, Map06Manuel = 48.2f, Map06HueBotTriggerOffset = 5f,
+		Map06HueBot = 81f, Map06Transit = 101.8f, Map06BigGravonite = 34.6f;
+	public static readonly float[] Map06Locked = { 38.2f, 37f, 35.8f };
 	public const int Map06TransitID = 61, Map06SavePointID = 601;
 
 	[SceneBuilder("Map 06")]
 	static void Map06() {
-		MapScene m = Maps.Base<Map_06>(6, "MAP_NAME_06", 120, 25, Map06Start, World.Ground, SoundManager.eMusicID.DEFAULT, BGManager.eBGType.NIGHT_SKY_3);
-		m.Floor(0, 3).Wall(0, 1).Wall(118, 119).Block(0, 12, 18, 24, Maps.TILE_ROCK);
+		MapScene m = Maps.Base<Map_06>(6, "MAP_NAME_06", 258, 49, Map06Start, Map06Ground, SoundManager.eMusicID.DEFAULT, BGManager.eBGType.NIGHT_SKY_3);
+		m.Floor(0, 27).Wall(83, 84).Wall(256, 257).Block(83, 36, 101, 48, Maps.TILE_ROCK);
 		GameObject c = m.container.gameObject;
 		Map_06 sc = (Map_06)m.control;
-		World.TransitPoint(c, Map06TransitID, "Map 05", Map05EastTransitID, Map06Transit, World.Ground, -1.2f);
-		World.SavePoint(c, Map06SavePointID, Map06SavePoint, World.Ground);
+		World.TransitPoint(c, Map06TransitID, "Map 05", Map05EastTransitID, Map06Transit, Map06Ground, -1.2f);
+		World.SavePoint(c, Map06SavePointID, Map06SavePoint, Map06Ground);
 
-		SideDoor door = SideDoor(m, "DungeonDoor", Map06DoorX, 1.4f, Map06DoorHeight, Global.eItemState.CLOSED);
-		sc.dungeonDoorLever = Lever(m, "Lever", "Lever", Map06Lever, World.Ground, door.gameObject);
+		SideDoor door = SideDoor(m, "DungeonDoor", Map06DoorX, Map06FloorTop, Map06DoorHeight, Global.eItemState.CLOSED);
+		sc.dungeonDoorLever = Lever(m, "Lever", "Lever", Map06Lever, Map06Ground, door.gameObject);
 
-		sc.gravoniteBigTrf = NpcAt<NPC_Gravonite>(c, "GravoniteBig", Map06BigGravonite, Npc.eNPCBehaviour.WAITING).transform;
+		sc.gravoniteBigTrf = NpcAt<NPC_Gravonite>(c, "GravoniteBig", Map06BigGravonite, Npc.eNPCBehaviour.WAITING, Map06Ground).transform;
 		sc.lockedGroup = m.Object("LockedGravonites", 0f, 0f);
 		foreach (float x in Map06Locked) {
-			NpcAt<NPC_Gravonite>(sc.lockedGroup, "LockedGravonite", x, Npc.eNPCBehaviour.WAITING);
-			EventTrigger(sc.lockedGroup, "FREE_GRAVONITES_COUNT", x);
+			NpcAt<NPC_Gravonite>(sc.lockedGroup, "LockedGravonite", x, Npc.eNPCBehaviour.WAITING, Map06Ground);
+			EventTrigger(sc.lockedGroup, "FREE_GRAVONITES_COUNT", x, Map06Ground);
 		}
 		sc.freeGroup = m.Object("FreeGravonites", 0f, 0f);
-		NpcAt<NPC_Gravonite>(sc.freeGroup, "FreeGravonite", 2.2f, Npc.eNPCBehaviour.WAITING);
-		Node(sc.freeGroup, "AI_GravonitesThanks", 3.6f, true, true,
+		NpcAt<NPC_Gravonite>(sc.freeGroup, "FreeGravonite", 35.4f, Npc.eNPCBehaviour.WAITING, Map06Ground);
+		Node(sc.freeGroup, "AI_GravonitesThanks", 36.8f, true, true, 0.6f, Map06Ground,
 			Act(AINode.eActionType.STAND, Global.eDirection.RIGHT, 1.5f), Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.RIGHT, 0f, "END_SEQUENCE"),
 			Act(AINode.eActionType.END_AI, Global.eDirection.RIGHT, 0f, "", Npc.eNPCBehaviour.WAITING));
-		NpcAt<NPC_Gravonite>(sc.freeGroup, "FreeGravonite", 3.6f, Npc.eNPCBehaviour.WAITING);
-		GameObject notifier = Plate(sc.freeGroup, "RescueNotifier", 2.6f, World.Ground, 1.2f);
+		NpcAt<NPC_Gravonite>(sc.freeGroup, "FreeGravonite", 36.8f, Npc.eNPCBehaviour.WAITING, Map06Ground);
+		GameObject notifier = Plate(sc.freeGroup, "RescueNotifier", 35.8f, Map06Ground, 1.2f);
 		SimpleQuestNotifier qn = notifier.AddComponent<SimpleQuestNotifier>();
 		qn.questID = QuestsManager.eQuestID.MAP06_RESCUE_GRAVONITES;
 		qn.objectTag = "GRAVONITES_FREE";
 		sc.freeGroup.SetActive(false);
 
-		Sequence(m, "START_GRAVONITES_RESCUE_QUEST", Map06RescueTrigger);
+		Sequence(m, "START_GRAVONITES_RESCUE_QUEST", Map06RescueTrigger, Map06Ground);
 		m.Dialog("06_Rescue", "Dialogs/map006_Manuel_Rescue");
-		sc.manuelRescueStart_AINode = Node(c, "AI_ManuelRescueStart", Map06Manuel, false, true,
+		sc.manuelRescueStart_AINode = Node(c, "AI_ManuelRescueStart", Map06Manuel, false, true, 0.6f, Map06Ground,
 			Act(AINode.eActionType.DIALOG_AND_WAIT, Global.eDirection.LEFT, 0f, "06_Rescue"),
 			Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "OPEN_GRAVONITES_RESCUE_DUNGEON"),
 			Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "END_SEQUENCE"),
 			Act(AINode.eActionType.END_AI, Global.eDirection.LEFT, 0f, "", Npc.eNPCBehaviour.WAITING));
-		NpcAt<NPC_Gravonite>(c, "NpcManuel", Map06Manuel, Npc.eNPCBehaviour.WAITING);
+		NpcAt<NPC_Gravonite>(c, "NpcManuel", Map06Manuel, Npc.eNPCBehaviour.WAITING, Map06Ground);
 
-		BoxCollider2D west = Sequence(m, "HUEBOT_FIGHT_START", Map06HueBot).GetComponent<BoxCollider2D>(), east = west.gameObject.AddComponent<BoxCollider2D>();
+		BoxCollider2D west = Sequence(m, "HUEBOT_FIGHT_START", Map06HueBot, Map06Ground).GetComponent<BoxCollider2D>(), east = west.gameObject.AddComponent<BoxCollider2D>();
 		west.offset = new Vector2(-Map06HueBotTriggerOffset, 0f);
 		east.offset = new Vector2(Map06HueBotTriggerOffset, 0f);
 		east.size = west.size;
 		east.isTrigger = true;
-		Bosses.HueBot(c, "HueBot", Map06HueBot, 1.4f + 1.1f, HueBot.eHueSequence.HBMAPA06_NORMAL, HueBot.eDirectionHuebot.LEFT, 90);
+		Bosses.HueBot(c, "HueBot", Map06HueBot, Map06FloorTop + 1.1f, HueBot.eHueSequence.HBMAPA06_NORMAL, HueBot.eDirectionHuebot.LEFT, 90);
 		Maps.AddParts("Map 06", m);
 	}
 

@@ -29,7 +29,7 @@ public class MapScriptsTests : WorldTest {
 
 	// Walks that way into a sequence's trigger: the character stops there (AI mode) while the sequence runs.
 	static void WalkIntoSequence(string button) {
-		Assert.True(HoldUntil(button, () => InSequence, 10f));
+		Assert.True(HoldUntil(button, () => InSequence, 15f));
 	}
 
 	// ACTION at a save point, then killed and "load saved" on the game over screen: the map comes back as saved.
@@ -212,6 +212,7 @@ public class MapScriptsTests : WorldTest {
 		Assert.NotEqual(Enemy.eState.ACTIVE, bot.currentState);
 		Assert.True(GameHost.RunUntil(() => bot.currentState == Enemy.eState.ACTIVE && Free, 5f));
 		Assert.True(Mathf.Abs(bot.transform.position.x - X) > 4f);
+		Assert.True(bot.myRenderer.isVisible && Char.transform.Find("Body").GetComponent<Renderer>().isVisible);   // both in the camera's view
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
