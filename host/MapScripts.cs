@@ -149,27 +149,34 @@ public static class MapScripts {
 		Maps.AddParts("Map 06", m);
 	}
 
-	// ---- Map 12 (build index 19, Map_12): Savage Tribe. Tiles 265 x 60, floor rows 0-43 (its top at y 17.4, a
+	// ---- Map 12 (build index 19, Map_12): Savage Tribe. Tiles 311 x 135, laid out where Map_12 sends the camera (the
+	// worm's hall to (94, 20.8), Astromonkey's arena to (114.4, 49.2)): floor rows 0-43 (its top at y 17.4, a
 	// standing character's centre at 17.75), walls x 150-151 (x 60-60.6) and 262-264. The start at x 82, a save point
 	// at x 83.5. East: the worm's hall -- WORM_FIGHT_START at x 86, the worm at x 89.8 (woken by wormActivator; in the
 	// M-Gun's reach from the trigger), an egg (x 92.5, y 20.4) and a jelly squid's generator (x 94, y 19.6, in the water
 	// tank of host/Enemies2.cs) up in the area that Map_12 clears (x 88-100, y 17-24), out of the line of fire, and the
-	// wall at x 100.6 that wormDoorWallOpener breaks. West: Astromonkey's arena (monkeyContainer) -- ASTROMONKEY_FICHT_START at x 77.5, the
-	// door at x 79.4 (open; monkeyDoorsActivator closes it for the fight and opens it after), ground spikes (x 70),
-	// energy blocks, the wall at x 61.4 that the ship breaks in through, the ship (x 68, y 20.5; hidden until then),
-	// the detonator along the floor, and the AI node where Astromonkey lands and escapes (ASTROMONKEY_ESCAPED). ----
+	// wall at x 100.6 that wormDoorWallOpener breaks. A door at x 80.6 leads up to a door at x 122.4 by Astromonkey's
+	// arena (monkeyContainer), on a floor of its own east of the hall (tiles 268-310, rows 112-116: its top at y 46.6, a
+	// standing character's centre at 46.95; walls tiles 268-269 and 309-310). East to west: ASTROMONKEY_FICHT_START at
+	// x 118.8, the door at x 120.4 (open; monkeyDoorsActivator closes it for the fight and opens it after), ground
+	// spikes (x 116.4), energy blocks, the wall at x 108.6 that the ship breaks in through, the ship (x 114.4, y 49.7;
+	// hidden until then), the detonator along the floor, and the AI node where Astromonkey lands and escapes
+	// (ASTROMONKEY_ESCAPED). ----
 	public const float Map12Ground = 17.75f, Map12FloorTop = 17.4f, Map12Start = 82f, Map12SavePoint = 83.5f, Map12WormTrigger = 86f,
-		Map12Egg = 92.5f, Map12Squid = 94f, Map12Worm = 89.8f, Map12WormWall = 100.6f,
-		Map12MonkeyTrigger = 77.5f, Map12MonkeyDoor = 79.4f, Map12Spikes = 70f, Map12MonkeyWall = 61.4f, Map12Ship = 68f, Map12ShipY = 20.5f;
+		Map12Egg = 92.5f, Map12Squid = 94f, Map12Worm = 89.8f, Map12WormWall = 100.6f, Map12LowerDoor = 80.6f, Map12UpperDoor = 122.4f,
+		Map12ArenaTop = 46.6f, Map12ArenaGround = 46.95f, Map12MonkeyTrigger = 118.8f, Map12MonkeyDoor = 120.4f, Map12Spikes = 116.4f,
+		Map12MonkeyWall = 108.6f, Map12Ship = 114.4f, Map12ShipY = 49.7f;
 	public const int Map12SavePointID = 1201;
 
 	[SceneBuilder("Map 12")]
 	static void Map12() {
-		MapScene m = Maps.Base<Map_12>(12, "MAP_NAME_12", 265, 60, Map12Start, Map12Ground, SoundManager.eMusicID.DEFAULT, BGManager.eBGType.GREEN_SKY);
+		MapScene m = Maps.Base<Map_12>(12, "MAP_NAME_12", 311, 135, Map12Start, Map12Ground, SoundManager.eMusicID.DEFAULT, BGManager.eBGType.GREEN_SKY);
 		m.Floor(0, 43).Block(150, 0, 151, 59, Maps.TILE_ROCK).Block(262, 0, 264, 59, Maps.TILE_ROCK);
+		m.Block(268, 112, 310, 116, Maps.TILE_ROCK).Block(268, 117, 269, 134, Maps.TILE_ROCK).Block(309, 117, 310, 134, Maps.TILE_ROCK);
 		GameObject c = m.container.gameObject;
 		Map_12 sc = (Map_12)m.control;
 		World.SavePoint(c, Map12SavePointID, Map12SavePoint, Map12Ground);
+		World.Link(World.Door(c, "LowerDoor", 0, Map12LowerDoor, Map12Ground), World.Door(c, "UpperDoor", 0, Map12UpperDoor, Map12ArenaGround));
 
 		// The worm's hall
 		Sequence(m, "WORM_FIGHT_START", Map12WormTrigger, Map12Ground);
@@ -182,26 +189,26 @@ public static class MapScripts {
 
 		// Astromonkey's arena
 		GameObject monkey = sc.monkeyContainer = m.Object("MonkeyContainer", 0f, 0f);
-		Sequence(monkey, m, "ASTROMONKEY_FICHT_START", Map12MonkeyTrigger, Map12Ground);
-		SideDoor door = SideDoor(m, "MonkeyDoor", Map12MonkeyDoor, Map12FloorTop, 2.4f, Global.eItemState.OPEN);
+		Sequence(monkey, m, "ASTROMONKEY_FICHT_START", Map12MonkeyTrigger, Map12ArenaGround);
+		SideDoor door = SideDoor(m, "MonkeyDoor", Map12MonkeyDoor, Map12ArenaTop, 2.4f, Global.eItemState.OPEN);
 		sc.monkeyDoorsActivator = Activator(m, "MonkeyDoorsActivator", Global.eItemState.CLOSE, door.gameObject);
-		sc.groundSpikes = Spikes(monkey, Map12Spikes, Map12FloorTop - 0.25f);
-		sc.energyBlocks = EnergyBlocks(monkey, Map12FloorTop + 4f, 66f, 68f, 70f, 72f);
-		sc.monkeyWallBreaker = Wall(m, "MonkeyWall", Map12MonkeyWall, Map12FloorTop, 2.8f);
-		sc.wallBreak_med = Build.Particles(Build.Child(monkey, "WallBreak_med", Map12MonkeyWall, Map12FloorTop + 1f), 1f, false, false);
-		sc.wallBreak_big = Build.Particles(Build.Child(monkey, "WallBreak_big", Map12MonkeyWall, Map12FloorTop + 1f), 1.5f, false, false);
+		sc.groundSpikes = Spikes(monkey, Map12Spikes, Map12ArenaTop - 0.25f);
+		sc.energyBlocks = EnergyBlocks(monkey, Map12ArenaTop + 4f, 112.4f, 114.4f, 116.4f, 118.4f);
+		sc.monkeyWallBreaker = Wall(m, "MonkeyWall", Map12MonkeyWall, Map12ArenaTop, 2.8f);
+		sc.wallBreak_med = Build.Particles(Build.Child(monkey, "WallBreak_med", Map12MonkeyWall, Map12ArenaTop + 1f), 1f, false, false);
+		sc.wallBreak_big = Build.Particles(Build.Child(monkey, "WallBreak_big", Map12MonkeyWall, Map12ArenaTop + 1f), 1.5f, false, false);
 		sc.wallBreakSound = Build.Clip("WallBreak", 0.8f);
 		m.Dialog("01_InicioAstromonkey", "Dialogs/01_InicioAstromonkey");
 		AstromonkeyShip_map14 ship = Bosses.AstromonkeyShip(monkey, Map12Ship, Map12ShipY);
 		Build.Quest(ship.gameObject, QuestsManager.eQuestID.MAP12_DEFEAT_ASTROMONKEY, "ASTROMONKEY_DEFEATED");
 		ship.gameObject.SetActive(false);
 		sc.monkeyShip = ship.gameObject;
-		GameObject det = Trigger(monkey, "Detonator", 70f, Map12FloorTop + 0.3f, 17f, 0.4f);
+		GameObject det = Trigger(monkey, "Detonator", 114.5f, Map12ArenaTop + 0.3f, 11.6f, 0.4f);
 		det.tag = "Detonator";
-		Node(monkey, "AI_AstromonkeyEscape", 70f, true, true, 17f, Map12FloorTop + 1.6f,
+		Node(monkey, "AI_AstromonkeyEscape", 114.5f, true, true, 11.6f, Map12ArenaTop + 1.6f,
 			Act(AINode.eActionType.RUN, Global.eDirection.LEFT, 1f), Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "ASTROMONKEY_ESCAPED"),
 			Act(AINode.eActionType.REMOVE, Global.eDirection.LEFT));
-		GameObject tutorial = Build.Child(monkey, "MonkeyTutorial", 72f, Map12FloorTop + 2f, -0.2f);
+		GameObject tutorial = Build.Child(monkey, "MonkeyTutorial", 118.4f, Map12ArenaTop + 2f, -0.2f);
 		Build.SpriteOn(tutorial, "Tutorial_Arkaball");
 		tutorial.AddComponent<Arkaball_Tutorial>();
 		sc.monkeyTutorial = tutorial;

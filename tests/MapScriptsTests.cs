@@ -40,6 +40,13 @@ public class MapScriptsTests : WorldTest {
 		Assert.Equal(savePointX, X, 1);
 	}
 
+	// ACTION at the door at x: the character comes out of its linked door, at `to`.
+	static void ThroughDoor(float x, float to) {
+		WalkTo(x);
+		GameHost.Press("ACTION");
+		Assert.True(GameHost.RunUntil(() => Mathf.Abs(X - to) < 0.3f && Free, 3f));
+	}
+
 	static bool Broken(Component wall) {
 		foreach (Collider2D c in wall.GetComponentsInChildren<Collider2D>()) if (c.enabled) return false;
 		return true;
@@ -313,10 +320,11 @@ public class MapScriptsTests : WorldTest {
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Map 12's Astromonkey: the trigger closes the arena's door and raises the spikes; when the camera is there the
-	// wall breaks in three steps and the ship comes in, says its line, and the sequence ends with the dialog. Beaten,
-	// the ship clears the arena (blocks, spikes), opens the door and gives MONKEYNOID; it falls on the detonator,
-	// its quest starts the escape, and Astromonkey's run ends it. Reloaded, the arena is empty.
+	// Map 12's Astromonkey (up by the door at the start): the trigger closes the arena's door and raises the spikes;
+	// when the camera is there the wall breaks in three steps and the ship comes in, says its line, and the sequence
+	// ends with the dialog. Beaten, the ship clears the arena (blocks, spikes), opens the door and gives MONKEYNOID; it
+	// falls on the detonator, its quest starts the escape, and Astromonkey's run ends it. Reloaded (saved back down),
+	// the arena is empty.
 	[Fact]
 	public void Map12AstromonkeyBreaksInAndItsDefeatOpensTheArenaForGood() {
 		BootMap("Map 12");
@@ -325,6 +333,7 @@ public class MapScriptsTests : WorldTest {
 		AstromonkeyShip_map14 ship = sc.monkeyShip.GetComponent<AstromonkeyShip_map14>();
 		GameObject monkey = ship.npcMonkeyChild;
 		float spikesY = sc.groundSpikes.transform.position.y;
+		ThroughDoor(MapScripts.Map12LowerDoor, MapScripts.Map12UpperDoor);
 		WalkIntoSequence("LEFT");
 		Assert.True(GameHost.RunUntil(() => door.currentState == Global.eItemState.CLOSED, 2f));
 		Assert.True(GameHost.RunUntil(() => sc.groundSpikes.transform.position.y > spikesY + 0.45f, 1f));
@@ -335,6 +344,7 @@ public class MapScriptsTests : WorldTest {
 		Assert.True(GameHost.RunUntil(() => Window.gameObject.activeSelf, 6f));
 		Talk();
 		Assert.True(GameHost.RunUntil(() => Free, 1f));
+		Assert.True(ship.myRenderer.isVisible && Char.transform.Find("Body").GetComponent<Renderer>().isVisible);   // both in the camera's view
 
 		ship.myHitInterface.SendDamage(1000f, Global.eDamageType.GENERIC, null, Global.ePlayerId.PLAYER1);   // shot down
 		Assert.Equal(Enemy.eState.DYING, ship.currentState);
@@ -346,6 +356,7 @@ public class MapScriptsTests : WorldTest {
 		Assert.True(GameHost.RunUntil(() => Free, 2f));
 		Assert.Equal(spikesY, sc.groundSpikes.transform.position.y, 2);
 
+		ThroughDoor(MapScripts.Map12UpperDoor, MapScripts.Map12LowerDoor);
 		SaveAndReload(MapScripts.Map12SavePoint, MapScripts.Map12SavePointID);
 		sc = Scene<Map_12>();
 		Assert.False(sc.monkeyContainer.activeSelf);
