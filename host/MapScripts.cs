@@ -84,89 +84,99 @@ public static class MapScripts {
 		Maps.AddParts("Map 05", m);
 	}
 
-	// ---- Map 06 (build index 13, Map_06): Gravonite Caverns. Tiles 120 x 25, floor rows 0-3, walls x 0-1 and
-	// 118-119. The dungeon in the west (x 0.6-6.8 under a ceiling at y 4.6): the big gravonite (x 1.4), three locked
-	// gravonites (x 5.0, 3.8, 2.6; walking up to each frees it: FREE_GRAVONITES_COUNT) and the free ones (shown when
-	// all three are out, with the quest's notifier at x 2.6 and a gravonite whose AI node ends GRAVONITES_FREE).
-	// The dungeon door (a SideDoor at x 7, rising 3.2 into the ceiling) opens with the lever at x 8.2; a save point at
-	// x 9.6, the start at x 11; the trigger of START_GRAVONITES_RESCUE_QUEST at x 13 with Manuel (x 15) on his AI node
-	// (he asks, opens the dungeon -- OPEN_GRAVONITES_RESCUE_DUNGEON -- and ends the sequence); the trigger of
-	// HUEBOT_FIGHT_START, a plate on each side of HueBot (x 26) at x 20 and 32 (the character steps on one 6 from
-	// HueBot, out of its reach, whether it comes from the start or from Map 05); the transit to Map 05 at x 46.6. ----
-	public const float Map06Start = 11f, Map06DoorX = 7f, Map06DoorHeight = 3.2f, Map06Lever = 8.2f, Map06SavePoint = 9.6f,
-		Map06RescueTrigger = 13f, Map06Manuel = 15f, Map06HueBotTriggerOffset = 6f, Map06HueBot = 26f, Map06Transit = 46.6f, Map06BigGravonite = 1.4f;
-	public static readonly float[] Map06Locked = { 5f, 3.8f, 2.6f };
+	// ---- Map 06 (build index 13, Map_06): Gravonite Caverns. Tiles 258 x 49, laid out where Map_06 sends the camera
+	// (the rescue to (44.2, 12.8), HueBot's fight to (81, 12.6)): floor rows 0-27 (its top at y 11.0, a standing
+	// character's centre at 11.35), walls tiles 83-84 and 256-257 (x 33.2-33.6, 102.4-102.8). The dungeon in the west
+	// (x 33.8-40 under a ceiling at y 14.2): the big gravonite (x 34.6), three locked gravonites (x 38.2, 37, 35.8;
+	// walking up to each frees it: FREE_GRAVONITES_COUNT) and the free ones (shown when all three are out, with the
+	// quest's notifier at x 35.8 and a gravonite whose AI node ends GRAVONITES_FREE). The dungeon door (a SideDoor at
+	// x 40.2, rising 3.2 into the ceiling) opens with the lever at x 41.4; a save point at x 42.8, the start at x 44.2;
+	// the trigger of START_GRAVONITES_RESCUE_QUEST at x 46.2 with Manuel (x 48.2) on his AI node (he asks, opens the
+	// dungeon -- OPEN_GRAVONITES_RESCUE_DUNGEON -- and ends the sequence); the trigger of HUEBOT_FIGHT_START, a plate
+	// on each side of HueBot (x 81) at x 76 and 86 (the character steps on one 5 from HueBot, out of its reach,
+	// whether it comes from the start or from Map 05); the transit to Map 05 at x 101.8. ----
+	public const float Map06FloorTop = 11f, Map06Ground = 11.35f, Map06Start = 44.2f, Map06DoorX = 40.2f, Map06DoorHeight = 3.2f,
+		Map06Lever = 41.4f, Map06SavePoint = 42.8f, Map06RescueTrigger = 46.2f, Map06Manuel = 48.2f, Map06HueBotTriggerOffset = 5f,
+		Map06HueBot = 81f, Map06Transit = 101.8f, Map06BigGravonite = 34.6f;
+	public static readonly float[] Map06Locked = { 38.2f, 37f, 35.8f };
 	public const int Map06TransitID = 61, Map06SavePointID = 601;
 
 	[SceneBuilder("Map 06")]
 	static void Map06() {
-		MapScene m = Maps.Base<Map_06>(6, "MAP_NAME_06", 120, 25, Map06Start, World.Ground, SoundManager.eMusicID.DEFAULT, BGManager.eBGType.NIGHT_SKY_3);
-		m.Floor(0, 3).Wall(0, 1).Wall(118, 119).Block(0, 12, 18, 24, Maps.TILE_ROCK);
+		MapScene m = Maps.Base<Map_06>(6, "MAP_NAME_06", 258, 49, Map06Start, Map06Ground, SoundManager.eMusicID.DEFAULT, BGManager.eBGType.NIGHT_SKY_3);
+		m.Floor(0, 27).Wall(83, 84).Wall(256, 257).Block(83, 36, 101, 48, Maps.TILE_ROCK);
 		GameObject c = m.container.gameObject;
 		Map_06 sc = (Map_06)m.control;
-		World.TransitPoint(c, Map06TransitID, "Map 05", Map05EastTransitID, Map06Transit, World.Ground, -1.2f);
-		World.SavePoint(c, Map06SavePointID, Map06SavePoint, World.Ground);
+		World.TransitPoint(c, Map06TransitID, "Map 05", Map05EastTransitID, Map06Transit, Map06Ground, -1.2f);
+		World.SavePoint(c, Map06SavePointID, Map06SavePoint, Map06Ground);
 
-		SideDoor door = SideDoor(m, "DungeonDoor", Map06DoorX, 1.4f, Map06DoorHeight, Global.eItemState.CLOSED);
-		sc.dungeonDoorLever = Lever(m, "Lever", "Lever", Map06Lever, World.Ground, door.gameObject);
+		SideDoor door = SideDoor(m, "DungeonDoor", Map06DoorX, Map06FloorTop, Map06DoorHeight, Global.eItemState.CLOSED);
+		sc.dungeonDoorLever = Lever(m, "Lever", "Lever", Map06Lever, Map06Ground, door.gameObject);
 
-		sc.gravoniteBigTrf = NpcAt<NPC_Gravonite>(c, "GravoniteBig", Map06BigGravonite, Npc.eNPCBehaviour.WAITING).transform;
+		sc.gravoniteBigTrf = NpcAt<NPC_Gravonite>(c, "GravoniteBig", Map06BigGravonite, Npc.eNPCBehaviour.WAITING, Map06Ground).transform;
 		sc.lockedGroup = m.Object("LockedGravonites", 0f, 0f);
 		foreach (float x in Map06Locked) {
-			NpcAt<NPC_Gravonite>(sc.lockedGroup, "LockedGravonite", x, Npc.eNPCBehaviour.WAITING);
-			EventTrigger(sc.lockedGroup, "FREE_GRAVONITES_COUNT", x);
+			NpcAt<NPC_Gravonite>(sc.lockedGroup, "LockedGravonite", x, Npc.eNPCBehaviour.WAITING, Map06Ground);
+			EventTrigger(sc.lockedGroup, "FREE_GRAVONITES_COUNT", x, Map06Ground);
 		}
 		sc.freeGroup = m.Object("FreeGravonites", 0f, 0f);
-		NpcAt<NPC_Gravonite>(sc.freeGroup, "FreeGravonite", 2.2f, Npc.eNPCBehaviour.WAITING);
-		Node(sc.freeGroup, "AI_GravonitesThanks", 3.6f, true, true,
+		NpcAt<NPC_Gravonite>(sc.freeGroup, "FreeGravonite", 35.4f, Npc.eNPCBehaviour.WAITING, Map06Ground);
+		Node(sc.freeGroup, "AI_GravonitesThanks", 36.8f, true, true, 0.6f, Map06Ground,
 			Act(AINode.eActionType.STAND, Global.eDirection.RIGHT, 1.5f), Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.RIGHT, 0f, "END_SEQUENCE"),
 			Act(AINode.eActionType.END_AI, Global.eDirection.RIGHT, 0f, "", Npc.eNPCBehaviour.WAITING));
-		NpcAt<NPC_Gravonite>(sc.freeGroup, "FreeGravonite", 3.6f, Npc.eNPCBehaviour.WAITING);
-		GameObject notifier = Plate(sc.freeGroup, "RescueNotifier", 2.6f, World.Ground, 1.2f);
+		NpcAt<NPC_Gravonite>(sc.freeGroup, "FreeGravonite", 36.8f, Npc.eNPCBehaviour.WAITING, Map06Ground);
+		GameObject notifier = Plate(sc.freeGroup, "RescueNotifier", 35.8f, Map06Ground, 1.2f);
 		SimpleQuestNotifier qn = notifier.AddComponent<SimpleQuestNotifier>();
 		qn.questID = QuestsManager.eQuestID.MAP06_RESCUE_GRAVONITES;
 		qn.objectTag = "GRAVONITES_FREE";
 		sc.freeGroup.SetActive(false);
 
-		Sequence(m, "START_GRAVONITES_RESCUE_QUEST", Map06RescueTrigger);
+		Sequence(m, "START_GRAVONITES_RESCUE_QUEST", Map06RescueTrigger, Map06Ground);
 		m.Dialog("06_Rescue", "Dialogs/map006_Manuel_Rescue");
-		sc.manuelRescueStart_AINode = Node(c, "AI_ManuelRescueStart", Map06Manuel, false, true,
+		sc.manuelRescueStart_AINode = Node(c, "AI_ManuelRescueStart", Map06Manuel, false, true, 0.6f, Map06Ground,
 			Act(AINode.eActionType.DIALOG_AND_WAIT, Global.eDirection.LEFT, 0f, "06_Rescue"),
 			Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "OPEN_GRAVONITES_RESCUE_DUNGEON"),
 			Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "END_SEQUENCE"),
 			Act(AINode.eActionType.END_AI, Global.eDirection.LEFT, 0f, "", Npc.eNPCBehaviour.WAITING));
-		NpcAt<NPC_Gravonite>(c, "NpcManuel", Map06Manuel, Npc.eNPCBehaviour.WAITING);
+		NpcAt<NPC_Gravonite>(c, "NpcManuel", Map06Manuel, Npc.eNPCBehaviour.WAITING, Map06Ground);
 
-		BoxCollider2D west = Sequence(m, "HUEBOT_FIGHT_START", Map06HueBot).GetComponent<BoxCollider2D>(), east = west.gameObject.AddComponent<BoxCollider2D>();
+		BoxCollider2D west = Sequence(m, "HUEBOT_FIGHT_START", Map06HueBot, Map06Ground).GetComponent<BoxCollider2D>(), east = west.gameObject.AddComponent<BoxCollider2D>();
 		west.offset = new Vector2(-Map06HueBotTriggerOffset, 0f);
 		east.offset = new Vector2(Map06HueBotTriggerOffset, 0f);
 		east.size = west.size;
 		east.isTrigger = true;
-		Bosses.HueBot(c, "HueBot", Map06HueBot, 1.4f + 1.1f, HueBot.eHueSequence.HBMAPA06_NORMAL, HueBot.eDirectionHuebot.LEFT, 90);
+		Bosses.HueBot(c, "HueBot", Map06HueBot, Map06FloorTop + 1.1f, HueBot.eHueSequence.HBMAPA06_NORMAL, HueBot.eDirectionHuebot.LEFT, 90);
 		Maps.AddParts("Map 06", m);
 	}
 
-	// ---- Map 12 (build index 19, Map_12): Savage Tribe. Tiles 265 x 60, floor rows 0-43 (its top at y 17.4, a
+	// ---- Map 12 (build index 19, Map_12): Savage Tribe. Tiles 311 x 135, laid out where Map_12 sends the camera (the
+	// worm's hall to (94, 20.8), Astromonkey's arena to (114.4, 49.2)): floor rows 0-43 (its top at y 17.4, a
 	// standing character's centre at 17.75), walls x 150-151 (x 60-60.6) and 262-264. The start at x 82, a save point
 	// at x 83.5. East: the worm's hall -- WORM_FIGHT_START at x 86, the worm at x 89.8 (woken by wormActivator; in the
 	// M-Gun's reach from the trigger), an egg (x 92.5, y 20.4) and a jelly squid's generator (x 94, y 19.6, in the water
 	// tank of host/Enemies2.cs) up in the area that Map_12 clears (x 88-100, y 17-24), out of the line of fire, and the
-	// wall at x 100.6 that wormDoorWallOpener breaks. West: Astromonkey's arena (monkeyContainer) -- ASTROMONKEY_FICHT_START at x 77.5, the
-	// door at x 79.4 (open; monkeyDoorsActivator closes it for the fight and opens it after), ground spikes (x 70),
-	// energy blocks, the wall at x 61.4 that the ship breaks in through, the ship (x 68, y 20.5; hidden until then),
-	// the detonator along the floor, and the AI node where Astromonkey lands and escapes (ASTROMONKEY_ESCAPED). ----
+	// wall at x 100.6 that wormDoorWallOpener breaks. A door at x 80.6 leads up to a door at x 122.4 by Astromonkey's
+	// arena (monkeyContainer), on a floor of its own east of the hall (tiles 268-310, rows 112-116: its top at y 46.6, a
+	// standing character's centre at 46.95; walls tiles 268-269 and 309-310). East to west: ASTROMONKEY_FICHT_START at
+	// x 118.8, the door at x 120.4 (open; monkeyDoorsActivator closes it for the fight and opens it after), ground
+	// spikes (x 116.4), energy blocks, the wall at x 108.6 that the ship breaks in through, the ship (x 114.4, y 49.7;
+	// hidden until then), the detonator along the floor, and the AI node where Astromonkey lands and escapes
+	// (ASTROMONKEY_ESCAPED). ----
 	public const float Map12Ground = 17.75f, Map12FloorTop = 17.4f, Map12Start = 82f, Map12SavePoint = 83.5f, Map12WormTrigger = 86f,
-		Map12Egg = 92.5f, Map12Squid = 94f, Map12Worm = 89.8f, Map12WormWall = 100.6f,
-		Map12MonkeyTrigger = 77.5f, Map12MonkeyDoor = 79.4f, Map12Spikes = 70f, Map12MonkeyWall = 61.4f, Map12Ship = 68f, Map12ShipY = 20.5f;
+		Map12Egg = 92.5f, Map12Squid = 94f, Map12Worm = 89.8f, Map12WormWall = 100.6f, Map12LowerDoor = 80.6f, Map12UpperDoor = 122.4f,
+		Map12ArenaTop = 46.6f, Map12ArenaGround = 46.95f, Map12MonkeyTrigger = 118.8f, Map12MonkeyDoor = 120.4f, Map12Spikes = 116.4f,
+		Map12MonkeyWall = 108.6f, Map12Ship = 114.4f, Map12ShipY = 49.7f;
 	public const int Map12SavePointID = 1201;
 
 	[SceneBuilder("Map 12")]
 	static void Map12() {
-		MapScene m = Maps.Base<Map_12>(12, "MAP_NAME_12", 265, 60, Map12Start, Map12Ground, SoundManager.eMusicID.DEFAULT, BGManager.eBGType.GREEN_SKY);
+		MapScene m = Maps.Base<Map_12>(12, "MAP_NAME_12", 311, 135, Map12Start, Map12Ground, SoundManager.eMusicID.DEFAULT, BGManager.eBGType.GREEN_SKY);
 		m.Floor(0, 43).Block(150, 0, 151, 59, Maps.TILE_ROCK).Block(262, 0, 264, 59, Maps.TILE_ROCK);
+		m.Block(268, 112, 310, 116, Maps.TILE_ROCK).Block(268, 117, 269, 134, Maps.TILE_ROCK).Block(309, 117, 310, 134, Maps.TILE_ROCK);
 		GameObject c = m.container.gameObject;
 		Map_12 sc = (Map_12)m.control;
 		World.SavePoint(c, Map12SavePointID, Map12SavePoint, Map12Ground);
+		World.Link(World.Door(c, "LowerDoor", 0, Map12LowerDoor, Map12Ground), World.Door(c, "UpperDoor", 0, Map12UpperDoor, Map12ArenaGround));
 
 		// The worm's hall
 		Sequence(m, "WORM_FIGHT_START", Map12WormTrigger, Map12Ground);
@@ -179,26 +189,26 @@ public static class MapScripts {
 
 		// Astromonkey's arena
 		GameObject monkey = sc.monkeyContainer = m.Object("MonkeyContainer", 0f, 0f);
-		Sequence(monkey, m, "ASTROMONKEY_FICHT_START", Map12MonkeyTrigger, Map12Ground);
-		SideDoor door = SideDoor(m, "MonkeyDoor", Map12MonkeyDoor, Map12FloorTop, 2.4f, Global.eItemState.OPEN);
+		Sequence(monkey, m, "ASTROMONKEY_FICHT_START", Map12MonkeyTrigger, Map12ArenaGround);
+		SideDoor door = SideDoor(m, "MonkeyDoor", Map12MonkeyDoor, Map12ArenaTop, 2.4f, Global.eItemState.OPEN);
 		sc.monkeyDoorsActivator = Activator(m, "MonkeyDoorsActivator", Global.eItemState.CLOSE, door.gameObject);
-		sc.groundSpikes = Spikes(monkey, Map12Spikes, Map12FloorTop - 0.25f);
-		sc.energyBlocks = EnergyBlocks(monkey, Map12FloorTop + 4f, 66f, 68f, 70f, 72f);
-		sc.monkeyWallBreaker = Wall(m, "MonkeyWall", Map12MonkeyWall, Map12FloorTop, 2.8f);
-		sc.wallBreak_med = Build.Particles(Build.Child(monkey, "WallBreak_med", Map12MonkeyWall, Map12FloorTop + 1f), 1f, false, false);
-		sc.wallBreak_big = Build.Particles(Build.Child(monkey, "WallBreak_big", Map12MonkeyWall, Map12FloorTop + 1f), 1.5f, false, false);
+		sc.groundSpikes = Spikes(monkey, Map12Spikes, Map12ArenaTop - 0.25f);
+		sc.energyBlocks = EnergyBlocks(monkey, Map12ArenaTop + 4f, 112.4f, 114.4f, 116.4f, 118.4f);
+		sc.monkeyWallBreaker = Wall(m, "MonkeyWall", Map12MonkeyWall, Map12ArenaTop, 2.8f);
+		sc.wallBreak_med = Build.Particles(Build.Child(monkey, "WallBreak_med", Map12MonkeyWall, Map12ArenaTop + 1f), 1f, false, false);
+		sc.wallBreak_big = Build.Particles(Build.Child(monkey, "WallBreak_big", Map12MonkeyWall, Map12ArenaTop + 1f), 1.5f, false, false);
 		sc.wallBreakSound = Build.Clip("WallBreak", 0.8f);
 		m.Dialog("01_InicioAstromonkey", "Dialogs/01_InicioAstromonkey");
 		AstromonkeyShip_map14 ship = Bosses.AstromonkeyShip(monkey, Map12Ship, Map12ShipY);
 		Build.Quest(ship.gameObject, QuestsManager.eQuestID.MAP12_DEFEAT_ASTROMONKEY, "ASTROMONKEY_DEFEATED");
 		ship.gameObject.SetActive(false);
 		sc.monkeyShip = ship.gameObject;
-		GameObject det = Trigger(monkey, "Detonator", 70f, Map12FloorTop + 0.3f, 17f, 0.4f);
+		GameObject det = Trigger(monkey, "Detonator", 114.5f, Map12ArenaTop + 0.3f, 11.6f, 0.4f);
 		det.tag = "Detonator";
-		Node(monkey, "AI_AstromonkeyEscape", 70f, true, true, 17f, Map12FloorTop + 1.6f,
+		Node(monkey, "AI_AstromonkeyEscape", 114.5f, true, true, 11.6f, Map12ArenaTop + 1.6f,
 			Act(AINode.eActionType.RUN, Global.eDirection.LEFT, 1f), Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.LEFT, 0f, "ASTROMONKEY_ESCAPED"),
 			Act(AINode.eActionType.REMOVE, Global.eDirection.LEFT));
-		GameObject tutorial = Build.Child(monkey, "MonkeyTutorial", 72f, Map12FloorTop + 2f, -0.2f);
+		GameObject tutorial = Build.Child(monkey, "MonkeyTutorial", 118.4f, Map12ArenaTop + 2f, -0.2f);
 		Build.SpriteOn(tutorial, "Tutorial_Arkaball");
 		tutorial.AddComponent<Arkaball_Tutorial>();
 		sc.monkeyTutorial = tutorial;
