@@ -22,9 +22,9 @@ public static class NpcMaps {
 	// the idols advisor and the first golden idol's chest (past his talk spot's reach: it opens within 1), a villager
 	// (NpcWithQuest), the radioactive barrel (junk: an ExploQuestItem with its QuestItemAura) and a recycler, the
 	// teleport room's keeper and door (closed until MAP08_OPEN_TELEPORT_ROOM), the temple zone's keeper, the transit to
-	// Map 09. The radar's arrow (QuestAdvisorMark) stands over the next quest's place. The teleport room (tiles 76-90): its door out, the zone that raises
-	// MAP08_FOUND_TELEPORT_ROOM (Map 02's and Map 05's teleports open), the teleport to Map 11. The mine (tiles 91-105):
-	// its door out, the transit to Map 15.
+	// Map 09. The radar's arrow (QuestAdvisorMark) stands over the next quest's place. The teleport room (tiles 76-90):
+	// its door out, the zone that raises MAP08_FOUND_TELEPORT_ROOM (Map 02's and Map 05's teleports open), the teleport
+	// to Map 11. The mine (tiles 91-105): its door out, the transit to Map 15.
 	public const float Map08MineDoor = 1.8f, Map08MineKeeper = 3f, Map08Start = 4.4f, Map08Manuel = 5.8f, Map08Workshop = 7f,
 		Map08ShopOwner = 8.6f, Map08Shop = 9.8f, Map08WeaponsAdvisor = 11.2f, Map08IdolsAdvisor = 12.6f, Map08IdolChest = 14.6f,
 		Map08Villager = 15.2f, Map08Barrel = 16.8f, Map08Recycler = 18.2f, Map08TPKeeper = 19.8f, Map08TPDoor = 21f,

@@ -127,9 +127,9 @@ public class NpcsTests : WorldTest {
 	}
 
 	// Map 08: Manuel welcomes; the workshop found, he asks for Gladys' parts and the radar's mark goes to the way to the
-	// lake; the idols advisor gives his first hint whole, and the first idol's chest moves it on. With the Scuba-Go asked for (at the lake) and the
-	// six parts, Manuel asks for the legendary weapon, and the mine's and the teleport room's keepers open their doors
-	// at the end of their talk; the teleport room found opens the world's teleports.
+	// lake; the idols advisor gives his first hint whole, and the first idol's chest moves it on. With the Scuba-Go
+	// asked for (at the lake) and the six parts, Manuel asks for the legendary weapon, and the mine's and the teleport
+	// room's keepers open their doors at the end of their talk; the teleport room found opens the world's teleports.
 	[Fact]
 	public void Map08_TheVillagersLinesFollowTheQuestsAndTheKeepersOpenTheirRooms() {
 		BootMap("Map 08");
