@@ -798,6 +798,10 @@ public static class Bosses {
 			ball.myRigidbody.gravityScale = 0f;
 			ball.currentState = Enemy.eState.ACTIVE;
 			ball.currentStatus.contactDamage = 20f;
+			// The ship's shot: its death pays nothing.
+			ball.currentStatus.creditPoints = 0;
+			ball.currentStatus.expPoints = 0f;
+			ball.lootProbabilities = new Enemy.LootProbabilites();
 			ball.speed = 4f;
 			ball.speedIncrFactor = 0.1f;
 			ball.exploRange = 0.8f;

@@ -232,7 +232,9 @@ public static class GameHost {
 	// The state at the end of a run: scene, menu screen, player.
 	public static string Report() {
 		StringBuilder sb = new StringBuilder();
-		sb.AppendLine("Active scene: " + ActiveScene);
+		// GameState loads each map after the first additively, so the active scene stays the first: name the one it loaded.
+		GameState state = (GameState)StaticField(typeof(GameState), "_instance");
+		sb.AppendLine("Active scene: " + (state != null && !string.IsNullOrEmpty(state.loadedSceneName) ? state.loadedSceneName : ActiveScene));
 		MenuManager menu = CurrentMenu;
 		if (menu != null) {
 			global::MenuScreen screen = CurrentScreen;
