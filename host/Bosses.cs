@@ -320,7 +320,10 @@ public static class Bosses {
 		bot.sectorPivot = Build.Child(parent, "FusionBot_SectorPivot", x, y - 1f);
 		Vector2[] places = { new Vector2(-4f, 1.5f), new Vector2(4f, 1.5f), new Vector2(-4f, -1.1f), new Vector2(4f, -1.1f), new Vector2(0f, 2.5f), new Vector2(0f, 0.5f), new Vector2(0f, 1f) };
 		bot.pivots = new AttackPivot[places.Length];
-		for (int i = 0; i < places.Length; i++) bot.pivots[i] = Pivot(parent, i, x + places[i].x, y + places[i].y);
+		for (int i = 0; i < places.Length; i++) {
+			bot.pivots[i] = Pivot(parent, i, places[i].x, places[i].y);   // its side from its place beside the bot
+			bot.pivots[i].transform.localPosition += new Vector3(x, y, 0f);
+		}
 
 		bot.FusionBotBronked = FusionBotBroken(parent, x, y);
 		Wire.Fields(bot);
