@@ -107,6 +107,7 @@ public static class Hud {
 			for (int x = 0; x < tiles.width; x++) {
 				if (tiles.Layers[Maps.LAYER_PLATFORMS].GetTile(x, y) >= 0) t.SetPixel(x, y, ground);
 				else if (tiles.Layers[Maps.LAYER_FLUIDS].GetTile(x, y) >= 0) t.SetPixel(x, y, fluid);
+				else t.SetPixel(x, y, Color.clear);
 			}
 		t.Apply();
 		return t;
