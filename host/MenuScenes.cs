@@ -48,10 +48,13 @@ public static class MenuScenes {
 			Build.Act(AINode.eActionType.STAND, Global.eDirection.RIGHT, 0.5f), Build.Act(AINode.eActionType.WALK, Global.eDirection.RIGHT, 30f)).gameObject;
 		sc.AI_gravonitesBack.SetActive(false);
 		sc.AI_GravoniteStandPoints = m.Object("AI_GravoniteStandPoints", 0f, 0f);
-		AINode stand = Node(m, "StandPoint", 9.5f, Ground, 0.3f,
-			Build.Act(AINode.eActionType.STAND, Global.eDirection.RIGHT, 0.2f), Build.Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.RIGHT, 0f, "GRAVONITE_STANDING"),
-			Build.Act(AINode.eActionType.STAND, Global.eDirection.RIGHT));
-		stand.transform.parent = sc.AI_GravoniteStandPoints.transform;
+		for (int i = 0; i < sc.gravonites.Length; i++) {
+			AINode stand = Node(m, "StandPoint" + (i + 1), 9.5f - GravoniteGap * i, Ground, 0.3f,
+				Build.Act(AINode.eActionType.STAND, Global.eDirection.RIGHT, 0.2f), Build.Act(AINode.eActionType.SCENE_EVENT, Global.eDirection.RIGHT, 0f, "GRAVONITE_STANDING"),
+				Build.Act(AINode.eActionType.STAND, Global.eDirection.RIGHT));
+			stand.onlyOnce = true;   // one gravonite each: the others walk on past it
+			stand.transform.parent = sc.AI_GravoniteStandPoints.transform;
+		}
 		sc.AI_GravoniteStandPoints.SetActive(false);
 
 		// The tutorial's help signs, shown between the gravonites' escape and the dragon's death.
