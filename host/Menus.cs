@@ -249,7 +249,7 @@ public static class Menus {
 		Add(o, go, ("OptDefault", "DEFAULT", -1f, -2f));
 		if (gamepad) Add(o, go, ("OptCalibrate", "CALIBRATE", 0f, -2f));
 		Add(o, go, ("OptBack", "BACK", 1f, -2f));
-		TabsAndColumn(s, o, 4);
+		TabsAndColumn(s, o, gamepad ? 5 : 4);
 	}
 
 	public static ScreenOptions_Keyboard OptionsKeyboard(GameObject menu, float x, float y) {
