@@ -93,7 +93,7 @@ public class GenkiBall : BaseShot
                 gameObject.layer = characterShotLayer;
                 if ( sprGo )
                     sprGo.layer = characterShotLayer;
-                playerId = Global.ePlayerId.PLAYER1;
+                playerId = Global.ePlayerId.NONE;
                 if ( myCollider )
                     ((CircleCollider2D)myCollider).radius = 0.58f;
                 Vector3 dir = fusionbot.transform.position - transform.position;
