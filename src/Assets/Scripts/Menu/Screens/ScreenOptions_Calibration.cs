@@ -147,9 +147,12 @@ public class ScreenOptions_Calibration : MenuScreen
     if(calibMap == null)
       return;
 
+    selectedAxisIndex = myFocusManager.currentMenuItem.menuUIItemInfo.index - 6;
+    if(axisIdentifiers == null || selectedAxisIndex >= axisIdentifiers.Count)
+      return;
+
     SetCurrentState(eScanningState.SCANNING_MOVEMENT);
     cancelCalibration = false;
-    selectedAxisIndex = myFocusManager.currentMenuItem.menuUIItemInfo.index - 6;
     
     axisCalibration = calibMap.GetAxis(selectedAxisIndex);
     axisCalibration.Reset();
@@ -320,6 +323,12 @@ public class ScreenOptions_Calibration : MenuScreen
   //-----------------------------------------
   private void OnGamepadDisconnected()
   {
+    if(currentState != eScanningState.NONE)
+    {
+      cancelCalibration = true;
+      StopCalibration();
+    }
+
     UpdateInfo();
   }
 
