@@ -461,6 +461,7 @@ public class TileMapManager : MonoBehaviour
                     }
 
                     nEnds--;
+                    break;
                 }
             }
         }
