@@ -211,6 +211,7 @@ public class SideDoor : MonoBehaviour
 
 			case Global.eItemState.CLOSE:
 			case Global.eItemState.OFF:
+				if(activatorsCount > 0) activatorsCount --;
 				Close();
 			break;
 		}
