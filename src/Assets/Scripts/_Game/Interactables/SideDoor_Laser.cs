@@ -106,6 +106,7 @@ public class SideDoor_Laser : MonoBehaviour
 
 			case Global.eItemState.CLOSE:
 			case Global.eItemState.OFF:
+				if(activatorsCount > 0) activatorsCount --;
 				Close();
 			break;
 		}
