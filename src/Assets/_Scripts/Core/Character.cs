@@ -1024,6 +1024,7 @@ public class Character : MonoBehaviour {
 
 		currentStatus.powerUpType = info.powerupType;
 		currentStatus.powerUpTime = info.floatValue;
+		currentStatus.powerUpActive = true;
 
 		switch (info.powerupType) {
 			case ePowerUpType.SPEED:
