@@ -10,7 +10,8 @@ public class MultiGenerator : MonoBehaviour
 		STARTING,
 		ACTIVE,
 		WAVE_COOLDOWN,
-		STOPPED
+		STOPPED,
+		SWITCHED_OFF
 	}
 	
 	public enum eGeneratorMode
@@ -145,7 +146,7 @@ public class MultiGenerator : MonoBehaviour
 	
 	public void StopGenerator()
 	{
-		currentState = eMultiGeneratorState.STOPPED;
+		currentState = eMultiGeneratorState.SWITCHED_OFF;
 	}
 
 	private void ManageSpawning ()
