@@ -91,6 +91,7 @@ public class Generator : MonoBehaviour
     public void StopWave()
     {
         currentState = eGeneratorState.FINISHED;
+        readyForWave = true;
     }
 
     private void SpawnObjects()
@@ -136,7 +137,7 @@ public class Generator : MonoBehaviour
 
         if(deadChildrenCount >= numberOfObjects)
         {
-            if(isWave)
+            if(isWave && !readyForWave)   // apagado (StopWave) no vuelve a empezar
             {
                 currentStepTimer = respawnTime;
                 currentState = eGeneratorState.COOLDOWN;
