@@ -52,11 +52,12 @@ public class ItemCarrier : MonoBehaviour
 
     public bool PickupItem(GameObject item)
     {
-        currentItem = item.GetComponent<PortableObject>();
-        if (!currentItem.canPickUpNow)
+        PortableObject portable = item.GetComponent<PortableObject>();
+        if (!portable.canPickUpNow)
         {
             return false;
         }
+        currentItem = portable;
 
         isCarryingItem = true;
 
