@@ -17,11 +17,11 @@ public class ContactDamage : MonoBehaviour {
 		HitInterface hitInterface = collision.collider.GetComponentInParent<HitInterface>();
 		if (hitInterface) {
 			if (damagePlayer && collision.collider.tag.StartsWith("Character")) {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageEnemies && collision.collider.tag == "Enemy") {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageObjects) {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			}
 		}
 	}
@@ -40,11 +40,11 @@ public class ContactDamage : MonoBehaviour {
 		HitInterface hitInterface = collision.collider.GetComponentInParent<HitInterface>();
 		if (hitInterface) {
 			if (damagePlayer && collision.collider.tag.StartsWith("Character")) {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageEnemies && collision.collider.tag == "Enemy") {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageObjects) {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			}
 		}
 	}
@@ -57,11 +57,11 @@ public class ContactDamage : MonoBehaviour {
 		HitInterface hitInterface = collider.GetComponentInParent<HitInterface>();
 		if (hitInterface) {
 			if (damagePlayer && collider.tag.StartsWith("Character")) {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageEnemies && collider.tag == "Enemy") {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageObjects) {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			}
 		}
 	}
@@ -80,11 +80,11 @@ public class ContactDamage : MonoBehaviour {
 		HitInterface hitInterface = collider.GetComponentInParent<HitInterface>();
 		if (hitInterface) {
 			if (damagePlayer && collider.tag.StartsWith("Character")) {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageEnemies && collider.tag == "Enemy") {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageObjects) {
-				hitInterface.SendDamage(damage, Global.eDamageType.GENERIC, null, Global.ePlayerId.NONE);
+				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			}
 		}
 	}
