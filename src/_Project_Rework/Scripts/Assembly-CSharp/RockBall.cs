@@ -52,6 +52,9 @@ public class RockBall : MonoBehaviour
 
 		isPaused = true;
 
+		if (myRigidbody == null)
+			return;
+
 		//save rigidbody data
 		rigidbodyBackup.isKinematic = myRigidbody.isKinematic;
 		rigidbodyBackup.velocity = myRigidbody.velocity;
@@ -68,6 +71,9 @@ public class RockBall : MonoBehaviour
 			return;
 
 		isPaused = false;
+
+		if (myRigidbody == null)
+			return;
 
 		//restore rigidbody data
 		myRigidbody.isKinematic = rigidbodyBackup.isKinematic;
