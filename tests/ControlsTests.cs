@@ -138,7 +138,8 @@ public class ControlsRuleTests : ControlsTest {
 	}
 
 	// The gamepad screens without a pad: no buttons to show ("..."), no listening, no calibration ("???"); the
-	// pad plugged in while a screen shows fills it in.
+	// pad plugged in while a screen shows fills it in, and unplugged while an axis is calibrated stops it. UP
+	// from the first action goes to the screen's own sub-tab.
 	[Fact]
 	public void PadScreensShowNothingWithoutAPadAndFillInWhenItIsPlugged() {
 		BootMenu();
@@ -146,6 +147,9 @@ public class ControlsRuleTests : ControlsTest {
 		Assert.Equal(MenuManager.eMenuScreenType.OPTIONS_GAMEPAD, GameHost.MenuScreen);
 		Assert.Equal("...", Text("Options_Gamepad/OptAction5/Text"));
 		Assert.Null(GameObject.Find("PressButtonMsg"));
+		Go(Times(5, "UP"));
+		Assert.Equal("TabGamepad", Focus);
+		Go(Times(5, "DOWN"));
 		DeviceInput.ConnectJoystick();
 		GameHost.Run(0.1f);
 		Assert.Equal("A", Text("Options_Gamepad/OptAction5/Text"));
@@ -161,6 +165,11 @@ public class ControlsRuleTests : ControlsTest {
 		GameHost.Run(0.1f);
 		Assert.Equal("Pad X", Text("Options_Calibration/TxtGamepadName"));
 		Assert.Equal("Left Stick Y", Text("Options_Calibration/OptAxis2/Text"));
+		Go("ACCEPT");
+		Assert.NotNull(GameObject.Find("TxtTimer"));
+		DeviceInput.DisconnectJoystick();
+		GameHost.Run(0.5f);
+		Assert.Null(GameObject.Find("TxtTimer"));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 }
