@@ -1,4 +1,4 @@
-// The enemies (job 11): their prefabs, built in code from the game's own components with the fields and children
+// The enemies: their prefabs, built in code from the game's own components with the fields and children
 // that their scripts read (one generic way for the parts of every Enemy, then each enemy's own), their shots, and
 // the generators that spawn them. The prefabs are assets built once (Build.Asset) that no script loads by
 // name: a map holds generators pointing at them (NewGenerator, then MapScene.AddGenerator in a scene builder) or

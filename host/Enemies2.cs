@@ -1,4 +1,4 @@
-// The enemies (job 11), second part: the prefabs of the other enemy kinds, built like host/Enemies.cs's on the game's
+// The enemies, second part: the prefabs of the other enemy kinds, built like host/Enemies.cs's on the game's
 // own components with the fields and children that their scripts read (turrets, eyetopus, polyp, floaters, spinner,
 // rail gun, spores, driller, thorny bush, water worm, lava bombs, rock balls, spears, the dragons' flamer ball), their
 // shots, their generators, and the maps that hold them -- each added to a map by a [MapPart] below, where the map's

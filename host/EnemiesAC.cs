@@ -1,4 +1,4 @@
-// The Adventure Capers enemies (job 11) and "Map 14", where they fight (its folder Map14/Items holds the tanks'
+// The Adventure Capers enemies and "Map 14", where they fight (its folder Map14/Items holds the tanks'
 // MultiACTankGenerator): the drone firing energy balls (EnemyACDrone, EnergyBall), the heavy drone that marks the
 // character with the target marker, then fires an instant shot that bursts into energy balls (EnemyACHeavyDrone,
 // InstantShot_Cluster), the supply drone that drops a power orb (EnemyACSupplyDrone), the container flying along

@@ -1,4 +1,4 @@
-// The HUD's and the in-game screens' parts that the maps held (jobs 18-19), built in code: the stats and map screen
+// The HUD's and the in-game screens' parts that the maps held, built in code: the stats and map screen
 // of each map scene (StatsScreenManager + MapManager: the stats texts, the minimap picture, its fog of war and the
 // marks; it lies off the maps, where ShopCameraControl.EnterStats turns the camera to it), the minimap picture that
 // StatsScreenManager loads by the scene's name (one pixel a tile, from the map's tile map), the screen limits that

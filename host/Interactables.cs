@@ -1,4 +1,4 @@
-// The doors, switches, dispenser and other map pieces of jobs 13 and 16, built into the maps where they belong (the
+// The doors, switches, dispenser and other map pieces, built into the maps where they belong (the
 // maps' own builders are in host/World.cs, host/MapScripts.cs and host/MapScripts2.cs; the parts below add to them):
 //   Map 02  the bat signal over the east half's floor (x 18): once BAT_WILLY and GRAVOS_HERO are done, its switch
 //           turns Willy into Bat-Willy (ON) and back (OFF); the Bat-Willy suit coupon (BAT_WILLY) before door A (x 9.6);

@@ -1,4 +1,4 @@
-// The items and map objects of job 13, as the maps' prefabs held them, built in code from the game's own
+// The items and map objects, as the maps' prefabs held them, built in code from the game's own
 // components with the fields and children that their scripts read: pick-ups (gem, key, golden idol, weapon and
 // gear coupons), the alien chest with its content, breakables (vase, rock, wood), a moveable box (pushed by walking
 // into it), a quest item (trash: a portable object, picked up with ACTION, thrown with FIRE into the recycler) and

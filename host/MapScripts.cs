@@ -1,4 +1,4 @@
-// The map scripts' scenes (job 20, first half): "Map 04", "Map 05", "Map 06" and "Map 12" on Maps.Base, each with
+// The map scripts' scenes (first half): "Map 04", "Map 05", "Map 06" and "Map 12" on Maps.Base, each with
 // what its SceneControl reads (doors, lever, activators, wall breakers, NPCs and their AI nodes, triggers, dialogs by
 // name, persistent states), and the environment effects: the backgrounds' skies (blinking and falling stars, in the
 // BG prefabs that BGManager shows), clouds, a fluid fall, fire, a dark zone and tiles' lighting.

@@ -1,4 +1,4 @@
-// The map scripts' scenes, second half (job 20): "Map 15" (Map_15: HueBot and the caged gravonites), "Map 16" (Map_16:
+// The map scripts' scenes, second half: "Map 15" (Map_15: HueBot and the caged gravonites), "Map 16" (Map_16:
 // Scolopendra's temple, its key, the sword chamber's key hole and temple door, the legendary sword and the broom), "Map 18" (Map_18: the key advisor and
 // the sky temple's key), "Map 19" (Map_19: the sky temple's key hole) and "Map 20" (Map_20: the HueBot fusion, the
 // FusionBot, then the final sequence: Willy, Astromonkey's smash, Saiyanmonkey, the chase, the end credits), each

@@ -1,4 +1,4 @@
-// The NPCs' maps (job 14): "Map 08" (Map_08, the gravonite village), "Map 09" (Map_09, the lake) and "Map 11" (Map_11,
+// The NPCs' maps: "Map 08" (Map_08, the gravonite village), "Map 09" (Map_09, the lake) and "Map 11" (Map_11,
 // the caged friends of a child, guarded by HueBot), built on Maps.Base with the NPCs of their folders, the quest
 // items, event zones and doors that those NPCs' lines wait for; the help sign prefab, placed in Map 02 where the
 // jetpack is first needed (the junk's ledge over the start); and the way from Map 15 into the village's mine.

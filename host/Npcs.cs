@@ -1,4 +1,4 @@
-// The NPCs and quest pieces of job 14, as the maps' prefabs held them, built in code from the game's own
+// The NPCs and quest pieces, as the maps' prefabs held them, built in code from the game's own
 // components: an NPC (Npc or one of its NPC_* classes) that talks with its Dialog when the character presses
 // ACTION by it (its "InteractTrigger", tag NPC on layer InteractItems), a talking sign (InteractDialogLauncher:
 // a dialog per talk, in turn), quests' pick-ups (a ship part of Gladys: a BaseItem with a QuestNotifier; the

@@ -1,4 +1,4 @@
-// Map 20's scenery that the map's scenes held beside the fight (job 19-20), built in code: the anteroom's wall
+// Map 20's scenery that the map's scenes held beside the fight, built in code: the anteroom's wall
 // screens (ScreenAnimator, ScreenAnimator_small: Map_20 breaks every screen it finds when FusionBot is beaten) drawn on
 // the back sorting layer (RendererSortingOrder), the camera tuner of the corridor before the room (GameCameraTuner),
 // Saiyanmonkey's afterimages (ShadowTrail), and the fusion's ripple (CircleRippleEffect, Map_20.prefabRippleEffect).

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Job 12: the boss fights in TestRoom_2 (Bosses.Arena picks the fight), played with the character's own gun.
+// The boss fights in TestRoom_2 (Bosses.Arena picks the fight), played with the character's own gun.
 public class BossesTests : GameTest {
 
 	// The HUD's boss bar while it is shown (null when hidden): its width (1000 = full) and name.

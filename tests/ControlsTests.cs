@@ -1,4 +1,4 @@
-// Job 5: the controls screens of the main menu: a key remapped on the keyboard screen, a gamepad button remapped
+// The controls screens of the main menu: a key remapped on the keyboard screen, a gamepad button remapped
 // on the gamepad screen, an axis calibrated on the calibration screen; saved when leaving (the user data store)
 // and read back on the next boot in the same data folder.
 using Rewired;

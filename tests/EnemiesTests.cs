@@ -1,4 +1,4 @@
-// Job 11: enemies. Booted at "TestRoom_1" (the maps' bare room: the character stands on the floor at
+// Enemies. Booted at "TestRoom_1" (the maps' bare room: the character stands on the floor at
 // Maps.TestRoomStartX, free floor ahead of him up to the water; an acid pool behind him, lava farther on), with a
 // generator or an enemy of host/Enemies.cs placed in the running map, or the room's own (its enemies' zone), or
 // at a map that holds the enemies of host/EnemiesAC.cs ("Map 14") or host/Enemies2.cs. The enemies are hit the

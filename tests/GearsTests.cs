@@ -1,4 +1,4 @@
-// Job 10, gears: in TestRoom_1 the player gets gears as the game gives them (a gear coupon picked up: GearsManager
+// Gears: in TestRoom_1 the player gets gears as the game gives them (a gear coupon picked up: GearsManager
 // makes it available and equips it) and uses them: the shield takes the hits, the drone shoots at enemies, the mine
 // launcher spends its mines and the mines gear refills them, the magnet pulls gems, the jet charger refills faster.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 18, the HUD: in TestRoom_1 the player display follows the character's HP and credit, the map's name slides
+// The HUD: in TestRoom_1 the player display follows the character's HP and credit, the map's name slides
 // in, the radar points at what is off screen, hits pop up their damage, kills in a row make a combo. The HUD is the
 // "HUD" prefab (host/Prefabs.cs) that HUDManager loads; the radar's targets are put in the map as it is built.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 13, items and breakables: in TestRoom_1 the character walks into pick-ups (a gem, a coupon, a golden idol, a
+// Items and breakables: in TestRoom_1 the character walks into pick-ups (a gem, a coupon, a golden idol, a
 // key, a chest's content), a weapon's shots break a vase and a wooden post that drop gems, walking pushes a box;
 // then the rules they rest on: what a map remembers of its pieces on the next visit, and junk carried (ACTION) and
 // thrown (FIRE) into the recycler. The pieces come from host/Items.cs, placed beside the character; the other maps'

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job 20, second half: the scripted events of Map_15, Map_16, Map_18, Map_19 and Map_20 on their scenes
+// The map scripts, second half: the scripted events of Map_15, Map_16, Map_18, Map_19 and Map_20 on their scenes
 // (host/MapScripts2.cs), played by walking, pressing ACTION and reading dialogs; the bosses' fights start from their
 // sequence triggers, and the killing blow goes through their HitInterface (the fights themselves are BossesTests').
 public class MapScripts2Tests : WorldTest {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 20, first half: the scripted events of Map 02 and 03 (host/World.cs) and Map 04, 05, 06 and 12
+// The map scripts, first half: the scripted events of Map 02 and 03 (host/World.cs) and Map 04, 05, 06 and 12
 // (host/MapScripts.cs) run by what the player does (walking into triggers, ACTION at a lever, shooting, talking), their
 // persistent state kept across a save and reload or a map transit, and the environment effects (backgrounds and their skies, clouds, a fluid fall, a dark zone,
 // fire, tiles' lighting).

@@ -1,4 +1,4 @@
-// Job 2: the main menu. Booted at "MainMenu" (the start itself is StartTests'): the title, focus moves, sub-screens
+// The main menu. Booted at "MainMenu" (the start itself is StartTests'): the title, focus moves, sub-screens
 // opened with ACCEPT and closed with CANCEL, the background that moves behind the title, and the exit option.
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Job 14, NPCs, dialogs and quests: in TestRoom_1 the character presses ACTION by an NPC and the HUD's dialog
+// NPCs, dialogs and quests: in TestRoom_1 the character presses ACTION by an NPC and the HUD's dialog
 // window types the conversation of its XML (sentences from the language's book), ACCEPT going on to the end; a quest
 // is given (an event zone), advanced by its items and completed (its dialog). Then the rules they rest on: the pause
 // while talking, a sign's dialogs in turn, events that fire once; and in the NPCs' maps (host/NpcMaps.cs), the lines

@@ -1,4 +1,4 @@
-// Job 4: the options screens of the main menu: video, language and game options, changed with the menu's buttons,
+// The options screens of the main menu: video, language and game options, changed with the menu's buttons,
 // saved when leaving (PlayerPrefs) and read back on the next boot in the same data folder.
 using UnityEngine;
 using Xunit;

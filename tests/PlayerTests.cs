@@ -1,4 +1,4 @@
-// Job 8, the player: walk, jump, jetpack, fluids, damage and death -- in TestRoom_1 (floor, a save point and an acid
+// The player: walk, jump, jetpack, fluids, damage and death -- in TestRoom_1 (floor, a save point and an acid
 // pool left of the start, water and lava pools to the right) with the keyboard; and Map 01, where a new game starts.
 // The respawn at a save point after death is SavePointTests'.
 using UnityEngine;

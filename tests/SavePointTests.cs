@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 17: save points (ACTION at one saves), and the game over's "load saved" back to the point.
+// Save points (ACTION at one saves), and the game over's "load saved" back to the point.
 public class SavePointTests : WorldTest {
 	[Fact]
 	public void ReloadingTheLastSaveBringsBackTheMapThePointAndTheSavedState() {

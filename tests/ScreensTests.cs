@@ -1,4 +1,4 @@
-// Job 19, the in-game screens: the pause menu (PAUSE), the game over screen (the character's death), the stats and
+// The in-game screens: the pause menu (PAUSE), the game over screen (the character's death), the stats and
 // map screen (MAP: ShopCameraControl turns to the map's StatsScreen, host/Hud.cs) and the play timer (PlaygameTimer)
 // -- in TestRoom_1, and Map 02 / Map 03 (host/World.cs) for the map kept between visits.
 using System.Linq;

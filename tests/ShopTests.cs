@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 15: the shop (ACTION at Map 02's shop machine), its slots from the Shop prefab, played with the pad.
+// The shop (ACTION at Map 02's shop machine), its slots from the Shop prefab, played with the pad.
 public class ShopTests : WorldTest {
 	static ShopManager Shop { get { return ShopManager.instance; } }
 	static WeaponsManager.WeaponsManagerStatus Weapons { get { return Status.allWeaponsStatus; } }

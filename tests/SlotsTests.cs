@@ -1,4 +1,4 @@
-// Job 3: the game slots of the main menu: a game saved at a save point shown in its slot and loaded from it, the
+// The game slots of the main menu: a game saved at a save point shown in its slot and loaded from it, the
 // slot deleted through its confirm window, a new game started in an empty slot (the prologue, Map 00).
 using System.IO;
 using System.Reflection;

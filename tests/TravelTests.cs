@@ -57,7 +57,7 @@ public abstract class WorldTest : GameTest {
 	}
 }
 
-// Job 16: doors, map transits and teleports between Map 02 and Map 03 (host/World.cs); the laser door (Map 03)
+// Doors, map transits and teleports between Map 02 and Map 03 (host/World.cs); the laser door (Map 03)
 // and cell door (Map 18) where host/Interactables.cs builds them.
 public class TravelTests : WorldTest {
 	[Fact]

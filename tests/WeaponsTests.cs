@@ -1,4 +1,4 @@
-// Job 9, weapons: in TestRoom_1 the player gets weapons as the game gives them (a weapon coupon picked up, then
+// Weapons: in TestRoom_1 the player gets weapons as the game gives them (a weapon coupon picked up, then
 // equipped to a slot as the shop does), holds FIRE1 / FIRE2, and the weapons' shots fly, hit crates and explode.
 using System;
 using System.Collections.Generic;
