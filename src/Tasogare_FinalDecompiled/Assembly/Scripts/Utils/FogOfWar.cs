@@ -51,11 +51,11 @@ public class FogOfWar : MonoBehaviour
 	{
 		if (this.fogOfWarMesh)
 		{
-			this.textureFog = new Texture2D(Mathf.CeilToInt(this.fogOfWarMesh.bounds.size.x * (float)this.mapMan.pixelsPerMeter), Mathf.CeilToInt(this.fogOfWarMesh.bounds.size.y * (float)this.mapMan.pixelsPerMeter), TextureFormat.RGBA4444, false);
+			this.textureFog = new Texture2D(Mathf.CeilToInt(this.fogOfWarMesh.bounds.size.x * this.mapMan.pixelsPerMeter), Mathf.CeilToInt(this.fogOfWarMesh.bounds.size.y * this.mapMan.pixelsPerMeter), TextureFormat.RGBA4444, false);
 			this.textureFog.filterMode = FilterMode.Point;
 			this.fogOfWarMesh.material.mainTexture = this.textureFog;
 		}
-		this.posInTexture = new Vector2(this.textureFog.width / 2 + this.mapMan.initMark.localPosition.x * (float)this.mapMan.pixelsPerMeter, this.textureFog.height / 2 + this.mapMan.initMark.localPosition.y * (float)this.mapMan.pixelsPerMeter);
+		this.posInTexture = new Vector2(this.textureFog.width / 2 + this.mapMan.initMark.localPosition.x * this.mapMan.pixelsPerMeter, this.textureFog.height / 2 + this.mapMan.initMark.localPosition.y * this.mapMan.pixelsPerMeter);
 		this.radiusIn2 = this.radiusIn * this.radiusIn;
 		this.radiusOut2 = this.radiusOut * this.radiusOut;
 		this.drawAllFog(false);
@@ -65,8 +65,8 @@ public class FogOfWar : MonoBehaviour
 	{
 		if (this.mapMan)
 		{
-			this.eraserWidth = Mathf.CeilToInt((this.mapMan.finiMark.localPosition.x - this.mapMan.initMark.localPosition.x) * (float)this.mapMan.pixelsPerMeter / this.sizeTilePant.x);
-			this.eraserHeight = Mathf.CeilToInt((this.mapMan.finiMark.localPosition.y - this.mapMan.initMark.localPosition.y) * (float)this.mapMan.pixelsPerMeter / this.sizeTilePant.y);
+			this.eraserWidth = Mathf.CeilToInt((this.mapMan.finiMark.localPosition.x - this.mapMan.initMark.localPosition.x) * this.mapMan.pixelsPerMeter / this.sizeTilePant.x);
+			this.eraserHeight = Mathf.CeilToInt((this.mapMan.finiMark.localPosition.y - this.mapMan.initMark.localPosition.y) * this.mapMan.pixelsPerMeter / this.sizeTilePant.y);
 			if (this.eraserWidth > 0 && this.eraserHeight > 0)
 			{
 				this.eraserMap = fogofwar;
@@ -78,37 +78,37 @@ public class FogOfWar : MonoBehaviour
 
 	public void setFogWithPlayer(Vector2 posCamInTextureMap)
 	{
-		int num = Mathf.FloorToInt(posCamInTextureMap.x * (float)this.mapMan.pixelsPerMeter / this.sizeTilePant.x);
-		int num2 = Mathf.FloorToInt(posCamInTextureMap.y * (float)this.mapMan.pixelsPerMeter / this.sizeTilePant.y);
+		int centerTileX = Mathf.FloorToInt(posCamInTextureMap.x * this.mapMan.pixelsPerMeter / this.sizeTilePant.x);
+		int centerTileY = Mathf.FloorToInt(posCamInTextureMap.y * this.mapMan.pixelsPerMeter / this.sizeTilePant.y);
 		for (int i = -1; i < 2; i++)
 		{
-			int num3 = num2 + i;
+			int tileY = centerTileY + i;
 			for (int j = -2; j < 3; j++)
 			{
-				int num4 = num + j;
-				if (num4 < 0)
+				int tileX = centerTileX + j;
+				if (tileX < 0)
 				{
-					num4 = 0;
+					tileX = 0;
 				}
-				else if (num4 > this.eraserWidth - 1)
+				else if (tileX > this.eraserWidth - 1)
 				{
-					num4 = this.eraserWidth - 1;
+					tileX = this.eraserWidth - 1;
 				}
-				if (num3 < 0)
+				if (tileY < 0)
 				{
-					num3 = 0;
+					tileY = 0;
 				}
-				else if (num3 > this.eraserHeight - 1)
+				else if (tileY > this.eraserHeight - 1)
 				{
-					num3 = this.eraserHeight - 1;
+					tileY = this.eraserHeight - 1;
 				}
-				int num5 = num3 * this.eraserWidth + num4;
-				if (!this.eraserMap[num5] && !this.drawMap[num5])
+				int tileIndex = tileY * this.eraserWidth + tileX;
+				if (!this.eraserMap[tileIndex] && !this.drawMap[tileIndex])
 				{
-					this.eraserCircleTexture(this.textureFog, (int)((float)num4 * this.sizeTilePant.x + this.sizeTilePant_2.x + this.posInTexture.x), (int)((float)num3 * this.sizeTilePant.y + this.sizeTilePant_2.y + this.posInTexture.y), this.radiusIn2, this.radiusOut2, this.colorFogIn, this.colorFogOut);
-					this.drawMap[num5] = true;
+					this.eraserCircleTexture(this.textureFog, (int)((float)tileX * this.sizeTilePant.x + this.sizeTilePant_2.x + this.posInTexture.x), (int)((float)tileY * this.sizeTilePant.y + this.sizeTilePant_2.y + this.posInTexture.y), this.radiusIn2, this.radiusOut2, this.colorFogIn, this.colorFogOut);
+					this.drawMap[tileIndex] = true;
 				}
-				this.eraserMap[num5] = true;
+				this.eraserMap[tileIndex] = true;
 			}
 		}
 	}
@@ -121,11 +121,11 @@ public class FogOfWar : MonoBehaviour
 			{
 				for (int j = 0; j < this.eraserWidth; j += increment)
 				{
-					int num = i * this.eraserWidth + j;
-					if (this.eraserMap[num] && !this.drawMap[num])
+					int tileIndex = i * this.eraserWidth + j;
+					if (this.eraserMap[tileIndex] && !this.drawMap[tileIndex])
 					{
 						this.eraserCircleTexture(this.textureFog, (int)((float)j * this.sizeTilePant.x + this.sizeTilePant_2.x + this.posInTexture.x), (int)((float)i * this.sizeTilePant.y + this.sizeTilePant_2.y + this.posInTexture.y), this.radiusIn2, this.radiusOut2, this.colorFogIn, this.colorFogOut);
-						this.drawMap[num] = true;
+						this.drawMap[tileIndex] = true;
 					}
 				}
 			}
@@ -137,10 +137,10 @@ public class FogOfWar : MonoBehaviour
 	{
 		for (int i = -this.radiusOut; i <= this.radiusOut; i++)
 		{
-			int num = i * i;
+			int distY2 = i * i;
 			for (int j = -this.radiusOut; j <= this.radiusOut; j++)
 			{
-				if (j * j + num <= radiusOut2)
+				if (j * j + distY2 <= radiusOut2)
 				{
 					texture2D.SetPixel(originX + j, originY + i, colorIn);
 				}
@@ -152,13 +152,13 @@ public class FogOfWar : MonoBehaviour
 	{
 		for (int i = -this.radiusOut; i <= this.radiusOut; i++)
 		{
-			int num2 = i * i;
+			int distY2 = i * i;
 			for (int j = -this.radiusOut; j <= this.radiusOut; j++)
 			{
-				int num = j * j;
-				if (num + num2 <= radiusOut2)
+				int distX2 = j * j;
+				if (distX2 + distY2 <= radiusOut2)
 				{
-					if (num + num2 <= radiusIn2)
+					if (distX2 + distY2 <= radiusIn2)
 					{
 						pixels[originX + j + (originY + i) * this.textureFog.width] = colorIn;
 					}
@@ -187,10 +187,10 @@ public class FogOfWar : MonoBehaviour
 		if (this.textureFog != null && this.mapMan != null)
 		{
 			this.fillFogRectangle(this.textureFog, new Rect(0f, 0f, (float)this.textureFog.width, (float)this.textureFog.height), new Color(0f, 0f, 0f, 0f));
-			Vector2 vector = new Vector2(this.textureFog.width / 2 + this.mapMan.initMark.localPosition.x * (float)this.mapMan.pixelsPerMeter, this.textureFog.height / 2 + this.mapMan.initMark.localPosition.y * (float)this.mapMan.pixelsPerMeter);
-			this.widthTextureFog = (int)((this.mapMan.finiMark.localPosition.x - this.mapMan.initMark.localPosition.x) * (float)this.mapMan.pixelsPerMeter);
-			this.heightTextureFog = (int)((this.mapMan.finiMark.localPosition.y - this.mapMan.initMark.localPosition.y) * (float)this.mapMan.pixelsPerMeter);
-			this.fillFogRectangle(this.textureFog, new Rect(vector.x, vector.y, (float)this.widthTextureFog, (float)this.heightTextureFog), this.colorFog);
+			Vector2 initPosInTexture = new Vector2(this.textureFog.width / 2 + this.mapMan.initMark.localPosition.x * this.mapMan.pixelsPerMeter, this.textureFog.height / 2 + this.mapMan.initMark.localPosition.y * this.mapMan.pixelsPerMeter);
+			this.widthTextureFog = (int)((this.mapMan.finiMark.localPosition.x - this.mapMan.initMark.localPosition.x) * this.mapMan.pixelsPerMeter);
+			this.heightTextureFog = (int)((this.mapMan.finiMark.localPosition.y - this.mapMan.initMark.localPosition.y) * this.mapMan.pixelsPerMeter);
+			this.fillFogRectangle(this.textureFog, new Rect(initPosInTexture.x, initPosInTexture.y, (float)this.widthTextureFog, (float)this.heightTextureFog), this.colorFog);
 			if (apply)
 			{
 				this.textureFog.Apply();
