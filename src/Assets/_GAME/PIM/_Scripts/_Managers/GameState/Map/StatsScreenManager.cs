@@ -134,10 +134,10 @@ public class StatsScreenManager : MonoBehaviour
     public void loadMapAndAssign(string mapName){
          
          if(mapRenderer!=null){
-            Texture text = Resources.Load(mapName) as Texture;
-            if (text)
+            Texture mapTexture = Resources.Load(mapName) as Texture;
+            if (mapTexture)
             {
-                mapRenderer.material.mainTexture = text;
+                mapRenderer.material.mainTexture = mapTexture;
             }
             else
             {
