@@ -46,10 +46,10 @@ public class GroundChecker : MonoBehaviour
 		this.areaPointA.y = base.transform.position.y + this.areaPointAOffset.y;
 		this.areaPointB.x = base.transform.position.x + this.areaPointBOffset.x;
 		this.areaPointB.y = base.transform.position.y + this.areaPointBOffset.y;
-		int num = Physics2D.OverlapAreaNonAlloc(this.areaPointA, this.areaPointB, this.checkResults, GroundChecker.groundedLayerMask);
-		this.isGrounded = (num > 0);
-		num = Physics2D.OverlapAreaNonAlloc(this.areaPointA, this.areaPointB, this.checkResults, GroundChecker.overEnemyLayerMask);
-		this.isOverEnemy = (this.isCharacter ? (num > 0) : (num > 1));
+		int hitCount = Physics2D.OverlapAreaNonAlloc(this.areaPointA, this.areaPointB, this.checkResults, GroundChecker.groundedLayerMask);
+		this.isGrounded = (hitCount > 0);
+		hitCount = Physics2D.OverlapAreaNonAlloc(this.areaPointA, this.areaPointB, this.checkResults, GroundChecker.overEnemyLayerMask);
+		this.isOverEnemy = (this.isCharacter ? (hitCount > 0) : (hitCount > 1));
 	}
 
 	public ContactDamage GetDamageComponent()
@@ -58,16 +58,16 @@ public class GroundChecker : MonoBehaviour
 		this.areaPointA.y = base.transform.position.y + this.areaPointAOffset.y;
 		this.areaPointB.x = base.transform.position.x + this.areaPointBOffset.x;
 		this.areaPointB.y = base.transform.position.y + this.areaPointBOffset.y;
-		int num;
-		num = Physics2D.OverlapAreaNonAlloc(this.areaPointA, this.areaPointB, this.checkResults, GroundChecker.groundedLayerMask);
-		if (num > 0)
+		int hitCount;
+		hitCount = Physics2D.OverlapAreaNonAlloc(this.areaPointA, this.areaPointB, this.checkResults, GroundChecker.groundedLayerMask);
+		if (hitCount > 0)
 		{
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < hitCount; i++)
 			{
-				ContactDamage component = this.checkResults[i].GetComponent<ContactDamage>();
-				if (component != null)
+				ContactDamage contactDamage = this.checkResults[i].GetComponent<ContactDamage>();
+				if (contactDamage != null)
 				{
-					return component;
+					return contactDamage;
 				}
 			}
 		}
@@ -82,11 +82,11 @@ public class GroundChecker : MonoBehaviour
 
 	private void OnDrawGizmos()
 	{
-		Color color = Gizmos.color;
+		Color previousColor = Gizmos.color;
 		Gizmos.color = Color.yellow;
 		Gizmos.DrawWireCube(base.transform.position + (Vector3)this.checkerOffset, this.checkerSize);
 		Gizmos.DrawWireSphere(base.transform.position + (Vector3)this.groundPropertiesDetectPoint, 0.03f);
-		Gizmos.color = color;
+		Gizmos.color = previousColor;
 	}
 
 	private Vector2 areaPointAOffset = Vector2.zero;
