@@ -59,10 +59,10 @@ public class MenuUIItem : MonoBehaviour {
 	public void SetEnabled(bool state)
 	{
 		this.menuUIItemInfo.isUIEnabled = state;
-		Collider component = base.GetComponent<Collider>();
-		if (component != null)
+		Collider itemCollider = base.GetComponent<Collider>();
+		if (itemCollider != null)
 		{
-			component.enabled = state;
+			itemCollider.enabled = state;
 		}
 	}
 
@@ -112,15 +112,15 @@ public class MenuUIItem : MonoBehaviour {
 
 	private IEnumerator SimulateClick()
 	{
-		tk2dUIItem tk = base.GetComponent<tk2dUIItem>();
-		tk2dUITouch e = default(tk2dUITouch);
+		tk2dUIItem uiItem = base.GetComponent<tk2dUIItem>();
+		tk2dUITouch touch = default(tk2dUITouch);
 		this.menuUIItemInfo.isClicking = true;
 		this.myMenuScreen.SetControlClicking(true);
-		tk.Press(e);
+		uiItem.Press(touch);
 		yield return new WaitForSeconds(0.1f);
 		this.menuUIItemInfo.isClicking = false;
 		this.myMenuScreen.SetControlClicking(false);
-		tk.Release();
+		uiItem.Release();
 		yield break;
 	}
 

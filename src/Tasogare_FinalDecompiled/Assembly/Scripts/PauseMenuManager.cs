@@ -23,10 +23,10 @@ public class PauseMenuManager : MenuManager {
 	protected override void Awake()
 	{
 		base.Awake();
-		MenuScreen[] array = this.menuScreens;
-		for (int i = 0; i < array.Length; i++)
+		MenuScreen[] screens = this.menuScreens;
+		for (int i = 0; i < screens.Length; i++)
 		{
-			MenuScreen menuScreen = array[i];
+			MenuScreen menuScreen = screens[i];
 			menuScreen.myMenuManager = this;
 			menuScreen.myFocusManager = this.focusManager;
 		}
@@ -121,10 +121,10 @@ public class PauseMenuManager : MenuManager {
 
 	public void OnLanguageChanged()
 	{
-		Translator[] array = this.translators;
-		for (int i = 0; i < array.Length; i++)
+		Translator[] allTranslators = this.translators;
+		for (int i = 0; i < allTranslators.Length; i++)
 		{
-			Translator translator = array[i];
+			Translator translator = allTranslators[i];
 			translator.Translate();
 		}
 	}

@@ -18,12 +18,12 @@ public class ScreenPause : MenuScreen
 		}
 		else
 		{
-			bool flag = base.ManageInput();
-			if (!flag && this.myFocusManager.cancelButtonDown)
+			bool handled = base.ManageInput();
+			if (!handled && this.myFocusManager.cancelButtonDown)
 			{
 				this.ContinueClicked();
 			}
-			result = flag;
+			result = handled;
 		}
 		return result;
 	}
