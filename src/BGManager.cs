@@ -27,9 +27,9 @@ public class BGManager : MonoBehaviour {
 		get
 		{
 			if (_instance == null) {
-				GameObject tempObj = Instantiate(Resources.Load("BGManager")) as GameObject;
-				_instance = tempObj.GetComponent<BGManager>();
-				DontDestroyOnLoad (tempObj);
+				GameObject bgManagerObject = Instantiate(Resources.Load("BGManager")) as GameObject;
+				_instance = bgManagerObject.GetComponent<BGManager>();
+				DontDestroyOnLoad (bgManagerObject);
 			}
 
 			return _instance;
@@ -98,8 +98,8 @@ public class BGManager : MonoBehaviour {
 		this.bgImageSizes = new Vector2[(int)eBGType.MAX_BG_TYPE];
 		this.bgImageSizes [0] = Vector2.zero;
 		for (eBGType type = eBGType.NIGHT_SKY; type != eBGType.MAX_BG_TYPE; ++type) {
-			Object obj = Resources.Load(bgResourceName [(int)type]);
-			this.backgrounds [(int)type] = Instantiate(obj, this.transform) as GameObject;
+			Object bgPrefab = Resources.Load(bgResourceName [(int)type]);
+			this.backgrounds [(int)type] = Instantiate(bgPrefab, this.transform) as GameObject;
 			this.backgrounds [(int)type].transform.localPosition = Vector3.zero;
 			this.bgImageSizes [(int)type] = new Vector2(bgImageWidth[(int)type], 
 				bgImageHeigth[(int)type]);
