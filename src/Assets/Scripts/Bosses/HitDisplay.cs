@@ -22,7 +22,7 @@ public class HitDisplay : MonoBehaviour
 
 	void Update()
     {
-        hpBarScale.x = numHits == 0 ? 0.0f : (float)((float)numHits / (float)maxHits);
+        hpBarScale.x = numHits == 0 ? 0.0f : ((float)numHits / (float)maxHits);
         hpBarSpr.scale = new Vector3( hpBarScale.x, hpBarSpr.scale.y, hpBarSpr.scale.z );
         textMesh.text = time.ToString();
 	}
