@@ -249,12 +249,12 @@ public class Dialog : MonoBehaviour
                 dialogWindows.oneConversation = true;
                 oneActiveDialog = true;
 
-                foreach (DialogsManager.Character c in GameState.instance.dialogsManager.characters)
+                foreach (DialogsManager.Character character in GameState.instance.dialogsManager.characters)
                 {
-                    c.voiceIndex = 0;
-                    if (c.voices != null && c.voices.Length > 1)
+                    character.voiceIndex = 0;
+                    if (character.voices != null && character.voices.Length > 1)
                     {
-                        Utils.Shuffle(c.voiceSequence);
+                        Utils.Shuffle(character.voiceSequence);
                     }
                 }
 
@@ -379,9 +379,9 @@ public class Dialog : MonoBehaviour
         }
         else
         {
-            foreach (XmlNode node in characterNodes)
+            foreach (XmlNode characterNode in characterNodes)
             {
-                XmlNodeList paragraphNodes = node.SelectNodes("child::node()");
+                XmlNodeList paragraphNodes = characterNode.SelectNodes("child::node()");
                 if (paragraphNodes.Count == 0)
                 {
                     Debug.LogError("> Dialog : Problema al cargar el xml " + textXML.text + "! \n");
@@ -404,7 +404,7 @@ public class Dialog : MonoBehaviour
                         else
                         {
                             DialogsManager.Character character = new DialogsManager.Character();
-                            character.name = node.Name;
+                            character.name = characterNode.Name;
                             character.paragraph = new List<string>();
                             character.sequenceIndex = -1;
                             try
@@ -582,14 +582,14 @@ public class Dialog : MonoBehaviour
             dialogWindows.setAvatarAndColor(0, Color.gray);                
     }
 
-    void activeCursorAndValidate(bool val)
+    void activeCursorAndValidate(bool active)
     {
-        validate = val;
+        validate = active;
         currentTimer = automaticBehaviour.timeWaitFinal;
-        activeCursor(val);
+        activeCursor(active);
     }
 
-    void activeCursor(bool val)
+    void activeCursor(bool active)
     {
         if (dialogWindows)
         {
@@ -599,7 +599,7 @@ public class Dialog : MonoBehaviour
             }
             else
             {
-                dialogWindows.activeCursor(val);
+                dialogWindows.activeCursor(active);
             }
         }
     }
