@@ -57,8 +57,8 @@ protected override void Start()
 			return;
 		}
 		actionsListCreated = true;
-		int[] array = new int[11] { 0, 0, 1, 1, 12, 2, 3, 4, 5, 6, 7 };
-		AxisRange[] array2 = new AxisRange[11]
+		int[] actionIds = new int[11] { 0, 0, 1, 1, 12, 2, 3, 4, 5, 6, 7 };
+		AxisRange[] ranges = new AxisRange[11]
 		{
 			AxisRange.Positive,
 			AxisRange.Negative,
@@ -72,7 +72,7 @@ protected override void Start()
 			AxisRange.Positive,
 			AxisRange.Positive
 		};
-		GameInputManager.eButtonType[] array3 = new GameInputManager.eButtonType[11]
+		GameInputManager.eButtonType[] gameButtons = new GameInputManager.eButtonType[11]
 		{
 			GameInputManager.eButtonType.UP,
 			GameInputManager.eButtonType.DOWN,
@@ -86,14 +86,14 @@ protected override void Start()
 			GameInputManager.eButtonType.MAP,
 			GameInputManager.eButtonType.PAUSE
 		};
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < actionIds.Length; i++)
 		{
 			GameInputManager.ActionData actionData = new GameInputManager.ActionData();
-			actionData.action = ReInput.mapping.GetAction(array[i]);
-			actionData.actionRange = array2[i];
+			actionData.action = ReInput.mapping.GetAction(actionIds[i]);
+			actionData.actionRange = ranges[i];
 			actionData.elementName = "";
 			actionData.actionElementMapID = -1;
-			actionData.gameButton = array3[i];
+			actionData.gameButton = gameButtons[i];
 			actionsList.Add(actionData);
 		}
 		UpdateActionsListElementsData();
@@ -114,36 +114,36 @@ protected override void Start()
 	{
 		if (currentControllerMap == null)
 		{
-			foreach (GameInputManager.ActionData actions in actionsList)
+			foreach (GameInputManager.ActionData actionData in actionsList)
 			{
-				actions.elementName = "...";
-				actions.actionElementMapID = -1;
+				actionData.elementName = "...";
+				actionData.actionElementMapID = -1;
 			}
 			return;
 		}
-		foreach (GameInputManager.ActionData actions2 in actionsList)
+		foreach (GameInputManager.ActionData actionData in actionsList)
 		{
-			ActionElementMap elementMapForAction = GetElementMapForAction(actions2.action.id, actions2.actionRange);
+			ActionElementMap elementMapForAction = GetElementMapForAction(actionData.action.id, actionData.actionRange);
 			if (elementMapForAction != null)
 			{
-				actions2.elementName = elementMapForAction.elementIdentifierName;
-				actions2.actionElementMapID = elementMapForAction.id;
+				actionData.elementName = elementMapForAction.elementIdentifierName;
+				actionData.actionElementMapID = elementMapForAction.id;
 			}
 			else
 			{
-				actions2.elementName = "...";
-				actions2.actionElementMapID = -1;
+				actionData.elementName = "...";
+				actionData.actionElementMapID = -1;
 			}
 		}
 	}
 
 	private ActionElementMap GetElementMapForAction(int actionId, AxisRange actionRange)
 	{
-		foreach (ActionElementMap item in currentControllerMap.ElementMapsWithAction(actionId))
+		foreach (ActionElementMap elementMap in currentControllerMap.ElementMapsWithAction(actionId))
 		{
-			if (item.ShowInField(actionRange))
+			if (elementMap.ShowInField(actionRange))
 			{
-				return item;
+				return elementMap;
 			}
 		}
 		return null;
@@ -155,13 +155,13 @@ protected override void Start()
 		{
 			return false;
 		}
-		bool flag = base.ManageInput();
-		if (!flag && myFocusManager.cancelButtonDown)
+		bool handled = base.ManageInput();
+		if (!handled && myFocusManager.cancelButtonDown)
 		{
 			BackClicked();
-			flag = true;
+			handled = true;
 		}
-		return flag;
+		return handled;
 	}
 
 	private void RefreshKeyValues()
@@ -169,11 +169,11 @@ protected override void Start()
 		UpdateActionsListElementsData();
 		for (int i = 0; i < actionsList.Count; i++)
 		{
-			tk2dTextMesh component = options[i + 6].transform.Find("Text").GetComponent<tk2dTextMesh>();
-			component.text = actionsList[i].elementName;
-			if (component.text == "...")
+			tk2dTextMesh keyText = options[i + 6].transform.Find("Text").GetComponent<tk2dTextMesh>();
+			keyText.text = actionsList[i].elementName;
+			if (keyText.text == "...")
 			{
-				Vector3 position = component.transform.position;
+				Vector3 position = keyText.transform.position;
 				position.z += 0.001f;
 				UnityEngine.Object.Instantiate(warningSignal, position, warningSignal.transform.rotation, SceneContainer.instance.transform);
 			}
@@ -220,8 +220,7 @@ protected override void Start()
 					context.controllerMap = controllerMap;
 					context.actionRange = actionData.actionRange;
 					context.actionElementMapToReplace = controllerMap.GetElementMap(actionData.actionElementMapID);
-					InputMapper.Context context2 = context;
-					inputMapper.Start(context2);
+					inputMapper.Start(context);
 				}
 			}
 		}
@@ -263,17 +262,17 @@ protected override void Start()
 	private void OnInputMapperConflict(InputMapper.ConflictFoundEventData data)
 	{
 		GameInputManager.eButtonType gameButton = actionsList[currRemapKeyIndex].gameButton;
-		bool flag = false;
+		bool hasConflict = false;
 		foreach (ElementAssignmentConflictInfo conflict in data.conflicts)
 		{
 			if (!GameInputManager.instance.CheckActionsConflicts(gameButton, conflict.elementMap))
 			{
 				continue;
 			}
-			flag = true;
+			hasConflict = true;
 			break;
 		}
-		if (flag)
+		if (hasConflict)
 		{
 			data.responseCallback.Invoke(InputMapper.ConflictResponse.Replace);
 		}
