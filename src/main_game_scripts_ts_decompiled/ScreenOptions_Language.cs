@@ -32,12 +32,12 @@ protected override void Start()
 		{
 			return false;
 		}
-		bool flag = base.ManageInput();
-		if (!flag && myFocusManager.cancelButtonDown)
+		bool handled = base.ManageInput();
+		if (!handled && myFocusManager.cancelButtonDown)
 		{
 			BackClicked();
 		}
-		return flag;
+		return handled;
 	}
 
 	private void ChangeLanguage()

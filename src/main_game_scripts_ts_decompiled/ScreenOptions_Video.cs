@@ -32,8 +32,8 @@ protected override void Start()
 		{
 			return false;
 		}
-		bool flag = base.ManageInput();
-		if (!flag)
+		bool handled = base.ManageInput();
+		if (!handled)
 		{
 			if (GameInputManager.instance.GetButtonDown(GameInputManager.eButtonType.MENU_LEFT))
 			{
@@ -76,7 +76,7 @@ protected override void Start()
 				BackClicked();
 			}
 		}
-		return flag;
+		return handled;
 	}
 
 	private void ChangeScreenMode()
@@ -105,8 +105,8 @@ protected override void Start()
 		}
 		else if (sense == 1 && GameState.instance.gameOptions.screenSize < Global.eScreenSize.ZOOM_3X)
 		{
-			ref Global.eScreenSize screenSize2 = ref GameState.instance.gameOptions.screenSize;
-			screenSize2 = (Global.eScreenSize)((int)screenSize2 + 1);
+			ref Global.eScreenSize screenSize = ref GameState.instance.gameOptions.screenSize;
+			screenSize = (Global.eScreenSize)((int)screenSize + 1);
 		}
 		GameState.instance.SetupCurrentVideoMode();
 		ShowCurrentValues();
@@ -124,8 +124,8 @@ protected override void Start()
 		}
 		else if (sense == 1 && GameState.instance.gameOptions.filterMode < FilterMode.Trilinear)
 		{
-			ref FilterMode filterMode2 = ref GameState.instance.gameOptions.filterMode;
-			filterMode2 = (FilterMode)((int)filterMode2 + 1);
+			ref FilterMode filterMode = ref GameState.instance.gameOptions.filterMode;
+			filterMode = (FilterMode)((int)filterMode + 1);
 		}
 		GameState.instance.SetupCurrentVideoMode();
 		ShowCurrentValues();
