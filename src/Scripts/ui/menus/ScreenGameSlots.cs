@@ -309,11 +309,11 @@ public class ScreenGameSlots : MenuScreen
 		SetSlotsActive(false);
 
 		confirmWindow.SetActive(true);
-		Transform t = confirmWindow.transform.Find("TxtConfirm");
-		t.GetComponent<tk2dTextMesh>().text = Langs._tr("DELETE GAME") + " " + (currentSelectedSlot + 1) + ".\n" + Langs._tr("Are you sure?");
+		Transform textTransform = confirmWindow.transform.Find("TxtConfirm");
+		textTransform.GetComponent<tk2dTextMesh>().text = Langs._tr("DELETE GAME") + " " + (currentSelectedSlot + 1) + ".\n" + Langs._tr("Are you sure?");
 
-		t = confirmWindow.transform.Find("OptYES").Find("Text");
-		t.GetComponent<tk2dTextMesh>().text = Langs._tr("YES");
+		textTransform = confirmWindow.transform.Find("OptYES").Find("Text");
+		textTransform.GetComponent<tk2dTextMesh>().text = Langs._tr("YES");
 
 		myFocusManager.SetFocusedItem ( options[4], true );
 	}

@@ -105,16 +105,16 @@ public class ScreenOptions_Game : MenuScreen
   // 1 More
   private void ModifyBGMVolume(int sense)
   {
-    float result = SoundManager.instance.bgmMasterVolume;
+    float volume = SoundManager.instance.bgmMasterVolume;
 
     if(sense < 0)
-      result -= 0.1f;
+      volume -= 0.1f;
     else if(sense > 0)
-      result += 0.1f;
+      volume += 0.1f;
     else
-      result = 0f;
+      volume = 0f;
 
-    SoundManager.instance.SetBGMVolume(result);
+    SoundManager.instance.SetBGMVolume(volume);
 
     ShowCurrentValues();
   }
@@ -125,16 +125,16 @@ public class ScreenOptions_Game : MenuScreen
   // 1 More
   private void ModifyFXVolume(int sense)
   {
-    float result = SoundManager.instance.fxMasterVolume;
+    float volume = SoundManager.instance.fxMasterVolume;
 
     if(sense < 0)
-      result -= 0.1f;
+      volume -= 0.1f;
     else if(sense > 0)
-      result += 0.1f;
+      volume += 0.1f;
     else
-      result = 0f;
+      volume = 0f;
 
-    SoundManager.instance.SetFXVolume(result);
+    SoundManager.instance.SetFXVolume(volume);
 
     ShowCurrentValues();
   }
