@@ -123,9 +123,9 @@ public class GameInputManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				GameObject obj = Instantiate( Resources.Load("Rewired Input Manager") as GameObject );
-				DontDestroyOnLoad(obj);
-				_instance = obj.GetComponent<GameInputManager>();
+				GameObject inputManagerObject = Instantiate( Resources.Load("Rewired Input Manager") as GameObject );
+				DontDestroyOnLoad(inputManagerObject);
+				_instance = inputManagerObject.GetComponent<GameInputManager>();
 			}
 			return _instance;
 		}
@@ -463,18 +463,18 @@ public class GameInputManager : MonoBehaviour
 
 		if (aem == null) return null;
 
-		ControllerGlyphs.GlyphInfo ret;
+		ControllerGlyphs.GlyphInfo glyphInfo;
 		if (controller.type == ControllerType.Joystick)
 		{
 			// join glyph with the AEM elementIdentifierId and joystick hardwareTypeGuid
-			ret = ControllerGlyphs.instance.GetJoystickGlyphInfo(controller.hardwareTypeGuid, aem.elementIdentifierId);
+			glyphInfo = ControllerGlyphs.instance.GetJoystickGlyphInfo(controller.hardwareTypeGuid, aem.elementIdentifierId);
 		}
 		else
 		{
 			// join glyph with the AEM keyCode
-			ret = ControllerGlyphs.instance.GetKeyboardGlyphInfo(aem.keyCode);
+			glyphInfo = ControllerGlyphs.instance.GetKeyboardGlyphInfo(aem.keyCode);
 		}
-		return ret;
+		return glyphInfo;
 	}
 
 	private ActionElementMap GetAEMForMovementAxis(Controller controller, eButtonType buttonType)
