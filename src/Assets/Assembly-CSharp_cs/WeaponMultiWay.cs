@@ -80,58 +80,58 @@ public class WeaponMultiWay : BaseWeapon
             return;
         }
         this.shotSourcePosition = this.shotStartPos1.position;
-        float num = (this.lookDirection != Global.eDirection.LEFT) ? 0f : 180f;
-        float[] array = null;
-        int num2 = 0;
-        int num3 = 0;
+        float baseAngle = (this.lookDirection != Global.eDirection.LEFT) ? 0f : 180f;
+        float[] shotAngles = null;
+        int shotCount = 0;
+        int prefabIndex = 0;
         switch (this.currentLevel)
         {
             case 0:
             case 1:
                 {
-                    num2 = 3;
-                    array = WeaponMultiWay.shotAngles3;
-                    num3 = 0;
+                    shotCount = 3;
+                    shotAngles = WeaponMultiWay.shotAngles3;
+                    prefabIndex = 0;
                     break;
                 }
             case 2:
             case 3:
                 {
-                    num2 = 4;
-                    array = WeaponMultiWay.shotAngles4;
-                    num3 = 1;
+                    shotCount = 4;
+                    shotAngles = WeaponMultiWay.shotAngles4;
+                    prefabIndex = 1;
                     break;
                 }
             case 4:
                 {
-                    num2 = 5;
-                    array = WeaponMultiWay.shotAngles5;
-                    num3 = 1;
+                    shotCount = 5;
+                    shotAngles = WeaponMultiWay.shotAngles5;
+                    prefabIndex = 1;
                     break;
                 }
             case 5:
                 {
-                    num2 = 5;
-                    array = WeaponMultiWay.shotAngles5;
-                    num3 = 2;
+                    shotCount = 5;
+                    shotAngles = WeaponMultiWay.shotAngles5;
+                    prefabIndex = 2;
                     break;
                 }
             case 6:
                 {
-                    num2 = 6;
-                    array = WeaponMultiWay.shotAngles6;
-                    num3 = 2;
+                    shotCount = 6;
+                    shotAngles = WeaponMultiWay.shotAngles6;
+                    prefabIndex = 2;
                     break;
                 }
         }
-        for (int i = 0; i < num2; i++)
+        for (int i = 0; i < shotCount; i++)
         {
-            this.rotationQuat = Quaternion.AngleAxis(num + array[i], Vector3.forward);
+            this.rotationQuat = Quaternion.AngleAxis(baseAngle + shotAngles[i], Vector3.forward);
             if (i == 5)
             {
                 this.shotSourcePosition = this.shotStartPos2.position;
             }
-            this.go = UnityEngine.Object.Instantiate<GameObject>(this.shotPrefabs[num3], this.shotSourcePosition, this.rotationQuat, SceneContainer.instance.transform);
+            this.go = UnityEngine.Object.Instantiate<GameObject>(this.shotPrefabs[prefabIndex], this.shotSourcePosition, this.rotationQuat, SceneContainer.instance.transform);
             this.shot = this.go.GetComponent<BaseShot>();
             this.shot.playerId = this.character.currentStatus.playerId;
             this.shot.damage = this.GetCurrentShotDamage();
