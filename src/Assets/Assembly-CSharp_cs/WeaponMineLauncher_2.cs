@@ -183,16 +183,16 @@ public class WeaponMineLauncher_2 : BaseWeapon
 
     private void PreviewShotTrajectory()
     {
-        int num = (int)((float)this.lineResolution * this.shotIncrFactor);
-        Vector2 vector = this.shotInitialAngle * this.shotInitialVel;
-        Vector2 a = Vector2.zero;
-        for (int i = 0; i < num; i++)
+        int pointCount = (int)((float)this.lineResolution * this.shotIncrFactor);
+        Vector2 velocity = this.shotInitialAngle * this.shotInitialVel;
+        Vector2 point = Vector2.zero;
+        for (int i = 0; i < pointCount; i++)
         {
-            this.linePositions[i] = a;
-            a += vector * this.dt + 0.5f * this.gValue * this.dt * this.dt;
-            vector = (vector + this.gValue * this.dt) * (1f - this.dragValue * this.dt);
+            this.linePositions[i] = point;
+            point += velocity * this.dt + 0.5f * this.gValue * this.dt * this.dt;
+            velocity = (velocity + this.gValue * this.dt) * (1f - this.dragValue * this.dt);
         }
-        this.myLineRenderer.positionCount = num;
+        this.myLineRenderer.positionCount = pointCount;
         this.myLineRenderer.SetPositions(this.linePositions);
         switch (this.lookDirection)
         {
@@ -230,9 +230,9 @@ public class WeaponMineLauncher_2 : BaseWeapon
 
     private void StartCannonPosReset()
     {
-        float num = this.shotIncrFactor;
+        float incrFactor = this.shotIncrFactor;
         this.ResetShot();
-        this.shotIncrFactor = num;
+        this.shotIncrFactor = incrFactor;
         this.resetingCannonPos = true;
         this.resetCannonPosTimer = 0.5f;
     }

@@ -44,21 +44,21 @@ public class WeaponMiniNuker : BaseWeapon
             return;
         }
         this.shotSourcePosition = this.shotStartPos.position;
-        float num = 0f;
+        float verticalSpeed = 0f;
         switch (this.currentLevel)
         {
             case 0:
-                num = UnityEngine.Random.Range(-3f, 3f);
+                verticalSpeed = UnityEngine.Random.Range(-3f, 3f);
                 break;
             case 1:
-                num = UnityEngine.Random.Range(-4.5f, 4.5f);
+                verticalSpeed = UnityEngine.Random.Range(-4.5f, 4.5f);
                 break;
             default:
-                num = UnityEngine.Random.Range(-6f, 6f);
+                verticalSpeed = UnityEngine.Random.Range(-6f, 6f);
                 break;
         }
-        int num2 = this.currentLevel / 2;
-        this.go = UnityEngine.Object.Instantiate<GameObject>(this.shotPrefabs[num2], this.shotSourcePosition, this.shotPrefabs[num2].transform.rotation, SceneContainer.instance.transform);
+        int prefabIndex = this.currentLevel / 2;
+        this.go = UnityEngine.Object.Instantiate<GameObject>(this.shotPrefabs[prefabIndex], this.shotSourcePosition, this.shotPrefabs[prefabIndex].transform.rotation, SceneContainer.instance.transform);
         this.shot = this.go.GetComponent<MiniNuke>();
         this.shot.playerId = this.character.currentStatus.playerId;
         this.shot.damage = this.GetCurrentShotDamage();
@@ -66,12 +66,12 @@ public class WeaponMiniNuker : BaseWeapon
         this.shot.explosionLevel = this.currentLevel;
         if (this.lookDirection == Global.eDirection.LEFT)
         {
-            this.shot.velocity = new Vector2(-this.currentProperties.shotSpeed, num);
+            this.shot.velocity = new Vector2(-this.currentProperties.shotSpeed, verticalSpeed);
             this.shot.startXVelocity = this.characterRigidbody.velocity.x - 1.2f;
         }
         else
         {
-            this.shot.velocity = new Vector2(this.currentProperties.shotSpeed, num);
+            this.shot.velocity = new Vector2(this.currentProperties.shotSpeed, verticalSpeed);
             this.shot.startXVelocity = this.characterRigidbody.velocity.x + 1.2f;
         }
         this.myAudioSource.PlayOneShot(this.shotSound, this.shotVolume * SoundManager.instance.fxMasterVolume);
