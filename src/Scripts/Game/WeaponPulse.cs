@@ -114,13 +114,12 @@ public class WeaponPulse : BaseWeapon
 			rotationQuat = Quaternion.AngleAxis(0f, Vector3.forward);
 		}
 		shotOffsets = ((lookDirection == Global.eDirection.LEFT) ? shotOffsetL : shotOffsetR);
-		int num = currentLevel / 2;
-		int num2 = currentLevel;
-		switch (num2)
+		int prefabIndex = currentLevel / 2;
+		switch (currentLevel)
 		{
 		case 0:
 			shotSourcePosition = base.transform.position + shotOffsets[0, 0];
-			go = Object.Instantiate(shotPrefabs[num], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
+			go = Object.Instantiate(shotPrefabs[prefabIndex], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
 			shot = go.GetComponent<BaseShot>();
 			shot.playerId = character.currentStatus.playerId;
 			shot.damage = GetCurrentShotDamage();
@@ -132,7 +131,7 @@ public class WeaponPulse : BaseWeapon
 			for (int i = 0; i < 2; i++)
 			{
 				shotSourcePosition = base.transform.position + shotOffsets[1, i];
-				go = Object.Instantiate(shotPrefabs[num], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
+				go = Object.Instantiate(shotPrefabs[prefabIndex], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
 				shot = go.GetComponent<BaseShot>();
 				shot.playerId = character.currentStatus.playerId;
 				shot.damage = GetCurrentShotDamage();
@@ -145,7 +144,7 @@ public class WeaponPulse : BaseWeapon
 			for (int k = 0; k < 3; k++)
 			{
 				shotSourcePosition = base.transform.position + shotOffsets[2, k];
-				go = Object.Instantiate(shotPrefabs[num], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
+				go = Object.Instantiate(shotPrefabs[prefabIndex], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
 				shot = go.GetComponent<BaseShot>();
 				shot.playerId = character.currentStatus.playerId;
 				shot.damage = GetCurrentShotDamage();
@@ -190,7 +189,7 @@ public class WeaponPulse : BaseWeapon
 					}
 					break;
 				}
-				go = Object.Instantiate(shotPrefabs[num], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
+				go = Object.Instantiate(shotPrefabs[prefabIndex], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
 				shot = go.GetComponent<BaseShot>();
 				shot.playerId = character.currentStatus.playerId;
 				shot.damage = GetCurrentShotDamage();
