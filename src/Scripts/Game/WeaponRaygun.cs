@@ -61,8 +61,8 @@ public class WeaponRaygun : BaseWeapon
 		{
 			shotSourcePosition.Set(fireFxSpr.transform.position.x, fireFxSpr.transform.position.y, fireFxSpr.transform.position.z + 0.07f);
 			rotationQuat = Quaternion.AngleAxis(cannonAngle + Random.Range(-5f, 5f), Vector3.forward);
-			int num = currentLevel / 2;
-			shotGO = Object.Instantiate(shotPrefabs[num], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
+			int prefabIndex = currentLevel / 2;
+			shotGO = Object.Instantiate(shotPrefabs[prefabIndex], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
 			baseShot = shotGO.GetComponent<BaseShot>();
 			baseShot.playerId = character.currentStatus.playerId;
 			baseShot.damage = GetCurrentShotDamage();

@@ -42,8 +42,8 @@ public class WeaponShurikens : BaseWeapon
 			return;
 		}
 		shotSourcePosition = shotStartPoint.position;
-		int num = currentLevel / 2;
-		go = Object.Instantiate(shotPrefabs[num], shotSourcePosition, shotPrefabs[num].transform.rotation, SceneContainer.instance.transform);
+		int prefabIndex = currentLevel / 2;
+		go = Object.Instantiate(shotPrefabs[prefabIndex], shotSourcePosition, shotPrefabs[prefabIndex].transform.rotation, SceneContainer.instance.transform);
 		shot = go.GetComponent<Shuriken>();
 		shot.playerId = character.currentStatus.playerId;
 		shot.damage = GetCurrentShotDamage();
