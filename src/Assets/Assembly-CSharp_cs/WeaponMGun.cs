@@ -53,8 +53,8 @@ public class WeaponMGun : BaseWeapon
         {
             this.rotationQuat = Quaternion.AngleAxis(UnityEngine.Random.Range(-3f, 3f), Vector3.forward);
         }
-        int num = this.currentLevel / 2;
-        this.go = UnityEngine.Object.Instantiate<GameObject>(this.shotPrefabs[num], this.shotSourcePosition, this.rotationQuat, SceneContainer.instance.transform);
+        int prefabIndex = this.currentLevel / 2;
+        this.go = UnityEngine.Object.Instantiate<GameObject>(this.shotPrefabs[prefabIndex], this.shotSourcePosition, this.rotationQuat, SceneContainer.instance.transform);
         this.shot = this.go.GetComponent<BaseShot>();
         this.shot.playerId = this.character.currentStatus.playerId;
         this.shot.damage = this.GetCurrentShotDamage();

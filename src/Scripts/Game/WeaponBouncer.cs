@@ -48,12 +48,12 @@ public class WeaponBouncer : BaseWeapon
 		shotSourcePosition = shotStartPoint.position;
 		float baseAngle = (lookDirection == Global.eDirection.LEFT) ? 180f : 0f;
 		float[] shotAngles = (currentLevel < 1) ? shotAngles1 : ((currentLevel < 3) ? shotAngles2 : shotAngles3);
-		int num = currentLevel / 2;
+		int prefabIndex = currentLevel / 2;
 		for (int i = 0; i < shotAngles.Length; i++)
 		{
 			// Las pelotas rebotan en paredes y suelo hasta que se acaba su tiempo (range)
 			rotationQuat = Quaternion.AngleAxis(baseAngle + shotAngles[i], Vector3.forward);
-			go = Object.Instantiate(shotPrefabs[num], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
+			go = Object.Instantiate(shotPrefabs[prefabIndex], shotSourcePosition, rotationQuat, SceneContainer.instance.transform);
 			shot = go.GetComponent<Bouncer>();
 			shot.playerId = character.currentStatus.playerId;
 			shot.damage = GetCurrentShotDamage();
