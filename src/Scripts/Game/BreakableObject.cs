@@ -178,11 +178,11 @@ public class BreakableObject : MonoBehaviour {
 	}
 
 	protected void GenerateLoot() {
-		int num = Random.Range(1, 101);
+		int roll = Random.Range(1, 101);
 		int sum = lootProbabilities.credit;
 
 		// Credits
-		if (num <= sum) {
+		if (roll <= sum) {
 			LootManager.SpawnLoot(LootManager.eLootType.GEMS, lootGems, transform.position, 0.07f);
 			return;
 		}
@@ -190,7 +190,7 @@ public class BreakableObject : MonoBehaviour {
 		sum += lootProbabilities.mines;
 		
 		// Mines
-		if (num <= sum) {
+		if (roll <= sum) {
 			LootManager.SpawnLoot(LootManager.eLootType.MINES, 1, transform.position, 0.1f);
 			return;
 		}
