@@ -592,9 +592,9 @@ public class HueBot : Enemy
 
 	private void updateStatus()
 	{
-		float num = currentStatus.health / (float)currentStatus.healthMax * 100f;
-		int num2 = (int)((100f - num) / 20f);
-		for (int i = 0; i <= num2 - 1 && i < sparks.Length; i++)
+		float healthPercent = currentStatus.health / currentStatus.healthMax * 100f;
+		int sparkCount = (int)((100f - healthPercent) / 20f);
+		for (int i = 0; i <= sparkCount - 1 && i < sparks.Length; i++)
 		{
 			if ((bool)sparks[i])
 			{
@@ -732,8 +732,8 @@ public class HueBot : Enemy
 			}
 			if (currentStepTimer <= 0f)
 			{
-				float num = Utils.moveTowardsAngle(cannon, (lookDirection == Global.eDirection.LEFT) ? 1 : 179, movementMods.weaponSpeed);
-				if ((bool)wheelBrake && !OneShotSound && ((lookDirection == Global.eDirection.LEFT && num < 30f) || (lookDirection == Global.eDirection.RIGHT && num > 140f)))
+				float cannonAngle = Utils.moveTowardsAngle(cannon, (lookDirection == Global.eDirection.LEFT) ? 1 : 179, movementMods.weaponSpeed);
+				if ((bool)wheelBrake && !OneShotSound && ((lookDirection == Global.eDirection.LEFT && cannonAngle < 30f) || (lookDirection == Global.eDirection.RIGHT && cannonAngle > 140f)))
 				{
 					wheelAudioSource.PlayOneShot(wheelBrake, wheelVolume * SoundManager.instance.fxMasterVolume);
 					OneShotSound = true;
@@ -752,19 +752,19 @@ public class HueBot : Enemy
 			if (bomb.bombCounter <= bomb.NumBombs)
 			{
 				Vector3 position = new Vector3(base.transform.position.x, base.transform.position.y - 0.3f, base.transform.position.z);
-				GameObject gameObject = Object.Instantiate(bomb.bombGo, position, base.transform.rotation);
+				GameObject bombObject = Object.Instantiate(bomb.bombGo, position, base.transform.rotation);
 				if ((bool)SceneContainer.instance)
 				{
-					gameObject.transform.parent = SceneContainer.instance.transform;
+					bombObject.transform.parent = SceneContainer.instance.transform;
 				}
-				BaseShot component = gameObject.GetComponent<BaseShot>();
-				component.velocity = new Vector2((lookDirection == Global.eDirection.LEFT) ? bomb.speed.x : (0f - bomb.speed.x), bomb.speed.y);
-				component.damage = bomb.damage;
-				component.range = bomb.range;
-				Rigidbody2D component2 = gameObject.GetComponent<Rigidbody2D>();
-				if ((bool)component2)
+				BaseShot bombShot = bombObject.GetComponent<BaseShot>();
+				bombShot.velocity = new Vector2((lookDirection == Global.eDirection.LEFT) ? bomb.speed.x : (0f - bomb.speed.x), bomb.speed.y);
+				bombShot.damage = bomb.damage;
+				bombShot.range = bomb.range;
+				Rigidbody2D bombRigidbody = bombObject.GetComponent<Rigidbody2D>();
+				if ((bool)bombRigidbody)
 				{
-					component2.AddTorque((lookDirection == Global.eDirection.LEFT) ? (-0.2f) : 0.2f, ForceMode2D.Impulse);
+					bombRigidbody.AddTorque((lookDirection == Global.eDirection.LEFT) ? (-0.2f) : 0.2f, ForceMode2D.Impulse);
 				}
 			}
 			bomb.bombTimer = bomb.bombTime;
@@ -989,12 +989,11 @@ public class HueBot : Enemy
 			{
 				leg.GetComponent<Renderer>().material.SetFloat("_FlashAmount", flashTimer / FLASH_FX_TIME * flashAmount);
 			}
-			GameObject[] gameObjectsHardMode = GameObjectsHardMode;
-			foreach (GameObject gameObject in gameObjectsHardMode)
+			foreach (GameObject hardModeObject in GameObjectsHardMode)
 			{
-				if (gameObject.activeInHierarchy)
+				if (hardModeObject.activeInHierarchy)
 				{
-					gameObject.GetComponent<Renderer>().material.SetFloat("_FlashAmount", flashTimer / FLASH_FX_TIME * flashAmount);
+					hardModeObject.GetComponent<Renderer>().material.SetFloat("_FlashAmount", flashTimer / FLASH_FX_TIME * flashAmount);
 				}
 			}
 		}
@@ -1020,12 +1019,11 @@ public class HueBot : Enemy
 			{
 				leg.GetComponent<Renderer>().material.SetFloat("_FlashAmount", 0f);
 			}
-			GameObject[] gameObjectsHardMode2 = GameObjectsHardMode;
-			foreach (GameObject gameObject2 in gameObjectsHardMode2)
+			foreach (GameObject hardModeObject in GameObjectsHardMode)
 			{
-				if (gameObject2.activeInHierarchy)
+				if (hardModeObject.activeInHierarchy)
 				{
-					gameObject2.GetComponent<Renderer>().material.SetFloat("_FlashAmount", 0f);
+					hardModeObject.GetComponent<Renderer>().material.SetFloat("_FlashAmount", 0f);
 				}
 			}
 		}
@@ -1044,13 +1042,12 @@ public class HueBot : Enemy
 		if (canActiveHardMode && difficulty == eDifficulty.NORMAL)
 		{
 			eHueBotBehaviour nextBehaviour = tryNextSequence();
-			if (nextBehaviour != eHueBotBehaviour.CLEAN && nextBehaviour != eHueBotBehaviour.CHARGING_BEAM_ATTACK && nextBehaviour != eHueBotBehaviour.CHANGE_DIRECTION && currentStatus.health / (float)currentStatus.healthMax * 100f <= 50f)
+			if (nextBehaviour != eHueBotBehaviour.CLEAN && nextBehaviour != eHueBotBehaviour.CHARGING_BEAM_ATTACK && nextBehaviour != eHueBotBehaviour.CHANGE_DIRECTION && currentStatus.health / currentStatus.healthMax * 100f <= 50f)
 			{
 				difficulty = eDifficulty.HARD;
-				GameObject[] gameObjectsHardMode = GameObjectsHardMode;
-				foreach (GameObject gameObject in gameObjectsHardMode)
+				foreach (GameObject hardModeObject in GameObjectsHardMode)
 				{
-					gameObject.SetActive(true);
+					hardModeObject.SetActive(true);
 				}
 				currentSequence = (eHueSequence)(currentSequence + 1);
 				if ((bool)animatorCannon)
@@ -1129,13 +1126,13 @@ public class HueBot : Enemy
 			break;
 		case eHueBotBehaviour.WAITING_BURST_SEQUENCE:
 		{
-			HueBotShotModifiers[] array2 = ((difficulty == eDifficulty.HARD) ? shotModsHard : shotMods);
+			HueBotShotModifiers[] currentShotMods = ((difficulty == eDifficulty.HARD) ? shotModsHard : shotMods);
 			indexBurstSequence++;
-			if (indexBurstSequence >= array2.Length)
+			if (indexBurstSequence >= currentShotMods.Length)
 			{
 				indexBurstSequence = 0;
 			}
-			currentStepTimer = array2[indexBurstSequence].waitingSequence;
+			currentStepTimer = currentShotMods[indexBurstSequence].waitingSequence;
 			break;
 		}
 		case eHueBotBehaviour.CHARGING_BEAM_ATTACK:
@@ -1243,12 +1240,12 @@ public class HueBot : Enemy
 
 	private eHueBotBehaviour tryNextSequence()
 	{
-		int num = indexSequence + 1;
-		if (num >= hueBotSequence[currentSequence].Length)
+		int nextIndex = indexSequence + 1;
+		if (nextIndex >= hueBotSequence[currentSequence].Length)
 		{
-			num = 2;
+			nextIndex = 2;
 		}
-		return (eHueBotBehaviour)hueBotSequence[currentSequence].GetValue(num);
+		return (eHueBotBehaviour)hueBotSequence[currentSequence].GetValue(nextIndex);
 	}
 
 	protected void animWheel(float angle)
@@ -1286,17 +1283,17 @@ public class HueBot : Enemy
 		{
 			return;
 		}
-		HueBotShotModifiers[] array = ((difficulty == eDifficulty.HARD) ? shotModsHard : shotMods);
-		float num = Mathf.MoveTowardsAngle(cannon.transform.eulerAngles.z, array[indexBurstSequence].shotSequence[indexShotSequence], array[indexBurstSequence].weaponSpeed * Time.deltaTime);
-		cannon.transform.eulerAngles = new Vector3(0f, 0f, num);
-		if (!Utils.FastApproximately(num, (array[indexBurstSequence].shotSequence[indexShotSequence] < 0f) ? (360f + array[indexBurstSequence].shotSequence[indexShotSequence]) : array[indexBurstSequence].shotSequence[indexShotSequence]))
+		HueBotShotModifiers[] currentShotMods = ((difficulty == eDifficulty.HARD) ? shotModsHard : shotMods);
+		float cannonAngle = Mathf.MoveTowardsAngle(cannon.transform.eulerAngles.z, currentShotMods[indexBurstSequence].shotSequence[indexShotSequence], currentShotMods[indexBurstSequence].weaponSpeed * Time.deltaTime);
+		cannon.transform.eulerAngles = new Vector3(0f, 0f, cannonAngle);
+		if (!Utils.FastApproximately(cannonAngle, (currentShotMods[indexBurstSequence].shotSequence[indexShotSequence] < 0f) ? (360f + currentShotMods[indexBurstSequence].shotSequence[indexShotSequence]) : currentShotMods[indexBurstSequence].shotSequence[indexShotSequence]))
 		{
 			return;
 		}
 		nextShotTimer -= Time.deltaTime;
 		if (!(nextShotTimer > 0f))
 		{
-			nextShotTimer = array[indexBurstSequence].shootRate;
+			nextShotTimer = currentShotMods[indexBurstSequence].shootRate;
 			shooting = true;
 			if ((bool)animatorCannon)
 			{
@@ -1311,27 +1308,27 @@ public class HueBot : Enemy
 		Vector3 position = cannon.transform.position;
 		position += (cannon.transform.rotation * Vector2.right).normalized * 1.2f;
 		position.z += 0.1f;
-		HueBotShotModifiers[] array = ((difficulty == eDifficulty.HARD) ? shotModsHard : shotMods);
-		if (!array[indexBurstSequence].shotPrefab)
+		HueBotShotModifiers[] currentShotMods = ((difficulty == eDifficulty.HARD) ? shotModsHard : shotMods);
+		if (!currentShotMods[indexBurstSequence].shotPrefab)
 		{
 			return;
 		}
-		GameObject gameObject = Object.Instantiate(array[indexBurstSequence].shotPrefab, position, base.transform.rotation);
+		GameObject shotObject = Object.Instantiate(currentShotMods[indexBurstSequence].shotPrefab, position, base.transform.rotation);
 		if ((bool)SceneContainer.instance)
 		{
-			gameObject.transform.parent = SceneContainer.instance.transform;
+			shotObject.transform.parent = SceneContainer.instance.transform;
 		}
 		if ((bool)bomb.bombGo)
 		{
-			gameObject.transform.localScale = gameObject.transform.localScale * 1.2f;
+			shotObject.transform.localScale = shotObject.transform.localScale * 1.2f;
 		}
-		BaseShot component = gameObject.GetComponent<BaseShot>();
-		if ((bool)component)
+		BaseShot shot = shotObject.GetComponent<BaseShot>();
+		if ((bool)shot)
 		{
-			component.damage = currentStatus.shootDamage;
-			component.range = 10f;
-			component.playerId = Global.ePlayerId.ENEMY;
-			component.velocity = (cannon.transform.rotation * (Vector2.right * 1.2f)).normalized * array[indexBurstSequence].shootVelocity;
+			shot.damage = currentStatus.shootDamage;
+			shot.range = 10f;
+			shot.playerId = Global.ePlayerId.ENEMY;
+			shot.velocity = (cannon.transform.rotation * (Vector2.right * 1.2f)).normalized * currentShotMods[indexBurstSequence].shootVelocity;
 			StartCoroutine(animCannonFlash());
 			wheelAudioSource.PlayOneShot(soundShoot, shotVolume * SoundManager.instance.fxMasterVolume);
 		}
@@ -1339,9 +1336,9 @@ public class HueBot : Enemy
 
 	public void eventChangeShootSequence()
 	{
-		HueBotShotModifiers[] array = ((difficulty == eDifficulty.HARD) ? shotModsHard : shotMods);
+		HueBotShotModifiers[] currentShotMods = ((difficulty == eDifficulty.HARD) ? shotModsHard : shotMods);
 		indexShotSequence++;
-		if (indexShotSequence >= array[indexBurstSequence].shotSequence.Length)
+		if (indexShotSequence >= currentShotMods[indexBurstSequence].shotSequence.Length)
 		{
 			indexShotSequence = 0;
 			changeBehaviour();
@@ -1445,10 +1442,10 @@ public class HueBot : Enemy
 		}
 		if ((bool)cannon)
 		{
-			Rigidbody2D component = cannon.AddComponent<Rigidbody2D>();
-			component.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
-			component.mass = 10f;
-			component.AddForceAtPosition(new Vector2((lookDirection == Global.eDirection.LEFT) ? (-500f) : 500f, 500f), base.transform.position);
+			Rigidbody2D cannonRigidbody = cannon.AddComponent<Rigidbody2D>();
+			cannonRigidbody.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
+			cannonRigidbody.mass = 10f;
+			cannonRigidbody.AddForceAtPosition(new Vector2((lookDirection == Global.eDirection.LEFT) ? (-500f) : 500f, 500f), base.transform.position);
 			if ((bool)explosionCannonPrefab)
 			{
 				Object.Instantiate(explosionCannonPrefab, cannon.transform.position, Quaternion.identity);
