@@ -104,10 +104,10 @@ public class EnemyACTank : Enemy
 		if (this.isFlashing)
 		{
 			this.myRenderer.material.SetFloat("_FlashAmount", this.flashTimer / Enemy.FLASH_FX_TIME * this.flashAmount);
-			Renderer[] array = this.partRenderers;
-			for (int i = 0; i < array.Length; i++)
+			Renderer[] renderers = this.partRenderers;
+			for (int i = 0; i < renderers.Length; i++)
 			{
-				Renderer renderer = array[i];
+				Renderer renderer = renderers[i];
 				renderer.material.SetFloat("_FlashAmount", this.flashTimer / Enemy.FLASH_FX_TIME * this.flashAmount);
 			}
 			this.flashTimer -= Time.deltaTime;
@@ -272,11 +272,11 @@ public class EnemyACTank : Enemy
 			this.currMotorProps.motorSpeed = 0f;
 			break;
 		}
-		WheelJoint2D[] array = this.wheelJoints;
-		for (int i = 0; i < array.Length; i++)
+		WheelJoint2D[] joints = this.wheelJoints;
+		for (int i = 0; i < joints.Length; i++)
 		{
-			WheelJoint2D wheelJoint2D = array[i];
-			wheelJoint2D.motor = this.currMotorProps;
+			WheelJoint2D wheelJoint = joints[i];
+			wheelJoint.motor = this.currMotorProps;
 		}
 	}
 
@@ -300,7 +300,7 @@ public class EnemyACTank : Enemy
 	private void StartShotWarming()
 	{
 		this.SetCurrentAction(Enemy.eAction.SHOOT_WARMING, Global.eDirection.NONE);
-		this.currentMarker = (GameObject)Object.Instantiate(this.targetMarkerPrefab, this.targetCharacter.transform.position, this.targetMarkerPrefab.transform.rotation);
+		this.currentMarker = Object.Instantiate(this.targetMarkerPrefab, this.targetCharacter.transform.position, this.targetMarkerPrefab.transform.rotation);
 		this.currentMarker.transform.parent = SceneContainer.instance.transform;
 		this.cannonManager.targetMarkTrf = this.currentMarker.transform;
 		this.cannonManager.StartChargeParticles();
@@ -310,23 +310,23 @@ public class EnemyACTank : Enemy
 	private void Shoot()
 	{
 		this.SetCurrentAction(Enemy.eAction.SHOOTING, Global.eDirection.NONE);
-		Vector2 vector = this.currentMarker.transform.position - this.firePointTrf.position;
-		int num = Physics2D.Raycast(this.firePointTrf.position, vector, this.contactFilter, this.raycastResults, vector.magnitude);
-		GameObject gameObject = (GameObject)Object.Instantiate(this.shotPrefab, this.firePointTrf.position, this.shotPrefab.transform.rotation);
-		gameObject.transform.parent = SceneContainer.instance.transform;
-		InstantShot component = gameObject.GetComponent<InstantShot>();
-		component.damage = this.currentStatus.shootDamage;
-		component.playerId = Global.ePlayerId.ENEMY;
-		if (num > 0)
+		Vector2 toMarker = this.currentMarker.transform.position - this.firePointTrf.position;
+		int hitCount = Physics2D.Raycast(this.firePointTrf.position, toMarker, this.contactFilter, this.raycastResults, toMarker.magnitude);
+		GameObject shotObject = Object.Instantiate(this.shotPrefab, this.firePointTrf.position, this.shotPrefab.transform.rotation);
+		shotObject.transform.parent = SceneContainer.instance.transform;
+		InstantShot shot = shotObject.GetComponent<InstantShot>();
+		shot.damage = this.currentStatus.shootDamage;
+		shot.playerId = Global.ePlayerId.ENEMY;
+		if (hitCount > 0)
 		{
-			component.finalPosition = this.raycastResults[0].point;
+			shot.finalPosition = this.raycastResults[0].point;
 		}
 		else
 		{
-			component.finalPosition = this.currentMarker.transform.position;
+			shot.finalPosition = this.currentMarker.transform.position;
 		}
-		component.beamDuration = 0.4f;
-		component.beamThickness = 7;
+		shot.beamDuration = 0.4f;
+		shot.beamThickness = 7;
 		this.StartFlashFX(0.5f);
 		this.myAudioSource.PlayOneShot(this.soundShoot, SoundManager.instance.fxMasterVolume);
 		if (this.currentMarker)
@@ -417,11 +417,11 @@ public class EnemyACTank : Enemy
 	{
 		if (this.movementType == Enemy.eMovementType.RANDOM)
 		{
-			Vector3 a = base.transform.position;
-			Vector3 vector = base.transform.position;
-			a.x -= this.movementMods.maxDistance;
-			vector.x += this.movementMods.maxDistance;
-			Gizmos.DrawLine(a, vector);
+			Vector3 leftPoint = base.transform.position;
+			Vector3 rightPoint = base.transform.position;
+			leftPoint.x -= this.movementMods.maxDistance;
+			rightPoint.x += this.movementMods.maxDistance;
+			Gizmos.DrawLine(leftPoint, rightPoint);
 		}
 	}
 }
