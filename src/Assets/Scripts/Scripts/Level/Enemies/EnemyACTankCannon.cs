@@ -20,18 +20,18 @@ public class EnemyACTankCannon : MonoBehaviour
 
 	public void UpdateCannonRotation()
 	{
-		float num2;
+		float angleDelta;
 		if (this.targetMarkTrf)
 		{
-			float num = Global.Angle360(this.targetMarkTrf.position - base.transform.position);
-			num2 = Mathf.DeltaAngle(this.cannonAngle, num);
+			float targetAngle = Global.Angle360(this.targetMarkTrf.position - base.transform.position);
+			angleDelta = Mathf.DeltaAngle(this.cannonAngle, targetAngle);
 		}
 		else
 		{
-			float num = Global.Angle360(this.characterTrf.position - base.transform.position);
-			num2 = Mathf.DeltaAngle(this.cannonAngle, num);
+			float targetAngle = Global.Angle360(this.characterTrf.position - base.transform.position);
+			angleDelta = Mathf.DeltaAngle(this.cannonAngle, targetAngle);
 		}
-		this.cannonAngle += num2 * this.rotationSpeed * Time.deltaTime;
+		this.cannonAngle += angleDelta * this.rotationSpeed * Time.deltaTime;
 		this.cannonEulerAngles.z = this.cannonAngle;
 		base.transform.eulerAngles = this.cannonEulerAngles;
 	}

@@ -62,8 +62,8 @@ public class EnemyChaserRocket : Enemy
 			return;
 		}
 		this.accelTimer += Time.deltaTime;
-		float num = this.movementMods.accelCurve.Evaluate(this.accelTimer / this.movementMods.accelTime);
-		this.myRigidbody.velocity = base.transform.right * this.movementMods.speed * num;
+		float accelFactor = this.movementMods.accelCurve.Evaluate(this.accelTimer / this.movementMods.accelTime);
+		this.myRigidbody.velocity = base.transform.right * this.movementMods.speed * accelFactor;
 	}
 
 	private void ManageActiveAI()
@@ -93,9 +93,9 @@ public class EnemyChaserRocket : Enemy
 
 	private void ManageRotation()
 	{
-		float a = Global.Angle360(this.targetCharacterVector);
-		float num = Mathf.DeltaAngle(this.currAngle, a);
-		this.currAngle += num * this.movementMods.rotationSpeed * Time.deltaTime;
+		float targetAngle = Global.Angle360(this.targetCharacterVector);
+		float angleDelta = Mathf.DeltaAngle(this.currAngle, targetAngle);
+		this.currAngle += angleDelta * this.movementMods.rotationSpeed * Time.deltaTime;
 		this.currEulerAngles.z = this.currAngle;
 		base.transform.eulerAngles = this.currEulerAngles;
 	}
