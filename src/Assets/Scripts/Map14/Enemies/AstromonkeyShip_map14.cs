@@ -312,7 +312,7 @@ public class AstromonkeyShip_map14 : Enemy
     {
         UpdateTargetCharacter();
 
-        GameObject obj = Instantiate(arkaballPrefab, chargeParticles.transform.position, arkaballPrefab.transform.rotation, SceneContainer.instance.transform);
+        GameObject ballObject = Instantiate(arkaballPrefab, chargeParticles.transform.position, arkaballPrefab.transform.rotation, SceneContainer.instance.transform);
         float ang = Global.Angle360(targetCharacterVector);
 
         Vector2 dir;
@@ -325,7 +325,7 @@ public class AstromonkeyShip_map14 : Enemy
             dir = targetCharacterVector;
         }
 
-        ArkaBall ball = obj.GetComponent<ArkaBall>();
+        ArkaBall ball = ballObject.GetComponent<ArkaBall>();
         ball.startDir = dir;
         ball.generator = this.gameObject;
         ball.mapZoneID = this.mapZoneID;
@@ -344,8 +344,8 @@ public class AstromonkeyShip_map14 : Enemy
         Vector2 dir = Global.GetVectorForAngle(currentAngle);
         currentAngle += bulletsAngle;
 
-        GameObject obj = Instantiate(bulletPrefab, chargeParticles.transform.position, bulletPrefab.transform.rotation, SceneContainer.instance.transform);
-        BaseShot shot = obj.GetComponent<BaseShot>();
+        GameObject bulletObject = Instantiate(bulletPrefab, chargeParticles.transform.position, bulletPrefab.transform.rotation, SceneContainer.instance.transform);
+        BaseShot shot = bulletObject.GetComponent<BaseShot>();
         shot.damage = currentStatus.shootDamage;
         shot.range = 10.0f;
         shot.velocity = dir * 5.0f;
@@ -441,8 +441,8 @@ public class AstromonkeyShip_map14 : Enemy
         }
 
         //Encendemos los jets rotos
-        ParticleSystem[] enginesFXSystems2 = brokenEngineJetsFX.GetComponentsInChildren<ParticleSystem>();
-        foreach (ParticleSystem par in enginesFXSystems2)
+        ParticleSystem[] brokenEnginesFXSystems = brokenEngineJetsFX.GetComponentsInChildren<ParticleSystem>();
+        foreach (ParticleSystem par in brokenEnginesFXSystems)
         {
             if (!par)
                 continue;
