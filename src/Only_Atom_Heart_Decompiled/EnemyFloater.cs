@@ -298,28 +298,28 @@ public class EnemyFloater : Enemy
 
     private void ManageOutOfLimitsAI()
     {
-        bool flag = false;
+        bool outOfLimits = false;
         if (appliedForce.x > 0f && base.transform.position.x > startPosition.x + movementMods.maxDistance)
         {
             appliedForce.Set(UnityEngine.Random.Range(-1f, -0.1f), UnityEngine.Random.Range(-1f, 1f));
-            flag = true;
+            outOfLimits = true;
         }
         if (appliedForce.x < 0f && base.transform.position.x < startPosition.x - movementMods.maxDistance)
         {
             appliedForce.Set(UnityEngine.Random.Range(0.1f, 1f), UnityEngine.Random.Range(-1f, 1f));
-            flag = true;
+            outOfLimits = true;
         }
         if (appliedForce.y > 0f && base.transform.position.y > startPosition.y + movementMods.maxDistance)
         {
             appliedForce.Set(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, -0.1f));
-            flag = true;
+            outOfLimits = true;
         }
         if (appliedForce.y < 0f && base.transform.position.y < startPosition.y - movementMods.maxDistance)
         {
             appliedForce.Set(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(0.1f, 1f));
-            flag = true;
+            outOfLimits = true;
         }
-        if (flag)
+        if (outOfLimits)
         {
             appliedForce.Normalize();
             appliedForce *= UnityEngine.Random.Range(0.5f, 1f) * freeMoveForceValue;
@@ -513,11 +513,11 @@ public class EnemyFloater : Enemy
     {
         Vector3 position = base.transform.position;
         position.z -= 0.1f;
-        BaseShot component = UnityEngine.Object.Instantiate(shotPrefab, position, base.transform.rotation, SceneContainer.instance.transform).GetComponent<BaseShot>();
-        component.damage = currentStatus.shootDamage;
-        component.range = 10f;
-        component.velocity = targetCharacterVector.normalized * 2f;
-        component.playerId = Global.ePlayerId.ENEMY;
+        BaseShot shot = UnityEngine.Object.Instantiate(shotPrefab, position, base.transform.rotation, SceneContainer.instance.transform).GetComponent<BaseShot>();
+        shot.damage = currentStatus.shootDamage;
+        shot.range = 10f;
+        shot.velocity = targetCharacterVector.normalized * 2f;
+        shot.playerId = Global.ePlayerId.ENEMY;
         if (enemySubclass == eFloaterSubclass.BLUE)
         {
             FXManager.SpawnFX(FXManager.eFXType.STAR_CIRCLE_BLUE_MINI, position);
@@ -534,9 +534,9 @@ public class EnemyFloater : Enemy
     {
         Vector3 position = base.transform.position;
         position.y -= 0.01f;
-        GameObject gameObject = UnityEngine.Object.Instantiate(attackPrefab, position, base.transform.rotation);
-        gameObject.transform.parent = base.transform;
-        gameObject.GetComponent<BaseShot>().damage = currentStatus.meleeDamage;
+        GameObject attackObject = UnityEngine.Object.Instantiate(attackPrefab, position, base.transform.rotation);
+        attackObject.transform.parent = base.transform;
+        attackObject.GetComponent<BaseShot>().damage = currentStatus.meleeDamage;
         myAudioSource.PlayOneShot(soundAttack, SoundManager.instance.fxMasterVolume);
         trailParticles.Play();
         if (targetCharacter != null)
