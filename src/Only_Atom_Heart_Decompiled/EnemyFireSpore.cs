@@ -185,18 +185,18 @@ public class EnemyFireSpore : Enemy
             return;
         }
         Vector3 position = firePointTrf.position;
-        float num = shotSpreadAngle / 2f;
-        float num2 = Global.Angle360(base.transform.up);
+        float halfSpread = shotSpreadAngle / 2f;
+        float baseAngle = Global.Angle360(base.transform.up);
         for (int i = 0; i < bullets; i++)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate(shotPrefab, position, base.transform.rotation);
-            gameObject.transform.parent = SceneContainer.instance.transform;
-            BaseShot component = gameObject.GetComponent<BaseShot>();
-            component.damage = currentStatus.shootDamage;
-            component.range = 10f;
-            component.playerId = Global.ePlayerId.ENEMY;
-            rotationQuat = Quaternion.AngleAxis(num2 + UnityEngine.Random.Range(0f - num, num), Vector3.forward);
-            component.velocity = (Vector2)(rotationQuat * Vector2.right).normalized * UnityEngine.Random.Range(shotVelMin, shotVelMax);
+            GameObject shotObject = UnityEngine.Object.Instantiate(shotPrefab, position, base.transform.rotation);
+            shotObject.transform.parent = SceneContainer.instance.transform;
+            BaseShot shot = shotObject.GetComponent<BaseShot>();
+            shot.damage = currentStatus.shootDamage;
+            shot.range = 10f;
+            shot.playerId = Global.ePlayerId.ENEMY;
+            rotationQuat = Quaternion.AngleAxis(baseAngle + UnityEngine.Random.Range(0f - halfSpread, halfSpread), Vector3.forward);
+            shot.velocity = (Vector2)(rotationQuat * Vector2.right).normalized * UnityEngine.Random.Range(shotVelMin, shotVelMax);
         }
         StartEnemyDeath();
     }
@@ -209,10 +209,10 @@ public class EnemyFireSpore : Enemy
         }
         if (collision.collider.tag.StartsWith("Character"))
         {
-            HitInterface componentInParent = collision.collider.GetComponentInParent<HitInterface>();
-            if ((bool)componentInParent)
+            HitInterface hitInterface = collision.collider.GetComponentInParent<HitInterface>();
+            if ((bool)hitInterface)
             {
-                componentInParent.SendDamage(currentStatus.contactDamage, Global.eDamageType.GENERIC, null);
+                hitInterface.SendDamage(currentStatus.contactDamage, Global.eDamageType.GENERIC, null);
             }
             StartEnemyDeath();
         }

@@ -21,9 +21,9 @@ public class EnemyGemsDriller : Enemy
         }
         Vector3 position = base.transform.position;
         ExplosionCaster.CastExplosion_Blue(position, 1.2f, currentStatus.meleeDamage, 48, Global.ePlayerId.ENEMY, ExplosionCaster.eExplosionLayer.COMMON_SHOT);
-        Vector3 position2 = position - base.transform.right;
-        ExplosionCaster.CastExplosion_Blue(position2, 0.75f, currentStatus.meleeDamage, 24, Global.ePlayerId.ENEMY, ExplosionCaster.eExplosionLayer.COMMON_SHOT);
-        ExplosionCaster.CastExplosion_Blue(position2 + base.transform.right * 2f, 0.75f, currentStatus.meleeDamage, 24, Global.ePlayerId.ENEMY, ExplosionCaster.eExplosionLayer.COMMON_SHOT);
+        Vector3 leftPosition = position - base.transform.right;
+        ExplosionCaster.CastExplosion_Blue(leftPosition, 0.75f, currentStatus.meleeDamage, 24, Global.ePlayerId.ENEMY, ExplosionCaster.eExplosionLayer.COMMON_SHOT);
+        ExplosionCaster.CastExplosion_Blue(leftPosition + base.transform.right * 2f, 0.75f, currentStatus.meleeDamage, 24, Global.ePlayerId.ENEMY, ExplosionCaster.eExplosionLayer.COMMON_SHOT);
         if ((bool)myPersistentState)
         {
             myPersistentState.SetPersistentState(Global.eItemState.DESTROYED);
