@@ -320,10 +320,7 @@ public static class Bosses {
 		bot.sectorPivot = Build.Child(parent, "FusionBot_SectorPivot", x, y - 1f);
 		Vector2[] places = { new Vector2(-4f, 1.5f), new Vector2(4f, 1.5f), new Vector2(-4f, -1.1f), new Vector2(4f, -1.1f), new Vector2(0f, 2.5f), new Vector2(0f, 0.5f), new Vector2(0f, 1f) };
 		bot.pivots = new AttackPivot[places.Length];
-		for (int i = 0; i < places.Length; i++) {
-			bot.pivots[i] = Pivot(parent, i, places[i].x, places[i].y);   // its side from its place beside the bot
-			bot.pivots[i].transform.localPosition += new Vector3(x, y, 0f);
-		}
+		for (int i = 0; i < places.Length; i++) bot.pivots[i] = Pivot(parent, i, x, y, places[i]);
 
 		bot.FusionBotBronked = FusionBotBroken(parent, x, y);
 		Wire.Fields(bot);
@@ -347,9 +344,10 @@ public static class Bosses {
 		return cannon;
 	}
 
-	static AttackPivot Pivot(GameObject parent, int index, float x, float y) {
-		AttackPivot p = Build.Child(parent, "AttackPivot" + index, x, y).AddComponent<AttackPivot>();
-		bool leftSide = x < 0f;
+	// An attack pivot at `place` beside the bot at (x, y); its side (the bombs' angles) from its place.
+	static AttackPivot Pivot(GameObject parent, int index, float x, float y, Vector2 place) {
+		AttackPivot p = Build.Child(parent, "AttackPivot" + index, x + place.x, y + place.y).AddComponent<AttackPivot>();
+		bool leftSide = place.x < 0f;
 		p.shotModifiers = new AttackPivot.fusionBotShot {
 			leftSequence = new[] { 200f, 230f, 260f }, rightSequence = new[] { 340f, 310f, 280f },
 			shootRate = 0.1f, shootVelocity = 4f, weaponSpeed = 400f, startAttackTime = 0.5f, attackTime = 4f, endAttackTime = 0.3f
