@@ -75,7 +75,8 @@ public class SlotsTests : SlotsTest {
 
 public class SlotRuleTests : SlotsTest {
 	// GameState.LoadSavedGame and ScreenGameSlots: a slot file of another SAVEGAME_FILE_VERSION shows BAD FORMAT and
-	// is not loaded (ACCEPT starts a new game, the file stays); an unreadable one is reported and shows NEW GAME.
+	// is not loaded (ACCEPT starts a new game, the file stays); an unreadable one, or one holding a type that the game
+	// never saves (never made), is reported and shows NEW GAME.
 	[Fact]
 	public void SlotFilesOfAnotherVersionOrUnreadableAreNotLoaded() {
 		BootMenu();
@@ -87,12 +88,19 @@ public class SlotRuleTests : SlotsTest {
 #pragma warning restore SYSLIB0011
 		}
 		File.WriteAllBytes(SlotFile(1), new byte[] { 1, 2, 3, 4, 5 });
+		using (FileStream f = File.Create(SlotFile(2))) {
+#pragma warning disable SYSLIB0011
+			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(f, new ForeignSlotData());
+#pragma warning restore SYSLIB0011
+		}
 
 		Go("ACCEPT");
 		Assert.True(SlotShows(1, "TxtBadFormat"));
 		Assert.Equal(("", false), (SlotText(1, "TxtLevel"), SlotShows(1, "TxtNewGame")));
 		Assert.True(SlotShows(2, "TxtNewGame"));
-		Assert.Equal(1, EngineLoop.ErrorCount);
+		Assert.True(SlotShows(3, "TxtNewGame"));
+		Assert.False(ForeignSlotData.made);
+		Assert.Equal(2, EngineLoop.ErrorCount);
 
 		StartSlot("Map 00");
 		Assert.Equal(0, SaveSlot);
@@ -134,5 +142,16 @@ public class SlotRuleTests : SlotsTest {
 		Assert.Equal("BatWilly", Char.name);
 		Assert.Equal(1, Status.currentCharacterID);
 		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+}
+
+// A type that no save file of the game holds: records whether a slot file ever made one.
+[System.Serializable]
+public class ForeignSlotData {
+	public static bool made;
+
+	[System.Runtime.Serialization.OnDeserialized]
+	void Made(System.Runtime.Serialization.StreamingContext context) {
+		made = true;
 	}
 }

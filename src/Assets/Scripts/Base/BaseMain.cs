@@ -17,6 +17,9 @@ public class GameDataSaver : MonoBehaviour {
     // Fichero de datos de los logros (puro en array para facilitar el Serialize/Deserialize)
     private AchievementsManager.AchievementData[] tempAchievementsData = null;
 
+    // Tipos que guardamos en los ficheros (y los de sus campos): al cargar no se crea ningún otro
+    private static readonly SavedTypesBinder savedTypes = new SavedTypesBinder( typeof( SaveSlotBriefData ), typeof( SaveSlotData ), typeof( AchievementsManager.AchievementData[] ) );
+
     // Propiedades de gestión de los ficheros
     private string saveFilesPath;
     private bool initialized = false;
@@ -310,6 +313,7 @@ public class GameDataSaver : MonoBehaviour {
                     using ( MemoryStream ms = new MemoryStream() ) {
 
                         System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                        bf.Binder = savedTypes;
 
                         ms.Write( bytes, 0, bytes.Length );
                         ms.Seek( 0, SeekOrigin.Begin );
@@ -341,6 +345,7 @@ public class GameDataSaver : MonoBehaviour {
         if ( File.Exists( saveFilesPath + fileSavedGame + slot + ".dat" ) ) {
             try {
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                bf.Binder = savedTypes;
                 FileStream file = File.Open( saveFilesPath + fileSavedGame + slot + ".dat", FileMode.Open );
                 currentBriefData = (SaveSlotBriefData)bf.Deserialize( file );
                 file.Close();
@@ -399,6 +404,7 @@ public class GameDataSaver : MonoBehaviour {
                     using ( MemoryStream ms = new MemoryStream() ) {
 
                         System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                        bf.Binder = savedTypes;
 
                         ms.Write( bytes, 0, bytes.Length );
                         ms.Seek( 0, SeekOrigin.Begin );
@@ -434,6 +440,7 @@ public class GameDataSaver : MonoBehaviour {
         if ( File.Exists( saveFilesPath + fileSavedGame + slot + ".dat" ) ) {
             try {
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                bf.Binder = savedTypes;
                 FileStream file = File.Open( saveFilesPath + fileSavedGame + slot + ".dat", FileMode.Open );
                 currentBriefData = (SaveSlotBriefData)bf.Deserialize( file );
                 currentData = (SaveSlotData)bf.Deserialize( file );
@@ -750,6 +757,7 @@ public class GameDataSaver : MonoBehaviour {
                     using ( MemoryStream ms = new MemoryStream() ) {
 
                         System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                        bf.Binder = savedTypes;
 
                         ms.Write( bytes, 0, bytes.Length );
                         ms.Seek( 0, SeekOrigin.Begin );
@@ -787,6 +795,7 @@ public class GameDataSaver : MonoBehaviour {
 
             try {
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                bf.Binder = savedTypes;
                 FileStream file = File.Open( saveFilesPath + fileAchievements, FileMode.Open );
                 tempAchievementsData = (AchievementsManager.AchievementData[])bf.Deserialize( file );
                 file.Close();
@@ -967,6 +976,38 @@ public class GameDataSaver : MonoBehaviour {
     private struct ShopItemSavedState {
         public int level;       // Doble uso, Arma/Extra
         public ShopManager.eItemShopState shopState;        // Doble uso, Arma/Extra
+    }
+
+    // Sólo deja cargar de un fichero los tipos dados y los de sus campos (un fichero cambiado no puede crear otros)
+    private class SavedTypesBinder : System.Runtime.Serialization.SerializationBinder {
+        private System.Collections.Generic.Dictionary<string, Type> types = new System.Collections.Generic.Dictionary<string, Type>();
+
+        public SavedTypesBinder( params Type[] savedTypes ) {
+            foreach ( Type type in savedTypes ) {
+                AddType( type );
+            }
+        }
+
+        private void AddType( Type type ) {
+            if ( types.ContainsKey( type.FullName ) ) {
+                return;
+            }
+            types[ type.FullName ] = type;
+            if ( type.HasElementType ) {
+                AddType( type.GetElementType() );
+            }
+            foreach ( System.Reflection.FieldInfo field in type.GetFields( System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic ) ) {
+                AddType( field.FieldType );
+            }
+        }
+
+        public override Type BindToType( string assemblyName, string typeName ) {
+            Type type;
+            if ( !types.TryGetValue( typeName, out type ) ) {
+                throw new System.Runtime.Serialization.SerializationException( "Tipo no guardado por el juego: " + typeName );
+            }
+            return type;
+        }
     }
 
 }   // GameDataSaver
