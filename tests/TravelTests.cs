@@ -109,6 +109,13 @@ public class TravelTests : WorldTest {
 		BootMap("Map 03");
 		SideDoor_Laser laser = Object.FindObjectOfType<SideDoor_Laser>();
 		float hp = Status.hp;
+		// A laser set to burn objects only stops the character and doesn't burn it
+		ContactDamage burn = laser.GetComponentInChildren<ContactDamage>();
+		(burn.damagePlayer, burn.damageObjects) = (false, true);
+		WalkTo(Interactables.Map03GemsBunch);
+		Assert.Equal(hp, Status.hp);
+		(burn.damagePlayer, burn.damageObjects) = (true, false);
+		WalkTo(World.Map03Start);
 		WalkTo(Interactables.Map03GemsBunch);
 		Assert.True(X < Interactables.Map03LaserDoor);
 		Assert.True(Status.hp < hp);

@@ -20,7 +20,7 @@ public class ContactDamage : MonoBehaviour {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageEnemies && collision.collider.tag == "Enemy") {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
-			} else if (damageObjects) {
+			} else if (damageObjects && !collision.collider.tag.StartsWith("Character") && collision.collider.tag != "Enemy") {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			}
 		}
@@ -43,7 +43,7 @@ public class ContactDamage : MonoBehaviour {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageEnemies && collision.collider.tag == "Enemy") {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
-			} else if (damageObjects) {
+			} else if (damageObjects && !collision.collider.tag.StartsWith("Character") && collision.collider.tag != "Enemy") {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			}
 		}
@@ -60,7 +60,7 @@ public class ContactDamage : MonoBehaviour {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageEnemies && collider.tag == "Enemy") {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
-			} else if (damageObjects) {
+			} else if (damageObjects && !collider.tag.StartsWith("Character") && collider.tag != "Enemy") {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			}
 		}
@@ -83,7 +83,7 @@ public class ContactDamage : MonoBehaviour {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			} else if (damageEnemies && collider.tag == "Enemy") {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
-			} else if (damageObjects) {
+			} else if (damageObjects && !collider.tag.StartsWith("Character") && collider.tag != "Enemy") {
 				hitInterface.SendDamage(damage, damageType, null, Global.ePlayerId.NONE);
 			}
 		}
